@@ -1,0 +1,47 @@
+using Game.Const;
+using Game.Main.Model;
+using Game.Main.View;
+using Game.Manager;
+using UnityEngine;
+
+namespace Game.Component
+{
+    public class GrowPlantItem : BaseItem
+    {
+        public override void Init(ItemArchiveData data)
+        {
+            base.Init(data);
+        }
+
+        public bool CanGrowUp()
+        {
+            return itemData.changeIds != null;
+        }
+
+        public BaseItem GrowUp()
+        {
+            if (itemData.changeIds == null)
+            {
+                return null;
+            }
+
+            BaseItem p = parentItem;
+            DepthType d = depthSystem.depthType;
+            BaseItem.AttachType t = attachType;
+            BaseItem item = Scene.Instance.ChangeItem(this, itemData.changeIds[0]);
+            if (p != null)
+            {
+                p.AttachItem(item, d, t, true);
+            }
+            else
+            {
+                item.DropDown(base.transform.position, true);
+            }
+            item.depthSystem.SortBaseNode();
+            AudioManager.Instance.PlaySound("sound_explode", 0);
+            EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", base.transform.position + new Vector3(0, 0.6f, -1), 1);
+            EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", base.transform.position + new Vector3(0, 0.4f, -1), 3);
+            return item;
+        }
+    }
+}

@@ -1,0 +1,26 @@
+using Game.Main.Model;
+using UnityEngine;
+
+namespace Game.Component
+{
+    public class StretcherItem : BaseItem
+    {
+        public StretcherItem() : base()
+        {
+        }
+
+        public override void Init(ItemArchiveData data)
+        {
+            base.Init(data);
+        }
+
+        protected override bool CanPlaceOnPlatform(BaseItem item)
+        {
+            if (item != null && item.itemData.scriptType != ItemScriptType.PhysicalCharacter && item.itemData.scriptType != ItemScriptType.Bed)
+            {
+                return false;
+            }
+            return base.CanPlaceOnPlatform(item);
+        }
+    }
+}

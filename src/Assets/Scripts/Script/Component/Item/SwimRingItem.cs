@@ -1,0 +1,22 @@
+using Game.Data;
+using Game.Main.Data;
+using Game.Main.Model;
+using UnityEngine;
+
+namespace Game.Component {
+	public class SwimRingItem : BaseItem {
+		public SwimRingItem() { 
+		}
+
+		public override void Init(ItemArchiveData data) {
+			base.Init(data);
+		}
+
+		public override bool CanPlaceItem(BaseItem item) {
+			if (item.itemData.scriptType != (int)ComponentType.BathDuck) {
+				return false;
+			}
+			return base.CanPlaceItem (item);
+		}
+	}
+}

@@ -1,0 +1,63 @@
+using Game.Core;
+using Game.Manager;
+using UnityEngine;
+using Game.Main.Component.View;
+using Game.Const;
+using Game.XH;
+using Game.Main.Model;
+using SimpleJSON;
+
+namespace Game.Component
+{
+    public class ScannerDisplayerItem : BaseItem
+    {
+
+        private Transform displayer;
+        private Vector2 originalPos;
+        private float curX;
+        private float curY;
+
+
+        public override void Init(ItemArchiveData data)
+        {
+            base.Init(data);
+            displayer = model.Find("Displayer");
+            displayer.SetLocalZ(0.00001f);
+            originalPos = displayer.localPosition;
+
+            curX = data.modelX;
+            curY = data.modelY;
+            if (curX != 0 || curY != 0)
+            {
+                displayer.localPosition = originalPos + new Vector2(curX, curY);
+            }
+        }
+
+        public void IsShowDisplayer(bool val)
+        {
+            if (val)
+            {
+                displayer.GetComponent<SpriteRenderer>().color = new Color(255,255,255,255);
+            }
+            else
+            {
+                displayer.GetComponent<SpriteRenderer>().color = new Color(0,0,0,255);
+            }
+            
+        }
+
+        public void SetRelativePosition(float x,float y)
+        {
+            this.curX = -x * 0.3f;
+            this.curY = -y * 0.91f;
+            displayer.localPosition = originalPos + new Vector2(curX, curY);
+        }
+
+        public override void PackData(JSONObject obj)
+        {
+            base.PackData(obj);
+            obj["34"] = curX.ToString("F3");
+            obj["39"] = curY.ToString("F3");
+        }
+    }
+}

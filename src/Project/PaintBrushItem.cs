@@ -1,0 +1,56 @@
+using Game.Component;
+using Game.Core;
+using Game.Main.View;
+using Game.Main.Model;
+using UnityEngine;
+
+namespace Game.Component {
+    /// <summary>
+    /// 画笔
+    /// </summary>
+    public class PaintBrushItem : BaseItem {
+        private PaintBoardItem targetBoard;
+
+        public PaintBrushItem () {
+
+        }
+
+        public override void Init (ItemArchiveData data) {
+            base.Init (data);
+        }
+
+        public override void TouchDown (TouchEventData touchEventData) {
+            base.TouchDown (touchEventData);
+            CheckPaintBoard (touchEventData);
+        }
+
+        public override void TouchMove (TouchEventData touchEventData) {
+            base.TouchMove (touchEventData);
+            CheckPaintBoard (touchEventData);
+        }
+
+        public override void TouchUp (TouchEventData touchEventData) {
+            base.TouchUp (touchEventData);
+            if (targetBoard != null) {
+                targetBoard.PaintUp (touchEventData, itemData.color);
+                targetBoard = null;
+            }
+        }
+
+        private void CheckPaintBoard (TouchEventData touchEventData) {
+            if (targetBoard == null) {
+                var hit2 = Physics2D.Raycast (transform.position, Vector2.zero, 0, 1 << 9);
+                if (hit2.collider != null && hit2.collider.transform != null && hit2.collider.transform.parent != null) {
+                    var _item = hit2.collider.transform.parent.GetComponent<BaseItem> ();
+                    if (_item != null && _item.itemData.scriptType == 2) {
+                        targetBoard = (PaintBoardItem) _item;
+                        targetBoard.PaintDown (touchEventData, itemData.color);
+                    }
+                }
+            } else {
+                targetBoard.PaintMove (touchEventData, itemData.color);
+            }
+        }
+
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Game.Component
+{
+    /// <summary>
+    /// 扭蛋机
+    /// </summary>
+    public class GashaponMachineItem : BaseItem
+    {
+    }
+}

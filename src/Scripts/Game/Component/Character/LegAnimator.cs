@@ -1,0 +1,9 @@
+namespace Game.Component.Character
+{
+    public class LegAnimator
+    {
+        public LegAnimator()
+        {
+        }
+    }
+}

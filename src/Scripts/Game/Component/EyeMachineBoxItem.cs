@@ -1,0 +1,43 @@
+using Game.Main.Model;
+using Game.Main.Template;
+using UnityEngine;
+
+namespace Game.Component {
+    public class EyeMachineBoxItem : BaseItem {
+        // 初始化，只调用一次
+        public override void Init(ItemArchiveData data) {
+            base.Init(data);
+        }
+
+        public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {
+            var refBool = base.AttachItem(item, depthType, attachType, updatePosition);
+            if(parentItem != null && parentItem.itemData.scriptType == 109) {
+                if(item.itemData.scriptType == 1) {
+                    ((EyeMachineItem)parentItem).SetTargetCharacter(item);
+                } else {
+                    ((EyeMachineItem)parentItem).AddEyeTestTool(item);
+                }
+            }
+            return refBool;
+        }
+
+        public override void ReleaseAttachItem(BaseItem item) {
+            base.ReleaseAttachItem(item);
+            if(parentItem != null && parentItem.itemData.scriptType == 109) {
+                if(item.itemData.scriptType == 1) {
+                    ((EyeMachineItem)parentItem).SetTargetCharacter(null);
+                } else {
+                    ((EyeMachineItem)parentItem).RemoveEyeTestTool(item);
+                }
+            }
+        }
+
+        public void ReleaseEyeTestTool() {
+            for(int i = childItems.Count - 1; i >= 0; i--) {
+                var tItem = childItems[i];
+                ReleaseAttachItem(tItem);
+                tItem.DropDown(new Vector3(tItem.transform.position.x, transform.position.y, tItem.transform.position.z), false);
+            }
+        }
+    }
+}

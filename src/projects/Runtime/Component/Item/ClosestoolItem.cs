@@ -1,0 +1,88 @@
+using Game.Main.Model;
+using Game.Manager;
+using SimpleJSON;
+using UnityEngine;
+using Game.XH;
+
+namespace Game.Component {
+	public class ClosestoolItem : TrashcanItem {
+		public enum State {
+			Close,
+			Open
+		}
+
+		State state;
+
+		public ClosestoolItem() : base() {
+		}
+
+		public override void Init(ItemArchiveData data) {
+			base.Init(data);
+
+			SetState((State)data.state);
+		}
+
+		protected override void LateUpdate() {
+			if (anim == Anim.Static)
+				return;
+
+			if (anim == Anim.Shake) {
+				animTimer += Time.deltaTime;
+
+				if (animTimer <= 0.1f)
+					model.SetLocalScaleXY(Mathf.Lerp(1f, 1.1f, (float)animTimer * 10f), Mathf.Lerp(1f, 0.9f, (float)animTimer * 10f));
+				else if (animTimer <= 0.2f)
+					model.SetLocalScaleXY(Mathf.Lerp(1.1f, 1f, ((float)animTimer - 0.1f) * 10f), Mathf.Lerp(0.9f, 1f, ((float)animTimer - 0.1f) * 10f));
+				else {
+					model.SetLocalScaleXY(1f, 1f);
+					anim = Anim.Static;
+				}
+			}
+		}
+
+		public override void QuicklyTouch(TouchEventData touchEventData) {
+			if (state == State.Close)
+				SetState(State.Open);
+			else if (state == State.Open)
+				SetState(State.Close);
+
+			AudioManager.Instance.PlaySound("sound_closestool_open_close", AudioManager.AudioType.SFX);
+		}
+
+		void SetState(State val) {
+			if (state == val)
+				return;
+
+			state = val;
+
+			Transform tmpTrans1 = null;
+			Transform tmpTrans2 = null;
+
+			if (state == State.Close) {
+				tmpTrans1 = model.Find("Open");
+				tmpTrans2 = model.Find("Close");
+			} else if (state == State.Open) {
+				tmpTrans1 = model.Find("Close");
+				tmpTrans2 = model.Find("Open");
+			}
+
+			if (tmpTrans1 != null && tmpTrans2 != null) {
+				tmpTrans1.SetObjectActive(false);
+				tmpTrans2.SetObjectActive(true);
+
+				BoxCollider2D c = tmpTrans2.GetComponent<BoxCollider2D>();
+				coll.offset = c.offset + (Vector2)tmpTrans2.localPosition;
+				coll.size = c.size;
+			}
+		}
+
+		public override bool CanDestroyItem(BaseItem item) {
+			return state == State.Open && base.CanDestroyItem(item);
+		}
+
+		public override void PackData(JSONObject obj) {
+			base.PackData(obj);
+			obj["33"] = (int)state;
+		}
+	}
+}
