@@ -80,7 +80,7 @@ public class MapViewCar : MonoBehaviour {
             curY = maxY;
             if (isRandomPosition)
             {
-                curX = Random.Range(minX, minY);
+                curX = Random.Range(minX, maxX);
             }
             else
             {
@@ -93,7 +93,7 @@ public class MapViewCar : MonoBehaviour {
             curY = minY;
             if (isRandomPosition)
             {
-                curX = Random.Range(minX, minY);
+                curX = Random.Range(minX, maxX);
             }
             else
             {

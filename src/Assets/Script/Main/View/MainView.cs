@@ -132,6 +132,7 @@ namespace Game.Main.View
 
         private void OnBtnRecommendClick(BaseEventData evt)
         {
+            clr.OCPromoView(true, true);
         }
 
         private IEnumerator MainLoop()

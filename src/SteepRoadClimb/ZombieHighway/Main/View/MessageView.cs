@@ -1,5 +1,4 @@
 using BasicScript.Component;
-using DG.Tweening;
 using Game.Core;
 using Game.Main.Controller;
 using UnityEngine;

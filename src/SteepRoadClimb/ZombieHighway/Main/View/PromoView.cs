@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using BasicScript.Component;
-using DG.Tweening;
 using Game.Core;
 using Game.Main.Controller;
 using Game.Main.Model;

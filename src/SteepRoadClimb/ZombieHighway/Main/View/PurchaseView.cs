@@ -1,6 +1,5 @@
 using System;
 using BasicScript.Component;
-using DG.Tweening;
 using Game.Core;
 using Game.Main.Controller;
 using Game.Manager;

@@ -1,0 +1,723 @@
+using System.Collections.Generic;
+using Game.Component;
+using Game.Const;
+using Game.Core;
+using Game.Main.Model;
+using Game.Manager;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+namespace Game.Main.View
+{
+    /// <summary>
+    /// 正在玩的场景：地图、物件、触摸、储物间和存档
+    /// The place being played: its map, its items, the touches, the storage box and the archive
+    /// </summary>
+    public class Scene : Singleton<Scene>
+    {
+        private const float QUICKLY_TOUCH_TIME = 0.5f;      //快速点击的最长时间
+        private const float MIN_LIGHT = 0.35f;              //最暗时的亮度
+
+        public Map map;
+        public List<BaseItem> items = new List<BaseItem>();         //所有物件，根物件按深度从后到前
+        public bool isElevatorExist;
+        public bool isEstateCarExist;
+        public bool isCableCarExist;
+        public bool canTouchScene = true;
+        public bool canTouchUI = true;
+
+        private int mapId;
+        private GameObject root;
+        private Transform storageBox;
+        private Transform storageBoxItem;
+        private float sunLight = 1f;
+        private bool isDay = true;
+        private Dictionary<uint, float> lampLights = new Dictionary<uint, float>();
+
+        private TouchEventData touchData;
+        private BaseItem touchItem;
+        private bool isTouching;
+        private bool ignoreTouch;
+        private bool isCameraDrag;
+        private float touchTime;
+        private Vector2 touchStartPos;
+        private float cameraStartX;
+
+        /// <summary>
+        /// 打开场景：地图、物件（存档里的，新场景用地图自带的），镜头在cameraX
+        /// Opens place mapId: the map, its items (the archive's, or the map's own layout when new), the camera at cameraX
+        /// </summary>
+        public void Open(int mapId)
+        {
+            this.mapId = mapId;
+            SceneModel model = Singleton<SceneModel>.Instance;
+            model.itemArchiveData = new List<ItemArchiveData>();        //不清空上个场景在mapsData里的数据/Keeps the last place's data in mapsData
+            model.InitData();
+            model.LoadArchiveData(mapId);
+
+            this.map = new Map();
+            this.map.mapId = mapId;
+            this.map.Init();
+            this.map.map.gameObject.SetActive(true);
+
+            this.root = new GameObject("Scene");
+            this.root.AddComponent<SceneBehaviour>();
+            this.CreateStorageBox();
+
+            GlobalEventSystem.Bind("game.remove_item", OnRemoveItem);
+            GlobalEventSystem.Bind("game.can_touch_scene", OnCanTouchScene);
+            GlobalEventSystem.Bind("game.can_touch_ui", OnCanTouchUI);
+            GlobalEventSystem.Bind("game.open_close_lamp", OnOpenCloseLamp);
+            GlobalEventSystem.Bind("game.change_sun_light", OnChangeSunLight);
+            GlobalEventSystem.Bind("game.change_sun_state", OnChangeSunState);
+
+            Singleton<CameraManager>.Instance.SetPositionX(this.ClampCameraX(model.cameraX));
+            List<ItemArchiveData> datas = new List<ItemArchiveData>();
+            if (model.isEmptyScene)
+            {
+                this.CreateLayoutItems(this.map.sceneLayerItem, GameConst.LAYER_SCENE, null);
+                this.CreateLayoutItems(this.map.distLayerItem, GameConst.LAYER_DIST, null);
+            }
+            else
+            {
+                datas.AddRange(model.itemArchiveData);
+            }
+            datas.AddRange(model.storageboxData);
+            this.CreateItems(datas);
+            this.UpdateVehicleFlags();
+            datas.Clear();
+            if (this.isElevatorExist)
+            {
+                datas.AddRange(model.elevatorData);
+            }
+            if (this.isEstateCarExist)
+            {
+                datas.AddRange(model.estateCarData);
+            }
+            if (this.isCableCarExist)
+            {
+                datas.AddRange(model.cableCarData);
+            }
+            this.CreateItems(datas);
+
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                this.items[i].ResetState();
+            }
+            this.SortDepth();
+        }
+
+        //保存当前场景
+        public void Save()
+        {
+            SceneModel model = Singleton<SceneModel>.Instance;
+            model.SaveArchiveData(this.mapId, this.items, Singleton<CameraManager>.Instance.cameraTrans.position.x, model.maxItemIndex);
+        }
+
+        //关闭场景，不保存
+        public void Close()
+        {
+            GlobalEventSystem.UnBind("game.remove_item", OnRemoveItem);
+            GlobalEventSystem.UnBind("game.can_touch_scene", OnCanTouchScene);
+            GlobalEventSystem.UnBind("game.can_touch_ui", OnCanTouchUI);
+            GlobalEventSystem.UnBind("game.open_close_lamp", OnOpenCloseLamp);
+            GlobalEventSystem.UnBind("game.change_sun_light", OnChangeSunLight);
+            GlobalEventSystem.UnBind("game.change_sun_state", OnChangeSunState);
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                if (this.items[i] != null)
+                {
+                    Object.Destroy(this.items[i].gameObject);
+                }
+            }
+            this.items.Clear();
+            if (this.storageBox != null)
+            {
+                Object.Destroy(this.storageBox.gameObject);
+                this.storageBox = null;
+            }
+            if (this.root != null)
+            {
+                Object.Destroy(this.root);
+                this.root = null;
+            }
+            if (this.map != null)
+            {
+                this.map.ClearMap();
+                this.map.Destroy();
+                this.map = null;
+            }
+            this.touchItem = null;
+            this.isTouching = false;
+            this.canTouchScene = true;
+            this.canTouchUI = true;
+            this.sunLight = 1f;
+            this.isDay = true;
+            this.lampLights.Clear();
+        }
+
+        public int GetMapId()
+        {
+            return this.mapId;
+        }
+
+        public float GetGroundY()
+        {
+            return this.map != null && this.map.groundTrans != null ? this.map.groundTrans.position.y : 0f;
+        }
+
+        #region 物件/Items
+
+        //新场景：地图里以物件id命名的占位节点变成物件，子节点放在父物件上
+        private void CreateLayoutItems(Transform parent, int layer, BaseItem parentItem)
+        {
+            if (parent == null)
+            {
+                return;
+            }
+            List<Transform> holders = new List<Transform>();
+            for (int i = 0; i < parent.childCount; i++)
+            {
+                holders.Add(parent.GetChild(i));
+            }
+            for (int i = 0; i < holders.Count; i++)
+            {
+                Transform holder = holders[i];
+                string id = holder.name.Split(' ')[0];
+                BaseItem item = this.CreateItem(id, holder.position, layer);
+                if (item != null)
+                {
+                    if (parentItem != null)
+                    {
+                        parentItem.AttachItem(item, (BaseItem.DepthType)parentItem.itemData.placeSortType, BaseItem.AttachType.Place, false);
+                    }
+                    this.CreateLayoutItems(holder, layer, item);
+                }
+                if (parentItem == null)
+                {
+                    Object.Destroy(holder.gameObject);
+                }
+            }
+        }
+
+        //从存档建物件，再按存档把子物件挂好
+        private void CreateItems(List<ItemArchiveData> datas)
+        {
+            List<BaseItem> created = new List<BaseItem>();
+            for (int i = 0; i < datas.Count; i++)
+            {
+                created.Add(this.NewItem(datas[i]));
+            }
+            for (int i = 0; i < created.Count; i++)
+            {
+                ItemArchiveData data = created[i].archiveData;
+                this.AttachNodes(created[i], data.frontNodes, BaseItem.DepthType.Front);
+                this.AttachNodes(created[i], data.aheadNodes, BaseItem.DepthType.Ahead);
+                this.AttachNodes(created[i], data.behindNodes, BaseItem.DepthType.Behind);
+                this.AttachNodes(created[i], data.backNodes, BaseItem.DepthType.Back);
+            }
+        }
+
+        private void AttachNodes(BaseItem item, List<ItemArchiveData.ChildNode> nodes, BaseItem.DepthType depthType)
+        {
+            ItemArchiveData.ChildNode[] list = nodes.ToArray();
+            for (int i = 0; i < list.Length; i++)
+            {
+                BaseItem child = this.GetItemByIndex(list[i].index);
+                if (child != null)
+                {
+                    item.AttachItem(child, depthType, (BaseItem.AttachType)list[i].attachType, true);
+                }
+            }
+        }
+
+        public BaseItem CreateItem(string id, Vector3 pos, int layer = 0)
+        {
+            SceneModel model = Singleton<SceneModel>.Instance;
+            ItemData data = model.GetItemData(id);
+            if (data == null)
+            {
+                Trace.LogError("物件不存在/No item " + id);
+                return null;
+            }
+            ItemArchiveData archive = new ItemArchiveData(data);
+            archive.index = model.GenerateItemIndex();
+            archive.x = pos.x;
+            archive.y = pos.y;
+            archive.layer = layer;
+            archive.mapId = this.mapId;
+            BaseItem item = this.NewItem(archive);
+            this.UpdateVehicleFlags();
+            this.SortDepth();
+            return item;
+        }
+
+        private BaseItem NewItem(ItemArchiveData data)
+        {
+            GameObject go = new GameObject(data.itemData.id);
+            go.transform.SetParent(this.GetLayerTransform(data.layer), false);
+            BaseItem item = AddItemScript(go, data.itemData.scriptType);
+            item.Init(data);
+            this.items.Add(item);
+            return item;
+        }
+
+        /// <summary>
+        /// 物件工厂：脚本类型对应的物件脚本，没有脚本的是BaseItem
+        /// The item factory: the script of a script type; a type with no script is a plain BaseItem
+        /// </summary>
+        private static BaseItem AddItemScript(GameObject go, int scriptType)
+        {
+            switch (scriptType)
+            {
+                case ItemScriptTypeConst.CLICK_CHANGER:
+                    return go.AddComponent<ClickChangerItem>();
+                case ItemScriptTypeConst.CLICK_SHOW:
+                    return go.AddComponent<ClickShowItem>();
+                case ItemScriptTypeConst.CLICK_ANIM_CHANGER:
+                    return go.AddComponent<ClickAnimChangerItem>();
+                default:
+                    return go.AddComponent<BaseItem>();
+            }
+        }
+
+        //把旧物件换成id的新物件，新物件在原位置、不挂在任何物件上
+        public BaseItem ChangeItem(BaseItem item, string id)
+        {
+            if (item == null || Singleton<SceneModel>.Instance.GetItemData(id) == null)
+            {
+                return null;
+            }
+            BaseItem[] childs = item.childItems.ToArray();
+            for (int i = 0; i < childs.Length; i++)
+            {
+                item.ReleaseAttachItem(childs[i]);
+                childs[i].DropDown(childs[i].transform.position, true);
+            }
+            int layer = item.parentItem != null ? item.parentItem.archiveData.layer : item.archiveData.layer;
+            BaseItem newItem = this.CreateItem(id, item.transform.position, layer == GameConst.LAYER_STORAGE_BOX ? GameConst.LAYER_SCENE : layer);
+            this.RemoveItem(item);
+            return newItem;
+        }
+
+        //删除物件和它的子物件
+        public void RemoveItem(BaseItem item)
+        {
+            if (item == null || !this.items.Contains(item))
+            {
+                return;
+            }
+            if (item.parentItem != null)
+            {
+                item.parentItem.ReleaseAttachItem(item);
+            }
+            this.RemoveFromScene(item);
+            Object.Destroy(item.gameObject);
+            this.UpdateVehicleFlags();
+        }
+
+        private void RemoveFromScene(BaseItem item)
+        {
+            for (int i = 0; i < item.childItems.Count; i++)
+            {
+                this.RemoveFromScene(item.childItems[i]);
+            }
+            this.items.Remove(item);
+            if (item == this.touchItem)
+            {
+                this.touchItem = null;
+            }
+            SceneModel model = Singleton<SceneModel>.Instance;
+            ItemArchiveData data = item.archiveData;
+            if (data.createParentIndex != 0)
+            {
+                BaseItem creator = this.GetItemByIndex(data.createParentIndex);
+                if (creator != null)
+                {
+                    creator.RemoveCreateItem(item);
+                }
+                else
+                {
+                    model.CheckRedundantData(this.mapId, data.createParentIndex, RedundantData.DataType.CreateIndex, data.index, this.isElevatorExist, this.isEstateCarExist, this.isCableCarExist);
+                }
+            }
+            for (int i = 0; i < data.createIndexs.Count; i++)
+            {
+                BaseItem created = this.GetItemByIndex(data.createIndexs[i]);
+                if (created != null)
+                {
+                    created.archiveData.createParentIndex = 0;
+                }
+                else
+                {
+                    model.CheckRedundantData(this.mapId, data.createIndexs[i], RedundantData.DataType.Parent, data.index, this.isElevatorExist, this.isEstateCarExist, this.isCableCarExist);
+                }
+            }
+            item.RemoveAudioPlayer();
+            item.StopDragEffect();
+        }
+
+        public BaseItem GetItemByIndex(uint index)
+        {
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                if (this.items[i].archiveData.index == index)
+                {
+                    return this.items[i];
+                }
+            }
+            return null;
+        }
+
+        public BaseItem GetItemById(string id)
+        {
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                if (this.items[i].itemData.id == id)
+                {
+                    return this.items[i];
+                }
+            }
+            return null;
+        }
+
+        public BaseItem GetItemByScriptType(int scriptType)
+        {
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                if (this.items[i].itemData.scriptType == scriptType)
+                {
+                    return this.items[i];
+                }
+            }
+            return null;
+        }
+
+        public List<BaseItem> GetItemsByScriptType(int scriptType)
+        {
+            List<BaseItem> list = new List<BaseItem>();
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                if (this.items[i].itemData.scriptType == scriptType)
+                {
+                    list.Add(this.items[i]);
+                }
+            }
+            return list;
+        }
+
+        private void UpdateVehicleFlags()
+        {
+            this.isElevatorExist = this.GetItemByScriptType(ItemScriptTypeConst.ELEVATOR) != null;
+            this.isEstateCarExist = this.GetItemByScriptType(ItemScriptTypeConst.ESTATE_CAR) != null;
+            this.isCableCarExist = this.GetItemByScriptType(ItemScriptTypeConst.CABLE_CAR) != null;
+        }
+
+        #endregion
+
+        #region 层、深度/Layers and depth
+
+        //把物件放到场景的某一层：0场景层，1远景层，9储物间
+        public void AttachItemToLayer(BaseItem item, int layer)
+        {
+            item.SetParent(this.GetLayerTransform(layer));
+            item.SetLayer(layer, layer == GameConst.LAYER_STORAGE_BOX ? item.archiveData.mapId : this.mapId);
+            item.SetArchiveDataPosition(item.transform.position);
+        }
+
+        private Transform GetLayerTransform(int layer)
+        {
+            if (layer == GameConst.LAYER_STORAGE_BOX)
+            {
+                return this.storageBoxItem;
+            }
+            if (layer == GameConst.LAYER_DIST && this.map.distLayerItem != null)
+            {
+                return this.map.distLayerItem;
+            }
+            return this.map.sceneLayerItem;
+        }
+
+        //放到最前面
+        public void BringToFront(BaseItem item)
+        {
+            if (this.items.Remove(item))
+            {
+                this.items.Add(item);
+            }
+        }
+
+        /// <summary>
+        /// 排深度：根物件按列表顺序从后往前，每个根物件再排它的子物件
+        /// Sorts the depth: the root items back to front in list order, each then sorts its children
+        /// </summary>
+        public void SortDepth()
+        {
+            float sceneZ = ZAxisConst.SCENE_LAYER_TEXTURE_Z - ZAxisConst.ITEM_GAP;
+            float distZ = ZAxisConst.DIST_LAYER_Z - ZAxisConst.ITEM_GAP;
+            float boxZ = ZAxisConst.STORAGE_BOX_Z - ZAxisConst.ITEM_GAP;
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                BaseItem item = this.items[i];
+                if (item == null || item.parentItem != null)
+                {
+                    continue;
+                }
+                DepthSystem depth = item.depthSystem;
+                depth.UpdateThickness();
+                Vector3 pos = item.transform.position;
+                if (item.isDrag)
+                {
+                    item.transform.position = new Vector3(pos.x, pos.y, ZAxisConst.DRAG_ITEM);
+                }
+                else if (item.archiveData.layer == GameConst.LAYER_STORAGE_BOX)
+                {
+                    boxZ -= depth.backThickness;
+                    item.transform.position = new Vector3(pos.x, pos.y, boxZ);
+                    boxZ -= depth.frontThickness + ZAxisConst.ITEM_GAP;
+                }
+                else if (item.archiveData.layer == GameConst.LAYER_DIST)
+                {
+                    distZ -= depth.backThickness;
+                    item.transform.position = new Vector3(pos.x, pos.y, distZ);
+                    distZ -= depth.frontThickness + ZAxisConst.ITEM_GAP;
+                }
+                else
+                {
+                    sceneZ -= depth.backThickness;
+                    item.transform.position = new Vector3(pos.x, pos.y, sceneZ);
+                    sceneZ -= depth.frontThickness + ZAxisConst.ITEM_GAP;
+                }
+                item.UpdateFrontDepth();
+                item.UpdateBackDepth();
+            }
+        }
+
+        //储物间：跟着镜头，放进去的物件到每个场景都在
+        private void CreateStorageBox()
+        {
+            GameObject prefab = Resources.Load<GameObject>("prefabs/map/storagebox");
+            GameObject go = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject();
+            go.name = "StorageBox";
+            go.SetActive(true);
+            this.storageBox = go.transform;
+            this.storageBox.SetParent(Singleton<CameraManager>.Instance.cameraTrans, false);
+            Vector3 pos = this.storageBox.localPosition;
+            this.storageBox.localPosition = new Vector3(pos.x, pos.y, ZAxisConst.STORAGE_BOX_Z - Singleton<CameraManager>.Instance.cameraTrans.position.z);
+            this.storageBoxItem = this.storageBox.Find("Item");
+            if (this.storageBoxItem == null)
+            {
+                this.storageBoxItem = this.storageBox;
+            }
+        }
+
+        #endregion
+
+        #region 触摸/Touch
+
+        //每帧由SceneBehaviour调用
+        public void Update()
+        {
+            if (Input.touchCount < 1 || this.map == null)
+            {
+                return;
+            }
+            Touch touch = Input.GetTouch(0);
+            Vector2 pos = Camera.main.ScreenToWorldPoint(touch.position);
+            if (touch.phase == TouchPhase.Began)
+            {
+                this.OnTouchBegan(touch, pos);
+            }
+            else if (!this.isTouching || this.ignoreTouch)
+            {
+                if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled)
+                {
+                    this.isTouching = false;
+                }
+            }
+            else if (touch.phase == TouchPhase.Moved || touch.phase == TouchPhase.Stationary)
+            {
+                this.OnTouchMove(touch, pos);
+            }
+            else
+            {
+                this.OnTouchEnd(pos);
+            }
+        }
+
+        private void OnTouchBegan(Touch touch, Vector2 pos)
+        {
+            this.isTouching = true;
+            this.touchItem = null;
+            this.isCameraDrag = false;
+            this.ignoreTouch = !this.canTouchScene || (EventSystem.current != null && EventSystem.current.IsPointerOverGameObject());
+            if (this.ignoreTouch)
+            {
+                return;
+            }
+            this.touchTime = Time.time;
+            this.touchStartPos = touch.position;
+            BaseItem item = this.GetTouchItem(pos);
+            if (item != null)
+            {
+                this.touchData = new TouchEventData();
+                this.touchData.curPos = pos;
+                this.touchData.fingerId = touch.fingerId;
+                this.touchData.selectItem = item;
+                item.TouchDown(this.touchData);
+                this.touchItem = this.touchData.selectItem;
+            }
+            else
+            {
+                this.isCameraDrag = true;
+                this.cameraStartX = Singleton<CameraManager>.Instance.cameraTrans.position.x;
+            }
+        }
+
+        private void OnTouchMove(Touch touch, Vector2 pos)
+        {
+            if (this.touchItem != null)
+            {
+                this.touchData.curPos = pos;
+                this.touchItem.TouchMove(this.touchData);
+            }
+            else if (this.isCameraDrag)
+            {
+                float unit = 2f * Camera.main.orthographicSize / Screen.height;
+                float x = this.ClampCameraX(this.cameraStartX - (touch.position.x - this.touchStartPos.x) * unit);
+                if (x != Singleton<CameraManager>.Instance.cameraTrans.position.x)
+                {
+                    Singleton<CameraManager>.Instance.SetPositionX(x);
+                }
+            }
+        }
+
+        private void OnTouchEnd(Vector2 pos)
+        {
+            this.isTouching = false;
+            BaseItem item = this.touchItem;
+            this.touchItem = null;
+            if (item == null)
+            {
+                return;
+            }
+            bool isQuickly = !item.isDrag && Time.time - this.touchTime <= QUICKLY_TOUCH_TIME;
+            this.touchData.curPos = pos;
+            item.TouchUp(this.touchData);
+            if (this.GetTouchItem(pos) == item)
+            {
+                item.TouchUpOnSameItem(this.touchData);
+            }
+            if (isQuickly)
+            {
+                item.QuicklyTouch(this.touchData);
+            }
+        }
+
+        //手指下最前面的物件
+        private BaseItem GetTouchItem(Vector2 pos)
+        {
+            RaycastHit2D[] hits = Physics2D.RaycastAll(pos, Vector2.zero, 100f, 1 << LayerConst.ITEM);
+            for (int i = 0; i < hits.Length; i++)
+            {
+                BaseItem item = hits[i].collider.GetComponentInParent<BaseItem>();
+                if (item != null && item.itemData.canTouch && this.items.Contains(item))
+                {
+                    return item;
+                }
+            }
+            return null;
+        }
+
+        //镜头不超出地图：左边是0，右边是SceneLayer/Border
+        private float ClampCameraX(float x)
+        {
+            Camera cam = Singleton<CameraManager>.Instance.mainCamera;
+            float half = cam.orthographicSize * cam.aspect;
+            float max = Mathf.Max(half, this.map.sceneLayerBorder - half);
+            return Mathf.Clamp(x, half, max);
+        }
+
+        #endregion
+
+        #region 全局事件/Global events
+
+        private void OnRemoveItem(BaseEvent evt)
+        {
+            this.RemoveItem(this.GetItemByIndex((uint)evt.Parameters));
+        }
+
+        private void OnCanTouchScene(BaseEvent evt)
+        {
+            this.canTouchScene = (bool)evt.Parameters;
+        }
+
+        private void OnCanTouchUI(BaseEvent evt)
+        {
+            this.canTouchUI = (bool)evt.Parameters;
+        }
+
+        //灯：{序号, 开关[, 亮度]}
+        private void OnOpenCloseLamp(BaseEvent evt)
+        {
+            object[] param = (object[])evt.Parameters;
+            uint index = (uint)param[0];
+            if ((bool)param[1])
+            {
+                this.lampLights[index] = param.Length > 2 ? (float)param[2] : 1f;
+            }
+            else
+            {
+                this.lampLights.Remove(index);
+            }
+            this.UpdateLight();
+        }
+
+        private void OnChangeSunLight(BaseEvent evt)
+        {
+            this.sunLight = (float)evt.Parameters;
+            this.UpdateLight();
+        }
+
+        private void OnChangeSunState(BaseEvent evt)
+        {
+            this.isDay = (bool)evt.Parameters;
+            this.UpdateLight();
+        }
+
+        //场景的亮度：太阳，晚上再加上开着的灯
+        private void UpdateLight()
+        {
+            float light = this.sunLight;
+            if (!this.isDay)
+            {
+                foreach (float val in this.lampLights.Values)
+                {
+                    light += val;
+                }
+            }
+            light = Mathf.Lerp(MIN_LIGHT, 1f, Mathf.Clamp01(light));
+            Color color = new Color(light, light, light, 1f);
+            this.SetLayerColor(this.map.sceneLayer.Find("Texture"), color);
+            this.SetLayerColor(this.map.distLayer, color);
+        }
+
+        private void SetLayerColor(Transform layer, Color color)
+        {
+            if (layer == null)
+            {
+                return;
+            }
+            SpriteRenderer[] renderers = layer.GetComponentsInChildren<SpriteRenderer>(true);
+            for (int i = 0; i < renderers.Length; i++)
+            {
+                if (renderers[i].GetComponentInParent<BaseItem>() == null)
+                {
+                    renderers[i].color = color;
+                }
+            }
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,34 @@
+using Game.Core;
+using UnityEngine;
+
+namespace Game.Manager
+{
+    /// <summary>
+    /// 主摄像机，位置改变时派发game.camera_pos_change
+    /// The main camera; fires game.camera_pos_change when it moves
+    /// </summary>
+    public class CameraManager : Singleton<CameraManager>
+    {
+        public const float SIZE = 3.6f;
+
+        public Camera mainCamera;
+        public Transform cameraTrans;
+
+        public CameraManager()
+        {
+            GameObject go = new GameObject("Main Camera");
+            this.mainCamera = go.AddComponent<Camera>();
+            this.mainCamera.orthographic = true;
+            this.mainCamera.orthographicSize = SIZE;
+            this.cameraTrans = go.transform;
+            this.cameraTrans.position = new Vector3(0, 0, -10);
+        }
+
+        public void SetPositionX(float x)
+        {
+            Vector3 pos = this.cameraTrans.position;
+            this.cameraTrans.position = new Vector3(x, pos.y, pos.z);
+            Fire(new BaseEvent("game.camera_pos_change"));
+        }
+    }
+}

@@ -1,0 +1,74 @@
+// Working replacement of the SimpleJSON library (not available here): a JSON array.
+using System.Collections;
+using System.Collections.Generic;
+using System.Text;
+
+namespace SimpleJSON
+{
+    public class JSONArray : JSONNode, IEnumerable<JSONNode>
+    {
+        private readonly List<JSONNode> list = new List<JSONNode>();
+
+        // Out of range reads as null; setting out of range appends. Null is stored as JSONNull.
+        public override JSONNode this[int index]
+        {
+            get
+            {
+                if (index < 0 || index >= list.Count)
+                {
+                    return null;
+                }
+                return list[index];
+            }
+            set
+            {
+                if (value is null)
+                {
+                    value = JSONNull.Instance;
+                }
+                if (index < 0 || index >= list.Count)
+                {
+                    list.Add(value);
+                }
+                else
+                {
+                    list[index] = value;
+                }
+            }
+        }
+
+        public override int Count
+        {
+            get { return list.Count; }
+        }
+
+        public void Add(JSONNode value)
+        {
+            list.Add(value is null ? JSONNull.Instance : value);
+        }
+
+        public IEnumerator<JSONNode> GetEnumerator()
+        {
+            return list.GetEnumerator();
+        }
+
+        IEnumerator IEnumerable.GetEnumerator()
+        {
+            return GetEnumerator();
+        }
+
+        internal override void WriteTo(StringBuilder sb)
+        {
+            sb.Append('[');
+            for (int i = 0; i < list.Count; i++)
+            {
+                if (i > 0)
+                {
+                    sb.Append(',');
+                }
+                list[i].WriteTo(sb);
+            }
+            sb.Append(']');
+        }
+    }
+}

@@ -1,0 +1,19 @@
+// Stand-in for Unity's UnityEngine.AudioClip (the engine is not here): a placeholder sound that has only its name.
+namespace UnityEngine
+{
+    public sealed class AudioClip : Object
+    {
+        public float length = 1f;
+
+        private AudioClip()
+        {
+        }
+
+        internal static AudioClip Placeholder(string name)
+        {
+            AudioClip c = new AudioClip();
+            c.name = name;
+            return c;
+        }
+    }
+}

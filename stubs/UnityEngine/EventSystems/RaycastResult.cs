@@ -1,0 +1,17 @@
+// Stand-in for Unity's UnityEngine.EventSystems.RaycastResult (the engine is not here): the UI object under the pointer.
+namespace UnityEngine.EventSystems
+{
+    public struct RaycastResult
+    {
+        public GameObject gameObject;
+        public Vector2 screenPosition;
+        public Vector3 worldPosition;
+        public float distance;
+        public int sortingOrder;
+
+        public bool isValid
+        {
+            get { return this.gameObject != null; }
+        }
+    }
+}

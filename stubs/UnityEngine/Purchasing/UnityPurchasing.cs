@@ -1,0 +1,12 @@
+// Stands in for the billing service (Unity IAP, not here): starts the stand-in store.
+
+namespace UnityEngine.Purchasing
+{
+    public static class UnityPurchasing
+    {
+        public static void Initialize(IStoreListener listener, params string[] productIds)
+        {
+            listener.OnInitialized(new StandInStore(listener, productIds));
+        }
+    }
+}

@@ -1,0 +1,35 @@
+// Stand-in for Unity's UnityEngine.RectTransform (the engine is not here): a Transform with a size; UI lives in world space, its area is sizeDelta * lossyScale centred on its position.
+namespace UnityEngine
+{
+    public sealed class RectTransform : Transform
+    {
+        public Vector2 sizeDelta = new Vector2(100f, 100f);
+
+        // Kept, not used: the area is always centred on the position.
+        public Vector2 pivot = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
+        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
+
+        // The local position's x,y.
+        public Vector2 anchoredPosition
+        {
+            get { return new Vector2(this.lp.x, this.lp.y); }
+            set { this.lp = new Vector3(value.x, value.y, this.lp.z); }
+        }
+
+        public Rect rect
+        {
+            get { return new Rect(-this.sizeDelta.x / 2f, -this.sizeDelta.y / 2f, this.sizeDelta.x, this.sizeDelta.y); }
+        }
+
+        // World rectangle (rotation ignored).
+        internal bool ContainsWorld(Vector2 p)
+        {
+            Vector3 c = this.position;
+            Vector3 s = this.lossyScale;
+            float hw = System.Math.Abs(this.sizeDelta.x * s.x) / 2f;
+            float hh = System.Math.Abs(this.sizeDelta.y * s.y) / 2f;
+            return p.x >= c.x - hw && p.x <= c.x + hw && p.y >= c.y - hh && p.y <= c.y + hh;
+        }
+    }
+}

@@ -1,0 +1,64 @@
+// Stand-in for Unity's UnityEngine.Renderer (the engine is not here): draws nothing, keeps its values.
+namespace UnityEngine
+{
+    public class Renderer : Component
+    {
+        private bool on = true;
+        private Material shared;
+        private bool ownMaterial;
+
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+        public int sortingLayerID;
+
+        public bool enabled
+        {
+            get { return this.on; }
+            set { this.on = value; }
+        }
+
+        public bool isVisible
+        {
+            get { return this.on && this.go.activeInHierarchy; }
+        }
+
+        public Material sharedMaterial
+        {
+            get { return this.shared; }
+            set
+            {
+                this.shared = value;
+                this.ownMaterial = false;
+            }
+        }
+
+        // As Unity: the first read makes this renderer's own copy.
+        public Material material
+        {
+            get
+            {
+                if (!this.ownMaterial)
+                {
+                    this.shared = this.shared != null ? new Material(this.shared) : new Material(Shader.Find("Sprites/Default"));
+                    this.ownMaterial = true;
+                }
+                return this.shared;
+            }
+            set
+            {
+                this.shared = value;
+                this.ownMaterial = true;
+            }
+        }
+
+        public virtual Bounds bounds
+        {
+            get { return new Bounds(this.transform.position, Vector3.zero); }
+        }
+
+        internal override void AfterClone()
+        {
+            this.ownMaterial = false;
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for Unity's UnityEngine.Rendering.SortingGroup (the engine is not here): values only.
+namespace UnityEngine.Rendering
+{
+    public sealed class SortingGroup : Behaviour
+    {
+        public int sortingOrder;
+        public string sortingLayerName = "Default";
+    }
+}

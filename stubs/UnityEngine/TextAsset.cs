@@ -1,0 +1,36 @@
+// Stand-in for Unity's UnityEngine.TextAsset (the engine is not here): a .bytes or .txt file from Resources.
+using System.Text;
+
+namespace UnityEngine
+{
+    public sealed class TextAsset : Object
+    {
+        private byte[] data;
+
+        public TextAsset(string text)
+        {
+            this.data = Encoding.UTF8.GetBytes(text);
+        }
+
+        internal TextAsset(byte[] data, string name)
+        {
+            this.data = data;
+            this.name = name;
+        }
+
+        public byte[] bytes
+        {
+            get { return this.data; }
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(this.data); }
+        }
+
+        public override string ToString()
+        {
+            return this.text;
+        }
+    }
+}

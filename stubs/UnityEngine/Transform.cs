@@ -1,0 +1,336 @@
+// Stand-in for Unity's UnityEngine.Transform (the engine is not here): a real hierarchy with 2D world math (z rotation, non-uniform scale; z adds up).
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Transform : Component, IEnumerable
+    {
+        internal Vector3 lp;
+        internal Vector3 le;
+        internal Vector3 ls = Vector3.one;
+        internal Transform parentT;
+        internal List<Transform> children = new List<Transform>();
+
+        // Made by GameObject only.
+        internal Transform()
+        {
+        }
+
+        public Transform parent
+        {
+            get { return this.parentT; }
+            set { SetParent(value, true); }
+        }
+
+        public Transform root
+        {
+            get
+            {
+                Transform t = this;
+                while (!ReferenceEquals(t.parentT, null))
+                {
+                    t = t.parentT;
+                }
+                return t;
+            }
+        }
+
+        public int childCount
+        {
+            get { return this.children.Count; }
+        }
+
+        public Transform GetChild(int index)
+        {
+            return this.children[index];
+        }
+
+        // Direct children by name, one path segment each: "A/B".
+        public Transform Find(string path)
+        {
+            Transform t = this;
+            foreach (string part in path.Split('/'))
+            {
+                if (part.Length == 0)
+                {
+                    continue;
+                }
+                Transform found = null;
+                foreach (Transform c in t.children)
+                {
+                    if (c.gameObject.name == part)
+                    {
+                        found = c;
+                        break;
+                    }
+                }
+                if (ReferenceEquals(found, null))
+                {
+                    return null;
+                }
+                t = found;
+            }
+            return t;
+        }
+
+        public bool IsChildOf(Transform p)
+        {
+            for (Transform t = this; !ReferenceEquals(t, null); t = t.parentT)
+            {
+                if (ReferenceEquals(t, p))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        public Vector3 localPosition
+        {
+            get { return this.lp; }
+            set { this.lp = value; }
+        }
+
+        public Vector3 position
+        {
+            get { return ReferenceEquals(this.parentT, null) ? this.lp : this.parentT.TransformPoint(this.lp); }
+            set { this.lp = ReferenceEquals(this.parentT, null) ? value : this.parentT.InverseTransformPoint(value); }
+        }
+
+        // Angles read back in 0..360 as Unity gives them.
+        public Vector3 localEulerAngles
+        {
+            get { return Wrap(this.le); }
+            set { this.le = value; }
+        }
+
+        public Vector3 eulerAngles
+        {
+            get { return Wrap(WorldEuler()); }
+            set { this.le = ReferenceEquals(this.parentT, null) ? value : value - this.parentT.WorldEuler(); }
+        }
+
+        public Quaternion localRotation
+        {
+            get { return Quaternion.Euler(this.le); }
+            set { this.le = value.eulerAngles; }
+        }
+
+        public Quaternion rotation
+        {
+            get { return Quaternion.Euler(WorldEuler()); }
+            set { this.eulerAngles = value.eulerAngles; }
+        }
+
+        public Vector3 localScale
+        {
+            get { return this.ls; }
+            set { this.ls = value; }
+        }
+
+        public Vector3 lossyScale
+        {
+            get
+            {
+                Vector3 s = this.ls;
+                for (Transform t = this.parentT; !ReferenceEquals(t, null); t = t.parentT)
+                {
+                    s = new Vector3(s.x * t.ls.x, s.y * t.ls.y, s.z * t.ls.z);
+                }
+                return s;
+            }
+        }
+
+        public Vector3 up
+        {
+            get { return TransformDirection(new Vector3(0f, 1f, 0f)); }
+        }
+
+        public Vector3 right
+        {
+            get { return TransformDirection(new Vector3(1f, 0f, 0f)); }
+        }
+
+        public Vector3 TransformPoint(Vector3 p)
+        {
+            for (Transform t = this; !ReferenceEquals(t, null); t = t.parentT)
+            {
+                p = t.ToParent(p);
+            }
+            return p;
+        }
+
+        public Vector3 TransformPoint(float x, float y, float z)
+        {
+            return TransformPoint(new Vector3(x, y, z));
+        }
+
+        public Vector3 InverseTransformPoint(Vector3 p)
+        {
+            List<Transform> chain = new List<Transform>();
+            for (Transform t = this; !ReferenceEquals(t, null); t = t.parentT)
+            {
+                chain.Add(t);
+            }
+            for (int i = chain.Count - 1; i >= 0; i--)
+            {
+                p = chain[i].FromParent(p);
+            }
+            return p;
+        }
+
+        // Rotation only (no scale), as Unity's TransformDirection.
+        public Vector3 TransformDirection(Vector3 d)
+        {
+            Vector2 r = Rotate(new Vector2(d.x, d.y), WorldEuler().z);
+            return new Vector3(r.x, r.y, d.z);
+        }
+
+        public void Translate(Vector3 translation)
+        {
+            this.position = this.position + TransformDirection(translation);
+        }
+
+        public void Translate(float x, float y, float z)
+        {
+            Translate(new Vector3(x, y, z));
+        }
+
+        public void Rotate(Vector3 eulers)
+        {
+            this.le = this.le + eulers;
+        }
+
+        public void Rotate(float x, float y, float z)
+        {
+            Rotate(new Vector3(x, y, z));
+        }
+
+        public void SetParent(Transform p)
+        {
+            SetParent(p, true);
+        }
+
+        // worldPositionStays keeps the world position, z rotation and scale.
+        public void SetParent(Transform p, bool worldPositionStays)
+        {
+            if (ReferenceEquals(p, this.parentT))
+            {
+                return;
+            }
+            if (!ReferenceEquals(p, null) && p.IsChildOf(this))
+            {
+                Debug.LogError("SetParent: a transform can't be parented under itself");
+                return;
+            }
+            Vector3 pos = this.position;
+            Vector3 euler = WorldEuler();
+            Vector3 scale = this.lossyScale;
+            bool wasActive = this.gameObject.activeInHierarchy;
+
+            World.SiblingList(this).Remove(this);
+            this.parentT = p;
+            World.SiblingList(this).Add(this);
+
+            if (worldPositionStays)
+            {
+                this.position = pos;
+                this.eulerAngles = euler;
+                Vector3 ps = ReferenceEquals(p, null) ? Vector3.one : p.lossyScale;
+                this.ls = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+            }
+            World.ActiveChanged(this.gameObject, wasActive);
+        }
+
+        public int GetSiblingIndex()
+        {
+            return World.SiblingList(this).IndexOf(this);
+        }
+
+        public void SetSiblingIndex(int index)
+        {
+            List<Transform> list = World.SiblingList(this);
+            list.Remove(this);
+            list.Insert(Math.Max(0, Math.Min(index, list.Count)), this);
+        }
+
+        public void SetAsLastSibling()
+        {
+            SetSiblingIndex(int.MaxValue);
+        }
+
+        public void SetAsFirstSibling()
+        {
+            SetSiblingIndex(0);
+        }
+
+        public void DetachChildren()
+        {
+            foreach (Transform c in this.children.ToArray())
+            {
+                c.SetParent(null, true);
+            }
+        }
+
+        // A copy of the children, so the loop may change them.
+        public IEnumerator GetEnumerator()
+        {
+            return this.children.ToArray().GetEnumerator();
+        }
+
+        // Local point -> parent space: scale, rotate by z, move; z: scaled and added.
+        internal Vector3 ToParent(Vector3 p)
+        {
+            Vector2 r = Rotate(new Vector2(p.x * this.ls.x, p.y * this.ls.y), this.le.z);
+            return new Vector3(r.x + this.lp.x, r.y + this.lp.y, p.z * this.ls.z + this.lp.z);
+        }
+
+        internal Vector3 FromParent(Vector3 p)
+        {
+            Vector2 r = Rotate(new Vector2(p.x - this.lp.x, p.y - this.lp.y), -this.le.z);
+            return new Vector3(Div(r.x, this.ls.x), Div(r.y, this.ls.y), Div(p.z - this.lp.z, this.ls.z));
+        }
+
+        // Sum of the local angles up the chain (only z is real in 2D).
+        internal Vector3 WorldEuler()
+        {
+            Vector3 e = this.le;
+            for (Transform t = this.parentT; !ReferenceEquals(t, null); t = t.parentT)
+            {
+                e = e + t.le;
+            }
+            return e;
+        }
+
+        internal void CopyFrom(Transform other)
+        {
+            this.lp = other.lp;
+            this.le = other.le;
+            this.ls = other.ls;
+        }
+
+        private static Vector2 Rotate(Vector2 v, float degrees)
+        {
+            if (degrees == 0f)
+            {
+                return v;
+            }
+            double a = degrees * Math.PI / 180.0;
+            double c = Math.Cos(a);
+            double s = Math.Sin(a);
+            return new Vector2((float)(v.x * c - v.y * s), (float)(v.x * s + v.y * c));
+        }
+
+        private static float Div(float a, float b)
+        {
+            return b == 0f ? 0f : a / b;
+        }
+
+        private static Vector3 Wrap(Vector3 e)
+        {
+            return new Vector3(Mathf.Repeat(e.x, 360f), Mathf.Repeat(e.y, 360f), Mathf.Repeat(e.z, 360f));
+        }
+    }
+}

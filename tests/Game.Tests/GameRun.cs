@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Game.Core;
+using Game.Main.Controller;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Game.Tests
+{
+    // Starts the game afresh as the example does (a new engine, new singletons, an empty archive folder) and drives it.
+    public class GameRun
+    {
+        public GameRun()
+        {
+            Host.Reset();
+            foreach (Type type in typeof(Client).Assembly.GetTypes())
+            {
+                Type baseType = type.BaseType;
+                if (baseType != null && baseType.IsGenericType && baseType.GetGenericTypeDefinition() == typeof(Singleton<>))
+                {
+                    baseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+                }
+            }
+            string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            Environment.SetEnvironmentVariable("GAME_DATA", data);
+            new GameObject("Client").AddComponent<Client>();
+            Frames(1);
+        }
+
+        public void Frames(int count)
+        {
+            for (int i = 0; i < count; i++)
+            {
+                Host.Frame();
+            }
+        }
+
+        public void Tap(string name)
+        {
+            Vector2 point = Host.Find(name).transform.position;
+            Host.Touch(TouchPhase.Began, point);
+            Host.Frame();
+            Host.Touch(TouchPhase.Ended, point);
+            Host.Frame();
+        }
+
+        public string Screen
+        {
+            get { return Host.Describe(); }
+        }
+    }
+}
