@@ -108,7 +108,7 @@ namespace UnityEngine
                 Vector3 p = go.transform.position;
                 sb.Append(PathOf(go.transform)).Append("  (").Append(N(p.x)).Append(", ").Append(N(p.y)).Append(')');
                 Sprite sprite = showSprite ? sr.sprite : showImage ? img.sprite : null;
-                if (sprite != null)
+                if (sprite != null && !string.IsNullOrEmpty(sprite.name))
                 {
                     sb.Append("  sprite=").Append(sprite.name);
                 }

@@ -19,7 +19,7 @@ namespace UnityEngine
             }
             if (!this.go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + this.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + this.name + "' is inactive!");
                 return null;
             }
             return Coroutines.Start(this, routine);

@@ -13,8 +13,11 @@ namespace Game.Tests
     // Starts the game afresh as the example does (a new engine, new singletons, an empty archive folder) and drives it.
     public class GameRun
     {
+        private StringWriter output = new StringWriter();
+
         public GameRun()
         {
+            Console.SetOut(this.output);
             Host.Reset();
             foreach (Type type in typeof(Client).Assembly.GetTypes())
             {
@@ -51,6 +54,12 @@ namespace Game.Tests
         public string Screen
         {
             get { return Host.Describe(); }
+        }
+
+        // What the game printed: its log and its sounds
+        public string Output
+        {
+            get { return this.output.ToString(); }
         }
     }
 }

@@ -631,8 +631,8 @@ namespace Game.Component
         }
 
         /// <summary>
-        /// 找pos下面的平台（只在target里找，target为空时找所有物件的）
-        /// Finds the platform below pos (only target when it is given)
+        /// 找pos下面层为layer的平台（只在target里找，target为空时找所有物件的）；checkAbove：也找上面的；checkX：落点用pos的x
+        /// Finds the platform on layer below pos (only target when given); checkAbove: above too; checkX: keep pos.x
         /// </summary>
         public PlacePointData CheckPlatform(Vector3 pos, int layer, Transform target, bool checkAbove, bool checkX, float offsetY)
         {

@@ -24,7 +24,6 @@ namespace Game.Main.View
         public bool isEstateCarExist;
         public bool isCableCarExist;
         public bool canTouchScene = true;
-        public bool canTouchUI = true;
 
         private int mapId;
         private GameObject root;
@@ -150,7 +149,7 @@ namespace Game.Main.View
             this.touchItem = null;
             this.isTouching = false;
             this.canTouchScene = true;
-            this.canTouchUI = true;
+            this.SetUITouch(true);
             this.sunLight = 1f;
             this.isDay = true;
             this.lampLights.Clear();
@@ -654,7 +653,20 @@ namespace Game.Main.View
 
         private void OnCanTouchUI(BaseEvent evt)
         {
-            this.canTouchUI = (bool)evt.Parameters;
+            this.SetUITouch((bool)evt.Parameters);
+        }
+
+        //界面能不能点：界面层的CanvasGroup挡不挡触摸
+        private void SetUITouch(bool val)
+        {
+            Transform uiLayer = Singleton<UIManager>.Instance.uiLayer;
+            CanvasGroup group = uiLayer.GetComponent<CanvasGroup>();
+            if (group == null)
+            {
+                group = uiLayer.gameObject.AddComponent<CanvasGroup>();
+            }
+            group.blocksRaycasts = val;
+            group.interactable = val;
         }
 
         //灯：{序号, 开关[, 亮度]}
