@@ -51,6 +51,29 @@ namespace Game.Tests
             Host.Frame();
         }
 
+        // Title -> map -> the place's sign on the map (MapView: A->1, B->5, C->4, D->3, E->6, F->2)
+        public void OpenPlace(int mapId)
+        {
+            this.Frames(40);
+            this.Tap("BtnStart");
+            this.Frames(60);
+            this.Tap("BtnScene" + "AFDCBE"[mapId - 1] + "/Image");
+            this.Frames(60);
+        }
+
+        public void Drag(Vector2 from, Vector2 to)
+        {
+            Host.Touch(TouchPhase.Began, from);
+            Host.Frame();
+            for (int i = 1; i <= 6; i++)
+            {
+                Host.Touch(TouchPhase.Moved, Vector2.Lerp(from, to, i / 6f));
+                Host.Frame();
+            }
+            Host.Touch(TouchPhase.Ended, to);
+            Host.Frame();
+        }
+
         public string Screen
         {
             get { return Host.Describe(); }

@@ -236,6 +236,7 @@ namespace Game.Component
             {
                 this.StopDrag();
                 this.CheckColls();
+                this.UpdateTriggers();
                 this.ClearColls();
                 this.depthSystem.SortBaseNode();
             }
@@ -330,7 +331,7 @@ namespace Game.Component
 
         #region 碰撞/Triggers
 
-        //拖拽时每帧检查碰到的东西
+        //拖拽时每帧检查碰到的东西，不拖时全部离开/While dragged: what it overlaps, each frame; when not, everything exits
         private void UpdateTriggers()
         {
             List<Collider2D> now = new List<Collider2D>();
@@ -408,6 +409,10 @@ namespace Game.Component
                 {
                     ColliderData data = new ColliderData(collision, trigger);
                     this.itemCompColls.Add(data);
+                    if (!IsLegTrigger(trigger) && trigger.OnEnterCollision != null)
+                    {
+                        trigger.OnEnterCollision(this, trigger);
+                    }
                     this.OnItemCompTriggerEnter(data);
                 }
             }
@@ -436,11 +441,21 @@ namespace Game.Component
             data = RemoveColl(this.itemCompColls, collision);
             if (data != null)
             {
+                if (!IsLegTrigger(data.trigger) && data.trigger.OnExitCollision != null)
+                {
+                    data.trigger.OnExitCollision(this, data.trigger);
+                }
                 this.OnItemCompTriggerExit(data);
             }
             RemoveColl(this.platformColls, collision);
             RemoveColl(this.storageBoxColls, collision);
             this.isInSBArea = this.storageBoxColls.Count > 0;
+        }
+
+        //腿的触发由ItemComponentTrigger自己检查/The legs check their triggers themselves (ItemComponentTrigger)
+        private static bool IsLegTrigger(ItemComponentTrigger trigger)
+        {
+            return trigger.type == ItemComponentTrigger.Type.LeftLeg || trigger.type == ItemComponentTrigger.Type.RightLeg;
         }
 
         private static ColliderData RemoveColl(List<ColliderData> list, Collider2D collision)
@@ -685,6 +700,28 @@ namespace Game.Component
             return platform.GetComponent<BoxCollider2D>().bounds.max.y;
         }
 
+        //自己的平台里在pos下面最高的一个
+        private Transform GetPlatformUnder(Vector3 pos)
+        {
+            Transform best = null;
+            float bestY = float.MinValue;
+            for (int i = 0; this.platforms != null && i < this.platforms.Count; i++)
+            {
+                BoxCollider2D c = this.platforms[i].GetComponent<BoxCollider2D>();
+                if (c == null)
+                {
+                    continue;
+                }
+                Bounds b = c.bounds;
+                if (pos.x >= b.min.x && pos.x <= b.max.x && b.max.y <= pos.y + PLATFORM_GAP && b.max.y > bestY)
+                {
+                    best = this.platforms[i];
+                    bestY = b.max.y;
+                }
+            }
+            return best;
+        }
+
         public Transform GetPlatform()
         {
             return this.platforms != null && this.platforms.Count > 0 ? this.platforms[0] : null;
@@ -909,7 +946,9 @@ namespace Game.Component
             }
             if (!item.transform.IsChildOf(this.transform))
             {
-                item.SetParent(this.transform);
+                //放在平台上的跟着平台动/What is put on a platform moves with the platform
+                Transform platform = attachType == AttachType.Place ? this.GetPlatformUnder(item.transform.position) : null;
+                item.SetParent(platform != null ? platform : this.transform);
             }
             item.parentItem = this;
             item.attachType = attachType;

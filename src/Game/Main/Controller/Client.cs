@@ -23,5 +23,18 @@ namespace Game.Main.Controller
             TextConst.InitLanguage();
             this.sceneController = new SceneController();
         }
+
+        private void Update()
+        {
+            if (Input.GetKeyDown(KeyCode.Escape))
+            {
+                this.sceneController.Back();
+            }
+        }
+
+        private void OnApplicationQuit()
+        {
+            this.sceneController.SavePlace();
+        }
     }
 }

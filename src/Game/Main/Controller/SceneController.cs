@@ -19,6 +19,7 @@ namespace Game.Main.Controller
         private BaseView curView;
         private SceneType nextScene;
         private bool isChanging;
+        private int curPlace;                       //打开的场景，0是没有/The open place, 0 for none
         private PurchaseView purchaseView;
         private ValidationView validationView;
         private MessageView messageView;
@@ -122,12 +123,36 @@ namespace Game.Main.Controller
             this.isChanging = false;
         }
 
+        //返回键：从场景回到地图/The back key: from a place back to the map
+        public void Back()
+        {
+            if (this.curPlace != 0)
+            {
+                this.ChangeScene(SceneType.MAP_VIEW);
+            }
+        }
+
+        //保存打开的场景/Saves the open place
+        public void SavePlace()
+        {
+            if (this.curPlace != 0)
+            {
+                Singleton<Scene>.Instance.Save();
+            }
+        }
+
         private void OpenScene(SceneType type)
         {
             if (this.curView != null)
             {
                 this.curView.Destroy();
                 this.curView = null;
+            }
+            if (this.curPlace != 0)
+            {
+                this.SavePlace();
+                Singleton<Scene>.Instance.Close();
+                this.curPlace = 0;
             }
             switch (type)
             {
@@ -138,7 +163,8 @@ namespace Game.Main.Controller
                     this.curView = new MapView(this);
                     break;
                 default:
-                    Trace.Log("打开场景/Open place " + type);
+                    this.curPlace = type - SceneType.SCENE_1 + 1;
+                    Singleton<Scene>.Instance.Open(this.curPlace);
                     break;
             }
             if (this.curView != null)

@@ -663,6 +663,10 @@ namespace Game.Main.View
             CanvasGroup group = uiLayer.GetComponent<CanvasGroup>();
             if (group == null)
             {
+                if (val)
+                {
+                    return;
+                }
                 group = uiLayer.gameObject.AddComponent<CanvasGroup>();
             }
             group.blocksRaycasts = val;
