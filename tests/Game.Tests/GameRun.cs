@@ -15,7 +15,10 @@ namespace Game.Tests
     {
         private StringWriter output = new StringWriter();
 
-        public GameRun()
+        public string dataFolder;
+
+        // A new archive folder, or the one of an earlier run to start again over what it saved
+        public GameRun(string dataFolder = null)
         {
             Console.SetOut(this.output);
             Host.Reset();
@@ -27,9 +30,9 @@ namespace Game.Tests
                     baseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 }
             }
-            string data = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
-            Environment.SetEnvironmentVariable("GAME_DATA", data);
+            this.dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(this.dataFolder);
+            Environment.SetEnvironmentVariable("GAME_DATA", this.dataFolder);
             new GameObject("Client").AddComponent<Client>();
             Frames(1);
         }
@@ -44,19 +47,31 @@ namespace Game.Tests
 
         public void Tap(string name)
         {
+            this.Hold(name, 1);
+        }
+
+        // Touches the object, keeps the finger there for the frames, and lets go
+        public void Hold(string name, int frames)
+        {
             Vector2 point = Host.Find(name).transform.position;
             Host.Touch(TouchPhase.Began, point);
-            Host.Frame();
+            this.Frames(frames);
             Host.Touch(TouchPhase.Ended, point);
             Host.Frame();
+        }
+
+        // Title -> map
+        public void OpenMap()
+        {
+            this.Frames(40);
+            this.Tap("BtnStart");
+            this.Frames(60);
         }
 
         // Title -> map -> the place's sign on the map (MapView: A->1, B->5, C->4, D->3, E->6, F->2)
         public void OpenPlace(int mapId)
         {
-            this.Frames(40);
-            this.Tap("BtnStart");
-            this.Frames(60);
+            this.OpenMap();
             this.Tap("BtnScene" + "AFDCBE"[mapId - 1] + "/Image");
             this.Frames(60);
         }
