@@ -36,6 +36,7 @@ namespace BasicScript.Component
                 Texture2D texture = new Texture2D(2, 2, TextureFormat.ARGB32, false);
                 www.LoadImageIntoTexture(texture);
                 texture.wrapMode = TextureWrapMode.Clamp;
+                texture.name = url.Substring(url.LastIndexOf('/') + 1);
                 image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
             }
             else
