@@ -1,7 +1,9 @@
 using System;
 using System.IO;
 using System.Reflection;
+using Game.Component;
 using Game.Core;
+using Game.Main.Event;
 using Game.Main.Controller;
 using UnityEngine;
 using Xunit;
@@ -30,6 +32,7 @@ namespace Game.Tests
                     baseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
                 }
             }
+            typeof(GlobalEventSystem).GetField("dispatcher", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new EventObject());
             this.dataFolder = dataFolder ?? Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(this.dataFolder);
             Environment.SetEnvironmentVariable("GAME_DATA", this.dataFolder);

@@ -1,7 +1,4 @@
 using Game.Core;
-using Game.Data;
-using Game.Library;
-using Game.Main.Data;
 using Game.Main.Model;
 using Game.Manager;
 using SimpleJSON;

@@ -1,7 +1,5 @@
+using Game.Const;
 using Game.Core;
-using Game.Data;
-using Game.Library;
-using Game.Main.Data;
 using Game.Main.Model;
 using Game.XH;
 using SimpleJSON;
@@ -47,7 +45,7 @@ namespace Game.Component {
 
 		protected override void OnItemCompTriggerEnter(ColliderData collData) {
 			base.OnItemCompTriggerEnter(collData);
-			if (collData.item != null && collData.item.itemData.scriptType == (int)ComponentType.Character && 
+			if (collData.item != null && collData.item.itemData.scriptType == ItemScriptTypeConst.CHARACTER && 
 				(collData.trigger.type == ItemComponentTrigger.Type.Mouth || 
 				collData.trigger.type == ItemComponentTrigger.Type.Body ||
 				collData.trigger.type == ItemComponentTrigger.Type.Face||

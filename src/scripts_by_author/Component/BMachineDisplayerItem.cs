@@ -4,7 +4,6 @@ using Game.Core;
 using Game.Manager;
 using Game.Const;
 using Game.XH;
-using Game.Table;
 using Game.Main.View;
 
 namespace Game.Component

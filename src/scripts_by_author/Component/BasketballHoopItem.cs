@@ -1,15 +1,12 @@
 using UnityEngine;
-using DG.Tweening;
 using Game.Main.Model;
 using Game.Manager;
 using Game.Main.View;
 using Game.Const;
 using BasicScript.Component;
-using Game.Component.Character.Face;
 using Game.Core;
 using Game.Component.Character;
 using Game.XH;
-using Game.Table;
 
 namespace Game.Component
 {

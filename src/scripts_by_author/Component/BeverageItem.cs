@@ -1,7 +1,5 @@
 using UnityEngine;
 using Game.Core;
-using DG.Tweening;
-using Game.SaveData;
 using Game.Main.Model;
 using Game.Component.Character.Face;
 using Game.XH;

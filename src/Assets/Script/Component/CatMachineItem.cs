@@ -2,10 +2,8 @@ using UnityEngine;
 using Game.Core;
 using Game.Main.Model;
 using Game.Main.View;
-using Game.Main.Model.Requests;
 using Game.XH;
 using Game.Manager;
-using Game.Model;
 
 namespace Game.Component
 {

@@ -206,5 +206,8 @@ namespace Game.Const
         public const int TELESCOPE_B = 204;
         public const int GAS_STOVE_B = 205;
         public const int COMPASS = 206;
+        public const int PHYSICAL_CHARACTER = 207;
+        public const int BED = 208;
+        public const int BATH_DUCK = 209;
     }
 }

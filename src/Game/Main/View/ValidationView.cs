@@ -19,7 +19,6 @@ namespace Game.Main.View
         public const int TYPE_RESTORE = 2;
 
         private const int MIN_AGE = 18;
-        private const int MAX_AGE = 100;
         private const int YEAR_LENGTH = 4;
 
         private SceneController clr;
@@ -95,7 +94,7 @@ namespace Game.Main.View
             int age = year.Length == YEAR_LENGTH && int.TryParse(year, out born) ? DateTime.Now.Year - born : -1;
 
             clr.OCValidationView(false, true, type);
-            if (age < MIN_AGE || age > MAX_AGE)
+            if (age < MIN_AGE)
             {
                 Trace.Log("age check refused: " + year);
                 return;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using BasicScript.Component;
-using DG.Tweening;
 using Game.Const;
 using Game.Core;
 using UnityEngine;

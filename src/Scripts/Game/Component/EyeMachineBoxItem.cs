@@ -1,5 +1,4 @@
 using Game.Main.Model;
-using Game.Main.Template;
 using UnityEngine;
 
 namespace Game.Component {

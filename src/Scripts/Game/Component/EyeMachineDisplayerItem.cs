@@ -1,7 +1,6 @@
 using System;
 using Game.Core;
 using Game.Main.Model;
-using Game.Main.Template;
 using Game.Main.View;
 using Game.Manager;
 using SimpleJSON;

@@ -99,7 +99,7 @@ namespace Game.Component
                             if (ray.collider != null && ray.collider.transform != null && ray.collider.transform.parent != null)
                             {
                                 var item = ray.collider.transform.parent.GetComponent<BaseItem>();
-                                if (item != null && item.itemData.scriptType == ItemScriptType.Mound)
+                                if (item != null && item.itemData.scriptType == ItemScriptTypeConst.MOUND)
                                 {
                                     mounds.Add((MoundItem)item);
                                 }

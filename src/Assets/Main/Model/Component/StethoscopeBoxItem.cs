@@ -1,3 +1,4 @@
+using Game.Const;
 using Game.Main.Model;
 using UnityEngine;
 
@@ -65,7 +66,7 @@ namespace Game.Component
                     item.SetVisible(false);
                 }
 
-                if (item.itemData.scriptType == ItemScriptType.Stethoscope)
+                if (item.itemData.scriptType == ItemScriptTypeConst.STETHOSCOPE)
                 {
                     stethoscope = (StethoscopeItem)item;
                 }
@@ -111,7 +112,7 @@ namespace Game.Component
                 
                 for (int i = 0; i < childItems.Count; ++i)
                 {
-                    if (childItems[i] != null && childItems[i].itemData.scriptType == ItemScriptType.Rope)
+                    if (childItems[i] != null && childItems[i].itemData.scriptType == ItemScriptTypeConst.ROPE)
                     {
                         ((RopeItem)childItems[i]).ResetJoint();
                         break;

@@ -1,3 +1,4 @@
+using Game.Const;
 using Game.Main.Model;
 using SimpleJSON;
 using UnityEngine;
@@ -32,7 +33,7 @@ namespace Game.Component
         protected override void OnItemCompTriggerEnter(ColliderData collData)
         {
             base.OnItemCompTriggerEnter(collData);
-            if (collData.trigger.type == ItemComponentTrigger.Type.Body && collData.trigger.owner.itemData.scriptType == ItemScriptType.Character)
+            if (collData.trigger.type == ItemComponentTrigger.Type.Body && collData.trigger.owner.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
             {
                 ResetTargetItem();
                 targetItem = (CharacterItem)collData.trigger.owner;
@@ -43,7 +44,7 @@ namespace Game.Component
         protected override void OnItemCompTriggerExit(ColliderData collData)
         {
             base.OnItemCompTriggerExit(collData);
-            if (targetItem != null && collData.trigger.type == ItemComponentTrigger.Type.Body && collData.trigger.owner.itemData.scriptType == ItemScriptType.Character && collData.trigger.owner == targetItem)
+            if (targetItem != null && collData.trigger.type == ItemComponentTrigger.Type.Body && collData.trigger.owner.itemData.scriptType == ItemScriptTypeConst.CHARACTER && collData.trigger.owner == targetItem)
             {
                 ResetTargetItem();
             }

@@ -1,3 +1,4 @@
+using Game.Const;
 using Game.Main.Model;
 using UnityEngine;
 
@@ -16,7 +17,7 @@ namespace Game.Component
 
         protected override bool CanPlaceOnPlatform(BaseItem item)
         {
-            if (item != null && item.itemData.scriptType != ItemScriptType.PhysicalCharacter && item.itemData.scriptType != ItemScriptType.Bed)
+            if (item != null && item.itemData.scriptType != ItemScriptTypeConst.PHYSICAL_CHARACTER && item.itemData.scriptType != ItemScriptTypeConst.BED)
             {
                 return false;
             }

@@ -4,8 +4,6 @@ using Game.Core;
 using Game.XH;
 using Game.Manager;
 using Game.Main.Model;
-using Game.Main.Model.Requests;
-using Game.Main.View.Motion;
 
 namespace Game.Component.Character
 {

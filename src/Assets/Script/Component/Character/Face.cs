@@ -1,13 +1,8 @@
 using UnityEngine;
-using Game.Models.UserManager.Interface;
-using Game.SkinsManager.Logic;
 using Game.XH;
 using Game.Main.Model;
-using Game.Main.Model.Requests;
 using Game.Core;
-using Game.Main.View.Motion;
 using Game.Main.View;
-using Game.Component.UI;
 
 namespace Game.Component.Character
 {

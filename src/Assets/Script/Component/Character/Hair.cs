@@ -1,11 +1,8 @@
 using UnityEngine;
 using Game.XH;
 using Game.Core;
-using Game.Model;
 using Game.Main.Model;
-using Game.Main.Model.Requests;
 using Game.Main.View;
-using Game.Main.View.Motion;
 
 namespace Game.Component.Character
 {

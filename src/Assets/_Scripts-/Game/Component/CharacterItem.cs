@@ -905,7 +905,7 @@ namespace Game.Component
             }
             if (attachType == AttachType.LeftHandTake)
             {
-                if (!updatePosition && this.leftHand.state != Hand.State.Idle)
+                if (!updatePosition && this.leftHand.state != Hand.State.Default)
                 {
                     return false;
                 }
@@ -913,7 +913,7 @@ namespace Game.Component
             }
             else if (attachType == AttachType.RightHandTake)
             {
-                if (!updatePosition && this.rightHand.state != Hand.State.Idle)
+                if (!updatePosition && this.rightHand.state != Hand.State.Default)
                 {
                     return false;
                 }

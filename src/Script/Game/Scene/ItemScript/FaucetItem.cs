@@ -75,7 +75,7 @@ namespace Game.Component
                 {
                     faucet.eulerAngles = new Vector3(0, 0, OPEN_ANGLE);
                 }
-                Manager.AudioManager.Instance.PlayAudio(Audio.AudioConst.SOUND_WATER_2, true, GetAudioPlayer(true));
+                Manager.AudioManager.Instance.PlayAudio(Game.Const.AudioConst.WATER_2, true, GetAudioPlayer(true));
             }
             else
             {

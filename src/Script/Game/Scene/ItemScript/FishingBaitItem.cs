@@ -41,7 +41,7 @@ namespace Game.Component
                     transform.SetY(Mathf.Lerp(MAX_Y, MIN_Y, animTimer));
                     if(!isPlaySound && animTimer > 0.6f)
                     {
-                        Manager.AudioManager.Instance.PlaySound(Audio.AudioConst.SOUND_FISHING_ROD_1);
+                        Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.FISHING_ROD_1);
                         isPlaySound = true;
                     }
                     if(animTimer >= 1)
@@ -62,7 +62,7 @@ namespace Game.Component
                             BaseItem item = Scene.Instance.CreateItem(itemData.createIds[UnityEngine.Random.Range(0, itemData.createIds.Length)], transform.position);
                             if (item != null)
                             {
-                                Manager.AudioManager.Instance.PlaySound(Audio.AudioConst.SOUND_EXPLODE);
+                                Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
                                 Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.4f, -0.0004f), 1f);
                                 Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.2f, -0.0004f), 3);
                                 AttachItem(item, DepthType.Front, AttachType.PlacePoint, true);
@@ -107,7 +107,7 @@ namespace Game.Component
                 return;
             if(archiveData.createIndexs.Count >= itemData.createAmount)
             {
-                Manager.AudioManager.Instance.PlaySound(Audio.AudioConst.SOUND_ERROR);
+                Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.ERROR);
             }
             else
             {

@@ -83,7 +83,7 @@ namespace Game.Component
                             }
                             targetItem.AttachItem(stackItem, DepthType.Front, AttachType.StackUp, true);
                             targetItem.depthSystem.SortBaseNode();
-                            Manager.AudioManager.Instance.PlaySound(Audio.AudioConst.SOUND_EXPLODE);
+                            Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
                             if (stackItem != null) 
                             {
                                 Vector3 pos = new Vector3(stackItem.transform.position.x, stackItem.transform.position.y + 0.2f, targetItem.transform.position.z - 0.001f - 0.0004f);
@@ -130,7 +130,7 @@ namespace Game.Component
                 {
                     BaseItem targetItem = Scene.Instance.ChangeItem(this, itemData.changeIds[0]);
                     targetItem.DropDown(targetItem.transform.position, true);
-                    Manager.AudioManager.Instance.PlaySound(Audio.AudioConst.SOUND_EXPLODE);
+                    Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
                     Vector3 pos = new Vector3(targetItem.transform.position.x, targetItem.transform.position.y + 0.2f, targetItem.transform.position.z - 0.001f - 0.0004f);
                     Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", pos, 1f);
                     Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", pos, 3);

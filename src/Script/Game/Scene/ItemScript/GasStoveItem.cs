@@ -48,7 +48,7 @@ namespace Game.Component
             {
                 isPlayAnim = true;
                 animTimer = 0;
-                if(state == State.Close)
+                if(state == State.Hide)
                 {
                     curAngleVal = OPEN_ANGLE;
                     targetAngleVal = CLOSE_ANGLE;
@@ -68,6 +68,8 @@ namespace Game.Component
 
         public override void SetState(State val)
         {
+            if (button == null)
+                button = model.Find("Button");
             base.SetState(val);
             if (state == State.Show)
             {

@@ -27,7 +27,7 @@ namespace Game.Component
                 if (item != null)
                 {
                     item.DropDown(transform.position, true);
-                    Manager.AudioManager.Instance.PlaySound(Audio.AudioConst.SOUND_EXPLODE);
+                    Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
                     Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0, -0.0004f), 1f);
                     Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0, -0.0004f), 3);
                 }

@@ -31,7 +31,7 @@ namespace Game.Component
                         AddCreateItem(item);
                         item.DropDown(createTF.position, true);
                     }
-                    Manager.AudioManager.Instance.PlaySound(Audio.AudioConst.SOUND_EXPLODE);
+                    Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
                     Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.2f, -0.0004f), 1f);
                     Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0, -0.0004f), 3);
                 }
@@ -44,7 +44,7 @@ namespace Game.Component
             }
             else
             {
-                Manager.AudioManager.Instance.PlaySound(Audio.AudioConst.SOUND_ATM_ERROR);
+                Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.ATM_ERROR);
             }
         }
     }

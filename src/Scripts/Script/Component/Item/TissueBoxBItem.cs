@@ -1,6 +1,5 @@
 using Game.Const;
 using Game.Core;
-using Game.Main.Data;
 using Game.Main.Model;
 using Game.Main.View;
 using Game.Manager;

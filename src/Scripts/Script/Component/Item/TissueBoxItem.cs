@@ -1,6 +1,5 @@
 using Game.Core;
 using Game.Manager;
-using Game.Main.Data;
 using Game.Main.Model;
 using UnityEngine;
 

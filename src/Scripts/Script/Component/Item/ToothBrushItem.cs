@@ -1,6 +1,5 @@
 using Game.Component.Character;
 using Game.Core;
-using Game.Main.Data;
 using Game.Main.Model;
 using System;
 using UnityEngine;

@@ -1,4 +1,3 @@
-using BasicScript.Utils;
 using Game.Main.Model;
 using Game.Manager;
 using SimpleJSON;

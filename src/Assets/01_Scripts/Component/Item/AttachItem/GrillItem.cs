@@ -1,4 +1,3 @@
-using DG.Tweening;
 using Game.Const;
 using Game.Main.Model;
 using Game.Main.View;

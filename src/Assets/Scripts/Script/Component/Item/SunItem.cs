@@ -1,5 +1,4 @@
 using Game.Core;
-using Game.Main.Data;
 using Game.Main.Model;
 using Game.Manager;
 using SimpleJSON;

@@ -1,5 +1,4 @@
-using Game.Data;
-using Game.Main.Data;
+using Game.Const;
 using Game.Main.Model;
 using UnityEngine;
 
@@ -13,7 +12,7 @@ namespace Game.Component {
 		}
 
 		public override bool CanPlaceItem(BaseItem item) {
-			if (item.itemData.scriptType != (int)ComponentType.BathDuck) {
+			if (item.itemData.scriptType != ItemScriptTypeConst.BATH_DUCK) {
 				return false;
 			}
 			return base.CanPlaceItem (item);

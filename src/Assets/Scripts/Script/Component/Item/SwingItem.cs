@@ -1,5 +1,3 @@
-using Game.Data;
-using Game.Main.Data;
 using Game.Main.Model;
 using Game.Main.View;
 using Game.Manager;

@@ -1,5 +1,4 @@
-using Game.Data;
-using Game.Main.Data;
+using Game.Const;
 using Game.Main.Model;
 using System.Collections.Generic;
 using UnityEngine;
@@ -86,7 +85,7 @@ namespace Game.Component {
 		protected override void OnItemTriggerEnter(ColliderData collData) {
 			base.OnItemTriggerEnter(collData);
 
-			if (collData.item != null && collData.item.itemData.scriptType == (int)ComponentType.Test_Tube && ((TestTubeItem)collData.item).fillAmount < 1 && this.fillAmount > 0) {
+			if (collData.item != null && collData.item.itemData.scriptType == ItemScriptTypeConst.TEST_TUBE && ((TestTubeItem)collData.item).fillAmount < 1 && this.fillAmount > 0) {
 				this.aq = 45;
 				if (!this.targetItems.Contains ((TestTubeItem)collData.item)) {
 					this.targetItems.Add ((TestTubeItem)collData.item);
@@ -101,7 +100,7 @@ namespace Game.Component {
 		}
 
 		private void RemoveTarget(BaseItem item) {
-			if (item != null && item.itemData.scriptType == (int)ComponentType.Test_Tube) {
+			if (item != null && item.itemData.scriptType == ItemScriptTypeConst.TEST_TUBE) {
 				this.targetItems.Remove ((TestTubeItem)item);
 				if (targetItems.Count <= 0) {
 					this.aq = 0;

@@ -3,12 +3,10 @@ using System.Collections.Generic;
 using BasicScript.Component;
 using Game.Const;
 using Game.Core;
-using Game.Core.ResourceLoad;
 using Game.Main.Model;
 using Game.Manager;
 using Game.XH;
 using UnityEngine;
-using XHTools.Runtime.Common;
 
 namespace Game.Component
 {
@@ -141,15 +139,15 @@ namespace Game.Component
             }
             else if (toothTools[0] != null)
             {
-                if (toothTools[0].itemData.type == ItemType.ToothTool1)
+                if (toothTools[0].itemData.type == ItemTypeConst.TOOTH_TOOL_1)
                 {
                     SetDisplayerType(1);
                 }
-                else if (toothTools[0].itemData.type == ItemType.ToothTool2)
+                else if (toothTools[0].itemData.type == ItemTypeConst.TOOTH_TOOL_2)
                 {
                     SetDisplayerType(2);
                 }
-                else if (toothTools[0].itemData.type == ItemType.ToothTool3)
+                else if (toothTools[0].itemData.type == ItemTypeConst.TOOTH_TOOL_3)
                 {
                     SetDisplayerType(3);
                 }

@@ -1,4 +1,5 @@
 using System;
+using Game.Const;
 using Game.Core;
 using Game.Component.Character;
 using Game.Main.Model;
@@ -48,7 +49,7 @@ namespace Game.Component
                 if (displayer == null)
                 {
                     var item = Singleton<Scene>.Instance
-                        .GetItemByScriptType(ItemScriptConst.ToothMachineDisplayer);
+                        .GetItemByScriptType(ItemScriptTypeConst.TOOTH_MACHINE_DISPLAYER);
                     if (item != null)
                     {
                         displayer = (ToothMachineDisplayerItem)item;
@@ -89,7 +90,7 @@ namespace Game.Component
                 if (displayer == null)
                 {
                     var item = Singleton<Scene>.Instance
-                        .GetItemByScriptType(ItemScriptConst.ToothMachineDisplayer);
+                        .GetItemByScriptType(ItemScriptTypeConst.TOOTH_MACHINE_DISPLAYER);
                     if (item != null)
                     {
                         displayer = (ToothMachineDisplayerItem)item;

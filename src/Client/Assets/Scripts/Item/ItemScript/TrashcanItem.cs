@@ -1,5 +1,4 @@
 using UnityEngine;
-using XHTools.Runtime.Common;
 using Game.XH;
 
 namespace Game.Component

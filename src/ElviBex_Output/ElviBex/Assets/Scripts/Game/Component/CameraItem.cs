@@ -1,5 +1,4 @@
 using BasicScript.Component;
-using DG.Tweening;
 using Game.Const;
 using Game.Core;
 using UnityEngine;
