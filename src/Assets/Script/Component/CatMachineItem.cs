@@ -60,7 +60,7 @@ namespace Game.Component
 				state = State.Open;
 				Singleton<AudioManager>.Instance.PlaySound("sound_cat_door_move_open", 0);
 				//打开
-				var box = (CatMachineBoxItem)Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptType.CatMachineBox);
+				var box = (CatMachineBoxItem)Singleton<Scene>.Instance.GetItemByScriptType(Const.ItemScriptTypeConst.CAT_MACHINE_BOX);
 				if (box != null)
 					box.SetState(CatMachineBoxItem.State.Open);
 			}
@@ -70,7 +70,7 @@ namespace Game.Component
 				state = State.Close;
 				Singleton<AudioManager>.Instance.PlaySound("sound_cat_door_move_close", 0);
 				//关闭
-				var box = (CatMachineBoxItem)Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptType.CatMachineBox);
+				var box = (CatMachineBoxItem)Singleton<Scene>.Instance.GetItemByScriptType(Const.ItemScriptTypeConst.CAT_MACHINE_BOX);
 				if (box != null)
 					box.SetState(CatMachineBoxItem.State.Close);
 			}

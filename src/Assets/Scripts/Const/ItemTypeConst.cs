@@ -13,6 +13,7 @@ namespace Game.Const
         public const int ISLAND_PLATFORM = 9;
         public const int TOWEL_BOX = 10;
         public const int CHOCOLATE_FOOD_MAKER = 11;
+        public const int WASH_FACE_GROUP = 12;
         public const int POPCORN = 109;
         public const int PILL = 110;
         public const int TOOTH_TOOL_1 = 112;

@@ -245,6 +245,12 @@ namespace Game.Main.View
             archive.y = pos.y;
             archive.layer = layer;
             archive.mapId = this.mapId;
+            if (data.scriptType == ItemScriptTypeConst.CHARACTER)
+            {
+                //人物在所属地图的位置/A character's spot in its home place
+                archive.mapX = pos.x;
+                archive.mapY = pos.y;
+            }
             BaseItem item = this.NewItem(archive);
             this.UpdateVehicleFlags();
             this.SortDepth();
@@ -275,6 +281,144 @@ namespace Game.Main.View
                     return go.AddComponent<ClickShowItem>();
                 case ItemScriptTypeConst.CLICK_ANIM_CHANGER:
                     return go.AddComponent<ClickAnimChangerItem>();
+                case ItemScriptTypeConst.STAR:
+                    return go.AddComponent<StarItem>();
+                case ItemScriptTypeConst.STRETCHER:
+                    return go.AddComponent<StretcherItem>();
+                case ItemScriptTypeConst.SUITCASE:
+                    return go.AddComponent<SuitcaseItem>();
+                case ItemScriptTypeConst.SUN:
+                    return go.AddComponent<SunItem>();
+                case ItemScriptTypeConst.SURFBOARD:
+                    return go.AddComponent<SurfboardItem>();
+                case ItemScriptTypeConst.SWIM_RING:
+                    return go.AddComponent<SwimRingItem>();
+                case ItemScriptTypeConst.SWING:
+                    return go.AddComponent<SwingItem>();
+                case ItemScriptTypeConst.TELEPHONE_BOOTH_PHONE:
+                    return go.AddComponent<TelephoneBoothPhoneItem>();
+                case ItemScriptTypeConst.TELESCOPE_B:
+                    return go.AddComponent<TelescopeBItem>();
+                case ItemScriptTypeConst.TELESCOPE:
+                    return go.AddComponent<TelescopeItem>();
+                case ItemScriptTypeConst.TEST_TUBE:
+                    return go.AddComponent<TestTubeItem>();
+                case ItemScriptTypeConst.THERMOOMETER_B:
+                    return go.AddComponent<ThermometerBItem>();
+                case ItemScriptTypeConst.THERMOOMETER:
+                    return go.AddComponent<ThermometerItem>();
+                case ItemScriptTypeConst.TISSUE_BOX_B:
+                    return go.AddComponent<TissueBoxBItem>();
+                case ItemScriptTypeConst.TISSUE_BOX:
+                    return go.AddComponent<TissueBoxItem>();
+                case ItemScriptTypeConst.TOOTH_MACHINE_DISPLAYER:
+                    return go.AddComponent<ToothMachineDisplayerItem>();
+                case ItemScriptTypeConst.TOUCH_MOVE:
+                    return go.AddComponent<TouchMoveItem>();
+                case ItemScriptTypeConst.ROPE:
+                    return go.AddComponent<RopeItem>();
+                case ItemScriptTypeConst.TOURIST_BOAT:
+                    return go.AddComponent<TouristBoatItem>();
+                case ItemScriptTypeConst.TOWEL:
+                    return go.AddComponent<TowelItem>();
+                case ItemScriptTypeConst.TRASHCAN_B:
+                    return go.AddComponent<TrashcanBItem>();
+                case ItemScriptTypeConst.TREASURE:
+                    return go.AddComponent<TreasureItem>();
+                case ItemScriptTypeConst.TVB:
+                    return go.AddComponent<TVBItem>();
+                case ItemScriptTypeConst.TV:
+                    return go.AddComponent<TVItem>();
+                case ItemScriptTypeConst.VENDING_MACHINE_BOX:
+                    return go.AddComponent<VendingMachineBoxItem>();
+                case ItemScriptTypeConst.VENDING_MACHINE:
+                    return go.AddComponent<VendingMachineItem>();
+                case ItemScriptTypeConst.WASHING_MACHINE:
+                    return go.AddComponent<WashingMachineItem>();
+                case ItemScriptTypeConst.WATER_BOTTLE:
+                    return go.AddComponent<WaterBottleItem>();
+                case ItemScriptTypeConst.WATER:
+                    return go.AddComponent<WaterItem>();
+                case ItemScriptTypeConst.WATER_PIPE:
+                    return go.AddComponent<WaterPipeItem>();
+                case ItemScriptTypeConst.WAXING_MACHINE:
+                    return go.AddComponent<WaxingMachineItem>();
+                case ItemScriptTypeConst.WIND_BELL:
+                    return go.AddComponent<WindBellItem>();
+                case ItemScriptTypeConst.MASK_MAKER:
+                    return go.AddComponent<MaskMakerItem>();
+                case ItemScriptTypeConst.COMPONENT_MASK:
+                    return go.AddComponent<ComponentMaskItem>();
+                case ItemScriptTypeConst.PACKER:
+                    return go.AddComponent<PackerItem>();
+                case ItemScriptTypeConst.PACKING_BOX:
+                    return go.AddComponent<PackingBoxItem>();
+                case ItemScriptTypeConst.PAINT_BOARD:
+                    return go.AddComponent<PaintBoardItem>();
+                case ItemScriptTypeConst.PAINT_BRUSH:
+                    return go.AddComponent<PaintBrushItem>();
+                case ItemScriptTypeConst.PHOTO:
+                    return go.AddComponent<PhotoItem>();
+                case ItemScriptTypeConst.POPCORN_CUP:
+                    return go.AddComponent<PopcornCupItem>();
+                case ItemScriptTypeConst.POPPER:
+                    return go.AddComponent<PopperItem>();
+                case ItemScriptTypeConst.POS:
+                    return go.AddComponent<POSItem>();
+                case ItemScriptTypeConst.PUSH_PULL_CABINET:
+                    return go.AddComponent<PushPullCabinetItem>();
+                case ItemScriptTypeConst.SCANNER_DISPLAYER:
+                    return go.AddComponent<ScannerDisplayerItem>();
+                case ItemScriptTypeConst.SCANNER:
+                    return go.AddComponent<ScannerItem>();
+                case ItemScriptTypeConst.SCENE_PHOTO:
+                    return go.AddComponent<ScenePhotoItem>();
+                case ItemScriptTypeConst.SELECT_CREATE_ITEM:
+                    return go.AddComponent<SelectCreateItemItem>();
+                case ItemScriptTypeConst.SHOWER_NOZZLE:
+                    return go.AddComponent<ShowerNozzleItem>();
+                case ItemScriptTypeConst.SLEEPING_BED:
+                    return go.AddComponent<SleepingBedItem>();
+                case ItemScriptTypeConst.SLIDING_DOOR:
+                    return go.AddComponent<SlidingDoorItem>();
+                case ItemScriptTypeConst.SLOT_MACHINE:
+                    return go.AddComponent<SlotMachineItem>();
+                case ItemScriptTypeConst.SPEAKER:
+                    return go.AddComponent<SpeakerItem>();
+                case ItemScriptTypeConst.SPECIAL_PLATFORM:
+                    return go.AddComponent<SpecialPlatformItem>();
+                case ItemScriptTypeConst.CHARACTER:
+                    return go.AddComponent<CharacterItem>();
+                case ItemScriptTypeConst.GROW_PLANT:
+                    return go.AddComponent<GrowPlantItem>();
+                case ItemScriptTypeConst.HEIGHT_MACHINE:
+                    return go.AddComponent<HeightMachineItem>();
+                case ItemScriptTypeConst.ICE_CREAM:
+                    return go.AddComponent<IceCreamItem>();
+                case ItemScriptTypeConst.ID_PLATFORM:
+                    return go.AddComponent<IDPlatformItem>();
+                case ItemScriptTypeConst.IMAGE_DATA:
+                    return go.AddComponent<ImageDataItem>();
+                case ItemScriptTypeConst.ISLAND_DOOR:
+                    return go.AddComponent<IslandDoorItem>();
+                case ItemScriptTypeConst.ISLAND:
+                    return go.AddComponent<IslandItem>();
+                case ItemScriptTypeConst.ITEM_CREATOR_B:
+                    return go.AddComponent<ItemCreatorBItem>();
+                case ItemScriptTypeConst.ITEM_CREATOR:
+                    return go.AddComponent<ItemCreatorItem>();
+                case ItemScriptTypeConst.JEWELRY_HOLDER:
+                    return go.AddComponent<JewelryHolderItem>();
+                case ItemScriptTypeConst.KETTLE:
+                    return go.AddComponent<KettleItem>();
+                case ItemScriptTypeConst.CUP:
+                    return go.AddComponent<CupItem>();
+                case ItemScriptTypeConst.KIDDIE_RIDE:
+                    return go.AddComponent<KiddieRideItem>();
+                case ItemScriptTypeConst.LAMP:
+                    return go.AddComponent<LampItem>();
+                case ItemScriptTypeConst.LIFT:
+                    return go.AddComponent<LiftItem>();
                 default:
                     return go.AddComponent<BaseItem>();
             }

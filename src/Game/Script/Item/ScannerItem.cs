@@ -1,7 +1,6 @@
 using Game.Core;
 using Game.Manager;
 using UnityEngine;
-using Game.Main.Component.View;
 using Game.Const;
 using Game.XH;
 using Game.Main.Model;
@@ -47,7 +46,7 @@ namespace Game.Component
         public override void TouchDown(TouchEventData touchEventData)
         {
             lastTouchPoint = touchEventData.curPos;
-            displayer = (ScannerDisplayerItem)Scene.Instance.GetItemByScriptType(72);
+            displayer = (ScannerDisplayerItem)Game.Main.View.Scene.Instance.GetItemByScriptType(72);
             
         }
         

@@ -1,12 +1,10 @@
 using Game.Core;
 using Game.Manager;
 using UnityEngine;
-using Game.Main.Component.View;
 using Game.Const;
 using Game.XH;
 using Game.Main.View;
 using Game.Main.Model;
-using Game.Util;
 using BasicScript.Component;
 
 namespace Game.Component

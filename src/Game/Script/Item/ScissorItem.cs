@@ -1,7 +1,6 @@
 using Game.Core;
 using Game.Manager;
 using UnityEngine;
-using Game.Main.Component.View;
 using Game.Const;
 using Game.XH;
 using Game.Main.Model;

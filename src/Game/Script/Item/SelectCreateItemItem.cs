@@ -1,11 +1,9 @@
 using Game.Core;
 using Game.Manager;
 using UnityEngine;
-using Game.Main.Component.View;
 using Game.Const;
 using Game.XH;
 using Game.Main.Model;
-using ScratchingRoulette;
 using SimpleJSON;
 
 namespace Game.Component
@@ -51,7 +49,7 @@ namespace Game.Component
 
                     Transform createPoint = model.Find("CreatePoint");
 
-                    BaseItem newItem = Scene.Instance.CreateItem(id, createPoint.position, 0);
+                    BaseItem newItem = Game.Main.View.Scene.Instance.CreateItem(id, createPoint.position, 0);
                     if (newItem != null)
                     {
                         AddCreateItem(newItem);

@@ -107,7 +107,7 @@ namespace Game.Component {
 			for (int i = 0; i < results.Length; i++) {
 				if (results[i].collider != null) {
 					BaseItem item = results[i].collider.transform.parent.GetComponent<BaseItem>();
-					if (item != null && item.itemData.scriptType == ScriptType.CarItem) {
+					if (item != null && item.itemData.scriptType == ItemScriptTypeConst.CAR) {
 						Manager.AudioManager.Instance.PlaySound("sound_blink");
 						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 1.5f, -0.0004f), 3);
 					}

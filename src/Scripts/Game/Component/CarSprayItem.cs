@@ -40,7 +40,7 @@ namespace Game.Component {
 					RaycastHit2D hit2D = results[i];
 					if (hit2D.collider != null) {
 						ItemComponentTrigger trigger = hit2D.collider.GetComponent<ItemComponentTrigger>();
-						if (trigger.type == ItemComponentTrigger.Type.CarColor && trigger.owner.itemData.scriptType == ScriptType.CarItem) {
+						if (trigger.type == ItemComponentTrigger.Type.CarColor && trigger.owner.itemData.scriptType == ItemScriptTypeConst.CAR) {
 							if (targetObject == null || targetObject != hit2D.collider) {
 								targetObject = hit2D.collider;
 								targetItem = trigger.owner;

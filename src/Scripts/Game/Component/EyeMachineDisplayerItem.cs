@@ -46,11 +46,11 @@ namespace Game.Component {
         public override void Init(ItemArchiveData data) {
             base.Init(data);
             btnLeft = model.Find("BtnLeft");
-            btnLeft.gameObject.layer = LayerType.CanTouch;
+            btnLeft.gameObject.layer = Const.LayerConst.ITEM_CHECK_AREA;
             leftScale = btnLeft.Find("Scale");
 
             btnRight = model.Find("BtnRight");
-            btnRight.gameObject.layer = LayerType.CanTouch;
+            btnRight.gameObject.layer = Const.LayerConst.ITEM_CHECK_AREA;
             rightScale = btnRight.Find("Scale");
 
             displayer = model.Find("Displayer");

@@ -1,6 +1,5 @@
 using Game.Core;
 using Game.Manager;
-using Game.Manager.Save;
 using UnityEngine;
 
 namespace Game.Component

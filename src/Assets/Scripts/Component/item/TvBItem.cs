@@ -1,8 +1,5 @@
-using DG.Tweening;
 using Game.Core;
 using Game.Manager;
-using Game.Manager.Save;
-using Game.Utility;
 using Game.XH;
 using UnityEngine;
 

@@ -1,5 +1,4 @@
 using Game.Core;
-using Game.Utility;
 using Game.Main.Model;
 using Game.Const;
 using Game.Manager;

@@ -34,6 +34,10 @@ namespace Game.Component
             base.Init(data);
             originalModelY = model.localPosition.y;
             point = (Point)data.state;
+            if (point == Point.End)
+            {
+                SetLocalPosition(data.placeX, data.placeY); //回到原点，ResetState再移到终点
+            }
         }
 
         public override void ResetState()

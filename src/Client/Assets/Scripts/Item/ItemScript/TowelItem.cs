@@ -41,7 +41,7 @@ namespace Game.Component
 
         private void CheckState()
         {
-            if ((parentItem != null) && (parentItem.itemData.type == ItemType.WashFaceGroup))
+            if ((parentItem != null) && (parentItem.itemData.type == Const.ItemTypeConst.WASH_FACE_GROUP))
             {
                 if (parentItem.itemData.scriptParams.Equals("1"))
                 {
@@ -69,7 +69,7 @@ namespace Game.Component
         }
         protected override bool CanPlaceOnPlatform(BaseItem item)
         {
-            if (childItems.Count > 0 && item.itemData.type == ItemType.WashFaceGroup)
+            if (childItems.Count > 0 && item.itemData.type == Const.ItemTypeConst.WASH_FACE_GROUP)
             {
                 return false;
             }
@@ -138,7 +138,7 @@ namespace Game.Component
         public override void UpdateBackDepth()
         {
             base.UpdateBackDepth();
-            if ((back != null) && (parentItem != null) && (parentItem.itemData.type == ItemType.WashFaceGroup))
+            if ((back != null) && (parentItem != null) && (parentItem.itemData.type == Const.ItemTypeConst.WASH_FACE_GROUP))
             {
                 back.SetZ(parentItem.transform.position.z + parentItem.depthSystem.backThickness + 0.0001f);
             }

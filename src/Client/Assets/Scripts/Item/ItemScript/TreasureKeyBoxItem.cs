@@ -1,12 +1,10 @@
 using System;
 using BasicScript.Component;
 using Game.Core;
-using Game.Core.ResourceLoad;
 using Game.Main.Model;
 using Game.Main.View;
 using Game.Manager;
 using UnityEngine;
-using XHTools.Runtime.Common;
 using Game.XH;
 
 namespace Game.Component
@@ -47,7 +45,7 @@ namespace Game.Component
             SetIndex(curIndex + 1);
             if (treasureKey == null)
             {
-                treasureKey = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptConst.TreasureKey);
+                treasureKey = Singleton<Scene>.Instance.GetItemByScriptType(Const.ItemScriptTypeConst.TREASURE_KEY);
             }
 
             if (treasureKey != null && keySprite != null && keySprite.sprite != null)

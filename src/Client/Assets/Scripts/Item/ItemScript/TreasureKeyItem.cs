@@ -2,12 +2,10 @@ using System;
 using System.Collections.Generic;
 using Game.Const;
 using Game.Core;
-using Game.Core.ResourceLoad;
 using Game.Main.Model;
 using Game.Main.View;
 using Game.Manager;
 using UnityEngine;
-using XHTools.Runtime.Common;
 
 namespace Game.Component
 {
@@ -41,7 +39,7 @@ namespace Game.Component
         {
             if (keyBoxs.Count >= 4)
             {
-                BaseItem islandDoor = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptConst.IslandDoor);
+                BaseItem islandDoor = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.ISLAND_DOOR);
                 if (islandDoor != null)
                 {
                     ((IslandDoorItem)islandDoor).OpenDoor();
@@ -55,7 +53,7 @@ namespace Game.Component
                     }
 
                     //Block Click
-                    var items = Singleton<Scene>.Instance.GetItemsByScriptType(ItemScriptConst.TreasureKeyBox);
+                    var items = Singleton<Scene>.Instance.GetItemsByScriptType(ItemScriptTypeConst.TREASURE_KEY_BOX);
                     for (i = 0; i < items.Count; i++)
                     {
                         ((TreasureKeyBoxItem)items[i]).IsEnabled(false);

@@ -58,7 +58,7 @@ namespace Game.Component {
 					BaseItem item = Core.Singleton<Main.View.Scene>.Instance.CreateItem(id, createPoint.position);
 					if (item != null) {
 						AddCreateItem(item);
-						if (item.itemData.scriptType == ScriptType.ImageData) {
+						if (item.itemData.scriptType == ItemScriptTypeConst.IMAGE_DATA) {
 							int w = myCamera.targetTexture.width;
 							int h = myCamera.targetTexture.height;
 							RenderTexture active = RenderTexture.active;

@@ -215,7 +215,7 @@ namespace Game.Component {
 		private void InitComponentTrigger(GameObject obj, ItemComponentTrigger.Type type) {
 			obj.layer = 12;
 			ItemComponentTrigger trigger = obj.AddComponent<ItemComponentTrigger>();
-			trigger.Init(this, type);
+			trigger.Init(this, type, null, null, null);
 		}
 	}
 }
