@@ -192,9 +192,9 @@ namespace Game.Component
         //场景建好、所有物件都挂好之后调用
         public virtual void ResetState()
         {
-            this.ResetComponentState();
         }
 
+        //离开父物件时部件回到原来的状态（人物：站着）/Its parts go back to their first state when it leaves its parent (a character: standing)
         protected virtual void ResetComponentState()
         {
         }
@@ -526,8 +526,13 @@ namespace Game.Component
             for (int i = 0; i < this.itemCompColls.Count; i++)
             {
                 ItemComponentTrigger trigger = this.itemCompColls[i].trigger;
-                if (trigger.OnAttachItem != null && trigger.OnAttachItem(this, trigger) != null)
+                if (this.CheckEat(trigger))
                 {
+                    return;
+                }
+                if (trigger.OnAttachItem != null && this.CanPutOn(trigger) && trigger.OnAttachItem(this, trigger) != null)
+                {
+                    this.MoveToPutPosition();
                     return;
                 }
             }
@@ -546,6 +551,72 @@ namespace Game.Component
                 return;
             }
             this.DropDown(this.transform.position, true);
+        }
+
+        //部件收哪些物件：头戴canPutHead、脸canPutFace、身体canPutBody、手拿canHold或戴canPutHand、腿canPutLeg
+        //Which items a part takes: head canPutHead, face canPutFace, body canPutBody, hand canHold or canPutHand, leg canPutLeg
+        private bool CanPutOn(ItemComponentTrigger trigger)
+        {
+            BaseItem owner = trigger.owner;
+            switch (trigger.type)
+            {
+                case ItemComponentTrigger.Type.Head:
+                    return this.itemData.canPutHead && owner.CanPutHead();
+                case ItemComponentTrigger.Type.Face:
+                    return this.itemData.canPutFace && owner.CanPutFace();
+                case ItemComponentTrigger.Type.Body:
+                    return this.itemData.canPutBody && owner.CanPutBody();
+                case ItemComponentTrigger.Type.LeftHand:
+                case ItemComponentTrigger.Type.RightHand:
+                    return (this.itemData.canHold || this.itemData.canPutHand) && owner.CanPutHand();
+                case ItemComponentTrigger.Type.LeftLeg:
+                case ItemComponentTrigger.Type.RightLeg:
+                    return this.itemData.canPutLeg;
+            }
+            return true;
+        }
+
+        //挂到部件上之后移到配置的位置/Once on a part, it moves to its spot there from the config
+        private void MoveToPutPosition()
+        {
+            ItemData data = this.itemData;
+            switch (this.attachType)
+            {
+                case AttachType.LeftHandTake:
+                case AttachType.RightHandTake:
+                    this.MoveToLocalPosition(new Vector3(data.holdX, data.holdY));
+                    break;
+                case AttachType.PutHead:
+                    this.MoveToLocalPosition(new Vector3(data.putHeadX, data.putHeadY));
+                    break;
+                case AttachType.PutFace:
+                    this.MoveToLocalPosition(new Vector3(data.putFaceX, data.putFaceY));
+                    break;
+                case AttachType.PutBody:
+                    this.MoveToLocalPosition(new Vector3(data.putBodyX, data.putBodyY));
+                    break;
+                case AttachType.PutLeftHand:
+                case AttachType.PutRightHand:
+                    this.MoveToLocalPosition(new Vector3(data.putHandX, data.putHandY));
+                    break;
+                case AttachType.PutLeftLeg:
+                case AttachType.PutRightLeg:
+                    this.MoveToLocalPosition(new Vector3(data.putLegX, data.putLegY));
+                    break;
+            }
+        }
+
+        //吃的东西放到人物嘴上：吃掉/Food dropped at a character's mouth is eaten
+        private bool CheckEat(ItemComponentTrigger trigger)
+        {
+            CharacterItem character = trigger.owner as CharacterItem;
+            if (trigger.type != ItemComponentTrigger.Type.Mouth || character == null || !this.CanEat() || !character.CanEatThings())
+            {
+                return false;
+            }
+            character.EatThings(this);
+            GlobalEventSystem.Fire(new BaseEvent("game.remove_item", this.archiveData.index));
+            return true;
         }
 
         protected virtual bool ScriptCheckCollsStart()
@@ -967,6 +1038,14 @@ namespace Game.Component
             this.SetChildItemLayer(item, this.archiveData.layer, this.archiveData.mapId);
             item.SetArchiveDataPosition(item.transform.position);
             item.OnAttachItemComplete(updatePosition);
+            if (item is CharacterItem)
+            {
+                ChangeCharacterPose((CharacterItem)item, attachType, updatePosition);
+            }
+            if (this.parentItem != null)
+            {
+                this.parentItem.OnChildDoThing(this, ChildDoThingType.AttachItem, item);        //告诉父物件：子物件挂了东西
+            }
             this.depthSystem.SortBaseNode();
             return true;
         }
@@ -997,6 +1076,7 @@ namespace Game.Component
             {
                 Singleton<Scene>.Instance.AttachItemToLayer(item, this.archiveData.layer == GameConst.LAYER_STORAGE_BOX ? GameConst.LAYER_SCENE : this.archiveData.layer);
             }
+            item.ResetComponentState();
             item.OnReleaseAttachItem(this);
         }
 
@@ -1014,6 +1094,30 @@ namespace Game.Component
 
         public virtual void OnReleaseAttachItem(BaseItem oldParent)
         {
+        }
+
+        //人物坐下、躺下的姿势；躺在床上（头朝左或右）就睡着，离开时醒来；从存档挂上时直接转到躺下的角度
+        //A character's pose when it sits or lies down; lying in a bed (head left or right) it falls asleep until it leaves.
+        //Put back from the archive (updatePosition), it turns to its lying angle at once
+        private static void ChangeCharacterPose(CharacterItem character, AttachType attachType, bool updatePosition)
+        {
+            if (updatePosition)
+            {
+                character.transform.SetLocalRotationZ(character.CalculateAngle());
+            }
+            if (attachType == AttachType.Sit)
+            {
+                character.ChangeAnimation(Character.CharacterAnimator.AnimName.Sit);
+            }
+            else if (attachType == AttachType.LieCenter)
+            {
+                character.ChangeAnimation(Character.CharacterAnimator.AnimName.LieCenter);
+            }
+            else if (attachType == AttachType.LieLeft || attachType == AttachType.LieRight)
+            {
+                character.ChangeAnimation(attachType == AttachType.LieLeft ? Character.CharacterAnimator.AnimName.LieLeft : Character.CharacterAnimator.AnimName.LieRight);
+                character.ChangeFaceAnimation(Character.Face.State.Sleep);
+            }
         }
 
         public virtual void OnChildDoThing(BaseItem item, ChildDoThingType type, object param)

@@ -13,6 +13,8 @@ namespace Game.Manager
 
         public Camera mainCamera;
         public Transform cameraTrans;
+        public float minX;                      //镜头左右能到的范围（场景设），位置按它换算成百分比
+        public float maxX;
 
         public CameraManager()
         {
@@ -28,7 +30,7 @@ namespace Game.Manager
         {
             Vector3 pos = this.cameraTrans.position;
             this.cameraTrans.position = new Vector3(x, pos.y, pos.z);
-            Fire(new BaseEvent("game.camera_pos_change"));
+            Fire(new BaseEvent("game.camera_pos_change", this.maxX > this.minX ? (x - this.minX) / (this.maxX - this.minX) : 0f));
         }
     }
 }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Game.Core;
 using Game.Main.Model;
-using Game.Component.Character.Face;
 using Game.XH;
 using SimpleJSON;
 using Game.Main.View;

@@ -34,6 +34,8 @@ namespace Game.Main.Controller
             model.LoadArchiveData();
             Trace.Log("配置/Config: " + model.itemConfig.Length + " items, " + model.composeConfig.Length + " compose rules");
             Game.Component.GlobalEventSystem.Bind("game.save_data_failed", (evt) => this.OCMessageView(true));
+            Game.Component.GlobalEventSystem.Bind("game.change_scene_by_elevator", OnChangeSceneByElevator);
+            Game.Component.GlobalEventSystem.Bind("game.change_scene_by_estate_car", OnChangeSceneByEstateCar);
 
             this.CreateLoadingView();
             this.OpenScene(SceneType.MAIN_VIEW);
@@ -122,6 +124,19 @@ namespace Game.Main.Controller
             this.loadingView.transform.SetAsLastSibling();
             this.loadingView.CloseView();
             this.isChanging = false;
+        }
+
+        //电梯、房车去别的场景：离开时保存（里面的东西存在101、102下），新场景里它们跟着车到/The elevator or the estate car goes to another place: the place left is saved (what rides in it under 101, 102) and it all arrives in the new one
+        private void OnChangeSceneByElevator(BaseEvent evt)
+        {
+            Singleton<SceneModel>.Instance.isElevatorTransfer = true;
+            this.ChangeScene(SceneType.SCENE_1 + ((int)evt.Parameters - 1));
+        }
+
+        private void OnChangeSceneByEstateCar(BaseEvent evt)
+        {
+            Singleton<SceneModel>.Instance.isEstateCarTransfer = true;
+            this.ChangeScene(SceneType.SCENE_1 + ((int)evt.Parameters - 1));
         }
 
         //返回键：从场景回到地图/The back key: from a place back to the map

@@ -41,6 +41,8 @@ namespace Game.Main.View
         private float touchTime;
         private Vector2 touchStartPos;
         private float cameraStartX;
+        private BaseItem rideItem;                  //电梯、房车送来时，到了才能再点/The elevator or estate car arriving: touch waits for it
+        private float rideX;
 
         /// <summary>
         /// 打开场景：地图、物件（存档里的，新场景用地图自带的），镜头在cameraX
@@ -70,6 +72,8 @@ namespace Game.Main.View
             GlobalEventSystem.Bind("game.change_sun_light", OnChangeSunLight);
             GlobalEventSystem.Bind("game.change_sun_state", OnChangeSunState);
 
+            Singleton<CameraManager>.Instance.minX = this.ClampCameraX(float.MinValue);
+            Singleton<CameraManager>.Instance.maxX = this.ClampCameraX(float.MaxValue);
             Singleton<CameraManager>.Instance.SetPositionX(this.ClampCameraX(model.cameraX));
             List<ItemArchiveData> datas = new List<ItemArchiveData>();
             if (model.isEmptyScene)
@@ -98,12 +102,53 @@ namespace Game.Main.View
                 datas.AddRange(model.cableCarData);
             }
             this.CreateItems(datas);
+            this.PutRiders(ItemScriptTypeConst.ELEVATOR, GameConst.MAP_ELEVATOR);
+            this.PutRiders(ItemScriptTypeConst.ESTATE_CAR, GameConst.MAP_ESTATE_CAR);
 
             for (int i = 0; i < this.items.Count; i++)
             {
                 this.items[i].ResetState();
             }
             this.SortDepth();
+            this.InitSky();
+            this.StartRide(model);
+        }
+
+        //太阳和星星铺满场景的宽度，太阳跟着镜头；存档里是晚上时场景变暗、星星出来
+        private void InitSky()
+        {
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                if (this.items[i] is SunItem)
+                {
+                    ((SunItem)this.items[i]).InitWidth(this.map.sceneLayerBorder);
+                    if (((SunItem)this.items[i]).state == SunItem.State.Moon)
+                    {
+                        this.isDay = false;
+                        this.sunLight = 0f;
+                        this.UpdateLight();
+                    }
+                }
+                else if (this.items[i] is StarItem)
+                {
+                    ((StarItem)this.items[i]).InitWidth(this.map.sceneLayerBorder);
+                    ((StarItem)this.items[i]).InitStars();
+                }
+            }
+            this.UpdateStars();
+            Singleton<CameraManager>.Instance.SetPositionX(Singleton<CameraManager>.Instance.cameraTrans.position.x);
+        }
+
+        //星星晚上才出来
+        private void UpdateStars()
+        {
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                if (this.items[i] is StarItem)
+                {
+                    ((StarItem)this.items[i]).SetStarVisible(!this.isDay);
+                }
+            }
         }
 
         //保存当前场景
@@ -150,6 +195,7 @@ namespace Game.Main.View
             this.isTouching = false;
             this.canTouchScene = true;
             this.SetUITouch(true);
+            this.rideItem = null;
             this.sunLight = 1f;
             this.isDay = true;
             this.lampLights.Clear();
@@ -419,6 +465,150 @@ namespace Game.Main.View
                     return go.AddComponent<LampItem>();
                 case ItemScriptTypeConst.LIFT:
                     return go.AddComponent<LiftItem>();
+                case ItemScriptTypeConst.FAN:
+                    return go.AddComponent<FanItem>();
+                case ItemScriptTypeConst.FACE_LIFT_LIGHT:
+                    return go.AddComponent<FaceLiftLightItem>();
+                case ItemScriptTypeConst.WATER_DISPENSER:
+                    return go.AddComponent<WaterDispenserItem>();
+                case ItemScriptTypeConst.FAUCET:
+                    return go.AddComponent<FaucetItem>();
+                case ItemScriptTypeConst.GRILL:
+                    return go.AddComponent<GrillItem>();
+                case ItemScriptTypeConst.FOOD:
+                    return go.AddComponent<FoodItem>();
+                case ItemScriptTypeConst.GAS_STOVE:
+                    return go.AddComponent<GasStoveItem>();
+                case ItemScriptTypeConst.GAS_STOVE_B:
+                    return go.AddComponent<GasStoveBItem>();
+                case ItemScriptTypeConst.GEM_BOX:
+                    return go.AddComponent<GemBoxItem>();
+                case ItemScriptTypeConst.GASHAPON_MACHINE:
+                    return go.AddComponent<GashaponMachineItem>();
+                case ItemScriptTypeConst.GASHAPON:
+                    return go.AddComponent<GashaponItem>();
+                case ItemScriptTypeConst.FLODING_CHAIR:
+                    return go.AddComponent<FlodingChairItem>();
+                case ItemScriptTypeConst.FLODING_CHAIR_BOX:
+                    return go.AddComponent<FlodingChairBoxItem>();
+                case ItemScriptTypeConst.FISHING_ROD:
+                    return go.AddComponent<FishingRodItem>();
+                case ItemScriptTypeConst.FISHING_BAIT:
+                    return go.AddComponent<FishingBaitItem>();
+                case ItemScriptTypeConst.TRASHCAN:
+                    return go.AddComponent<TrashcanItem>();
+                case ItemScriptTypeConst.CLOSESTOOL:
+                    return go.AddComponent<ClosestoolItem>();
+                case ItemScriptTypeConst.TYRE:
+                    return go.AddComponent<TyreItem>();
+                case ItemScriptTypeConst.CAR:
+                    return go.AddComponent<CarItem>();
+                case ItemScriptTypeConst.CAR_SPARY:
+                    return go.AddComponent<CarSprayItem>();
+                case ItemScriptTypeConst.CAR_TOOL:
+                    return go.AddComponent<CarToolItem>();
+                case ItemScriptTypeConst.CAR_BRUSH:
+                    return go.AddComponent<CarBrushItem>();
+                case ItemScriptTypeConst.CAMERA:
+                    return go.AddComponent<CameraItem>();
+                case ItemScriptTypeConst.CAT_MACHINE:
+                    return go.AddComponent<CatMachineItem>();
+                case ItemScriptTypeConst.CAT_MACHINE_BOX:
+                    return go.AddComponent<CatMachineBoxItem>();
+                case ItemScriptTypeConst.CHOCOLATE_FOOD:
+                    return go.AddComponent<ChocolateFoodItem>();
+                case ItemScriptTypeConst.CLOCK_A:
+                    return go.AddComponent<ClockAItem>();
+                case ItemScriptTypeConst.CLOCK_B:
+                    return go.AddComponent<ClockBItem>();
+                case ItemScriptTypeConst.BODY_DATA_DISPLAYER:
+                    return go.AddComponent<BodyDataItem>();
+                case ItemScriptTypeConst.BODY_SCANNER:
+                    return go.AddComponent<BodyScannerItem>();
+                case ItemScriptTypeConst.BODY_SCANNER_DISPLAYER:
+                    return go.AddComponent<BodyScannerDisplayerItem>();
+                case ItemScriptTypeConst.EYE_MACHINE_DISPLAYER:
+                    return go.AddComponent<EyeMachineDisplayerItem>();
+                case ItemScriptTypeConst.TREASURE_KEY:
+                    return go.AddComponent<TreasureKeyItem>();
+                case ItemScriptTypeConst.TREASURE_KEY_BOX:
+                    return go.AddComponent<TreasureKeyBoxItem>();
+                case ItemScriptTypeConst.EYE_MACHINE:
+                    return go.AddComponent<EyeMachineItem>();
+                case ItemScriptTypeConst.SPRINKER:
+                    return go.AddComponent<SprinklerItem>();
+                case ItemScriptTypeConst.MOUND:
+                    return go.AddComponent<MoundItem>();
+                case ItemScriptTypeConst.STETHOSCOPE_BOX:
+                    return go.AddComponent<StethoscopeBoxItem>();
+                case ItemScriptTypeConst.STETHOSCOPE:
+                    return go.AddComponent<StethoscopeItem>();
+                case ItemScriptTypeConst.TOOTH_BRUSH:
+                    return go.AddComponent<ToothBrushItem>();
+                case ItemScriptTypeConst.TOOTH_TOOL:
+                    return go.AddComponent<ToothToolItem>();
+                case ItemScriptTypeConst.FACE_LIFT_MACHINE:
+                    return go.AddComponent<FaceLiftMachineItem>();
+                case ItemScriptTypeConst.FACE_LIFT_MACHINE_BED:
+                    return go.AddComponent<FaceLiftMachineBedItem>();
+                case ItemScriptTypeConst.FACE_MASK:
+                    return go.AddComponent<FaceMaskItem>();
+                case ItemScriptTypeConst.FACE_SPRAY:
+                    return go.AddComponent<Face1aSprayItem>();
+                case ItemScriptTypeConst.ELEVATOR:
+                    return go.AddComponent<ElevatorItem>();
+                case ItemScriptTypeConst.ELEVATOR_BUTTON:
+                    return go.AddComponent<ElevatorButtonItem>();
+                case ItemScriptTypeConst.ESTATE_CAR:
+                    return go.AddComponent<EstateCarItem>();
+                case ItemScriptTypeConst.ESTATE_CAR_CONTAINER:
+                    return go.AddComponent<EstateCarContainerItem>();
+                case ItemScriptTypeConst.HAIR_DRESSING_MACHINE:
+                    return go.AddComponent<HairDressingMachineItem>();
+                case ItemScriptTypeConst.HAIR_DRYER:
+                    return go.AddComponent<HairDryerItem>();
+                case ItemScriptTypeConst.HAIR_DYE:
+                    return go.AddComponent<HairDyeItem>();
+                case ItemScriptTypeConst.INFUSION_BAG:
+                    return go.AddComponent<InfusionBagItem>();
+                case ItemScriptTypeConst.INFUSION_BRACELET:
+                    return go.AddComponent<InfusionBraceletItem>();
+                case ItemScriptTypeConst.INFUSION_SUPPORT:
+                    return go.AddComponent<InfusionSupportItem>();
+                case ItemScriptTypeConst.UMBRELLA:
+                    return go.AddComponent<UmberllaItem>();
+                case ItemScriptTypeConst.VIBRATOR:
+                    return go.AddComponent<VibratorItem>();
+                case ItemScriptTypeConst.SCISSOR:
+                    return go.AddComponent<ScissorItem>();
+                case ItemScriptTypeConst.SHOES:
+                    return go.AddComponent<ShoesItem>();
+                case ItemScriptTypeConst.SIT_LIE_BED:
+                    return go.AddComponent<SitLieBeDItem>();
+                case ItemScriptTypeConst.BASKETBALL_HOOP:
+                    return go.AddComponent<BasketballHoopItem>();
+                case ItemScriptTypeConst.BEVERAGE:
+                    return go.AddComponent<BeverageItem>();
+                case ItemScriptTypeConst.B_MACHINE_DISPLAYER:
+                    return go.AddComponent<BMachineDisplayerItem>();
+                case ItemScriptTypeConst.B_MACHINE:
+                    return go.AddComponent<BMachineItem>();
+                case ItemScriptTypeConst.CLOTHING:
+                    return go.AddComponent<ClothingItem>();
+                case ItemScriptTypeConst.LINK_ROPE:
+                    return go.AddComponent<LinkRopeItem>();
+                case ItemScriptTypeConst.BOARD_ERASER:
+                    return go.AddComponent<BoardEraserItem>();
+                case ItemScriptTypeConst.CAMERA_C:
+                    return go.AddComponent<CameraCItem>();
+                case ItemScriptTypeConst.EYE_MACHINE_BOX:
+                    return go.AddComponent<EyeMachineBoxItem>();
+                case ItemScriptTypeConst.FLOWERPOT:
+                    return go.AddComponent<FlowerpotItem>();
+                case ItemScriptTypeConst.EYE_TEST_TOOL:
+                    return go.AddComponent<EyeTestToolItem>();
+                case ItemScriptTypeConst.WATERPOT:
+                    return go.AddComponent<WateringPotItem>();
                 default:
                     return go.AddComponent<BaseItem>();
             }
@@ -556,6 +746,97 @@ namespace Game.Main.View
             this.isCableCarExist = this.GetItemByScriptType(ItemScriptTypeConst.CABLE_CAR) != null;
         }
 
+        /// <summary>
+        /// 电梯、房车里的东西（mapId 101、102）放回车上：存档不存它们和车的关系，只存它们在车上的位置；新场景地图自带的车上东西让给它们
+        /// Puts what rides in the vehicle (mapId 101, 102) back in it: the archive keeps only their place in it; in a new place the layout's load gives way to them
+        /// </summary>
+        private void PutRiders(int scriptType, int rideMapId)
+        {
+            BaseItem vehicle = this.GetItemByScriptType(scriptType);
+            if (vehicle == null)
+            {
+                return;
+            }
+            List<BaseItem> riders = new List<BaseItem>();
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                BaseItem item = this.items[i];
+                if (item.archiveData.mapId == rideMapId && item.parentItem == null && item.archiveData.layer != GameConst.LAYER_STORAGE_BOX)
+                {
+                    riders.Add(item);
+                }
+            }
+            if (riders.Count == 0)
+            {
+                return;
+            }
+            BaseItem[] childs = vehicle.childItems.ToArray();
+            for (int i = 0; i < childs.Length; i++)
+            {
+                this.RemoveItem(childs[i]);
+            }
+            Transform platform = vehicle.GetPlatform();
+            Transform frame = platform != null ? platform : vehicle.transform;
+            for (int i = 0; i < riders.Count; i++)
+            {
+                Vector3 pos = frame.TransformPoint(new Vector3(riders[i].archiveData.localX, riders[i].archiveData.localY, 0f));
+                riders[i].SetPosition(pos.x, pos.y);
+                vehicle.AttachItem(riders[i], (BaseItem.DepthType)vehicle.itemData.placeSortType, BaseItem.AttachType.Place, false);
+            }
+        }
+
+        //电梯、房车送来的：镜头对着它，电梯开门、房车开进来，这时不能点
+        private void StartRide(SceneModel model)
+        {
+            if (model.isElevatorTransfer)
+            {
+                this.rideItem = this.GetItemByScriptType(ItemScriptTypeConst.ELEVATOR);
+            }
+            else if (model.isEstateCarTransfer)
+            {
+                this.rideItem = this.GetItemByScriptType(ItemScriptTypeConst.ESTATE_CAR);
+            }
+            model.isElevatorTransfer = false;
+            model.isEstateCarTransfer = false;
+            if (this.rideItem == null)
+            {
+                return;
+            }
+            this.canTouchScene = false;
+            this.SetUITouch(false);
+            this.rideX = float.NaN;
+            Singleton<CameraManager>.Instance.SetPositionX(this.ClampCameraX(this.rideItem.transform.position.x));
+            ElevatorItem elevator = this.rideItem as ElevatorItem;
+            if (elevator != null)
+            {
+                elevator.SetState(ElevatorItem.State.Close);
+                elevator.OpenDoor();
+            }
+            else
+            {
+                ((EstateCarItem)this.rideItem).PlayMoveAnim(true);
+            }
+        }
+
+        //电梯门开好、房车停下，旅程结束，又能点了/The doors open or the car stops: the ride is over and touch comes back
+        private void UpdateRide()
+        {
+            if (this.rideItem == null)
+            {
+                return;
+            }
+            ElevatorItem elevator = this.rideItem as ElevatorItem;
+            float x = this.rideItem.transform.position.x;
+            bool isEnd = elevator != null ? elevator.anim == ElevatorItem.Anim.Static : x == this.rideX;
+            this.rideX = x;
+            if (isEnd)
+            {
+                this.rideItem = null;
+                GlobalEventSystem.Fire(new BaseEvent("game.can_touch_ui", true));
+                GlobalEventSystem.Fire(new BaseEvent("game.can_touch_scene", true));
+            }
+        }
+
         #endregion
 
         #region 层、深度/Layers and depth
@@ -661,6 +942,7 @@ namespace Game.Main.View
         //每帧由SceneBehaviour调用
         public void Update()
         {
+            this.UpdateRide();
             if (Input.touchCount < 1 || this.map == null)
             {
                 return;
@@ -843,6 +1125,7 @@ namespace Game.Main.View
         {
             this.isDay = (bool)evt.Parameters;
             this.UpdateLight();
+            this.UpdateStars();
         }
 
         //场景的亮度：太阳，晚上再加上开着的灯

@@ -87,7 +87,7 @@ namespace Game.Component
         {
             if (bodyDataDisplayer == null && !string.IsNullOrEmpty(itemData.scriptParams))
             {
-                BaseItem displayerItem = Scene.Instance.GetItemById(itemData.scriptParams);
+                BaseItem displayerItem = Game.Main.View.Scene.Instance.GetItemById(itemData.scriptParams);
                 if (displayerItem != null)
                 {
                     bodyDataDisplayer = (BodyDataItem)displayerItem;

@@ -38,7 +38,7 @@ namespace Game.Component
                 model.SetLocalX(RIGHT_POSITION);
             }
 
-            Transform trans = transform.Find("Mask");
+            Transform trans = model.Find("Mask");
             trans.SetLocalZ(-0.00001f);
         }
 

@@ -1,16 +1,12 @@
 using System;
-using DG.Tweening;
+using Game.Const;
 using Game.Core;
 using Game.Main.Model;
-using Game.Main.Template;
 using Game.Main.View;
 using Game.Manager;
 using SimpleJSON;
 using UnityEngine;
-using Game.Common;
-using Console = Game.Common.Console;
 using Game.XH;
-using Game.Template;
 using System.Collections.Generic;
 using BasicScript.Component;
 
@@ -73,7 +69,7 @@ namespace Game.Component {
             for(int i = 0; i < count; i++)
             {
                 Transform tr = btnsTrans.GetChild(i);
-                tr.gameObject.layer = LayerType.CanTouch;
+                tr.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
                 btns.Add(tr);
             }
 

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using DG.Tweening;
+using Game.Const;
 using Game.Core;
 using Game.Main.Model;
-using Game.Main.Template;
 using Game.Main.View;
 using Game.Manager;
 using SimpleJSON;
-using Game.Common;
 using Game.XH;
 using BasicScript.Component;
 
@@ -40,7 +38,7 @@ namespace Game.Component {
             List<Vector3> btnPos = new List<Vector3>();
             for(int i = 0; i < btnTransCount; i++) {
                 Transform tr = btns.GetChild(i);
-                tr.gameObject.layer = LayerType.CanTouch;
+                tr.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
                 if(i < 3) {
                     btnPos.Add(tr.localPosition);
                 }

@@ -1,12 +1,9 @@
 using UnityEngine;
-using DG.Tweening;
 using Game.Core;
 using Game.Main.Model;
-using Game.Main.Template;
 using Game.Main.View;
 using Game.Manager;
 using SimpleJSON;
-using Game.Common;
 using Game.XH;
 
 namespace Game.Component {

@@ -1,7 +1,6 @@
 using System;
 using Game.Main.View;
 using Game.Main.Model;
-using Game.Utility;
 using Game.Core;
 using UnityEngine;
 using Game.Manager;

@@ -23,7 +23,7 @@ namespace Game.Component
             base.Init(data);
             if (platforms != null)
             {
-                waterLevel = data.y + platforms[0].Find("Area").GetComponent<BoxCollider2D>().bounds.max.y;
+                waterLevel = platforms[0].Find("Area").GetComponent<BoxCollider2D>().bounds.max.y;
             }
             else
             {

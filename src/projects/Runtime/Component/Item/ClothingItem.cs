@@ -31,7 +31,7 @@ namespace Game.Component {
 			topsIconId = data.topsIconId;
 			icon = model.Find("Icon");
 
-			spriteAssets = transform.GetComponent<SpriteAssets>();
+			spriteAssets = model.GetComponent<SpriteAssets>();
 
 			if (itemData.type == (int)ItemData.Type.Tops) {
 				SetFoldSprite(itemData.topsId);
@@ -216,7 +216,7 @@ namespace Game.Component {
 				SetVisible(true);
 
 				if (parentItem != null) {
-					if (parentItem.itemData.type == (int)ItemData.Type.Hanger || parentItem.itemData.scriptType == (int)ItemData.ScriptType.ClothingRack) {
+					if (parentItem.itemData.type == (int)ItemData.Type.Hanger || parentItem.itemData.scriptType == Const.ItemScriptTypeConst.CLOTHING_MACHINE) {
 						SetState(State.Unfold);
 					} else {
 						SetState(State.Fold);
@@ -254,7 +254,7 @@ namespace Game.Component {
 
 					if (itemData.type == (int)ItemData.Type.Tops) {
 						//上衣换脸
-						if (type == ItemComponentTrigger.Type.Body && itemCompColls[i].trigger.owner.itemData.scriptType == (int)ItemData.ScriptType.Character) {
+						if (type == ItemComponentTrigger.Type.Body && itemCompColls[i].trigger.owner.itemData.scriptType == Const.ItemScriptTypeConst.CHARACTER) {
 							if (((CharacterItem)itemCompColls[i].trigger.owner).ChangeTops(this)) {
 								CheckState();
 								return;
@@ -262,7 +262,7 @@ namespace Game.Component {
 						}
 					} else if (type == ItemComponentTrigger.Type.LeftLeg || type == ItemComponentTrigger.Type.RightLeg) {
 						//裤子换腿
-						if (itemCompColls[i].trigger.owner.itemData.scriptType == (int)ItemData.ScriptType.Character) {
+						if (itemCompColls[i].trigger.owner.itemData.scriptType == Const.ItemScriptTypeConst.CHARACTER) {
 							if (((CharacterItem)itemCompColls[i].trigger.owner).ChangePants(itemData.pantsId)) {
 								GlobalEventSystem.Fire(new BaseEvent("game.remove_item", archiveData.index));
 								return;

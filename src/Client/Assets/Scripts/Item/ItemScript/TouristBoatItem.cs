@@ -34,9 +34,9 @@ namespace Game.Component
             base.Init(data);
             originalModelY = model.localPosition.y;
             point = (Point)data.state;
-            if (point == Point.End)
+            if (data.placeX != 0 || data.placeY != 0)
             {
-                SetLocalPosition(data.placeX, data.placeY); //回到原点，ResetState再移到终点
+                SetLocalPosition(data.placeX, data.placeY); //存档里的原点，ResetState按point放好
             }
         }
 

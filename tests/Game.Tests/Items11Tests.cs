@@ -1,0 +1,447 @@
+using System.Collections.Generic;
+using Game.Component;
+using Game.Core;
+using Game.Main.View;
+using Game.Utils;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Item scripts, part 4, in place 5 (ground at -2.6): paintboard1 (89), brush1 (92), photo1 (94.5, 0.5),
+    // scenephoto1 (97, 0.5), pos1 (100), packer1 (103.5), toy1 (106.5), popcorncup1 (109), popcorn1 (111.5),
+    // popper1 (114), pushpull1 (117.5), scanner1 (121.5), scannerscreen1 (124.5), selectcreate1 (128), shower1 (131.5, 0.5),
+    // sleepingbag1 (134.5), slidingdoor1 (138), slotmachine1 (146), speaker1 (149.5), specialplatform1 (153, -0.5),
+    // apple1 (155.5), maskmaker1 (159.5), character1 (165), scissor1 (167.5), shoes2 (170), sitliebed1 (174.5, -1.6),
+    // bodydata8 (178.5).
+    public class Items11Tests
+    {
+        private static GameRun OpenPlace5()
+        {
+            GameRun game = new GameRun();
+            game.OpenPlace(5);
+            return game;
+        }
+
+        private static BaseItem Item(string id)
+        {
+            return Singleton<Scene>.Instance.GetItemById(id);
+        }
+
+        private static Transform Child(string id, string path)
+        {
+            return Item(id).model.Find(path);
+        }
+
+        private static string Sprite(string id, string path)
+        {
+            Transform t = path == "" ? Item(id).model : Child(id, path);
+            return t.GetComponent<SpriteRenderer>().sprite.name;
+        }
+
+        private static int Count(string id)
+        {
+            int count = 0;
+            foreach (BaseItem item in Singleton<Scene>.Instance.items)
+            {
+                count += item.itemData.id == id ? 1 : 0;
+            }
+            return count;
+        }
+
+        private static int Count(string text, string part)
+        {
+            return text.Split(part).Length - 1;
+        }
+
+        private static void Tap(GameRun game, float x, float y)
+        {
+            Host.Touch(TouchPhase.Began, new Vector2(x, y));
+            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
+            game.Frames(3);
+        }
+
+        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
+        {
+            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
+            game.Frames(30);
+        }
+
+        // Takes the item at (x1, y1) to (x2, y2) and keeps the finger there for the frames
+        private static void Hold(GameRun game, float x1, float y1, float x2, float y2, int frames)
+        {
+            Host.Touch(TouchPhase.Began, new Vector2(x1, y1));
+            Host.Touch(TouchPhase.Moved, new Vector2((x1 + x2) / 2f, (y1 + y2) / 2f));
+            Host.Touch(TouchPhase.Moved, new Vector2(x2, y2));
+            game.Frames(frames);
+            Host.Touch(TouchPhase.Ended, new Vector2(x2, y2));
+            game.Frames(30);
+        }
+
+        // Leaves the place (it saves) and opens it again in a new run over the same archive
+        private static GameRun Restart(GameRun game)
+        {
+            Host.Back();
+            game.Frames(60);
+            game = new GameRun(game.dataFolder);
+            game.OpenPlace(5);
+            return game;
+        }
+
+        [Fact]
+        public void MaskMakerMakesTheChosenMaskThatKeepsItsLookAfterARestart()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 158.3f, -0.9f);
+            Tap(game, 158.3f, -0.9f);
+            Tap(game, 158.9f, -0.9f);
+            Tap(game, 160.9f, -0.9f);
+            game.Frames(200);
+            Assert.Equal(Item("maskmaker1"), Item("makermask1").parentItem);
+            Assert.True(Item("makermask1").transform.position.x > 160f);
+            Assert.Contains("[audio] sound_mask_maker_2", game.Output);
+            game = Restart(game);
+            Assert.Equal("mask_eye_3", Sprite("maskmaker1", "Btns/Eye/Icon"));
+            Assert.Equal("mask_eye_3", Sprite("makermask1", "Parts/Eye"));
+            Assert.Equal("mask_nose_2", Sprite("makermask1", "Parts/Nose"));
+        }
+
+        [Fact]
+        public void MaskMakerRefusesAMaskOverItsAmount()
+        {
+            GameRun game = OpenPlace5();
+            for (int i = 0; i < 3; i++)
+            {
+                Tap(game, 160.9f, -0.9f);
+                game.Frames(200);
+            }
+            Assert.Equal(2, Count("makermask1"));
+            Assert.Contains("[audio] sound_error", game.Output);
+        }
+
+        [Fact]
+        public void PackerPacksAToyAndItsBoxBurstsOpenOnATap()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 106.5f, -2.3f, 103.5f, -0.8f);
+            BaseItem toy = Item("toy1");
+            Assert.Equal(Item("box1"), toy.parentItem);
+            Assert.False(toy.model.gameObject.activeSelf);
+            Drag(game, 103.5f, -1.05f, 107.5f, -2f);
+            Tap(game, 107.5f, -2.25f);
+            game.Frames(30);
+            Assert.Null(Item("box1"));
+            Assert.Null(toy.parentItem);
+            Assert.True(toy.model.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void PackedToyStaysInItsBoxAfterARestartAndTheBoxIsNotPackedAgain()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 106.5f, -2.3f, 103.5f, -0.8f);
+            game.Frames(60);
+            Assert.Equal(1, Count("box1"));
+            game = Restart(game);
+            Assert.Equal(Item("box1"), Item("toy1").parentItem);
+            Assert.False(Item("toy1").model.gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void PaintBoardKeepsFingerAndBrushStrokesAfterARestart()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 88f, -1.4f, 90f, -1f);
+            Drag(game, 92f, -1.9f, 89.5f, -1.2f);
+            game = Restart(game);
+            byte[] pixels = Compressor.UncompressToBytes(Item("paintboard1").archiveData.pixels);
+            Dictionary<int, int> colours = new Dictionary<int, int>();
+            for (int i = 0; i < pixels.Length; i += 3)
+            {
+                int c = (pixels[i] << 16) | (pixels[i + 1] << 8) | pixels[i + 2];
+                colours[c] = colours.ContainsKey(c) ? colours[c] + 1 : 1;
+            }
+            Assert.True(colours[0x0000ff] > 100);
+            Assert.True(colours[0xff0000] > 100);
+        }
+
+        [Fact]
+        public void PhotoPicksAPhotoAndKeepsIt()
+        {
+            GameRun game = OpenPlace5();
+            string photo = Sprite("photo1", "");
+            Assert.Matches("^photo_[1-4]$", photo);
+            game = Restart(game);
+            Assert.Equal(photo, "photo_" + Item("photo1").archiveData.state);
+            Assert.Equal(photo, Sprite("photo1", ""));
+        }
+
+        [Fact]
+        public void ScenePhotoShowsThePhotoItsConfigNames()
+        {
+            OpenPlace5();
+            Assert.Equal("scene_2_photo_3", Sprite("scenephoto1", ""));
+        }
+
+        [Fact]
+        public void PopcornCupDraggedOverPopcornFillsAndStaysFull()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 109f, -2.25f, 111.5f, -2.2f);
+            Assert.Null(Item("popcorn1"));
+            Assert.True(Child("popcorncup1", "Popcorn").gameObject.activeSelf);
+            game = Restart(game);
+            Assert.True(Child("popcorncup1", "Popcorn").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void PopcornCupTakesThingsInOnlyWhileEmptyAndFillsOnlyWithNothingInIt()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 106.5f, -2.3f, 109f, -1.2f);
+            Assert.Equal(Item("popcorncup1"), Item("toy1").parentItem);
+            Drag(game, 109f, -2.25f, 111.5f, -2.2f);
+            Assert.NotNull(Item("popcorn1"));
+            Drag(game, 111.5f, -1.6f, 106.5f, -2f);
+            Drag(game, 111.5f, -2.25f, 111.8f, -2.2f);
+            Assert.Null(Item("popcorn1"));
+            Drag(game, 106.5f, -2.3f, 111.8f, -1.2f);
+            Assert.Null(Item("toy1").parentItem);
+        }
+
+        [Fact]
+        public void POSShowsARandomPriceOnATap()
+        {
+            GameRun game = OpenPlace5();
+            int before = game.Output.Length;
+            Tap(game, 100f, -2.2f);
+            int price = int.Parse(Sprite("pos1", "Num/0") + Sprite("pos1", "Num/1") + Sprite("pos1", "Num/2"));
+            Assert.InRange(price, 1, 999);
+            Assert.Contains("[audio] sound_btn_1", game.Output.Substring(before));
+        }
+
+        [Fact]
+        public void PushPullCabinetDoorSlidesOnATapAndStaysAfterARestart()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 116.75f, -1.8f);
+            game.Frames(30);
+            Assert.Equal(118.25f, Child("pushpull1", "Front/RightDoor").position.x, 2);
+            Assert.Contains("[audio] sound_push_pull_door_1", game.Output);
+            game = Restart(game);
+            Assert.Equal(116.75f, Child("pushpull1", "Front/LeftDoor").position.x, 2);
+            Assert.Equal(118.25f, Child("pushpull1", "Front/RightDoor").position.x, 2);
+        }
+
+        [Fact]
+        public void PushPullCabinetTakesThingsInWhileOpenAndShutsThemAway()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 106.5f, -2.3f, 118.25f, -0.5f);
+            BaseItem toy = Item("toy1");
+            Assert.Equal(Item("pushpull1"), toy.parentItem);
+            Tap(game, 116.75f, -1.8f);
+            Assert.False(toy.coll.enabled);
+            Assert.False(Item("pushpull1").GetPlatform().GetComponent<BoxCollider2D>().enabled);
+        }
+
+        [Fact]
+        public void ScannerHeadPansTheDisplayerAndBothKeepTheirPlaceAfterARestart()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 121.5f, -1.6f, 121f, -1.1f);
+            Assert.Equal(121f, Item("scanner1").model.position.x, 2);
+            Assert.Equal(124.65f, Child("scannerscreen1", "Displayer").position.x, 2);
+            Assert.InRange(Child("scannerscreen1", "Displayer").position.y, -2.06f, -2.05f);
+            game = Restart(game);
+            Assert.Equal(-1.1f, Item("scanner1").model.position.y, 2);
+            Assert.Equal(124.65f, Child("scannerscreen1", "Displayer").position.x, 2);
+        }
+
+        [Fact]
+        public void ScannerHeadDoesNotGoRightOfWhereItStarts()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 121.5f, -1.6f, 123f, -1.6f);
+            Assert.Equal(121.5f, Item("scanner1").model.position.x, 2);
+            Assert.Equal(124.5f, Child("scannerscreen1", "Displayer").position.x, 2);
+        }
+
+        [Fact]
+        public void ItemChooserDropsTheShownItemTwiceThenRefuses()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 128f, -1.2f);
+            Tap(game, 128f, -1.2f);
+            for (int i = 0; i < 3; i++)
+            {
+                Tap(game, 128f, -2.1f);
+            }
+            game.Frames(30);
+            Assert.Equal(2, Count("juice1"));
+            Assert.Equal(129.2f, Item("juice1").transform.position.x, 2);
+            Assert.Contains("[audio] sound_error", game.Output);
+            game = Restart(game);
+            Assert.True(Child("selectcreate1", "Displayer/juice1").gameObject.activeSelf);
+            Assert.False(Child("selectcreate1", "Displayer/apple1").gameObject.activeSelf);
+        }
+
+        [Fact]
+        public void ShowerHeadTurnsTheWaterOnAndOffAndKeepsItOn()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 131.5f, 0.5f);
+            Assert.NotNull(Host.Find("Efc/efc_water_1"));
+            game = Restart(game);
+            Assert.NotNull(Host.Find("Efc/efc_water_1"));
+            Assert.Contains("[audio] sound_water_2", game.Output);
+            Tap(game, 131.5f, 0.5f);
+            Assert.Null(Host.Find("Efc/efc_water_1"));
+        }
+
+        [Fact]
+        public void SleepingBagUnrollsOnATapAndStaysOpenWithSomethingOnIt()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 134.5f, -2.3f);
+            game.Frames(30);
+            Assert.Null(Item("sleepingbag1"));
+            Drag(game, 106.5f, -2.3f, 134.5f, -1.5f);
+            Assert.Equal(Item("sleepingbag2"), Item("toy1").parentItem);
+            Tap(game, 133.8f, -2.5f);
+            game.Frames(30);
+            Assert.NotNull(Item("sleepingbag2"));
+            Drag(game, 134.5f, -2.2f, 131f, -2f);
+            Tap(game, 133.8f, -2.5f);
+            game.Frames(30);
+            Assert.NotNull(Item("sleepingbag1"));
+        }
+
+        [Fact]
+        public void SlidingDoorSlidesOpenOnATapAndStaysOpen()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 138f, -1.1f);
+            game.Frames(40);
+            Assert.Equal(141.74f, Item("slidingdoor1").model.position.x, 2);
+            Assert.Contains("[audio] sound_sliding_door", game.Output);
+            game = Restart(game);
+            Assert.Equal(141.74f, Item("slidingdoor1").model.position.x, 2);
+        }
+
+        [Fact]
+        public void SlotMachineSpinsUntilAWinLeavesThePrizeShownOnTheReels()
+        {
+            GameRun game = OpenPlace5();
+            BaseItem machine = Item("slotmachine1");
+            for (int i = 0; i < 8 && machine.childItems.Count == 0; i++)
+            {
+                Tap(game, 146f, -1f);
+                game.Frames(450);
+            }
+            string prize = machine.childItems[0].itemData.id;
+            Assert.Contains("[audio] sound_slot_machine_success", game.Output);
+            for (int i = 1; i <= 3; i++)
+            {
+                Assert.Equal("slot_" + prize, Child("slotmachine1", "Line" + i).GetChild(1).GetComponent<SpriteRenderer>().sprite.name);
+            }
+        }
+
+        [Fact]
+        public void SlotMachineIgnoresATapWhileItSpins()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 146f, -1f);
+            game.Frames(30);
+            Tap(game, 146f, -1f);
+            Assert.Equal(1, Count(game.Output, "[audio] sound_slot_machine_1"));
+        }
+
+        [Fact]
+        public void SpeakerPlaysItsTracksInTurnThenStopsAndResumesAfterARestart()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 149.5f, -1.9f);
+            Tap(game, 149.5f, -1.9f);
+            Assert.Contains("[audio] sound_music_1", game.Output);
+            game = Restart(game);
+            Assert.Contains("[audio] sound_music_2", game.Output);
+            Tap(game, 149.5f, -1.9f);
+            Assert.Null(Item("speaker1").GetComponentInChildren<AudioSource>());
+        }
+
+        [Fact]
+        public void WallShelfTakesWhatComesFromAboveOnly()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 155.5f, -2.35f, 153.3f, -0.65f);
+            Assert.Null(Item("apple1").parentItem);
+            Assert.Equal(-2.6f, Item("apple1").transform.position.y, 2);
+            Drag(game, 153.3f, -2.35f, 153.3f, -0.05f);
+            Assert.Equal(Item("specialplatform1"), Item("apple1").parentItem);
+        }
+
+        [Fact]
+        public void ScissorsHeldOverAHeadCutANewHairstyle()
+        {
+            GameRun game = OpenPlace5();
+            Hold(game, 167.5f, -2.4f, 165f, 0.3f, 25);
+            Assert.InRange(((CharacterItem)Item("character1")).GetHairId(), 2, 3);
+            Assert.Contains("[audio] sound_explode", game.Output);
+        }
+
+        [Fact]
+        public void ScissorsTakenAwayTooSoonCutNothing()
+        {
+            GameRun game = OpenPlace5();
+            Hold(game, 167.5f, -2.4f, 165f, 0.3f, 10);
+            Assert.Equal(1, ((CharacterItem)Item("character1")).GetHairId());
+        }
+
+        [Fact]
+        public void ShoesDroppedOnTheFeetAreWornAndTheOldPairDrops()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 170f, -2.45f, 165f, -2.35f);
+            Assert.Null(Item("shoes2"));
+            Assert.NotNull(Item("shoes1"));
+            Assert.Equal("shoes2_left", Sprite("character1", "Body/LeftLeg/UpperLeg/LowerLeg/Shoe/Sprite"));
+        }
+
+        [Fact]
+        public void ShoesDroppedHigherUpTheLegsAreNotWorn()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 170f, -2.45f, 165f, -1.95f);
+            Assert.NotNull(Item("shoes2"));
+            Assert.Equal("shoes1_left", Sprite("character1", "Body/LeftLeg/UpperLeg/LowerLeg/Shoe/Sprite"));
+        }
+
+        [Fact]
+        public void BedRaisesALyingCharacterToSitAndStaysRaised()
+        {
+            GameRun game = OpenPlace5();
+            Drag(game, 165f, -1.25f, 174.5f, 0.15f);
+            BaseItem character = Item("character1");
+            Assert.Equal(BaseItem.AttachType.LieCenter, character.attachType);
+            Assert.NotNull(Child("bodydata8", "Displayer/Num1/0").GetComponent<SpriteRenderer>().sprite);
+            Tap(game, 175.85f, -2.1f);
+            game.Frames(30);
+            Assert.Equal(BaseItem.AttachType.Sit, character.attachType);
+            Assert.Equal(-0.852f, character.transform.localPosition.y, 2);
+            Assert.Contains("[audio] sound_bed_2", game.Output);
+            game = Restart(game);
+            Assert.Equal("sitliebed1_front_3", Sprite("sitliebed1", "Front"));
+        }
+
+        [Fact]
+        public void RaisedBedLetsNoCharacterLieDown()
+        {
+            GameRun game = OpenPlace5();
+            Tap(game, 175.85f, -2.1f);
+            game.Frames(30);
+            Drag(game, 165f, -1.25f, 174.5f, 0.15f);
+            Assert.NotEqual(BaseItem.AttachType.LieCenter, Item("character1").attachType);
+        }
+    }
+}

@@ -1,0 +1,410 @@
+using Game.Component;
+using Game.Core;
+using Game.Main.View;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Item scripts, part 2, in place 3 (ground at -2.6): fan9 (89), faceliftlight9 (92), waterdispenser9 (95),
+    // faucet9 (98, on the wall at -0.8), grill9 (101.5), a table (105.5) with sausage9 and egg9, a table (110) with
+    // bun9, patty9 and bun9b, gasstove9 (114), gasstoveb9 (117), gembox9 (120), gashaponmachine9 (123) with two
+    // gashapon9 capsules, flodingchair9 (126.5), flodingchairbox9 (129.5), fishingrod9 (133) and fishingbait9 (134.8, 1.6).
+    public class Items9Tests
+    {
+        private static GameRun OpenPlace3()
+        {
+            GameRun game = new GameRun();
+            game.OpenPlace(3);
+            return game;
+        }
+
+        private static BaseItem Item(string id)
+        {
+            return Singleton<Scene>.Instance.GetItemById(id);
+        }
+
+        private static Transform Child(string id, string path)
+        {
+            return Item(id).model.Find(path);
+        }
+
+        private static CharacterItem CharacterAt(float x)
+        {
+            foreach (BaseItem item in Singleton<Scene>.Instance.GetItemsByScriptType(1))
+            {
+                if (Mathf.Abs(item.transform.position.x - x) < 2f)
+                {
+                    return (CharacterItem)item;
+                }
+            }
+            return null;
+        }
+
+        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
+        {
+            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
+            game.Frames(30);
+        }
+
+        // Leaves the place (it saves) and opens it again in a new run over the same archive
+        private static GameRun Restart(GameRun game)
+        {
+            Host.Back();
+            game.Frames(60);
+            game = new GameRun(game.dataFolder);
+            game.OpenPlace(3);
+            return game;
+        }
+
+        [Fact]
+        public void FanSpinsUpOnATapAndKeepsSpinningAfterARestart()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("fan9/Model");
+            game.Frames(45);
+            Assert.Contains("[audio] sound_fan_1", game.Output);
+            float angle = Child("fan9", "Fan").eulerAngles.z;
+            Assert.NotEqual(0f, angle);
+            game = Restart(game);
+            Assert.Contains("[audio] sound_fan_1", game.Output);
+            game.Frames(10);
+            Assert.NotEqual(angle, Child("fan9", "Fan").eulerAngles.z);
+        }
+
+        [Fact]
+        public void FanSpinsDownOnASecondTap()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("fan9/Model");
+            game.Frames(45);
+            game.Tap("fan9/Model");
+            game.Frames(90);
+            float angle = Child("fan9", "Fan").eulerAngles.z;
+            game.Frames(10);
+            Assert.Equal(angle, Child("fan9", "Fan").eulerAngles.z);
+        }
+
+        [Fact]
+        public void FaceLiftLightSwingsAStepATapAndIgnoresATapWhileSwinging()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("faceliftlight9/Model");
+            game.Tap("faceliftlight9/Model");
+            game.Frames(35);
+            Assert.Equal(20f, Child("faceliftlight9", "Joint").localEulerAngles.z, 1);
+            game.Tap("faceliftlight9/Model");
+            game.Frames(35);
+            Assert.Equal(40f, Child("faceliftlight9", "Joint").localEulerAngles.z, 1);
+            game = Restart(game);
+            Assert.Equal(40f, Child("faceliftlight9", "Joint").localEulerAngles.z, 1);
+        }
+
+        [Fact]
+        public void WaterDispenserTintsItsWaterAndItsOutletIsAWaterTrigger()
+        {
+            GameRun game = OpenPlace3();
+            Assert.Contains("waterdispenser9/Model/Water ", game.Screen);
+            Assert.Equal(new Color32(120, 200, 255, 255), (Color32)Child("waterdispenser9", "Water").GetComponent<SpriteRenderer>().color);
+            Transform outlet = Child("waterdispenser9", "WaterOutlet");
+            Assert.Equal(12, outlet.gameObject.layer);
+            Assert.Equal(ItemComponentTrigger.Type.WaterOutlet, outlet.GetComponent<ItemComponentTrigger>().type);
+        }
+
+        [Fact]
+        public void FaucetRunsOnATapAndStillRunsAfterARestart()
+        {
+            GameRun game = OpenPlace3();
+            Assert.DoesNotContain("faucet9/Model/Water ", game.Screen);
+            game.Tap("faucet9/Model");
+            game.Frames(20);
+            Assert.Contains("faucet9/Model/Water ", game.Screen);
+            Assert.Contains("[audio] sound_water_2", game.Output);
+            Assert.Equal(270f, Child("faucet9", "Faucet").eulerAngles.z, 1);
+            game = Restart(game);
+            Assert.Contains("faucet9/Model/Water ", game.Screen);
+            Assert.Contains("[audio] sound_water_2", game.Output);
+        }
+
+        [Fact]
+        public void GrillSmokesAndBurnsTheSausageUntilItIsTakenOff()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 104.5f, -1f, 101.2f, -0.9f);
+            Assert.Contains("[audio] sound_grilling", game.Output);
+            Assert.NotNull(Host.Find("Efc2/efc_smoke_1"));
+            game.Frames(210);
+            Assert.Equal(new Color32(255, 190, 160, 255), (Color32)Item("sausage9").model.GetComponent<SpriteRenderer>().color);
+            Drag(game, 101.2f, -1.3f, 99.5f, -1.5f);
+            Assert.Null(Host.Find("Efc2/efc_smoke_1"));
+        }
+
+        [Fact]
+        public void BurntFoodKeepsItsColourAfterARestart()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 104.5f, -1f, 101.2f, -0.9f);
+            game.Frames(210);
+            game = Restart(game);
+            Assert.Contains("sausage9/Model  (101.20, -1.30)  sprite=sausage1  color=1.00,0.75,0.63,1.00", game.Screen);
+        }
+
+        [Fact]
+        public void StackFoodStacksOnFoodOnTheGroundAndTheStackIsKept()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 109f, -0.95f, 107.75f, -2f);
+            Drag(game, 110f, -1f, 107.75f, -2.35f);
+            Drag(game, 111f, -0.9f, 107.75f, -2.1f);
+            Assert.Contains("Item/bun9/Model/StackPoint/patty9/Model/StackPoint/bun9b/Model ", game.Screen);
+            Assert.Contains("[audio] sound_explode", game.Output);
+            game = Restart(game);
+            Assert.Contains("Item/bun9/Model/StackPoint/patty9/Model/StackPoint/bun9b/Model ", game.Screen);
+        }
+
+        [Fact]
+        public void StackFoodDoesNotStackOnFoodLyingOnATable()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 110f, -1f, 109f, -0.8f);
+            Assert.Same(Item("bun9").parentItem, Item("patty9").parentItem);
+            Assert.DoesNotContain("[audio] sound_explode", game.Output);
+        }
+
+        [Fact]
+        public void EggDroppedFromHighBreaksAndFromLowDoesNot()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 106.3f, -0.9f, 106.3f, -0.4f);
+            Assert.NotNull(Item("egg9"));
+            Drag(game, 106.3f, -0.9f, 106.3f, 2.5f);
+            Assert.Null(Item("egg9"));
+            Assert.Contains("table1/Model/Platform/egg9b/Model ", game.Screen);
+        }
+
+        [Fact]
+        public void GasStoveLightsOnATapAndKeepsItsFlameAndKnobAfterARestart()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("gasstove9/Model");
+            game.Tap("gasstove9/Model");
+            game.Frames(20);
+            Assert.Contains("gasstove9/Model/Fire ", game.Screen);
+            Assert.Equal(90f, Child("gasstove9", "Button").localEulerAngles.z, 1);
+            Assert.Contains("[audio] sound_gas_stove", game.Output);
+            game = Restart(game);
+            Assert.Contains("gasstove9/Model/Fire ", game.Screen);
+            Assert.Equal(90f, Child("gasstove9", "Button").localEulerAngles.z, 1);
+        }
+
+        [Fact]
+        public void OvenLightShowsOnATapAndPulses()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("gasstoveb9/Model");
+            Assert.Contains("[audio] sound_gas_stove", game.Output);
+            game.Frames(30);
+            Assert.Contains("gasstoveb9/Model/Light ", game.Screen);
+            Assert.Equal(0.7f, Child("gasstoveb9", "Light").GetComponent<SpriteRenderer>().color.a, 1);
+            game = Restart(game);
+            Assert.Contains("gasstoveb9/Model/Light ", game.Screen);
+            game.Tap("gasstoveb9/Model");
+            Assert.DoesNotContain("gasstoveb9/Model/Light ", game.Screen);
+        }
+
+        [Fact]
+        public void GemBoxSparklesGivesTwoGemsAndThenRefuses()
+        {
+            GameRun game = OpenPlace3();
+            for (int i = 0; i < 20; i++)
+            {
+                game.Tap("gembox9/Model");
+            }
+            Assert.Contains("[audio] sound_gem_box_1", game.Output);
+            Assert.Equal(2, Item("gembox9").archiveData.createIndexs.Count);
+            Assert.Contains("[audio] sound_atm_error", game.Output);
+        }
+
+        [Fact]
+        public void CapsuleOnTheGashaponMachinePopsIntoItsPrize()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("gashaponmachine9/Model/Platform/gashapon9/Model");
+            game.Frames(30);
+            Assert.Contains("gashaponmachine9/Model/Platform/toy9/Model ", game.Screen);
+            Assert.Single(Singleton<Scene>.Instance.GetItemsByScriptType(34));
+            Assert.Contains("[audio] sound_explode", game.Output);
+        }
+
+        [Fact]
+        public void FoldingChairFoldsInItsBoxAndOpensOutside()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 126.5f, -2f, 129.5f, -1.2f);
+            Assert.Same(Item("flodingchairbox9"), Item("flodingchair9").parentItem);
+            Assert.Contains("flodingchair9/Model/Close ", game.Screen);
+            Assert.Equal(new Vector2(0.4f, 1.4f), Item("flodingchair9").coll.size);
+            Assert.False(Item("flodingchair9").CanSit());
+            game = Restart(game);
+            Assert.Contains("flodingchair9/Model/Close ", game.Screen);
+            Drag(game, 129.15f, -1.5f, 126.5f, -1.5f);
+            Assert.Contains("Item/flodingchair9/Model/Open ", game.Screen);
+            Assert.True(Item("flodingchair9").CanSit());
+        }
+
+        [Fact]
+        public void FoldingChairBoxRefusesAChairWithSomethingOnIt()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("gashaponmachine9/Model/Platform/gashapon9/Model");
+            game.Frames(30);
+            Drag(game, 122.65f, -1.6f, 126.5f, -1.4f);
+            Assert.Contains("flodingchair9/Model/Open/Platform/toy9/Model ", game.Screen);
+            Drag(game, 126.5f, -2.2f, 129.5f, -1.4f);
+            Assert.Null(Item("flodingchair9").parentItem);
+            Assert.Contains("Item/flodingchair9/Model/Open ", game.Screen);
+        }
+
+        [Fact]
+        public void FishingRodLowersTheBaitThatComesUpWithAFish()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("fishingrod9/Model");
+            game.Frames(45);
+            Assert.Contains("fishingbait9/Model  (134.80, 0.80)", game.Screen);
+            Assert.Contains("Point/Rope  (134.80, 1.33)", game.Screen);
+            game.Frames(90);
+            Assert.Contains("fishingbait9/Model  (134.80, 1.60)", game.Screen);
+            Assert.Single(Item("fishingbait9").childItems);
+            Assert.Contains("[audio] sound_fishing_rod_1", game.Output);
+        }
+
+        [Fact]
+        public void BaitLeftWhileSinkingIsBackAtItsPlaceAfterARestart()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("fishingbait9/Model");
+            game.Frames(15);
+            Assert.True(Item("fishingbait9").transform.position.y < 1.5f);
+            game = Restart(game);
+            Assert.Contains("fishingbait9/Model  (134.80, 1.60)", game.Screen);
+        }
+
+        [Fact]
+        public void BaitWaitsForItsCatchToBeTakenAndGivesTwoFishAtMost()
+        {
+            GameRun game = OpenPlace3();
+            for (int i = 0; i < 2; i++)
+            {
+                game.Tap("fishingbait9/Model");
+                game.Frames(130);
+                game.Tap("fishingbait9/Model");
+                Assert.Equal(i + 1, Item("fishingbait9").archiveData.createIndexs.Count);
+                Drag(game, 134.8f, 1.3f, 137f + i, 0f);
+            }
+            Assert.DoesNotContain("[audio] sound_error", game.Output);
+            game.Tap("fishingbait9/Model");
+            Assert.Contains("[audio] sound_error", game.Output);
+        }
+        [Fact]
+        public void FaceLiftMachineRefusesAnEmptyBedAndGivesTheChosenFaceToTheOneLyingOnIt()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("faceliftmachine9/Model/Btns/BtnConfirm/Up");
+            Assert.Contains("[audio] sound_error", game.Output);
+            Drag(game, 76f, -1.25f, 71.8f, 0f);
+            game.Tap("faceliftmachine9/Model/Btns/Btn1/Up");
+            game.Tap("faceliftmachine9/Model/Btns/Btn1/Up");
+            game.Tap("faceliftmachine9/Model/Btns/Btn6/Up");
+            Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye3", game.Screen);
+            game.Tap("faceliftmachine9/Model/Btns/BtnConfirm/Up");
+            game.Frames(100);
+            Assert.Equal(3, CharacterAt(73f).GetEyeId());
+            Assert.Equal(new Color32(255, 222, 194, 255), CharacterAt(73f).GetBodyColor());
+            Assert.Contains("[audio] sound_face_lift_machine_2", game.Output);
+            game = Restart(game);
+            Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye3", game.Screen);
+        }
+
+        [Fact]
+        public void FaceLiftBedShowsTheFaceOfTheOneLaidOnItOnTheMachine()
+        {
+            GameRun game = OpenPlace3();
+            game.Tap("faceliftmachine9/Model/Btns/Btn1/Up");
+            Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye2", game.Screen);
+            Drag(game, 76f, -1.25f, 71.8f, 0f);
+            Assert.Same(Item("faceliftmachinebed9"), CharacterAt(73f).parentItem);
+            Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye1", game.Screen);
+        }
+
+        [Fact]
+        public void FaceMaskKeepsItsWornLookOnAFaceAndNotElsewhere()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 63.7f, -0.95f, 61f, -0.35f);
+            Assert.Same(CharacterAt(61f), Item("facemask9").parentItem);
+            Assert.Contains("facemask9/Model/DragModel ", game.Screen);
+            Assert.False(Item("facemask9").model.GetComponent<SpriteRenderer>().enabled);
+            Drag(game, 61f, -0.35f, 58f, -1f);
+            Assert.Null(Item("facemask9").parentItem);
+            Assert.DoesNotContain("facemask9/Model/DragModel ", game.Screen);
+            Assert.Contains("facemask9/Model ", game.Screen);
+        }
+
+        [Fact]
+        public void FaceSprayHeldOnAFaceForASecondTintsItAndMakesItIll()
+        {
+            GameRun game = OpenPlace3();
+            Host.Touch(TouchPhase.Began, new Vector2(65.3f, -0.8f));
+            Host.Touch(TouchPhase.Moved, new Vector2(62.5f, -1.2f));
+            game.Frames(20);
+            Assert.NotEqual(new Color32(120, 200, 120, 255), CharacterAt(61f).headColor);
+            game.Frames(20);
+            Host.Touch(TouchPhase.Ended, new Vector2(62.5f, -1.2f));
+            game.Frames(2);
+            Assert.Equal(new Color32(120, 200, 120, 255), CharacterAt(61f).headColor);
+            Assert.Contains("Head/Face/Eye/Sprite  (61.00, -0.30)  sprite=eye_ill", game.Screen);
+            Assert.Contains("[audio] sound_explode", game.Output);
+        }
+        [Fact]
+        public void EyeMachineShowsTheChartOnItsDisplayerOnlyWhileSomeoneSits()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 47.2f, -0.9f, 57.2f, -1.2f);
+            Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer/BlurImage ", game.Screen);
+            Drag(game, 61f, -1.25f, 57.2f, -0.85f);
+            Assert.Same(Item("eyemachinebox9"), CharacterAt(57.2f).parentItem);
+            Assert.Contains("eyemachinedisplayer8/Model/Displayer/BlurImage  (52.00, -1.60)  sprite=1", game.Screen);
+            Drag(game, 57.2f, -1.25f, 61f, -1.25f);
+            Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer", game.Screen);
+        }
+
+        [Fact]
+        public void EyeChartDroppedOnTheSeatReplacesTheOneThere()
+        {
+            GameRun game = OpenPlace3();
+            Drag(game, 47.2f, -0.9f, 57.2f, -1.2f);
+            Assert.Same(Item("eyemachinebox9"), Item("eyetesttool9").parentItem);
+            Drag(game, 48.8f, -0.9f, 57.2f, -1.2f);
+            Assert.Same(Item("eyemachinebox9"), Item("eyetesttool9b").parentItem);
+            Assert.Null(Item("eyetesttool9").parentItem);
+            Assert.Equal(-2.6f, Item("eyetesttool9").transform.position.y, 2);
+        }
+
+        [Fact]
+        public void FlowerpotTakesOneSproutThatGrowsInIt()
+        {
+            GameRun game = OpenPlace3();
+            FlowerpotItem pot = (FlowerpotItem)Item("flowerpot9");
+            Assert.False(pot.CanGrowUp());
+            Drag(game, 140.5f, -2.3f, 138f, -1.2f);
+            Drag(game, 143f, -2.3f, 138f, -1f);
+            Assert.Single(pot.childItems);
+            Assert.True(pot.CanGrowUp());
+            pot.GrowUp();
+            game.Frames(2);
+            Assert.Contains("flowerpot9/Model/Platform/flower9/Model ", game.Screen);
+            Assert.False(pot.CanGrowUp());
+        }
+    }
+}
