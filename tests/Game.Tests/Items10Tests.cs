@@ -7,13 +7,13 @@ using Xunit;
 
 namespace Game.Tests
 {
-    // Item scripts, part 3, in place 4 (ground at -2.6): lamp10 (33), lift10 (36.5) with an apple, icecream10 (43),
-    // icecreammachine10 (45.5), apple1 (48.5), idplatform10 (51), orange1 (53.5), heightmachine10 (56.5),
-    // itemcreator10 (59.5), itemcreatorb10 (63), bin10 (65.5), jewelryholder10 (68.5), hat1 (70.8), mask1 (72.6),
-    // cup10 (75, 75.8), kettle10 (79), cup10 (81), treasurekey1 (84), keybox1..4 (86.5-94), islanddoor10 (97),
-    // island10 (112) with islandplatform10 (110), hairdressingmachine10 (126) with chair1, character1 (132.5),
+    // Item scripts, part 3, in place 4 (ground at -2.6): lamp10 (33), lift10 (36.5) with an apple, camerac10 (40, on the
+    // wall), icecream10 (43), icecreammachine10 (45.5), apple1 (48.5), idplatform10 (51), orange1 (53.5),
+    // heightmachine10 (56.5), itemcreator10 (59.5), itemcreatorb10 (63), bin10 (65.5), jewelryholder10 (68.5), hat1 (70.8),
+    // mask1 (72.6), cup10 (75, 75.8), kettle10 (79), cup10 (81), treasurekey1 (84), keybox1..4 (86.5-94), islanddoor10 (97),
+    // island10 (112) with islandplatform10 (110), hairdressingmachine10 (126) with chair1, character10 (132.5),
     // hairdryer10 (135), hairdye10 (137.5), infusionsupport10 (140) with its hook and a bag, infusionbag10 (142.5),
-    // infusionbracelet10 (on the hook), character1 (146.5), kiddieride10 (149.5), Mound6 (153, 158) with
+    // infusionbracelet10 (on the hook), character10 (146.5), kiddieride10 (149.5), Mound6 (153, 158) with
     // growplant10, sprinkler6 (155.5).
     public class Items10Tests
     {
@@ -143,6 +143,19 @@ namespace Game.Tests
             float y = mask.localPosition.y;
             game.Frames(5);
             Assert.NotEqual(y, mask.localPosition.y);
+        }
+
+        [Fact]
+        public void PhotoFromTheWallCameraKeepsItsPictureAfterARestart()
+        {
+            GameRun game = Open(40f);
+            Tap(game, 40f, 0.5f);
+            game.Frames(40);
+            Sprite photo = Item("imagedata10", 40f).model.Find("Sprite").GetComponent<SpriteRenderer>().sprite;
+            Assert.Equal(120, photo.texture.width);
+            game = Restart(game, 40f);
+            photo = Item("imagedata10", 40f).model.Find("Sprite").GetComponent<SpriteRenderer>().sprite;
+            Assert.Equal(120 * 80 * 3, photo.texture.GetRawTextureData().Length);
         }
 
         [Fact]
@@ -324,7 +337,7 @@ namespace Game.Tests
         {
             GameRun game = Open(129f);
             Drag(game, 132.5f, -1.25f, 126f, -0.9f);
-            CharacterItem character = (CharacterItem)Item("character1", 126f);
+            CharacterItem character = (CharacterItem)Item("character10", 126f);
             Tap(game, 128.9f, -1.3f);
             Assert.Equal("front_hair2", Item("hairdressingmachine10", 126f).model.Find("Display/Head/FrontHair/Sprite").GetComponent<SpriteRenderer>().sprite.name);
             Tap(game, 127.2f, 1.2f);
@@ -332,7 +345,8 @@ namespace Game.Tests
             Assert.Equal(2, character.GetHairId());
             Assert.Contains("[audio] sound_hair_change", game.Output);
             game = Restart(game, 129f);
-            Assert.Equal(2, ((CharacterItem)Item("character1", 126f)).GetHairId());
+            Assert.Equal(2, ((CharacterItem)Item("character10", 126f)).GetHairId());
+            Assert.Equal("front_hair2", Item("hairdressingmachine10", 126f).model.Find("Display/Head/FrontHair/Sprite").GetComponent<SpriteRenderer>().sprite.name);
         }
 
         [Fact]
@@ -344,14 +358,14 @@ namespace Game.Tests
             Tap(game, 127.2f, 1.2f);
             Assert.Contains("[audio] sound_error", game.Output);
             Assert.True(Item("hairdressingmachine10", 126f).model.Find("HeadCover").localPosition.y < 5f);
-            Assert.Equal(1, ((CharacterItem)Item("character1", 132.5f)).GetHairId());
+            Assert.Equal(1, ((CharacterItem)Item("character10", 132.5f)).GetHairId());
         }
 
         [Fact]
         public void HairDryerBlowsTheHairOfTheHeadItReachesUntilLetGo()
         {
             GameRun game = Open(133f);
-            Transform hair = Item("character1", 132.5f).model.Find("Body/Head/FrontHair");
+            Transform hair = Item("character10", 132.5f).model.Find("Body/Head/FrontHair");
             DragAndHold(game, 135f, -2.3f, 134.1f, -0.56f, 10);
             Assert.NotEqual(0f, hair.localEulerAngles.z);
             Release(game, 134.1f, -0.56f);
@@ -364,9 +378,9 @@ namespace Game.Tests
             GameRun game = Open(133f);
             DragAndHold(game, 137.5f, -2.25f, 134f, -0.67f, 100);
             Release(game, 134f, -0.67f);
-            Assert.Equal(new Color32(230, 60, 170, 255), ((CharacterItem)Item("character1", 132.5f)).GetHairColor());
+            Assert.Equal(new Color32(230, 60, 170, 255), ((CharacterItem)Item("character10", 132.5f)).GetHairColor());
             game = Restart(game, 133f);
-            Assert.Equal(new Color32(230, 60, 170, 255), ((CharacterItem)Item("character1", 132.5f)).GetHairColor());
+            Assert.Equal(new Color32(230, 60, 170, 255), ((CharacterItem)Item("character10", 132.5f)).GetHairColor());
         }
 
         [Fact]

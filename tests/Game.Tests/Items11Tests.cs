@@ -291,12 +291,12 @@ namespace Game.Tests
         {
             GameRun game = OpenPlace5();
             Tap(game, 131.5f, 0.5f);
-            Assert.NotNull(Host.Find("Efc/efc_water_1"));
+            Assert.NotNull(Host.Find("Efc/efc_water_spray"));
             game = Restart(game);
-            Assert.NotNull(Host.Find("Efc/efc_water_1"));
+            Assert.NotNull(Host.Find("Efc/efc_water_spray"));
             Assert.Contains("[audio] sound_water_2", game.Output);
             Tap(game, 131.5f, 0.5f);
-            Assert.Null(Host.Find("Efc/efc_water_1"));
+            Assert.Null(Host.Find("Efc/efc_water_spray"));
         }
 
         [Fact]
@@ -366,8 +366,10 @@ namespace Game.Tests
             Assert.Contains("[audio] sound_music_1", game.Output);
             game = Restart(game);
             Assert.Contains("[audio] sound_music_2", game.Output);
+            Assert.NotNull(Host.Find("efc_music_note_1"));
             Tap(game, 149.5f, -1.9f);
             Assert.Null(Item("speaker1").GetComponentInChildren<AudioSource>());
+            Assert.Null(Host.Find("efc_music_note_1"));
         }
 
         [Fact]

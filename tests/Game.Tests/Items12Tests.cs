@@ -107,7 +107,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void SprinklerOnlyWatersMoundsThatWereBesideItWhenFirstOpened()
+        public void SprinklerSkipsAMoundWithNoPlantInIt()
         {
             GameRun game = OpenPlace6();
             Drag(game, 71f, -2.0f, 60f, -2.0f);
@@ -127,7 +127,7 @@ namespace Game.Tests
             game.Tap("sun6/Model");
             game.Frames(130);
             Assert.True(stars.gameObject.activeSelf);
-            Assert.Contains("star6/Model/Star2(Clone)  (1", game.Screen);
+            Assert.True(stars.GetChild(stars.childCount - 1).position.x > 130f);
             game.Frames(300);
             Assert.Contains("sprite=star6_2  color=1.00,1.00,1.00,0.", game.Screen);
         }

@@ -104,6 +104,7 @@ namespace Game.Main.View
             this.CreateItems(datas);
             this.PutRiders(ItemScriptTypeConst.ELEVATOR, GameConst.MAP_ELEVATOR);
             this.PutRiders(ItemScriptTypeConst.ESTATE_CAR, GameConst.MAP_ESTATE_CAR);
+            this.HideOtherPlaceItems();
 
             for (int i = 0; i < this.items.Count; i++)
             {
@@ -750,6 +751,22 @@ namespace Game.Main.View
         /// 电梯、房车里的东西（mapId 101、102）放回车上：存档不存它们和车的关系，只存它们在车上的位置；新场景地图自带的车上东西让给它们
         /// Puts what rides in the vehicle (mapId 101, 102) back in it: the archive keeps only their place in it; in a new place the layout's load gives way to them
         /// </summary>
+        //人物存在储物间数据里，每个场景都有：别的场景的留着保存，但不在这里出现
+        //Characters are kept with the storage box data, so every place has them: those of other places stay to be saved, unseen here
+        private void HideOtherPlaceItems()
+        {
+            for (int i = 0; i < this.items.Count; i++)
+            {
+                ItemArchiveData data = this.items[i].archiveData;
+                bool riding = (data.mapId == GameConst.MAP_ELEVATOR && this.isElevatorExist) || (data.mapId == GameConst.MAP_ESTATE_CAR && this.isEstateCarExist)
+                    || (data.mapId == GameConst.MAP_CABLE_CAR && this.isCableCarExist);
+                if (this.items[i].parentItem == null && data.layer != GameConst.LAYER_STORAGE_BOX && data.mapId != this.mapId && !riding)
+                {
+                    this.items[i].gameObject.SetActive(false);
+                }
+            }
+        }
+
         private void PutRiders(int scriptType, int rideMapId)
         {
             BaseItem vehicle = this.GetItemByScriptType(scriptType);

@@ -1,0 +1,498 @@
+using System;
+using System.Reflection;
+using BasicScript.Component;
+using Game.Component;
+using Game.Core;
+using Game.Main.View;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    // Item scripts, part 1, in place 2 (ground at -2.6): trashcan8 (30), closestool8 (32.5), clocka8 (35, 0),
+    // clockb8 (37.5, 0), chocolatefountain8 (40), chocolatefood8 (52.5), camera8 (55, lens at 55.2, -1.8), cartool8 (57.5),
+    // carspray8 (60), tyre8a (62.5), tyre8b (65), car8 (69, left wheel at 67.9, -2.4), carbrush8 (76), catmachinebox8 with
+    // a cup behind catmachine8 (82), bodyscanner8 (87, buttons at 86.2 / 87.8, -2.3), bodyscannerdisplayer8 (90), a tray
+    // (92.5), pill8 (95), bodydata8 (97.5), eyemachinedisplayer8 (102, knobs at 101.1 / 102.9), paintboard1 (106),
+    // boarderaser8 (109.5), camerac8 (113, 0), basketballhoop8 (117), ball8 (119.5), bmachinedisplayer8 (123) with its
+    // probe bmachine8, character1 (127), beverage8 (130), shirt8 (132.5), pants8 (135), hook8 (138, 0) with linkrope8.
+    public class Items8Tests
+    {
+        private static GameRun OpenPlace(int mapId)
+        {
+            GameRun game = new GameRun();
+            game.OpenPlace(mapId);
+            return game;
+        }
+
+        private static BaseItem Item(string id)
+        {
+            return Singleton<Scene>.Instance.GetItemById(id);
+        }
+
+        private static int Count(string id)
+        {
+            int n = 0;
+            foreach (BaseItem item in Singleton<Scene>.Instance.items)
+            {
+                n += item != null && item.itemData.id == id ? 1 : 0;
+            }
+            return n;
+        }
+
+        private static Transform Child(string id, string path)
+        {
+            return Item(id).model.Find(path);
+        }
+
+        private static string Sprite(string id, string path)
+        {
+            Sprite sprite = Child(id, path).GetComponent<SpriteRenderer>().sprite;
+            return sprite != null ? sprite.name : null;
+        }
+
+        private static T Field<T>(object obj, string name)
+        {
+            return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
+        }
+
+        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
+        {
+            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
+            game.Frames(30);
+        }
+
+        private static void Tap(GameRun game, float x, float y)
+        {
+            Host.Touch(TouchPhase.Began, new Vector2(x, y));
+            Host.Frame();
+            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
+            Host.Frame();
+        }
+
+        // Picks up at from, moves to to and keeps the finger there for the frames
+        private static void Hold(GameRun game, float x1, float y1, float x2, float y2, int frames)
+        {
+            Host.Touch(TouchPhase.Began, new Vector2(x1, y1));
+            Host.Frame();
+            Host.Touch(TouchPhase.Moved, new Vector2((x1 + x2) / 2f, (y1 + y2) / 2f));
+            Host.Frame();
+            Host.Touch(TouchPhase.Moved, new Vector2(x2, y2));
+            game.Frames(frames);
+        }
+
+        private static void Release(GameRun game, float x, float y)
+        {
+            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
+            game.Frames(30);
+        }
+
+        // Leaves the place (it saves) and opens it again in a new run over the same archive
+        private static GameRun Restart(GameRun game, int mapId)
+        {
+            Host.Back();
+            game.Frames(60);
+            game = new GameRun(game.dataFolder);
+            game.OpenPlace(mapId);
+            return game;
+        }
+
+        [Fact]
+        public void TrashcanDestroysWhatIsDroppedIntoItButNotWhatIsDroppedAtItsFoot()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 95f, -2.45f, 30f, -2.05f);
+            Assert.Equal(1, Count("pill8"));
+            Drag(game, 30f, -2.45f, 30f, -1.6f);
+            Assert.Equal(0, Count("pill8"));
+            Assert.Contains("[audio] sound_explode", game.Output);
+        }
+
+        [Fact]
+        public void ClosestoolTakesItemsOnlyWithItsLidOpenAndKeepsTheLidOpen()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 95f, -2.45f, 32.5f, -1.4f);
+            Assert.Equal(1, Count("pill8"));
+            Tap(game, 32.5f, -2f);
+            Assert.Contains("closestool8/Model/Open ", game.Screen);
+            Assert.Contains("[audio] sound_closestool_open_close", game.Output);
+            Drag(game, 32.5f, -2.45f, 32.5f, -1.2f);
+            Assert.Equal(0, Count("pill8"));
+            game = Restart(game, 2);
+            Assert.Contains("closestool8/Model/Open ", game.Screen);
+            Assert.DoesNotContain("closestool8/Model/Close ", game.Screen);
+        }
+
+        [Fact]
+        public void TyresOnACarWheelChangeItAndPopTheOldTyreOut()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 62.5f, -2.2f, 67.9f, -2.4f);
+            Assert.Equal("tyre_1", Sprite("car8", "FrontMask/Body/LeftTyre"));
+            Assert.Equal(0, Count("tyre8a"));
+            Drag(game, 65f, -2.2f, 67.9f, -2.4f);
+            Assert.Equal("tyre_2", Sprite("car8", "FrontMask/Body/LeftTyre"));
+            Assert.Equal(1, Count("tyre8a"));
+            Assert.Contains("[audio] sound_embed", game.Output);
+            game = Restart(game, 2);
+            Assert.Equal("tyre_2", Sprite("car8", "FrontMask/Body/LeftTyre"));
+            Assert.Equal("tyre_0", Sprite("car8", "FrontMask/Body/RightTyre"));
+        }
+
+        [Fact]
+        public void CarTurnsItsWheelsWithItsSoundWhileDragged()
+        {
+            GameRun game = OpenPlace(2);
+            Hold(game, 69f, -1.8f, 72f, -1.8f, 2);
+            Assert.NotEqual(0f, Child("car8", "FrontMask/Body/LeftTyre").eulerAngles.z);
+            Assert.Contains("[audio] sound_car_2", game.Output);
+            Release(game, 72f, -1.8f);
+        }
+
+        [Fact]
+        public void CarSprayHeldOverTheCarBodyPaintsItInThreeSeconds()
+        {
+            GameRun game = OpenPlace(2);
+            Hold(game, 60f, -2.2f, 70.5f, -2.2f, 45);
+            Color32 half = Child("car8", "FrontMask/Color1/Paint").GetComponent<SpriteRenderer>().color;
+            Assert.InRange(half.g, 60, 160);
+            game.Frames(50);
+            Release(game, 70.5f, -2.2f);
+            Assert.Contains("car8/Model/FrontMask/Color1/Paint  (69.00, -1.50)  sprite=car8_color1  color=1.00,0.00,0.00,1.00", game.Screen);
+            Assert.Contains("Color2/Paint  (69.00, -2.05)  sprite=car8_color2  color=0.24,0.24,0.78,1.00", game.Screen);
+            game = Restart(game, 2);
+            Assert.Contains("Color1/Paint  (69.00, -1.50)  sprite=car8_color1  color=1.00,0.00,0.00,1.00", game.Screen);
+        }
+
+        [Fact]
+        public void CarToolRocksItsHeadWhileDraggedAndStopsOnRelease()
+        {
+            GameRun game = OpenPlace(2);
+            Hold(game, 57.5f, -2.3f, 58.5f, -1.5f, 5);
+            Assert.NotEqual(0f, Child("cartool8", "Tool").localEulerAngles.z);
+            Release(game, 58.5f, -1.5f);
+            Assert.Equal(0f, Child("cartool8", "Tool").localEulerAngles.z);
+        }
+
+        [Fact]
+        public void CarBrushRisesSpinsAndLowersSparklingTheCarUnderIt()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 69f, -1.8f, 76f, -1.8f);
+            Tap(game, 73f, -2.2f);
+            game.Frames(40);
+            Assert.Equal(-2.4f, Child("carbrush8", "Brush").position.y, 2);
+            Tap(game, 73f, -2.2f);
+            game.Frames(60);
+            Assert.Contains("[audio] sound_car_brush_2", game.Output);
+            game = Restart(game, 2);
+            Assert.Equal(-2.4f, Child("carbrush8", "Brush").position.y, 2);
+            Tap(game, 73f, -2.2f);
+            game.Frames(130);
+            Assert.Equal(-6.6f, Child("carbrush8", "Brush").position.y, 2);
+            Assert.Contains("[audio] sound_blink", game.Output);
+        }
+
+        [Fact]
+        public void CarBrushWithNoCarUnderItSparklesNothing()
+        {
+            GameRun game = OpenPlace(2);
+            for (int i = 0; i < 3; i++)
+            {
+                Tap(game, 73f, -2.2f);
+                game.Frames(130);
+            }
+            Assert.Equal(-6.6f, Child("carbrush8", "Brush").position.y, 2);
+            Assert.DoesNotContain("[audio] sound_blink", game.Output);
+        }
+
+        [Fact]
+        public void CameraLensDropsTwoPhotosAtMostAndItsBodyNone()
+        {
+            GameRun game = OpenPlace(2);
+            Tap(game, 54.6f, -2.3f);
+            Assert.Equal(0, Count("photo8"));
+            for (int i = 0; i < 3; i++)
+            {
+                Tap(game, 55.2f, -1.7f);
+                game.Frames(30);
+            }
+            Assert.Equal(2, Count("photo8"));
+            Assert.Equal(2, Item("camera8").archiveData.createIndexs.Count);
+            Assert.Contains("[audio] sound_take_photo", game.Output);
+        }
+
+        [Fact]
+        public void CameraCSlidesOnItsRailAndTakesTwoPhotosThenErrs()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 113f, 0.5f, 117f, -1f);
+            Assert.Equal(114.5f, Item("camerac8").transform.position.x, 2);
+            Assert.Equal(0f, Item("camerac8").transform.position.y, 2);
+            Tap(game, 114.5f, 0.5f);
+            game.Frames(30);
+            Tap(game, 114.5f, 0.5f);
+            game.Frames(30);
+            Assert.Equal(2, Count("imagedata10"));
+            Assert.Equal(-2.6f, Item("imagedata10").transform.position.y, 2);
+            Assert.DoesNotContain("[audio] sound_error", game.Output);
+            Tap(game, 114.5f, 0.5f);
+            Assert.Contains("[audio] sound_error", game.Output);
+        }
+
+        [Fact]
+        public void CatMachineDoorOpensTheBoxSoWhatIsInItCanBeTaken()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 82f, -1.8f, 86f, -1f);
+            Assert.False(Item("cup1").coll.enabled);
+            Tap(game, 82f, -1.6f);
+            game.Frames(40);
+            Assert.Contains("catmachine8/Model  (83.42, -1.60)", game.Screen);
+            Assert.Contains("[audio] sound_cat_door_move_open", game.Output);
+            game = Restart(game, 2);
+            Assert.Contains("catmachine8/Model  (83.42, -1.60)", game.Screen);
+            Drag(game, 82f, -1.8f, 85f, -1f);
+            Assert.Null(Item("cup1").parentItem);
+            Assert.Equal(85f, Item("cup1").transform.position.x, 2);
+        }
+
+        [Fact]
+        public void ChocolateFoodHeldInTheFountainASecondGetsCoated()
+        {
+            GameRun game = OpenPlace(2);
+            Hold(game, 52.5f, -2.3f, 40f, -1.8f, 20);
+            Release(game, 40f, -1.8f);
+            Assert.DoesNotContain("chocolatefood8/Model/ChocolateState ", game.Screen);
+            Hold(game, 40f, -2.3f, 40f, -1.6f, 35);
+            Assert.Contains("chocolatefood8/Model/ChocolateState ", game.Screen);
+            Assert.Contains("[audio] sound_explode", game.Output);
+            Release(game, 40f, -1.6f);
+            game = Restart(game, 2);
+            Assert.Contains("chocolatefood8/Model/ChocolateState ", game.Screen);
+            Assert.False(Item("chocolatefood8").model.GetComponent<SpriteRenderer>().enabled);
+        }
+
+        [Fact]
+        public void ClocksShowTheDeviceTime()
+        {
+            GameRun game = OpenPlace(2);
+            DateTime now = DateTime.Now;
+            float hour = now.Hour % 12 + 2;
+            hour = hour > 12 ? hour - 12 : hour;
+            Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(Child("clocka8", "Minute").localEulerAngles.z, -6f * now.Minute)), 0f, 6.1f);
+            Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(Child("clocka8", "Hour").localEulerAngles.z, -30f * (hour + now.Minute / 60f))), 0f, 1f);
+            Assert.Equal(now.Hour.ToString("00").Substring(0, 1), Sprite("clockb8", "Num1/0"));
+            Assert.Equal(now.Hour.ToString("00").Substring(1, 1), Sprite("clockb8", "Num1/1"));
+            Assert.InRange(int.Parse(Sprite("clockb8", "Num2/0") + Sprite("clockb8", "Num2/1")), now.Minute - 1, now.Minute);
+        }
+
+        [Fact]
+        public void BodyDataArmFoldsOutOnATapAndStaysSo()
+        {
+            GameRun game = OpenPlace(2);
+            Tap(game, 98.95f, -1.12f);
+            game.Frames(40);
+            Assert.Contains("[audio] sound_btn_1", game.Output);
+            Assert.Equal(98.4f, Item("bodydata8").coll.bounds.center.x, 2);
+            Assert.Contains("bodydata8/Model/Displayer/Sprite  (98.39, -1.08)", game.Screen);
+            game = Restart(game, 2);
+            Assert.Contains("bodydata8/Model/Displayer/Sprite  (98.39, -1.08)", game.Screen);
+        }
+
+        [Fact]
+        public void BodyDataCountsWhileSomeoneLiesOnItsBedUntilItsArmFoldsOut()
+        {
+            GameRun game = OpenPlace(5);
+            Drag(game, 165f, -1.25f, 174.5f, 0.15f);
+            FrameAnimation ecg = Child("bodydata8", "Displayer/ECG").GetComponent<FrameAnimation>();
+            Assert.True(ecg.isPlaying);
+            Assert.Contains("[audio] sound_ecg", game.Output);
+            Assert.InRange(int.Parse(Sprite("bodydata8", "Displayer/Num1/0") + Sprite("bodydata8", "Displayer/Num1/1")), 60, 99);
+            Tap(game, 179.95f, -1.12f);
+            Assert.False(ecg.isPlaying);
+            Assert.Equal("0", Sprite("bodydata8", "Displayer/Num1/0"));
+        }
+
+        [Fact]
+        public void BodyScannerButtonsPickTheGameItsScreenShows()
+        {
+            GameRun game = OpenPlace(2);
+            Tap(game, 87.8f, -2.3f);
+            Assert.Contains("bodyscanner8/Model/BtnGame2/Sprite ", game.Screen);
+            Assert.DoesNotContain("bodyscanner8/Model/BtnGame1/Sprite ", game.Screen);
+            Drag(game, 92.5f, -2.45f, 87f, -1.5f);
+            Assert.Contains("bodyscannerdisplayer8/Model/Displayer/Game2 ", game.Screen);
+            Drag(game, 95f, -2.45f, 87f, -0.8f);
+            game.Frames(30);
+            Assert.NotEqual(Child("bodyscannerdisplayer8", "Displayer/Game2/Anim/Copy").position, Child("bodyscannerdisplayer8", "Displayer/Game2/Anim").GetChild(1).position);
+            game = Restart(game, 2);
+            Assert.Contains("bodyscanner8/Model/BtnGame2/Sprite ", game.Screen);
+        }
+
+        [Fact]
+        public void BodyScannerScreenDissolvesAPillPutOnWhatLiesOnIt()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 92.5f, -2.45f, 87f, -1.5f);
+            Assert.Contains("bodyscannerdisplayer8/Model/Displayer/Game1/WaterLine  (90.00, -0.64)", game.Screen);
+            Drag(game, 95f, -2.45f, 87f, -0.8f);
+            Assert.Contains("bodyscannerdisplayer8/Model/Displayer/Game1/Pill  (90.00, -1.10)  sprite=pill8", game.Screen);
+            Assert.Contains("[audio] sound_blink", game.Output);
+            game.Frames(150);
+            Assert.True(Child("bodyscannerdisplayer8", "Displayer/Game1/Pill").localScale.x < 1f);
+            Assert.True(Child("bodyscannerdisplayer8", "Displayer/Game1/WaterLine").localPosition.y < 0.46f);
+            Drag(game, 87f, -1.45f, 92.5f, -2f);
+            Assert.DoesNotContain("bodyscannerdisplayer8/Model/Displayer/Game1 ", game.Screen);
+        }
+
+        [Fact]
+        public void EyeMachineDisplayerKnobsSlideWithinTheirRangeAndStaySo()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 101.1f, -1.6f, 101.1f, -1f);
+            Assert.Equal(-1f, Child("eyemachinedisplayer8", "BtnLeft/Scale").position.y, 2);
+            Drag(game, 102.9f, -1.6f, 102.9f, -4f);
+            Assert.Equal(-2.4f, Child("eyemachinedisplayer8", "BtnRight/Scale").position.y, 2);
+            Assert.Contains("[audio] sound_btn_1", game.Output);
+            game = Restart(game, 2);
+            Assert.Equal(-1f, Child("eyemachinedisplayer8", "BtnLeft/Scale").position.y, 2);
+            Assert.Equal(-2.4f, Child("eyemachinedisplayer8", "BtnRight/Scale").position.y, 2);
+        }
+
+        [Fact]
+        public void EyeMachineBoxTellsTheMachineWhoSitsAndWhichChartIsOn()
+        {
+            GameRun game = OpenPlace(3);
+            Drag(game, 61f, -1.25f, 57.2f, -0.85f);
+            Assert.Contains("eyemachinedisplayer8/Model/Displayer ", game.Screen);
+            Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer/BlurImage ", game.Screen);
+            Drag(game, 48.8f, -0.9f, 57.2f, -1.2f);
+            Assert.Same(Item("eyemachinebox9"), Item("eyetesttool9b").parentItem);
+            Assert.Contains("eyemachinedisplayer8/Model/Displayer/BlurImage  (52.00, -1.60)  sprite=2", game.Screen);
+        }
+
+        [Fact]
+        public void LinkRopeStaysOnACharacterAndGoesBackToItsHookFromTheFloor()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 138f, 0.15f, 127f, -1.2f);
+            Assert.Same(Item("character1"), Item("linkrope8").parentItem);
+            Drag(game, 127f, -1.45f, 133f, -2f);
+            Assert.Same(Item("hook8"), Item("linkrope8").parentItem);
+            Assert.Contains("hook8/linkrope8/Model  (138.00, 0.15)", game.Screen);
+        }
+
+        [Fact]
+        public void ProbeOnABodyShowsItOnTheScreenOnlyWhileHeld()
+        {
+            GameRun game = OpenPlace(2);
+            Hold(game, 123.9f, -1.3f, 130f, -2.2f, 5);
+            Assert.DoesNotContain("bmachinedisplayer8/Model/Displayer", game.Screen);
+            Host.Touch(TouchPhase.Moved, new Vector2(127f, -1.25f));
+            game.Frames(5);
+            Assert.Contains("bmachinedisplayer8/Model/Displayer/Image3 ", game.Screen);
+            Assert.DoesNotContain("bmachinedisplayer8/Model/Displayer/Image1 ", game.Screen);
+            Release(game, 127f, -1.25f);
+            Assert.DoesNotContain("bmachinedisplayer8/Model/Displayer", game.Screen);
+            Assert.Same(Item("character1"), Item("bmachine8").parentItem);
+        }
+
+        [Fact]
+        public void ProbeLetGoOnTheFloorGoesBackToItsMachine()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 123.9f, -1.3f, 121f, -2f);
+            Assert.Same(Item("bmachinedisplayer8"), Item("bmachine8").parentItem);
+            Assert.Equal(123.9f, Item("bmachine8").transform.position.x, 2);
+        }
+
+        [Fact]
+        public void BeverageHeldAtTheMouthIsDrunkEmpty()
+        {
+            GameRun game = OpenPlace(2);
+            Hold(game, 130f, -2.2f, 127f, -0.3f, 30);
+            Assert.Contains("[audio] sound_drinking", game.Output);
+            Assert.Equal(30f, Item("beverage8").transform.localEulerAngles.z, 0);
+            game.Frames(40);
+            Release(game, 127f, -0.3f);
+            Assert.Equal(0f, Field<float>(Item("beverage8"), "fillAmount"));
+            game = Restart(game, 2);
+            Assert.Equal(0f, Field<float>(Item("beverage8"), "fillAmount"));
+            Hold(game, 127f, -2.2f, 127f, -0.3f, 10);
+            Assert.DoesNotContain("[audio] sound_drinking", game.Output);
+        }
+
+        [Fact]
+        public void BasketballHoopLetsABallThroughOnlyFromAbove()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 119.5f, -2.35f, 117f, 0f);
+            Assert.Equal(-2.6f, Item("ball8").transform.position.y, 2);
+            Assert.DoesNotContain("[audio] sound_basketball_hoop", game.Output);
+            Drag(game, 117f, -2.35f, 117f, 0.6f);
+            Assert.Null(Item("ball8").parentItem);
+            Assert.Equal(-2.6f, Item("ball8").transform.position.y, 2);
+            Assert.Contains("[audio] sound_basketball_hoop", game.Output);
+            Assert.True(Child("basketballhoop8", "Animation").GetComponent<FrameAnimation>().curFrame > 0);
+        }
+
+        [Fact]
+        public void BoardEraserRubsOutThePaintItPassesOver()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 105f, -1.4f, 107f, -1.4f);
+            int painted = Painted();
+            Assert.True(painted > 0);
+            Hold(game, 109.5f, -2.45f, 107.5f, -1.3f, 1);
+            for (float x = 107.5f; x >= 104.5f; x -= 0.5f)
+            {
+                Host.Touch(TouchPhase.Moved, new Vector2(x, -1.3f));
+                Host.Frame();
+            }
+            Release(game, 104.5f, -1.3f);
+            Assert.True(Painted() < painted / 2);
+        }
+
+        private static int Painted()
+        {
+            byte[] pixels = Field<byte[]>(Item("paintboard1"), "pixels");
+            int n = 0;
+            for (int i = 0; i < pixels.Length; i += 3)
+            {
+                n += pixels[i] == 0 && pixels[i + 2] == 255 ? 1 : 0;
+            }
+            return n;
+        }
+
+        [Fact]
+        public void ClothesOnACharacterAreWornAndTheOldShirtDropsOut()
+        {
+            GameRun game = OpenPlace(2);
+            Drag(game, 132.5f, -2.4f, 127f, -1.25f);
+            Assert.Equal("tops2", Sprite("character1", "Body/Tops/Sprite"));
+            Assert.Equal(BaseItem.AttachType.Wear, Item("shirt8").attachType);
+            Assert.DoesNotContain("shirt8/Model", game.Screen);
+            Assert.Equal(1, Count("shirt8b"));
+            Drag(game, 135f, -2.4f, 126.8f, -2.2f);
+            Assert.Equal("pants2", Sprite("character1", "Body/Pants/Sprite"));
+            Assert.Equal(0, Count("pants8"));
+            game = Restart(game, 2);
+            Assert.Equal("tops2", Sprite("character1", "Body/Tops/Sprite"));
+            Assert.Same(Item("character1"), Item("shirt8").parentItem);
+        }
+
+        [Fact]
+        public void ClothingUnfoldsWhenPickedUpAndFoldsWhereItIsDropped()
+        {
+            GameRun game = OpenPlace(2);
+            Hold(game, 132.5f, -2.4f, 131f, -1f, 2);
+            Assert.Contains("shirt8/Model/Body/Tops/Sprite ", game.Screen);
+            Assert.DoesNotContain("shirt8/Model/Icon ", game.Screen);
+            Release(game, 131f, -1f);
+            Assert.Contains("shirt8/Model/Icon ", game.Screen);
+            Assert.DoesNotContain("shirt8/Model/Body", game.Screen);
+        }
+    }
+}
