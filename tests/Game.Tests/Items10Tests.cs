@@ -402,7 +402,7 @@ namespace Game.Tests
         {
             GameRun game = Open(143f);
             InfusionBagItem bag = (InfusionBagItem)Item("infusionbag10", 140.45f);
-            Drag(game, 139.55f, -0.4f, 146.3f, -1.45f);
+            Drag(game, 139.55f, -0.7f, 146.3f, -1.45f);
             Assert.IsAssignableFrom<CharacterItem>(Item("infusionbracelet10", 146.5f).parentItem);
             Assert.Contains("[audio] sound_embed", game.Output);
             game.Frames(300);
@@ -417,7 +417,7 @@ namespace Game.Tests
         {
             GameRun game = Open(143f);
             BaseItem bracelet = Item("infusionbracelet10", 139.55f);
-            Drag(game, 139.55f, -0.4f, 143.5f, -2f);
+            Drag(game, 139.55f, -0.7f, 143.5f, -2f);
             game.Frames(30);
             Assert.Equal(Item("infusionholder10", 139.55f), bracelet.parentItem);
             Assert.Equal(139.55f, bracelet.transform.position.x, 2);
@@ -428,7 +428,7 @@ namespace Game.Tests
         {
             GameRun game = Open(143f);
             BaseItem bracelet = Item("infusionbracelet10", 139.55f);
-            Drag(game, 139.55f, -0.4f, 146.3f, -1.45f);
+            Drag(game, 139.55f, -0.7f, 146.3f, -1.45f);
             Drag(game, 140f, -1.1f, 137.8f, 2.4f);
             Assert.Equal(9, Item("infusionsupport10", 140f).archiveData.layer);
             Assert.Equal(Item("infusionholder10", 138f), bracelet.parentItem);

@@ -12,7 +12,7 @@ namespace Game.Tests
     // waterbottle1 (64), wateringpot1 (66.5), Flowerpot13 (69) with growplant9, Mound6 (71.5) with sprout6,
     // waterpipe1 (75.5, -6.5: its nozzle at 74.6, 1.5), windbell1 (79, 2.7), windbell2 (81.5, 2.7), boat1 (52, 0.8),
     // treasure1 (85), treasurekey1 (88), keybox1..4 (90.5, 93, 95.5, 98: key_2, key_3, key_4, key_2), islanddoor10 (102),
-    // umbrella1 (116), character1 (119), vibrator1 (122.5), scannerscreen1 (126, -1).
+    // umbrella1 (116), character13 (119), vibrator1 (122.5), scannerscreen1 (126, -1).
     public class Items13Tests
     {
         private static GameRun OpenPlace1()
@@ -143,7 +143,6 @@ namespace Game.Tests
             for (int i = 0; i < 4; i++)
             {
                 Hold(game, 1, new Vector2(37.1f, -1.2f));
-                game.Frames(30);
             }
             Assert.Equal(3, Count(game.Screen, "vendingmachine1/Model/Platform/soda1/Model "));
             Assert.DoesNotContain("vendingbox1/Model ", game.Screen);

@@ -108,6 +108,25 @@ namespace Game.Tests
             Assert.NotNull(Singleton<Scene>.Instance.GetItemById("apple1"));
         }
 
+        // Every place's characters are saved with the storage box; place 6 has one at x 45
+        [Fact]
+        public void CharactersOfAnotherPlaceAreKeptButNotShown()
+        {
+            GameRun game = new GameRun();
+            game.OpenPlace(6);
+            Assert.Contains("character1/Model/Body/Sprite  (45.00", game.Screen);
+            Host.Back();
+            game.Frames(60);
+            game.Tap("BtnSceneA/Image");
+            game.Frames(60);
+            Assert.DoesNotContain("character1/Model/Body/Sprite  (45.00", game.Screen);
+            Host.Back();
+            game.Frames(60);
+            game.Tap("BtnSceneE/Image");
+            game.Frames(60);
+            Assert.Contains("character1/Model/Body/Sprite  (45.00", game.Screen);
+        }
+
         [Fact]
         public void AppleDroppedOnTheCupMakesJuice()
         {
