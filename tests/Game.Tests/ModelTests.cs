@@ -1,9 +1,16 @@
+using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
+using System.IO;
+using System.Reflection;
+using System.Text;
 using Game.Core;
 using Game.Main.Model;
 using Game.Manager;
 using Game.Utils;
 using SimpleJSON;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -20,6 +27,67 @@ namespace Game.Tests
             List<ComposeData> compose = model.GetComposeData("cup1");
             Assert.Equal("juice1", compose[0].id3);
             Assert.Null(model.GetComposeData("table1"));
+        }
+
+        // A row that sets every field to its own value, made by the config script and read by SceneModel
+        [Fact]
+        public void ConfigRowCarryingEveryFieldIsReadBack()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "game-config-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            File.Copy(Path.Combine(AppContext.BaseDirectory, "Resources/prefabs/config/make_config.py"), Path.Combine(folder, "make_config.py"));
+            File.WriteAllText(Path.Combine(folder, "compose.txt"), "");
+            FieldInfo[] fields = typeof(ItemData).GetFields();
+            StringBuilder row = new StringBuilder("[all1]\n");
+            for (int k = 1; k < fields.Length; k++)
+            {
+                row.Append(fields[k].Name).Append(" = ").Append(Text(fields[k].FieldType, k)).Append('\n');
+            }
+            File.WriteAllText(Path.Combine(folder, "items.txt"), row.ToString());
+            Process.Start(new ProcessStartInfo("python3", "make_config.py") { WorkingDirectory = folder }).WaitForExit();
+
+            SceneModel model = new SceneModel();
+            model.ParseItemConfig(new MemoryStream(File.ReadAllBytes(Path.Combine(folder, "item.bytes"))));
+            ItemData data = model.GetItemData("all1");
+            for (int k = 1; k < fields.Length; k++)
+            {
+                object value = fields[k].GetValue(data);
+                string text = value is Array ? string.Join(", ", (IEnumerable<object>)ToObjects((Array)value))
+                    : value is Color32 ? ((Color32)value).r + ", " + ((Color32)value).g + ", " + ((Color32)value).b
+                    : Convert.ToString(value, CultureInfo.InvariantCulture).ToLowerInvariant();
+                Assert.True(Text(fields[k].FieldType, k) == text, fields[k].Name + ": " + text);
+            }
+        }
+
+        private static string Text(Type type, int k)
+        {
+            if (type == typeof(bool))
+            {
+                return k % 2 == 0 ? "true" : "false";
+            }
+            if (type == typeof(float))
+            {
+                return k + ".5";
+            }
+            if (type == typeof(string))
+            {
+                return "s" + k;
+            }
+            if (type == typeof(string[]))
+            {
+                return "s" + k + ", t" + k;
+            }
+            return type == typeof(int) ? k.ToString() : k + ", " + (k + 1) + (type == typeof(Color32) ? ", " + (k + 2) : "");
+        }
+
+        private static List<object> ToObjects(Array array)
+        {
+            List<object> list = new List<object>();
+            foreach (object o in array)
+            {
+                list.Add(o);
+            }
+            return list;
         }
 
         [Fact]

@@ -235,7 +235,7 @@ namespace Game.Component {
 		}
 
 		protected override void OnTriggerEnter2D(Collider2D collision) {
-			if (isDrag && state == State.Unfold && collision.gameObject.layer == 12) {
+			if (isDrag && state == State.Unfold && collision.gameObject.layer == Const.LayerConst.ITEM_COMPONENT) {
 				ItemComponentTrigger trigger = collision.gameObject.GetComponent<ItemComponentTrigger>();
 				if (trigger != null) {
 					if (trigger.type == ItemComponentTrigger.Type.LeftHand || trigger.type == ItemComponentTrigger.Type.RightHand) {
