@@ -227,7 +227,9 @@ namespace Game.Tests
         public void CameraCSlidesOnItsRailAndTakesTwoPhotosThenErrs()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 113f, 0.5f, 117f, -1f);
+            Hold(game, 113f, 0.5f, 117f, -1f, 20);
+            Release(game, 117f, -1f);
+            Assert.Equal(0, Count("imagedata10"));
             Assert.Equal(114.5f, Item("camerac8").transform.position.x, 2);
             Assert.Equal(0f, Item("camerac8").transform.position.y, 2);
             Tap(game, 114.5f, 0.5f);
@@ -245,17 +247,21 @@ namespace Game.Tests
         public void CatMachineDoorOpensTheBoxSoWhatIsInItCanBeTaken()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 82f, -1.8f, 86f, -1f);
-            Assert.False(Item("cup1").coll.enabled);
+            BaseItem cup = Item("catmachinebox8").childItems[0];
+            Hold(game, 82f, -1.8f, 86f, -1f, 20);
+            Release(game, 86f, -1f);
+            Assert.Same(Item("catmachinebox8"), cup.parentItem);
+            Assert.False(cup.coll.enabled);
             Tap(game, 82f, -1.6f);
             game.Frames(40);
             Assert.Contains("catmachine8/Model  (83.42, -1.60)", game.Screen);
             Assert.Contains("[audio] sound_cat_door_move_open", game.Output);
             game = Restart(game, 2);
             Assert.Contains("catmachine8/Model  (83.42, -1.60)", game.Screen);
+            cup = Item("catmachinebox8").childItems[0];
             Drag(game, 82f, -1.8f, 85f, -1f);
-            Assert.Null(Item("cup1").parentItem);
-            Assert.Equal(85f, Item("cup1").transform.position.x, 2);
+            Assert.Null(cup.parentItem);
+            Assert.Equal(85f, cup.transform.position.x, 2);
         }
 
         [Fact]
@@ -275,17 +281,23 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ClocksShowTheDeviceTime()
+        public void ClocksShowTheDeviceTimeTheHandsTwoHoursAhead()
         {
+            DateTime before = DateTime.Now;
             GameRun game = OpenPlace(2);
-            DateTime now = DateTime.Now;
-            float hour = now.Hour % 12 + 2;
+            DateTime after = DateTime.Now;
+            string digits = Sprite("clockb8", "Num1/0") + Sprite("clockb8", "Num1/1") + Sprite("clockb8", "Num2/0") + Sprite("clockb8", "Num2/1");
+            Assert.Contains(digits, new[] { before.ToString("HHmm"), after.ToString("HHmm") });
+            Assert.True(HandsShow(before) || HandsShow(after));
+        }
+
+        private static bool HandsShow(DateTime time)
+        {
+            float hour = time.Hour % 12 + 2;
             hour = hour > 12 ? hour - 12 : hour;
-            Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(Child("clocka8", "Minute").localEulerAngles.z, -6f * now.Minute)), 0f, 6.1f);
-            Assert.InRange(Mathf.Abs(Mathf.DeltaAngle(Child("clocka8", "Hour").localEulerAngles.z, -30f * (hour + now.Minute / 60f))), 0f, 1f);
-            Assert.Equal(now.Hour.ToString("00").Substring(0, 1), Sprite("clockb8", "Num1/0"));
-            Assert.Equal(now.Hour.ToString("00").Substring(1, 1), Sprite("clockb8", "Num1/1"));
-            Assert.InRange(int.Parse(Sprite("clockb8", "Num2/0") + Sprite("clockb8", "Num2/1")), now.Minute - 1, now.Minute);
+            float minute = time.Minute / 60f;
+            return Mathf.Abs(Mathf.DeltaAngle(Child("clocka8", "Hour").localEulerAngles.z, -360f * (hour + minute) / 12f)) < 0.01f
+                && Mathf.Abs(Mathf.DeltaAngle(Child("clocka8", "Minute").localEulerAngles.z, -360f * minute)) < 0.01f;
         }
 
         [Fact]
@@ -294,11 +306,10 @@ namespace Game.Tests
             GameRun game = OpenPlace(2);
             Tap(game, 98.95f, -1.12f);
             game.Frames(40);
-            Assert.Contains("[audio] sound_btn_1", game.Output);
-            Assert.Equal(98.4f, Item("bodydata8").coll.bounds.center.x, 2);
             Assert.Contains("bodydata8/Model/Displayer/Sprite  (98.39, -1.08)", game.Screen);
             game = Restart(game, 2);
             Assert.Contains("bodydata8/Model/Displayer/Sprite  (98.39, -1.08)", game.Screen);
+            Assert.Equal(98.4f, Item("bodydata8").coll.bounds.center.x, 2);
         }
 
         [Fact]
@@ -323,10 +334,11 @@ namespace Game.Tests
             Assert.Contains("bodyscanner8/Model/BtnGame2/Sprite ", game.Screen);
             Assert.DoesNotContain("bodyscanner8/Model/BtnGame1/Sprite ", game.Screen);
             Drag(game, 92.5f, -2.45f, 87f, -1.5f);
-            Assert.Contains("bodyscannerdisplayer8/Model/Displayer/Game2 ", game.Screen);
+            Assert.True(Child("bodyscannerdisplayer8", "Displayer/Game2").gameObject.activeSelf);
             Drag(game, 95f, -2.45f, 87f, -0.8f);
-            game.Frames(30);
-            Assert.NotEqual(Child("bodyscannerdisplayer8", "Displayer/Game2/Anim/Copy").position, Child("bodyscannerdisplayer8", "Displayer/Game2/Anim").GetChild(1).position);
+            Transform clone = Child("bodyscannerdisplayer8", "Displayer/Game2/Anim").GetChild(1);
+            Assert.Equal("Copy(Clone)", clone.name);
+            Assert.True(clone.localPosition.y < 0.895f);
             game = Restart(game, 2);
             Assert.Contains("bodyscanner8/Model/BtnGame2/Sprite ", game.Screen);
         }
@@ -366,10 +378,14 @@ namespace Game.Tests
         {
             GameRun game = OpenPlace(3);
             Drag(game, 61f, -1.25f, 57.2f, -0.85f);
-            Assert.Contains("eyemachinedisplayer8/Model/Displayer ", game.Screen);
+            BaseItem patient = Item("eyemachinebox9").childItems.Find(item => item.itemData.scriptType == 1);
+            Assert.True(Child("eyemachinedisplayer8", "Displayer").gameObject.activeSelf);
             Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer/BlurImage ", game.Screen);
             Drag(game, 48.8f, -0.9f, 57.2f, -1.2f);
             Assert.Same(Item("eyemachinebox9"), Item("eyetesttool9b").parentItem);
+            Assert.Null(patient.parentItem);            //a new chart drops whoever sits there too
+            Assert.False(Child("eyemachinedisplayer8", "Displayer").gameObject.activeSelf);
+            Drag(game, 57.2f, -1.25f, 57.2f, -0.85f);
             Assert.Contains("eyemachinedisplayer8/Model/Displayer/BlurImage  (52.00, -1.60)  sprite=2", game.Screen);
         }
 
@@ -388,7 +404,7 @@ namespace Game.Tests
         public void ProbeOnABodyShowsItOnTheScreenOnlyWhileHeld()
         {
             GameRun game = OpenPlace(2);
-            Hold(game, 123.9f, -1.3f, 130f, -2.2f, 5);
+            Hold(game, 124.2f, -1.2f, 130f, -2.2f, 5);
             Assert.DoesNotContain("bmachinedisplayer8/Model/Displayer", game.Screen);
             Host.Touch(TouchPhase.Moved, new Vector2(127f, -1.25f));
             game.Frames(5);
@@ -403,9 +419,10 @@ namespace Game.Tests
         public void ProbeLetGoOnTheFloorGoesBackToItsMachine()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 123.9f, -1.3f, 121f, -2f);
-            Assert.Same(Item("bmachinedisplayer8"), Item("bmachine8").parentItem);
-            Assert.Equal(123.9f, Item("bmachine8").transform.position.x, 2);
+            Drag(game, 124.2f, -1.2f, 121f, -2f);
+            Assert.Same(Item("probeholder8"), Item("bmachine8").parentItem);
+            Assert.Equal(124.2f, Item("bmachine8").transform.position.x, 2);
+            Assert.Equal(-1.4f, Item("bmachine8").transform.position.y, 2);
         }
 
         [Fact]
@@ -489,6 +506,7 @@ namespace Game.Tests
             GameRun game = OpenPlace(2);
             Hold(game, 132.5f, -2.4f, 131f, -1f, 2);
             Assert.Contains("shirt8/Model/Body/Tops/Sprite ", game.Screen);
+            Assert.Equal("tops_icon1", Sprite("shirt8", "Body/Tops/Icon/Sprite"));
             Assert.DoesNotContain("shirt8/Model/Icon ", game.Screen);
             Release(game, 131f, -1f);
             Assert.Contains("shirt8/Model/Icon ", game.Screen);

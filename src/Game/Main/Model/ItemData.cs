@@ -18,15 +18,6 @@ namespace Game.Main.Model
             Ingredient = 11         //巧克力原料
         }
 
-        //物件脚本类型（scriptType），数值同 Game.Const.ItemScriptTypeConst
-        public enum ScriptType
-        {
-            Character = 1,          //CHARACTER
-            ClothingRack = 17,      //CLOTHING_MACHINE
-            CarItem = 24,           //CAR
-            ImageData = 198         //IMAGE_DATA
-        }
-
         public string id;
         public int type;
         public int layer;

@@ -169,9 +169,6 @@ namespace Game.Component {
 		}
 
 		public void SetIcon(int id) {
-			if (topsIconId == id)
-				return;
-
 			topsIconId = id;
 
 			if (topsIconId < 1)
