@@ -69,12 +69,14 @@ public static class Program
                 {
                     return false;
                 }
+                // The finger moves over the screen: the points follow the camera if the drag scrolls it
+                Vector2 camera = Camera.main.transform.position;
                 Touch(TouchPhase.Began, from);
                 for (int i = 1; i <= DRAG_STEPS; i++)
                 {
-                    Touch(TouchPhase.Moved, Vector2.Lerp(from, to, (float)i / DRAG_STEPS));
+                    Touch(TouchPhase.Moved, Vector2.Lerp(from, to, (float)i / DRAG_STEPS) + (Vector2)Camera.main.transform.position - camera);
                 }
-                Touch(TouchPhase.Ended, to);
+                Touch(TouchPhase.Ended, to + (Vector2)Camera.main.transform.position - camera);
                 return true;
             case "back":
                 Host.Back();
