@@ -4,6 +4,7 @@ using System.Reflection;
 using Game.Component;
 using Game.Core;
 using Game.Main.Event;
+using Game.Main.View;
 using Game.Main.Controller;
 using UnityEngine;
 using Xunit;
@@ -18,6 +19,7 @@ namespace Game.Tests
         private StringWriter output = new StringWriter();
 
         public string dataFolder;
+        private int mapId;
 
         // A new archive folder, or the one of an earlier run to start again over what it saved
         public GameRun(string dataFolder = null)
@@ -74,9 +76,38 @@ namespace Game.Tests
         // Title -> map -> the place's sign on the map (MapView: A->1, B->5, C->4, D->3, E->6, F->2)
         public void OpenPlace(int mapId)
         {
+            this.mapId = mapId;
             this.OpenMap();
             this.Tap("BtnScene" + "AFDCBE"[mapId - 1] + "/Image");
             this.Frames(60);
+        }
+
+        // Goes back to the map (saving the place), starts the game again over the same archive and reopens the place
+        public GameRun Restart()
+        {
+            Host.Back();
+            this.Frames(60);
+            GameRun game = new GameRun(this.dataFolder);
+            game.OpenPlace(this.mapId);
+            return game;
+        }
+
+        public static BaseItem Item(string id)
+        {
+            return Singleton<Scene>.Instance.GetItemById(id);
+        }
+
+        // A part of the item's model; null is the model itself
+        public static Transform Child(string id, string path)
+        {
+            return path == null ? Item(id).model : Item(id).model.Find(path);
+        }
+
+        // Drags from one point to the other and lets what was dropped settle
+        public void Drop(float x1, float y1, float x2, float y2)
+        {
+            this.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
+            this.Frames(30);
         }
 
         public void Drag(Vector2 from, Vector2 to)

@@ -5,6 +5,7 @@ using Game.Main.View;
 using Game.Utils;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -21,16 +22,6 @@ namespace Game.Tests
             GameRun game = new GameRun();
             game.OpenPlace(5);
             return game;
-        }
-
-        private static BaseItem Item(string id)
-        {
-            return Singleton<Scene>.Instance.GetItemById(id);
-        }
-
-        private static Transform Child(string id, string path)
-        {
-            return Item(id).model.Find(path);
         }
 
         private static string Sprite(string id, string path)
@@ -61,12 +52,6 @@ namespace Game.Tests
             game.Frames(3);
         }
 
-        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
-        {
-            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
-            game.Frames(30);
-        }
-
         // Takes the item at (x1, y1) to (x2, y2) and keeps the finger there for the frames
         private static void Hold(GameRun game, float x1, float y1, float x2, float y2, int frames)
         {
@@ -79,15 +64,6 @@ namespace Game.Tests
         }
 
         // Leaves the place (it saves) and opens it again in a new run over the same archive
-        private static GameRun Restart(GameRun game)
-        {
-            Host.Back();
-            game.Frames(60);
-            game = new GameRun(game.dataFolder);
-            game.OpenPlace(5);
-            return game;
-        }
-
         [Fact]
         public void MaskMakerMakesTheChosenMaskThatKeepsItsLookAfterARestart()
         {
@@ -100,7 +76,7 @@ namespace Game.Tests
             Assert.Equal(Item("maskmaker1"), Item("makermask1").parentItem);
             Assert.True(Item("makermask1").transform.position.x > 160f);
             Assert.Contains("[audio] sound_mask_maker_2", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal("mask_eye_3", Sprite("maskmaker1", "Btns/Eye/Icon"));
             Assert.Equal("mask_eye_3", Sprite("makermask1", "Parts/Eye"));
             Assert.Equal("mask_nose_2", Sprite("makermask1", "Parts/Nose"));
@@ -123,11 +99,11 @@ namespace Game.Tests
         public void PackerPacksAToyAndItsBoxBurstsOpenOnATap()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 106.5f, -2.3f, 103.5f, -0.8f);
+            game.Drop(106.5f, -2.3f, 103.5f, -0.8f);
             BaseItem toy = Item("toy1");
             Assert.Equal(Item("box1"), toy.parentItem);
             Assert.False(toy.model.gameObject.activeSelf);
-            Drag(game, 103.5f, -1.05f, 107.5f, -2f);
+            game.Drop(103.5f, -1.05f, 107.5f, -2f);
             Tap(game, 107.5f, -2.25f);
             game.Frames(30);
             Assert.Null(Item("box1"));
@@ -139,10 +115,10 @@ namespace Game.Tests
         public void PackedToyStaysInItsBoxAfterARestartAndTheBoxIsNotPackedAgain()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 106.5f, -2.3f, 103.5f, -0.8f);
+            game.Drop(106.5f, -2.3f, 103.5f, -0.8f);
             game.Frames(60);
             Assert.Equal(1, Count("box1"));
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(Item("box1"), Item("toy1").parentItem);
             Assert.False(Item("toy1").model.gameObject.activeSelf);
         }
@@ -151,9 +127,9 @@ namespace Game.Tests
         public void PaintBoardKeepsFingerAndBrushStrokesAfterARestart()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 88f, -1.4f, 90f, -1f);
-            Drag(game, 92f, -1.9f, 89.5f, -1.2f);
-            game = Restart(game);
+            game.Drop(88f, -1.4f, 90f, -1f);
+            game.Drop(92f, -1.9f, 89.5f, -1.2f);
+            game = game.Restart();
             byte[] pixels = Compressor.UncompressToBytes(Item("paintboard1").archiveData.pixels);
             Dictionary<int, int> colours = new Dictionary<int, int>();
             for (int i = 0; i < pixels.Length; i += 3)
@@ -171,7 +147,7 @@ namespace Game.Tests
             GameRun game = OpenPlace5();
             string photo = Sprite("photo1", "");
             Assert.Matches("^photo_[1-4]$", photo);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(photo, "photo_" + Item("photo1").archiveData.state);
             Assert.Equal(photo, Sprite("photo1", ""));
         }
@@ -187,10 +163,10 @@ namespace Game.Tests
         public void PopcornCupDraggedOverPopcornFillsAndStaysFull()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 109f, -2.25f, 111.5f, -2.2f);
+            game.Drop(109f, -2.25f, 111.5f, -2.2f);
             Assert.Null(Item("popcorn1"));
             Assert.True(Child("popcorncup1", "Popcorn").gameObject.activeSelf);
-            game = Restart(game);
+            game = game.Restart();
             Assert.True(Child("popcorncup1", "Popcorn").gameObject.activeSelf);
         }
 
@@ -198,14 +174,14 @@ namespace Game.Tests
         public void PopcornCupTakesThingsInOnlyWhileEmptyAndFillsOnlyWithNothingInIt()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 106.5f, -2.3f, 109f, -1.2f);
+            game.Drop(106.5f, -2.3f, 109f, -1.2f);
             Assert.Equal(Item("popcorncup1"), Item("toy1").parentItem);
-            Drag(game, 109f, -2.25f, 111.5f, -2.2f);
+            game.Drop(109f, -2.25f, 111.5f, -2.2f);
             Assert.NotNull(Item("popcorn1"));
-            Drag(game, 111.5f, -1.6f, 106.5f, -2f);
-            Drag(game, 111.5f, -2.25f, 111.8f, -2.2f);
+            game.Drop(111.5f, -1.6f, 106.5f, -2f);
+            game.Drop(111.5f, -2.25f, 111.8f, -2.2f);
             Assert.Null(Item("popcorn1"));
-            Drag(game, 106.5f, -2.3f, 111.8f, -1.2f);
+            game.Drop(106.5f, -2.3f, 111.8f, -1.2f);
             Assert.Null(Item("toy1").parentItem);
         }
 
@@ -228,7 +204,7 @@ namespace Game.Tests
             game.Frames(30);
             Assert.Equal(118.25f, Child("pushpull1", "Front/RightDoor").position.x, 2);
             Assert.Contains("[audio] sound_push_pull_door_1", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(116.75f, Child("pushpull1", "Front/LeftDoor").position.x, 2);
             Assert.Equal(118.25f, Child("pushpull1", "Front/RightDoor").position.x, 2);
         }
@@ -237,7 +213,7 @@ namespace Game.Tests
         public void PushPullCabinetTakesThingsInWhileOpenAndShutsThemAway()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 106.5f, -2.3f, 118.25f, -0.5f);
+            game.Drop(106.5f, -2.3f, 118.25f, -0.5f);
             BaseItem toy = Item("toy1");
             Assert.Equal(Item("pushpull1"), toy.parentItem);
             Tap(game, 116.75f, -1.8f);
@@ -249,11 +225,11 @@ namespace Game.Tests
         public void ScannerHeadPansTheDisplayerAndBothKeepTheirPlaceAfterARestart()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 121.5f, -1.6f, 121f, -1.1f);
+            game.Drop(121.5f, -1.6f, 121f, -1.1f);
             Assert.Equal(121f, Item("scanner1").model.position.x, 2);
             Assert.Equal(124.65f, Child("scannerscreen1", "Displayer").position.x, 2);
             Assert.InRange(Child("scannerscreen1", "Displayer").position.y, -2.06f, -2.05f);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(-1.1f, Item("scanner1").model.position.y, 2);
             Assert.Equal(124.65f, Child("scannerscreen1", "Displayer").position.x, 2);
         }
@@ -262,7 +238,7 @@ namespace Game.Tests
         public void ScannerHeadDoesNotGoRightOfWhereItStarts()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 121.5f, -1.6f, 123f, -1.6f);
+            game.Drop(121.5f, -1.6f, 123f, -1.6f);
             Assert.Equal(121.5f, Item("scanner1").model.position.x, 2);
             Assert.Equal(124.5f, Child("scannerscreen1", "Displayer").position.x, 2);
         }
@@ -281,7 +257,7 @@ namespace Game.Tests
             Assert.Equal(2, Count("juice1"));
             Assert.Equal(129.2f, Item("juice1").transform.position.x, 2);
             Assert.Contains("[audio] sound_error", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.True(Child("selectcreate1", "Displayer/juice1").gameObject.activeSelf);
             Assert.False(Child("selectcreate1", "Displayer/apple1").gameObject.activeSelf);
         }
@@ -292,7 +268,7 @@ namespace Game.Tests
             GameRun game = OpenPlace5();
             Tap(game, 131.5f, 0.5f);
             Assert.NotNull(Host.Find("Efc/efc_water_spray"));
-            game = Restart(game);
+            game = game.Restart();
             Assert.NotNull(Host.Find("Efc/efc_water_spray"));
             Assert.Contains("[audio] sound_water_2", game.Output);
             Tap(game, 131.5f, 0.5f);
@@ -306,12 +282,12 @@ namespace Game.Tests
             Tap(game, 134.5f, -2.3f);
             game.Frames(30);
             Assert.Null(Item("sleepingbag1"));
-            Drag(game, 106.5f, -2.3f, 134.5f, -1.5f);
+            game.Drop(106.5f, -2.3f, 134.5f, -1.5f);
             Assert.Equal(Item("sleepingbag2"), Item("toy1").parentItem);
             Tap(game, 133.8f, -2.5f);
             game.Frames(30);
             Assert.NotNull(Item("sleepingbag2"));
-            Drag(game, 134.5f, -2.2f, 131f, -2f);
+            game.Drop(134.5f, -2.2f, 131f, -2f);
             Tap(game, 133.8f, -2.5f);
             game.Frames(30);
             Assert.NotNull(Item("sleepingbag1"));
@@ -325,7 +301,7 @@ namespace Game.Tests
             game.Frames(40);
             Assert.Equal(141.74f, Item("slidingdoor1").model.position.x, 2);
             Assert.Contains("[audio] sound_sliding_door", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(141.74f, Item("slidingdoor1").model.position.x, 2);
         }
 
@@ -364,7 +340,7 @@ namespace Game.Tests
             Tap(game, 149.5f, -1.9f);
             Tap(game, 149.5f, -1.9f);
             Assert.Contains("[audio] sound_music_1", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("[audio] sound_music_2", game.Output);
             Assert.NotNull(Host.Find("efc_music_note_1"));
             Tap(game, 149.5f, -1.9f);
@@ -376,10 +352,10 @@ namespace Game.Tests
         public void WallShelfTakesWhatComesFromAboveOnly()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 155.5f, -2.35f, 153.3f, -0.65f);
+            game.Drop(155.5f, -2.35f, 153.3f, -0.65f);
             Assert.Null(Item("apple1").parentItem);
             Assert.Equal(-2.6f, Item("apple1").transform.position.y, 2);
-            Drag(game, 153.3f, -2.35f, 153.3f, -0.05f);
+            game.Drop(153.3f, -2.35f, 153.3f, -0.05f);
             Assert.Equal(Item("specialplatform1"), Item("apple1").parentItem);
         }
 
@@ -404,7 +380,7 @@ namespace Game.Tests
         public void ShoesDroppedOnTheFeetAreWornAndTheOldPairDrops()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 170f, -2.45f, 165f, -2.35f);
+            game.Drop(170f, -2.45f, 165f, -2.35f);
             Assert.Null(Item("shoes2"));
             Assert.NotNull(Item("shoes1"));
             Assert.Equal("shoes2_left", Sprite("character1", "Body/LeftLeg/UpperLeg/LowerLeg/Shoe/Sprite"));
@@ -414,7 +390,7 @@ namespace Game.Tests
         public void ShoesDroppedHigherUpTheLegsAreNotWorn()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 170f, -2.45f, 165f, -1.95f);
+            game.Drop(170f, -2.45f, 165f, -1.95f);
             Assert.NotNull(Item("shoes2"));
             Assert.Equal("shoes1_left", Sprite("character1", "Body/LeftLeg/UpperLeg/LowerLeg/Shoe/Sprite"));
         }
@@ -423,7 +399,7 @@ namespace Game.Tests
         public void BedRaisesALyingCharacterToSitAndStaysRaised()
         {
             GameRun game = OpenPlace5();
-            Drag(game, 165f, -1.25f, 174.5f, 0.15f);
+            game.Drop(165f, -1.25f, 174.5f, 0.15f);
             BaseItem character = Item("character1");
             Assert.Equal(BaseItem.AttachType.LieCenter, character.attachType);
             Assert.NotNull(Child("bodydata8", "Displayer/Num1/0").GetComponent<SpriteRenderer>().sprite);
@@ -432,7 +408,7 @@ namespace Game.Tests
             Assert.Equal(BaseItem.AttachType.Sit, character.attachType);
             Assert.Equal(-0.852f, character.transform.localPosition.y, 2);
             Assert.Contains("[audio] sound_bed_2", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal("sitliebed1_front_3", Sprite("sitliebed1", "Front"));
         }
 
@@ -442,7 +418,7 @@ namespace Game.Tests
             GameRun game = OpenPlace5();
             Tap(game, 175.85f, -2.1f);
             game.Frames(30);
-            Drag(game, 165f, -1.25f, 174.5f, 0.15f);
+            game.Drop(165f, -1.25f, 174.5f, 0.15f);
             Assert.NotEqual(BaseItem.AttachType.LieCenter, Item("character1").attachType);
         }
     }

@@ -3,6 +3,7 @@ using Game.Core;
 using Game.Main.View;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -21,18 +22,6 @@ namespace Game.Tests
             GameRun game = new GameRun(dataFolder);
             game.OpenPlace(6);
             return game;
-        }
-
-        private static GameRun Restart(GameRun game)
-        {
-            Host.Back();
-            game.Frames(60);
-            return OpenPlace6(game.dataFolder);
-        }
-
-        private static BaseItem Item(string id)
-        {
-            return Singleton<Scene>.Instance.GetItemById(id);
         }
 
         private static int Count(string id)
@@ -141,7 +130,7 @@ namespace Game.Tests
             Assert.Contains("sun6/Model/Moon ", game.Screen);
             Assert.DoesNotContain("sun6/Model/Sun ", game.Screen);
             Assert.Contains("Bg  (72.50, 0.00)  sprite=map6_bg  color=0.35,0.35,0.35,1.00", game.Screen);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("Bg  (72.50, 0.00)  sprite=map6_bg  color=0.35,0.35,0.35,1.00", game.Screen);
             game.Tap("sun6/Model");
             game.Frames(130);
@@ -209,7 +198,7 @@ namespace Game.Tests
             Assert.DoesNotContain("suitcase6/Model/Close ", game.Screen);
             Drag(game, 80.5f, -2.4f, 83f, -1.5f);
             Assert.Same(Item("suitcase6"), Item("pillow6").parentItem);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("suitcase6/Model/Open ", game.Screen);
             Tap(game, 83f, -1.2f);
             Assert.Contains("suitcase6/Model/Close ", game.Screen);
@@ -276,7 +265,7 @@ namespace Game.Tests
                 game.Frames(15);
                 Assert.Equal(angle, Mathf.DeltaAngle(0f, pole.localEulerAngles.z), 1);
             }
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(0f, Mathf.DeltaAngle(0f, Item("telescope6").model.Find("Pole").localEulerAngles.z), 1);
             game.Tap("telescope6/Model");
             game.Frames(15);
@@ -292,7 +281,7 @@ namespace Game.Tests
             Assert.Contains("[audio] sound_telescope_1", game.Output);
             Assert.Contains("telescopeb6/Model  (102.00, -1.40)", game.Screen);
             Assert.Contains("telescopeb6/Model/Pole  (102.00, -2.20)", game.Screen);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("telescopeb6/Model  (102.00, -1.40)", game.Screen);
         }
 
@@ -307,7 +296,7 @@ namespace Game.Tests
             Assert.True(red.fillAmount < 0.6f);
             Assert.Contains("testtube6b/Model/Water  (104.50, -2.20)  sprite=test_tube6_water  color=0.53,0.24,0.53", game.Screen);
             Release(game, new Vector2(104.8f, -1.6f));
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(1f, ((CupItem)Item("testtube6b")).fillAmount, 2);
             Assert.Contains("testtube6b/Model/Water  (104.50, -2.20)  sprite=test_tube6_water  color=0.53,0.24,0.53", game.Screen);
         }
@@ -333,7 +322,7 @@ namespace Game.Tests
             float level = item.fillAmount;
             Assert.NotEqual(0.5f, level, 2);
             Assert.Equal(level, item.model.Find("WaterFill").GetComponent<SpriteRenderer>().material.GetFloat("_Fill"), 3);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(level, ((ThermometerBItem)Item("thermometerb6")).fillAmount, 2);
         }
 
@@ -346,7 +335,7 @@ namespace Game.Tests
             Transform num = Item("thermometer6").model.Find("Num");
             string temp = num.Find("0").GetComponent<SpriteRenderer>().sprite.name + num.Find("1").GetComponent<SpriteRenderer>().sprite.name;
             Assert.InRange(int.Parse(temp), 36, 42);
-            game = Restart(game);
+            game = game.Restart();
             num = Item("thermometer6").model.Find("Num");
             Assert.Equal(temp, num.Find("0").GetComponent<SpriteRenderer>().sprite.name + num.Find("1").GetComponent<SpriteRenderer>().sprite.name);
         }
@@ -427,7 +416,7 @@ namespace Game.Tests
             Assert.Contains("touchmove6/Model  (122.00, -0.60)", game.Screen);
             Drag(game, 122f, -0.1f, 122f, -0.9f);
             Assert.Contains("touchmove6/Model  (122.00, -1.40)", game.Screen);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("touchmove6/Model  (122.00, -1.40)", game.Screen);
         }
     }

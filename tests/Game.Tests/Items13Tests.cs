@@ -3,6 +3,7 @@ using Game.Core;
 using Game.Main.View;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -22,17 +23,7 @@ namespace Game.Tests
             return game;
         }
 
-        private static BaseItem Item(string id)
-        {
-            return Singleton<Scene>.Instance.GetItemById(id);
-        }
-
         // A child of the item's model; the model itself for null
-        private static Transform Child(string id, string path)
-        {
-            return path == null ? Item(id).model : Item(id).model.Find(path);
-        }
-
         private static string Sprite(string id, string path)
         {
             return Child(id, path).GetComponent<SpriteRenderer>().sprite.name;
@@ -41,12 +32,6 @@ namespace Game.Tests
         private static int Count(string text, string part)
         {
             return text.Split(part).Length - 1;
-        }
-
-        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
-        {
-            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
-            game.Frames(30);
         }
 
         // Presses at a point, moves the finger to each of the others, holds there for the frames, lets go and waits
@@ -69,15 +54,6 @@ namespace Game.Tests
         }
 
         // Leaves the place (it saves) and opens it again in a new run over the same archive
-        private static GameRun Restart(GameRun game)
-        {
-            Host.Back();
-            game.Frames(60);
-            game = new GameRun(game.dataFolder);
-            game.OpenPlace(1);
-            return game;
-        }
-
         [Fact]
         public void TrashcanBOpensOnATapTakesWhatIsDroppedInAndStaysOpenAfterARestart()
         {
@@ -85,9 +61,9 @@ namespace Game.Tests
             game.Tap("trashcanb1/Model");
             Assert.Contains("[audio] sound_trashcan_open", game.Output);
             Assert.Contains("trashcanb1/Model/Open ", game.Screen);
-            Drag(game, 26f, -2.4f, 28.5f, -1.3f);
+            game.Drop(26f, -2.4f, 28.5f, -1.3f);
             Assert.Null(Item("paper1"));
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("trashcanb1/Model/Open ", game.Screen);
             game.Tap("trashcanb1/Model");
             Assert.Contains("[audio] sound_trashcan_close", game.Output);
@@ -97,10 +73,10 @@ namespace Game.Tests
         public void TrashcanBKeepsWhatIsDroppedWhileShutOrBelowItsDestroyPoint()
         {
             GameRun game = OpenPlace1();
-            Drag(game, 26f, -2.4f, 28.5f, -1.3f);
+            game.Drop(26f, -2.4f, 28.5f, -1.3f);
             Assert.NotNull(Item("paper1"));
             game.Tap("trashcanb1/Model");
-            Drag(game, 28.5f, -2.4f, 28.5f, -2.2f);
+            game.Drop(28.5f, -2.4f, 28.5f, -2.2f);
             Assert.NotNull(Item("paper1"));
             Assert.Equal(-2.6f, Item("paper1").transform.position.y, 2);
         }
@@ -112,7 +88,7 @@ namespace Game.Tests
             game.Tap("tv1/Model");
             Assert.Equal("tv1_2", Sprite("tv1", "Light"));
             Assert.Contains("[audio] sound_tv_change", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal("tv1_2", Sprite("tv1", "Light"));
             game.Tap("tv1/Model");
             game.Tap("tv1/Model");
@@ -128,7 +104,7 @@ namespace Game.Tests
             string frozen = Sprite("tvb1", "Light");
             game.Frames(20);
             Assert.Equal(frozen, Sprite("tvb1", "Light"));
-            game = Restart(game);
+            game = game.Restart();
             game.Frames(20);
             Assert.Equal(frozen, Sprite("tvb1", "Light"));
             game.Tap("tvb1/Model");
@@ -146,7 +122,7 @@ namespace Game.Tests
             }
             Assert.Equal(3, Count(game.Screen, "vendingmachine1/Model/Platform/soda1/Model "));
             Assert.DoesNotContain("vendingbox1/Model ", game.Screen);
-            game = Restart(game);
+            game = game.Restart();
             Assert.DoesNotContain("vendingbox1/Model ", game.Screen);
             Assert.Equal(3, Count(game.Screen, "vendingmachine1/Model/Platform/soda1/Model "));
         }
@@ -161,7 +137,7 @@ namespace Game.Tests
                 game.Frames(30);
             }
             game.Tap("trashcanb1/Model");
-            Drag(game, 36.2f, -1.95f, 28.5f, -1.2f);
+            game.Drop(36.2f, -1.95f, 28.5f, -1.2f);
             Assert.Contains("vendingbox1/Model ", game.Screen);
         }
 
@@ -171,12 +147,12 @@ namespace Game.Tests
             GameRun game = OpenPlace1();
             game.Tap("washer1/Model");
             game.Frames(10);
-            Drag(game, 48f, -2.45f, 40f, -1.5f);
+            game.Drop(48f, -2.45f, 40f, -1.5f);
             game.Tap("washer1/Model");
             game.Frames(10);
             Assert.Contains("[audio] sound_washing_machine", game.Output);
             Assert.Contains("efc_washing ", game.Screen);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("[audio] sound_washing_machine", game.Output);
             game.Tap("washer1/Model");
             game.Frames(10);
@@ -193,7 +169,7 @@ namespace Game.Tests
             game.Tap("washer1/Model");
             game.Frames(10);
             Assert.DoesNotContain("sound_washing_machine", game.Output);
-            Drag(game, 48f, -2.45f, 40f, -1.5f);
+            game.Drop(48f, -2.45f, 40f, -1.5f);
             Assert.Null(Item("towel1").parentItem);
         }
 
@@ -201,11 +177,11 @@ namespace Game.Tests
         public void TowelHangsOnARackWideOnTheOtherAndFoldsWhenPickedUp()
         {
             GameRun game = OpenPlace1();
-            Drag(game, 48f, -2.45f, 43f, -0.8f);
+            game.Drop(48f, -2.45f, 43f, -0.8f);
             Assert.Contains("towelrack1/Model/Platform/towel1/Model/State2 ", game.Screen);
-            Drag(game, 43f, -1.35f, 45.5f, -0.8f);
+            game.Drop(43f, -1.35f, 45.5f, -0.8f);
             Assert.Contains("towelrack2/Model/Platform/towel1/Model/State3 ", game.Screen);
-            Drag(game, 45.5f, -1.25f, 48f, -2.3f);
+            game.Drop(45.5f, -1.25f, 48f, -2.3f);
             Assert.Contains("Item/towel1/Model/State1 ", game.Screen);
             Assert.DoesNotContain("State3", game.Screen);
         }
@@ -214,8 +190,8 @@ namespace Game.Tests
         public void WaterFloatsTheDuckAtItsSurfaceAndLetsTheStoneKeepItsOwnHeight()
         {
             GameRun game = OpenPlace1();
-            Drag(game, 56.5f, -2.35f, 52f, -1.5f);
-            Drag(game, 59f, -2.4f, 53f, -1.5f);
+            game.Drop(56.5f, -2.35f, 52f, -1.5f);
+            game.Drop(59f, -2.4f, 53f, -1.5f);
             Assert.Same(Item("water1"), Item("duck1").parentItem);
             Assert.True(Item("duck1").inWater && Item("stone1").inWater);
             Assert.Equal(-1.8f, Item("duck1").waterHeight, 3);
@@ -260,7 +236,7 @@ namespace Game.Tests
             Assert.DoesNotContain("efc_water_spray ", game.Screen);
             Assert.Equal(new Vector2(-2.4f, 9f), (Vector2)Item("waterpipe1").model.localPosition);
             Assert.Equal(75.5f, Item("waterpipe1").transform.position.x);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(new Vector2(-2.4f, 9f), (Vector2)Item("waterpipe1").model.localPosition);
         }
 
@@ -285,7 +261,7 @@ namespace Game.Tests
             game.Frames(1150);
             Assert.Equal(33f, Item("boat1").transform.position.x, 2);
             Assert.True(Item("boat1").model.localScale.x < 0f);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(33f, Item("boat1").transform.position.x, 2);
             game.Tap("boat1/Model");
             game.Frames(1150);
@@ -302,7 +278,7 @@ namespace Game.Tests
             ((TreasureItem)Item("treasure1")).OpenStatue();
             game.Frames(10);
             Assert.Equal("treasure1_door_3", Sprite("treasure1", "FrontMask/Door"));
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal("treasure1_door_3", Sprite("treasure1", "FrontMask/Door"));
             Assert.False(Item("treasure1").coll.enabled);
             Assert.True(Child("treasure1", "Platform").GetComponent<BoxCollider2D>().enabled);
@@ -320,7 +296,7 @@ namespace Game.Tests
             Assert.Contains("[audio] sound_blink", game.Output);
             game.Frames(130);
             Assert.Equal(6.47f, Child("islanddoor10", "TopDoor").localPosition.y, 2);
-            game = Restart(game);
+            game = game.Restart();
             game.Tap("keybox1/Model");
             Assert.Equal("key_2", Sprite("keybox1", "Key"));
         }
@@ -345,10 +321,10 @@ namespace Game.Tests
         public void UmbrellaOpensInACharactersHandWithItsSoundAndShutsWhenTakenAway()
         {
             GameRun game = OpenPlace1();
-            Drag(game, 116f, -2f, 118.5f, -1.5f);
+            game.Drop(116f, -2f, 118.5f, -1.5f);
             Assert.Contains("TakePoint/umbrella1/Model/Open ", game.Screen);
             Assert.Contains("[audio] sound_umberlla", game.Output);
-            Drag(game, 119.15f, -0.49f, 115f, -1f);
+            game.Drop(119.15f, -0.49f, 115f, -1f);
             Assert.Contains("Item/umbrella1/Model/Close ", game.Screen);
             Assert.DoesNotContain("umbrella1/Model/Open ", game.Screen);
         }
@@ -357,8 +333,8 @@ namespace Game.Tests
         public void UmbrellaHeldAtARestartIsOpenAgainWithoutItsSound()
         {
             GameRun game = OpenPlace1();
-            Drag(game, 116f, -2f, 118.5f, -1.5f);
-            game = Restart(game);
+            game.Drop(116f, -2f, 118.5f, -1.5f);
+            game = game.Restart();
             Assert.Contains("TakePoint/umbrella1/Model/Open ", game.Screen);
             Assert.DoesNotContain("sound_umberlla", game.Output);
         }
@@ -368,11 +344,11 @@ namespace Game.Tests
         {
             GameRun game = OpenPlace1();
             Vector3 rest = Child("vibrator1", "Platform").localPosition;
-            Drag(game, 119f, -1.25f, 122.5f, -0.2f);
+            game.Drop(119f, -1.25f, 122.5f, -0.2f);
             Assert.Contains("[audio] sound_vibrator", game.Output);
             Assert.Contains("scannerscreen1/Model/Displayer  (126.00, 0.00)  sprite=scannerscreen1_image  color=255.00", game.Screen);
             Assert.NotEqual(rest, Child("vibrator1", "Platform").localPosition);
-            Drag(game, 122.5f, -0.8f, 128.5f, -1f);
+            game.Drop(122.5f, -0.8f, 128.5f, -1f);
             Assert.Contains("scannerscreen1_image  color=0.00,0.00,0.00", game.Screen);
             Assert.Equal(rest, Child("vibrator1", "Platform").localPosition);
         }

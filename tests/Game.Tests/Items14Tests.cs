@@ -5,6 +5,7 @@ using Game.Main.Model;
 using Game.Main.View;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -14,17 +15,6 @@ namespace Game.Tests
     // character1 (45). Place 1: estatecar14 (110), its container's button "4" at (110.3, -0.5).
     public class Items14Tests
     {
-        private static BaseItem Item(string id)
-        {
-            return Singleton<Scene>.Instance.GetItemById(id);
-        }
-
-        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
-        {
-            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
-            game.Frames(30);
-        }
-
         private static void Tap(GameRun game, float x, float y)
         {
             Host.Touch(TouchPhase.Began, new Vector2(x, y));
@@ -54,7 +44,7 @@ namespace Game.Tests
         {
             GameRun game = new GameRun();
             game.OpenPlace(4);
-            Drag(game, 23.2f, -1f, 4f, 0f);
+            game.Drop(23.2f, -1f, 4f, 0f);
             Tap(game, 6.05f, -0.3f);
             Assert.False(Singleton<Scene>.Instance.canTouchScene);
             game.Frames(80);
@@ -70,7 +60,7 @@ namespace Game.Tests
         {
             GameRun game = new GameRun();
             game.OpenPlace(6);
-            Drag(game, 45f, -1.5f, 29.5f, -1f);
+            game.Drop(45f, -1.5f, 29.5f, -1f);
             Tap(game, 32.45f, 0.3f);
             game.Frames(120);
             Assert.Equal(4, MapId());
@@ -103,7 +93,7 @@ namespace Game.Tests
         {
             GameRun game = new GameRun();
             game.OpenPlace(4);
-            Drag(game, 23.2f, -1f, 13.5f, 0f);
+            game.Drop(23.2f, -1f, 13.5f, 0f);
             Tap(game, 15.5f, -0.5f);
             game.Frames(80);
             Assert.Equal(1, MapId());
@@ -136,7 +126,7 @@ namespace Game.Tests
         {
             GameRun game = new GameRun();
             game.OpenPlace(4);
-            Drag(game, 23.2f, -1f, 4f, 0f);
+            game.Drop(23.2f, -1f, 4f, 0f);
             uint cup = Rider("elevator14", "cup1").archiveData.index;
             SceneModel model = Singleton<SceneModel>.Instance;
             Host.Back();

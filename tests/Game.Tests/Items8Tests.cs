@@ -6,6 +6,7 @@ using Game.Core;
 using Game.Main.View;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -25,11 +26,6 @@ namespace Game.Tests
             return game;
         }
 
-        private static BaseItem Item(string id)
-        {
-            return Singleton<Scene>.Instance.GetItemById(id);
-        }
-
         private static int Count(string id)
         {
             int n = 0;
@@ -38,11 +34,6 @@ namespace Game.Tests
                 n += item != null && item.itemData.id == id ? 1 : 0;
             }
             return n;
-        }
-
-        private static Transform Child(string id, string path)
-        {
-            return Item(id).model.Find(path);
         }
 
         private static string Sprite(string id, string path)
@@ -54,12 +45,6 @@ namespace Game.Tests
         private static T Field<T>(object obj, string name)
         {
             return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
-        }
-
-        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
-        {
-            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
-            game.Frames(30);
         }
 
         private static void Tap(GameRun game, float x, float y)
@@ -88,22 +73,13 @@ namespace Game.Tests
         }
 
         // Leaves the place (it saves) and opens it again in a new run over the same archive
-        private static GameRun Restart(GameRun game, int mapId)
-        {
-            Host.Back();
-            game.Frames(60);
-            game = new GameRun(game.dataFolder);
-            game.OpenPlace(mapId);
-            return game;
-        }
-
         [Fact]
         public void TrashcanDestroysWhatIsDroppedIntoItButNotWhatIsDroppedAtItsFoot()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 95f, -2.45f, 30f, -2.05f);
+            game.Drop(95f, -2.45f, 30f, -2.05f);
             Assert.Equal(1, Count("pill8"));
-            Drag(game, 30f, -2.45f, 30f, -1.6f);
+            game.Drop(30f, -2.45f, 30f, -1.6f);
             Assert.Equal(0, Count("pill8"));
             Assert.Contains("[audio] sound_explode", game.Output);
         }
@@ -112,14 +88,14 @@ namespace Game.Tests
         public void ClosestoolTakesItemsOnlyWithItsLidOpenAndKeepsTheLidOpen()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 95f, -2.45f, 32.5f, -1.4f);
+            game.Drop(95f, -2.45f, 32.5f, -1.4f);
             Assert.Equal(1, Count("pill8"));
             Tap(game, 32.5f, -2f);
             Assert.Contains("closestool8/Model/Open ", game.Screen);
             Assert.Contains("[audio] sound_closestool_open_close", game.Output);
-            Drag(game, 32.5f, -2.45f, 32.5f, -1.2f);
+            game.Drop(32.5f, -2.45f, 32.5f, -1.2f);
             Assert.Equal(0, Count("pill8"));
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Contains("closestool8/Model/Open ", game.Screen);
             Assert.DoesNotContain("closestool8/Model/Close ", game.Screen);
         }
@@ -128,14 +104,14 @@ namespace Game.Tests
         public void TyresOnACarWheelChangeItAndPopTheOldTyreOut()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 62.5f, -2.2f, 67.9f, -2.4f);
+            game.Drop(62.5f, -2.2f, 67.9f, -2.4f);
             Assert.Equal("tyre_1", Sprite("car8", "FrontMask/Body/LeftTyre"));
             Assert.Equal(0, Count("tyre8a"));
-            Drag(game, 65f, -2.2f, 67.9f, -2.4f);
+            game.Drop(65f, -2.2f, 67.9f, -2.4f);
             Assert.Equal("tyre_2", Sprite("car8", "FrontMask/Body/LeftTyre"));
             Assert.Equal(1, Count("tyre8a"));
             Assert.Contains("[audio] sound_embed", game.Output);
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Equal("tyre_2", Sprite("car8", "FrontMask/Body/LeftTyre"));
             Assert.Equal("tyre_0", Sprite("car8", "FrontMask/Body/RightTyre"));
         }
@@ -161,7 +137,7 @@ namespace Game.Tests
             Release(game, 70.5f, -2.2f);
             Assert.Contains("car8/Model/FrontMask/Color1/Paint  (69.00, -1.50)  sprite=car8_color1  color=1.00,0.00,0.00,1.00", game.Screen);
             Assert.Contains("Color2/Paint  (69.00, -2.05)  sprite=car8_color2  color=0.24,0.24,0.78,1.00", game.Screen);
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Contains("Color1/Paint  (69.00, -1.50)  sprite=car8_color1  color=1.00,0.00,0.00,1.00", game.Screen);
         }
 
@@ -179,14 +155,14 @@ namespace Game.Tests
         public void CarBrushRisesSpinsAndLowersSparklingTheCarUnderIt()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 69f, -1.8f, 76f, -1.8f);
+            game.Drop(69f, -1.8f, 76f, -1.8f);
             Tap(game, 73f, -2.2f);
             game.Frames(40);
             Assert.Equal(-2.4f, Child("carbrush8", "Brush").position.y, 2);
             Tap(game, 73f, -2.2f);
             game.Frames(60);
             Assert.Contains("[audio] sound_car_brush_2", game.Output);
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Equal(-2.4f, Child("carbrush8", "Brush").position.y, 2);
             Tap(game, 73f, -2.2f);
             game.Frames(130);
@@ -256,10 +232,10 @@ namespace Game.Tests
             game.Frames(40);
             Assert.Contains("catmachine8/Model  (83.42, -1.60)", game.Screen);
             Assert.Contains("[audio] sound_cat_door_move_open", game.Output);
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Contains("catmachine8/Model  (83.42, -1.60)", game.Screen);
             cup = Item("catmachinebox8").childItems[0];
-            Drag(game, 82f, -1.8f, 85f, -1f);
+            game.Drop(82f, -1.8f, 85f, -1f);
             Assert.Null(cup.parentItem);
             Assert.Equal(85f, cup.transform.position.x, 2);
         }
@@ -275,7 +251,7 @@ namespace Game.Tests
             Assert.Contains("chocolatefood8/Model/ChocolateState ", game.Screen);
             Assert.Contains("[audio] sound_explode", game.Output);
             Release(game, 40f, -1.6f);
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Contains("chocolatefood8/Model/ChocolateState ", game.Screen);
             Assert.False(Item("chocolatefood8").model.GetComponent<SpriteRenderer>().enabled);
         }
@@ -307,7 +283,7 @@ namespace Game.Tests
             Tap(game, 98.95f, -1.12f);
             game.Frames(40);
             Assert.Contains("bodydata8/Model/Displayer/Sprite  (98.39, -1.08)", game.Screen);
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Contains("bodydata8/Model/Displayer/Sprite  (98.39, -1.08)", game.Screen);
             Assert.Equal(98.4f, Item("bodydata8").coll.bounds.center.x, 2);
         }
@@ -316,7 +292,7 @@ namespace Game.Tests
         public void BodyDataCountsWhileSomeoneLiesOnItsBedUntilItsArmFoldsOut()
         {
             GameRun game = OpenPlace(5);
-            Drag(game, 165f, -1.25f, 174.5f, 0.15f);
+            game.Drop(165f, -1.25f, 174.5f, 0.15f);
             FrameAnimation ecg = Child("bodydata8", "Displayer/ECG").GetComponent<FrameAnimation>();
             Assert.True(ecg.isPlaying);
             Assert.Contains("[audio] sound_ecg", game.Output);
@@ -333,13 +309,13 @@ namespace Game.Tests
             Tap(game, 87.8f, -2.3f);
             Assert.Contains("bodyscanner8/Model/BtnGame2/Sprite ", game.Screen);
             Assert.DoesNotContain("bodyscanner8/Model/BtnGame1/Sprite ", game.Screen);
-            Drag(game, 92.5f, -2.45f, 87f, -1.5f);
+            game.Drop(92.5f, -2.45f, 87f, -1.5f);
             Assert.True(Child("bodyscannerdisplayer8", "Displayer/Game2").gameObject.activeSelf);
-            Drag(game, 95f, -2.45f, 87f, -0.8f);
+            game.Drop(95f, -2.45f, 87f, -0.8f);
             Transform clone = Child("bodyscannerdisplayer8", "Displayer/Game2/Anim").GetChild(1);
             Assert.Equal("Copy(Clone)", clone.name);
             Assert.True(clone.localPosition.y < 0.895f);
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Contains("bodyscanner8/Model/BtnGame2/Sprite ", game.Screen);
         }
 
@@ -347,15 +323,15 @@ namespace Game.Tests
         public void BodyScannerScreenDissolvesAPillPutOnWhatLiesOnIt()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 92.5f, -2.45f, 87f, -1.5f);
+            game.Drop(92.5f, -2.45f, 87f, -1.5f);
             Assert.Contains("bodyscannerdisplayer8/Model/Displayer/Game1/WaterLine  (90.00, -0.64)", game.Screen);
-            Drag(game, 95f, -2.45f, 87f, -0.8f);
+            game.Drop(95f, -2.45f, 87f, -0.8f);
             Assert.Contains("bodyscannerdisplayer8/Model/Displayer/Game1/Pill  (90.00, -1.10)  sprite=pill8", game.Screen);
             Assert.Contains("[audio] sound_blink", game.Output);
             game.Frames(150);
             Assert.True(Child("bodyscannerdisplayer8", "Displayer/Game1/Pill").localScale.x < 1f);
             Assert.True(Child("bodyscannerdisplayer8", "Displayer/Game1/WaterLine").localPosition.y < 0.46f);
-            Drag(game, 87f, -1.45f, 92.5f, -2f);
+            game.Drop(87f, -1.45f, 92.5f, -2f);
             Assert.DoesNotContain("bodyscannerdisplayer8/Model/Displayer/Game1 ", game.Screen);
         }
 
@@ -363,12 +339,12 @@ namespace Game.Tests
         public void EyeMachineDisplayerKnobsSlideWithinTheirRangeAndStaySo()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 101.1f, -1.6f, 101.1f, -1f);
+            game.Drop(101.1f, -1.6f, 101.1f, -1f);
             Assert.Equal(-1f, Child("eyemachinedisplayer8", "BtnLeft/Scale").position.y, 2);
-            Drag(game, 102.9f, -1.6f, 102.9f, -4f);
+            game.Drop(102.9f, -1.6f, 102.9f, -4f);
             Assert.Equal(-2.4f, Child("eyemachinedisplayer8", "BtnRight/Scale").position.y, 2);
             Assert.Contains("[audio] sound_btn_1", game.Output);
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Equal(-1f, Child("eyemachinedisplayer8", "BtnLeft/Scale").position.y, 2);
             Assert.Equal(-2.4f, Child("eyemachinedisplayer8", "BtnRight/Scale").position.y, 2);
         }
@@ -377,15 +353,15 @@ namespace Game.Tests
         public void EyeMachineBoxTellsTheMachineWhoSitsAndWhichChartIsOn()
         {
             GameRun game = OpenPlace(3);
-            Drag(game, 61f, -1.25f, 57.2f, -0.85f);
+            game.Drop(61f, -1.25f, 57.2f, -0.85f);
             BaseItem patient = Item("eyemachinebox9").childItems.Find(item => item.itemData.scriptType == 1);
             Assert.True(Child("eyemachinedisplayer8", "Displayer").gameObject.activeSelf);
             Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer/BlurImage ", game.Screen);
-            Drag(game, 48.8f, -0.9f, 57.2f, -1.2f);
+            game.Drop(48.8f, -0.9f, 57.2f, -1.2f);
             Assert.Same(Item("eyemachinebox9"), Item("eyetesttool9b").parentItem);
             Assert.Null(patient.parentItem);            //a new chart drops whoever sits there too
             Assert.False(Child("eyemachinedisplayer8", "Displayer").gameObject.activeSelf);
-            Drag(game, 57.2f, -1.25f, 57.2f, -0.85f);
+            game.Drop(57.2f, -1.25f, 57.2f, -0.85f);
             Assert.Contains("eyemachinedisplayer8/Model/Displayer/BlurImage  (52.00, -1.60)  sprite=2", game.Screen);
         }
 
@@ -393,9 +369,9 @@ namespace Game.Tests
         public void LinkRopeStaysOnACharacterAndGoesBackToItsHookFromTheFloor()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 138f, 0.15f, 127f, -1.2f);
+            game.Drop(138f, 0.15f, 127f, -1.2f);
             Assert.Same(Item("character1"), Item("linkrope8").parentItem);
-            Drag(game, 127f, -1.45f, 133f, -2f);
+            game.Drop(127f, -1.45f, 133f, -2f);
             Assert.Same(Item("hook8"), Item("linkrope8").parentItem);
             Assert.Contains("hook8/linkrope8/Model  (138.00, 0.15)", game.Screen);
         }
@@ -419,7 +395,7 @@ namespace Game.Tests
         public void ProbeLetGoOnTheFloorGoesBackToItsMachine()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 124.2f, -1.2f, 121f, -2f);
+            game.Drop(124.2f, -1.2f, 121f, -2f);
             Assert.Same(Item("probeholder8"), Item("bmachine8").parentItem);
             Assert.Equal(124.2f, Item("bmachine8").transform.position.x, 2);
             Assert.Equal(-1.4f, Item("bmachine8").transform.position.y, 2);
@@ -435,7 +411,7 @@ namespace Game.Tests
             game.Frames(40);
             Release(game, 127f, -0.3f);
             Assert.Equal(0f, Field<float>(Item("beverage8"), "fillAmount"));
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Equal(0f, Field<float>(Item("beverage8"), "fillAmount"));
             Hold(game, 127f, -2.2f, 127f, -0.3f, 10);
             Assert.DoesNotContain("[audio] sound_drinking", game.Output);
@@ -445,10 +421,10 @@ namespace Game.Tests
         public void BasketballHoopLetsABallThroughOnlyFromAbove()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 119.5f, -2.35f, 117f, 0f);
+            game.Drop(119.5f, -2.35f, 117f, 0f);
             Assert.Equal(-2.6f, Item("ball8").transform.position.y, 2);
             Assert.DoesNotContain("[audio] sound_basketball_hoop", game.Output);
-            Drag(game, 117f, -2.35f, 117f, 0.6f);
+            game.Drop(117f, -2.35f, 117f, 0.6f);
             Assert.Null(Item("ball8").parentItem);
             Assert.Equal(-2.6f, Item("ball8").transform.position.y, 2);
             Assert.Contains("[audio] sound_basketball_hoop", game.Output);
@@ -459,7 +435,7 @@ namespace Game.Tests
         public void BoardEraserRubsOutThePaintItPassesOver()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 105f, -1.4f, 107f, -1.4f);
+            game.Drop(105f, -1.4f, 107f, -1.4f);
             int painted = Painted();
             Assert.True(painted > 0);
             Hold(game, 109.5f, -2.45f, 107.5f, -1.3f, 1);
@@ -487,15 +463,15 @@ namespace Game.Tests
         public void ClothesOnACharacterAreWornAndTheOldShirtDropsOut()
         {
             GameRun game = OpenPlace(2);
-            Drag(game, 132.5f, -2.4f, 127f, -1.25f);
+            game.Drop(132.5f, -2.4f, 127f, -1.25f);
             Assert.Equal("tops2", Sprite("character1", "Body/Tops/Sprite"));
             Assert.Equal(BaseItem.AttachType.Wear, Item("shirt8").attachType);
             Assert.DoesNotContain("shirt8/Model", game.Screen);
             Assert.Equal(1, Count("shirt8b"));
-            Drag(game, 135f, -2.4f, 126.8f, -2.2f);
+            game.Drop(135f, -2.4f, 126.8f, -2.2f);
             Assert.Equal("pants2", Sprite("character1", "Body/Pants/Sprite"));
             Assert.Equal(0, Count("pants8"));
-            game = Restart(game, 2);
+            game = game.Restart();
             Assert.Equal("tops2", Sprite("character1", "Body/Tops/Sprite"));
             Assert.Same(Item("character1"), Item("shirt8").parentItem);
         }

@@ -3,6 +3,7 @@ using Game.Core;
 using Game.Main.View;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -22,16 +23,6 @@ namespace Game.Tests
             return game;
         }
 
-        private static BaseItem Item(string id)
-        {
-            return Singleton<Scene>.Instance.GetItemById(id);
-        }
-
-        private static Transform Child(string id, string path)
-        {
-            return Item(id).model.Find(path);
-        }
-
         private static CharacterItem CharacterAt(float x)
         {
             foreach (BaseItem item in Singleton<Scene>.Instance.GetItemsByScriptType(1))
@@ -44,22 +35,7 @@ namespace Game.Tests
             return null;
         }
 
-        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
-        {
-            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
-            game.Frames(30);
-        }
-
         // Leaves the place (it saves) and opens it again in a new run over the same archive
-        private static GameRun Restart(GameRun game)
-        {
-            Host.Back();
-            game.Frames(60);
-            game = new GameRun(game.dataFolder);
-            game.OpenPlace(3);
-            return game;
-        }
-
         [Fact]
         public void FanSpinsUpOnATapAndKeepsSpinningAfterARestart()
         {
@@ -69,7 +45,7 @@ namespace Game.Tests
             Assert.Contains("[audio] sound_fan_1", game.Output);
             float angle = Child("fan9", "Fan").eulerAngles.z;
             Assert.NotEqual(0f, angle);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("[audio] sound_fan_1", game.Output);
             game.Frames(10);
             Assert.NotEqual(angle, Child("fan9", "Fan").eulerAngles.z);
@@ -99,7 +75,7 @@ namespace Game.Tests
             game.Tap("faceliftlight9/Model");
             game.Frames(35);
             Assert.Equal(40f, Child("faceliftlight9", "Joint").localEulerAngles.z, 1);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Equal(40f, Child("faceliftlight9", "Joint").localEulerAngles.z, 1);
         }
 
@@ -124,7 +100,7 @@ namespace Game.Tests
             Assert.Contains("faucet9/Model/Water ", game.Screen);
             Assert.Contains("[audio] sound_water_2", game.Output);
             Assert.Equal(270f, Child("faucet9", "Faucet").eulerAngles.z, 1);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("faucet9/Model/Water ", game.Screen);
             Assert.Contains("[audio] sound_water_2", game.Output);
         }
@@ -133,12 +109,12 @@ namespace Game.Tests
         public void GrillSmokesAndBurnsTheSausageUntilItIsTakenOff()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 104.5f, -1f, 101.2f, -0.9f);
+            game.Drop(104.5f, -1f, 101.2f, -0.9f);
             Assert.Contains("[audio] sound_grilling", game.Output);
             Assert.NotNull(Host.Find("Efc2/efc_smoke_1"));
             game.Frames(210);
             Assert.Equal(new Color32(255, 190, 160, 255), (Color32)Item("sausage9").model.GetComponent<SpriteRenderer>().color);
-            Drag(game, 101.2f, -1.3f, 99.5f, -1.5f);
+            game.Drop(101.2f, -1.3f, 99.5f, -1.5f);
             Assert.Null(Host.Find("Efc2/efc_smoke_1"));
         }
 
@@ -146,9 +122,9 @@ namespace Game.Tests
         public void BurntFoodKeepsItsColourAfterARestart()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 104.5f, -1f, 101.2f, -0.9f);
+            game.Drop(104.5f, -1f, 101.2f, -0.9f);
             game.Frames(210);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("sausage9/Model  (101.20, -1.30)  sprite=sausage1  color=1.00,0.75,0.63,1.00", game.Screen);
         }
 
@@ -156,12 +132,12 @@ namespace Game.Tests
         public void StackFoodStacksOnFoodOnTheGroundAndTheStackIsKept()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 109f, -0.95f, 107.75f, -2f);
-            Drag(game, 110f, -1f, 107.75f, -2.35f);
-            Drag(game, 111f, -0.9f, 107.75f, -2.1f);
+            game.Drop(109f, -0.95f, 107.75f, -2f);
+            game.Drop(110f, -1f, 107.75f, -2.35f);
+            game.Drop(111f, -0.9f, 107.75f, -2.1f);
             Assert.Contains("Item/bun9/Model/StackPoint/patty9/Model/StackPoint/bun9b/Model ", game.Screen);
             Assert.Contains("[audio] sound_explode", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("Item/bun9/Model/StackPoint/patty9/Model/StackPoint/bun9b/Model ", game.Screen);
         }
 
@@ -169,7 +145,7 @@ namespace Game.Tests
         public void StackFoodDoesNotStackOnFoodLyingOnATable()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 110f, -1f, 109f, -0.8f);
+            game.Drop(110f, -1f, 109f, -0.8f);
             Assert.Same(Item("bun9").parentItem, Item("patty9").parentItem);
             Assert.DoesNotContain("[audio] sound_explode", game.Output);
         }
@@ -178,9 +154,9 @@ namespace Game.Tests
         public void EggDroppedFromHighBreaksAndFromLowDoesNot()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 106.3f, -0.9f, 106.3f, -0.4f);
+            game.Drop(106.3f, -0.9f, 106.3f, -0.4f);
             Assert.NotNull(Item("egg9"));
-            Drag(game, 106.3f, -0.9f, 106.3f, 2.5f);
+            game.Drop(106.3f, -0.9f, 106.3f, 2.5f);
             Assert.Null(Item("egg9"));
             Assert.Contains("table1/Model/Platform/egg9b/Model ", game.Screen);
         }
@@ -195,7 +171,7 @@ namespace Game.Tests
             Assert.Contains("gasstove9/Model/Fire ", game.Screen);
             Assert.Equal(90f, Child("gasstove9", "Button").localEulerAngles.z, 1);
             Assert.Contains("[audio] sound_gas_stove", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("gasstove9/Model/Fire ", game.Screen);
             Assert.Equal(90f, Child("gasstove9", "Button").localEulerAngles.z, 1);
         }
@@ -209,7 +185,7 @@ namespace Game.Tests
             game.Frames(30);
             Assert.Contains("gasstoveb9/Model/Light ", game.Screen);
             Assert.Equal(0.7f, Child("gasstoveb9", "Light").GetComponent<SpriteRenderer>().color.a, 1);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("gasstoveb9/Model/Light ", game.Screen);
             game.Tap("gasstoveb9/Model");
             Assert.DoesNotContain("gasstoveb9/Model/Light ", game.Screen);
@@ -243,14 +219,14 @@ namespace Game.Tests
         public void FoldingChairFoldsInItsBoxAndOpensOutside()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 126.5f, -2f, 129.5f, -1.2f);
+            game.Drop(126.5f, -2f, 129.5f, -1.2f);
             Assert.Same(Item("flodingchairbox9"), Item("flodingchair9").parentItem);
             Assert.Contains("flodingchair9/Model/Close ", game.Screen);
             Assert.Equal(new Vector2(0.4f, 1.4f), Item("flodingchair9").coll.size);
             Assert.False(Item("flodingchair9").CanSit());
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("flodingchair9/Model/Close ", game.Screen);
-            Drag(game, 129.15f, -1.5f, 126.5f, -1.5f);
+            game.Drop(129.15f, -1.5f, 126.5f, -1.5f);
             Assert.Contains("Item/flodingchair9/Model/Open ", game.Screen);
             Assert.True(Item("flodingchair9").CanSit());
         }
@@ -261,9 +237,9 @@ namespace Game.Tests
             GameRun game = OpenPlace3();
             game.Tap("gashaponmachine9/Model/Platform/gashapon9/Model");
             game.Frames(30);
-            Drag(game, 122.65f, -1.6f, 126.5f, -1.4f);
+            game.Drop(122.65f, -1.6f, 126.5f, -1.4f);
             Assert.Contains("flodingchair9/Model/Open/Platform/toy9/Model ", game.Screen);
-            Drag(game, 126.5f, -2.2f, 129.5f, -1.4f);
+            game.Drop(126.5f, -2.2f, 129.5f, -1.4f);
             Assert.Null(Item("flodingchair9").parentItem);
             Assert.Contains("Item/flodingchair9/Model/Open ", game.Screen);
         }
@@ -289,7 +265,7 @@ namespace Game.Tests
             game.Tap("fishingbait9/Model");
             game.Frames(15);
             Assert.True(Item("fishingbait9").transform.position.y < 1.5f);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("fishingbait9/Model  (134.80, 1.60)", game.Screen);
         }
 
@@ -303,7 +279,7 @@ namespace Game.Tests
                 game.Frames(130);
                 game.Tap("fishingbait9/Model");
                 Assert.Equal(i + 1, Item("fishingbait9").archiveData.createIndexs.Count);
-                Drag(game, 134.8f, 1.3f, 137f + i, 0f);
+                game.Drop(134.8f, 1.3f, 137f + i, 0f);
             }
             Assert.DoesNotContain("[audio] sound_error", game.Output);
             game.Tap("fishingbait9/Model");
@@ -315,7 +291,7 @@ namespace Game.Tests
             GameRun game = OpenPlace3();
             game.Tap("faceliftmachine9/Model/Btns/BtnConfirm/Up");
             Assert.Contains("[audio] sound_error", game.Output);
-            Drag(game, 76f, -1.25f, 71.8f, 0f);
+            game.Drop(76f, -1.25f, 71.8f, 0f);
             game.Tap("faceliftmachine9/Model/Btns/Btn1/Up");
             game.Tap("faceliftmachine9/Model/Btns/Btn1/Up");
             game.Tap("faceliftmachine9/Model/Btns/Btn6/Up");
@@ -325,7 +301,7 @@ namespace Game.Tests
             Assert.Equal(3, CharacterAt(73f).GetEyeId());
             Assert.Equal(new Color32(255, 222, 194, 255), CharacterAt(73f).GetBodyColor());
             Assert.Contains("[audio] sound_face_lift_machine_2", game.Output);
-            game = Restart(game);
+            game = game.Restart();
             Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye3", game.Screen);
         }
 
@@ -335,7 +311,7 @@ namespace Game.Tests
             GameRun game = OpenPlace3();
             game.Tap("faceliftmachine9/Model/Btns/Btn1/Up");
             Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye2", game.Screen);
-            Drag(game, 76f, -1.25f, 71.8f, 0f);
+            game.Drop(76f, -1.25f, 71.8f, 0f);
             Assert.Same(Item("faceliftmachinebed9"), CharacterAt(73f).parentItem);
             Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye1", game.Screen);
         }
@@ -344,11 +320,11 @@ namespace Game.Tests
         public void FaceMaskKeepsItsWornLookOnAFaceAndNotElsewhere()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 63.7f, -0.95f, 61f, -0.35f);
+            game.Drop(63.7f, -0.95f, 61f, -0.35f);
             Assert.Same(CharacterAt(61f), Item("facemask9").parentItem);
             Assert.Contains("facemask9/Model/DragModel ", game.Screen);
             Assert.False(Item("facemask9").model.GetComponent<SpriteRenderer>().enabled);
-            Drag(game, 61f, -0.35f, 58f, -1f);
+            game.Drop(61f, -0.35f, 58f, -1f);
             Assert.Null(Item("facemask9").parentItem);
             Assert.DoesNotContain("facemask9/Model/DragModel ", game.Screen);
             Assert.Contains("facemask9/Model ", game.Screen);
@@ -373,12 +349,12 @@ namespace Game.Tests
         public void EyeMachineShowsTheChartOnItsDisplayerOnlyWhileSomeoneSits()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 47.2f, -0.9f, 57.2f, -1.2f);
+            game.Drop(47.2f, -0.9f, 57.2f, -1.2f);
             Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer/BlurImage ", game.Screen);
-            Drag(game, 61f, -1.25f, 57.2f, -0.85f);
+            game.Drop(61f, -1.25f, 57.2f, -0.85f);
             Assert.Same(Item("eyemachinebox9"), CharacterAt(57.2f).parentItem);
             Assert.Contains("eyemachinedisplayer8/Model/Displayer/BlurImage  (52.00, -1.60)  sprite=1", game.Screen);
-            Drag(game, 57.2f, -1.25f, 61f, -1.25f);
+            game.Drop(57.2f, -1.25f, 61f, -1.25f);
             Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer", game.Screen);
         }
 
@@ -386,9 +362,9 @@ namespace Game.Tests
         public void EyeChartDroppedOnTheSeatReplacesTheOneThere()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 47.2f, -0.9f, 57.2f, -1.2f);
+            game.Drop(47.2f, -0.9f, 57.2f, -1.2f);
             Assert.Same(Item("eyemachinebox9"), Item("eyetesttool9").parentItem);
-            Drag(game, 48.8f, -0.9f, 57.2f, -1.2f);
+            game.Drop(48.8f, -0.9f, 57.2f, -1.2f);
             Assert.Same(Item("eyemachinebox9"), Item("eyetesttool9b").parentItem);
             Assert.Null(Item("eyetesttool9").parentItem);
             Assert.Equal(-2.6f, Item("eyetesttool9").transform.position.y, 2);
@@ -398,8 +374,8 @@ namespace Game.Tests
         public void FlowerpotTakesOneSproutThatGrowsInItWhenWatered()
         {
             GameRun game = OpenPlace3();
-            Drag(game, 140.5f, -2.3f, 138f, -1.2f);
-            Drag(game, 143f, -2.3f, 138f, -1f);
+            game.Drop(140.5f, -2.3f, 138f, -1.2f);
+            game.Drop(143f, -2.3f, 138f, -1f);
             Assert.Single(Item("Flowerpot9").childItems);
             Host.Touch(TouchPhase.Began, new Vector2(146f, -2.25f));
             Host.Touch(TouchPhase.Moved, new Vector2(138.7f, -0.85f));
