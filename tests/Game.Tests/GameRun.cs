@@ -82,6 +82,14 @@ namespace Game.Tests
             this.Frames(60);
         }
 
+        // A new game, opened at the place
+        public static GameRun InPlace(int mapId)
+        {
+            GameRun game = new GameRun();
+            game.OpenPlace(mapId);
+            return game;
+        }
+
         // Goes back to the map (saving the place), starts the game again over the same archive and reopens the place
         public GameRun Restart()
         {

@@ -17,13 +17,6 @@ namespace Game.Tests
     // bodydata8 (178.5).
     public class Items11Tests
     {
-        private static GameRun OpenPlace5()
-        {
-            GameRun game = new GameRun();
-            game.OpenPlace(5);
-            return game;
-        }
-
         private static string Sprite(string id, string path)
         {
             Transform t = path == "" ? Item(id).model : Child(id, path);
@@ -67,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void MaskMakerMakesTheChosenMaskThatKeepsItsLookAfterARestart()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 158.3f, -0.9f);
             Tap(game, 158.3f, -0.9f);
             Tap(game, 158.9f, -0.9f);
@@ -85,7 +78,7 @@ namespace Game.Tests
         [Fact]
         public void MaskMakerRefusesAMaskOverItsAmount()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             for (int i = 0; i < 3; i++)
             {
                 Tap(game, 160.9f, -0.9f);
@@ -98,7 +91,7 @@ namespace Game.Tests
         [Fact]
         public void PackerPacksAToyAndItsBoxBurstsOpenOnATap()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(106.5f, -2.3f, 103.5f, -0.8f);
             BaseItem toy = Item("toy1");
             Assert.Equal(Item("box1"), toy.parentItem);
@@ -114,7 +107,7 @@ namespace Game.Tests
         [Fact]
         public void PackedToyStaysInItsBoxAfterARestartAndTheBoxIsNotPackedAgain()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(106.5f, -2.3f, 103.5f, -0.8f);
             game.Frames(60);
             Assert.Equal(1, Count("box1"));
@@ -126,7 +119,7 @@ namespace Game.Tests
         [Fact]
         public void PaintBoardKeepsFingerAndBrushStrokesAfterARestart()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(88f, -1.4f, 90f, -1f);
             game.Drop(92f, -1.9f, 89.5f, -1.2f);
             game = game.Restart();
@@ -144,7 +137,7 @@ namespace Game.Tests
         [Fact]
         public void PhotoPicksAPhotoAndKeepsIt()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             string photo = Sprite("photo1", "");
             Assert.Matches("^photo_[1-4]$", photo);
             game = game.Restart();
@@ -155,14 +148,14 @@ namespace Game.Tests
         [Fact]
         public void ScenePhotoShowsThePhotoItsConfigNames()
         {
-            OpenPlace5();
+            InPlace(5);
             Assert.Equal("scene_2_photo_3", Sprite("scenephoto1", ""));
         }
 
         [Fact]
         public void PopcornCupDraggedOverPopcornFillsAndStaysFull()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(109f, -2.25f, 111.5f, -2.2f);
             Assert.Null(Item("popcorn1"));
             Assert.True(Child("popcorncup1", "Popcorn").gameObject.activeSelf);
@@ -173,7 +166,7 @@ namespace Game.Tests
         [Fact]
         public void PopcornCupTakesThingsInOnlyWhileEmptyAndFillsOnlyWithNothingInIt()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(106.5f, -2.3f, 109f, -1.2f);
             Assert.Equal(Item("popcorncup1"), Item("toy1").parentItem);
             game.Drop(109f, -2.25f, 111.5f, -2.2f);
@@ -188,7 +181,7 @@ namespace Game.Tests
         [Fact]
         public void POSShowsARandomPriceOnATap()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             int before = game.Output.Length;
             Tap(game, 100f, -2.2f);
             int price = int.Parse(Sprite("pos1", "Num/0") + Sprite("pos1", "Num/1") + Sprite("pos1", "Num/2"));
@@ -199,7 +192,7 @@ namespace Game.Tests
         [Fact]
         public void PushPullCabinetDoorSlidesOnATapAndStaysAfterARestart()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 116.75f, -1.8f);
             game.Frames(30);
             Assert.Equal(118.25f, Child("pushpull1", "Front/RightDoor").position.x, 2);
@@ -212,7 +205,7 @@ namespace Game.Tests
         [Fact]
         public void PushPullCabinetTakesThingsInWhileOpenAndShutsThemAway()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(106.5f, -2.3f, 118.25f, -0.5f);
             BaseItem toy = Item("toy1");
             Assert.Equal(Item("pushpull1"), toy.parentItem);
@@ -224,7 +217,7 @@ namespace Game.Tests
         [Fact]
         public void ScannerHeadPansTheDisplayerAndBothKeepTheirPlaceAfterARestart()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(121.5f, -1.6f, 121f, -1.1f);
             Assert.Equal(121f, Item("scanner1").model.position.x, 2);
             Assert.Equal(124.65f, Child("scannerscreen1", "Displayer").position.x, 2);
@@ -237,7 +230,7 @@ namespace Game.Tests
         [Fact]
         public void ScannerHeadDoesNotGoRightOfWhereItStarts()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(121.5f, -1.6f, 123f, -1.6f);
             Assert.Equal(121.5f, Item("scanner1").model.position.x, 2);
             Assert.Equal(124.5f, Child("scannerscreen1", "Displayer").position.x, 2);
@@ -246,7 +239,7 @@ namespace Game.Tests
         [Fact]
         public void ItemChooserDropsTheShownItemTwiceThenRefuses()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 128f, -1.2f);
             Tap(game, 128f, -1.2f);
             for (int i = 0; i < 3; i++)
@@ -265,7 +258,7 @@ namespace Game.Tests
         [Fact]
         public void ShowerHeadTurnsTheWaterOnAndOffAndKeepsItOn()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 131.5f, 0.5f);
             Assert.NotNull(Host.Find("Efc/efc_water_spray"));
             game = game.Restart();
@@ -278,7 +271,7 @@ namespace Game.Tests
         [Fact]
         public void SleepingBagUnrollsOnATapAndStaysOpenWithSomethingOnIt()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 134.5f, -2.3f);
             game.Frames(30);
             Assert.Null(Item("sleepingbag1"));
@@ -296,7 +289,7 @@ namespace Game.Tests
         [Fact]
         public void SlidingDoorSlidesOpenOnATapAndStaysOpen()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 138f, -1.1f);
             game.Frames(40);
             Assert.Equal(141.74f, Item("slidingdoor1").model.position.x, 2);
@@ -308,7 +301,7 @@ namespace Game.Tests
         [Fact]
         public void SlotMachineSpinsUntilAWinLeavesThePrizeShownOnTheReels()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             BaseItem machine = Item("slotmachine1");
             for (int i = 0; i < 8 && machine.childItems.Count == 0; i++)
             {
@@ -326,7 +319,7 @@ namespace Game.Tests
         [Fact]
         public void SlotMachineIgnoresATapWhileItSpins()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 146f, -1f);
             game.Frames(30);
             Tap(game, 146f, -1f);
@@ -336,7 +329,7 @@ namespace Game.Tests
         [Fact]
         public void SpeakerPlaysItsTracksInTurnThenStopsAndResumesAfterARestart()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 149.5f, -1.9f);
             Tap(game, 149.5f, -1.9f);
             Assert.Contains("[audio] sound_music_1", game.Output);
@@ -351,7 +344,7 @@ namespace Game.Tests
         [Fact]
         public void WallShelfTakesWhatComesFromAboveOnly()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(155.5f, -2.35f, 153.3f, -0.65f);
             Assert.Null(Item("apple1").parentItem);
             Assert.Equal(-2.6f, Item("apple1").transform.position.y, 2);
@@ -362,7 +355,7 @@ namespace Game.Tests
         [Fact]
         public void ScissorsHeldOverAHeadCutANewHairstyle()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Hold(game, 167.5f, -2.4f, 165f, 0.3f, 25);
             Assert.InRange(((CharacterItem)Item("character1")).GetHairId(), 2, 3);
             Assert.Contains("[audio] sound_explode", game.Output);
@@ -371,7 +364,7 @@ namespace Game.Tests
         [Fact]
         public void ScissorsTakenAwayTooSoonCutNothing()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Hold(game, 167.5f, -2.4f, 165f, 0.3f, 10);
             Assert.Equal(1, ((CharacterItem)Item("character1")).GetHairId());
         }
@@ -379,7 +372,7 @@ namespace Game.Tests
         [Fact]
         public void ShoesDroppedOnTheFeetAreWornAndTheOldPairDrops()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(170f, -2.45f, 165f, -2.35f);
             Assert.Null(Item("shoes2"));
             Assert.NotNull(Item("shoes1"));
@@ -389,7 +382,7 @@ namespace Game.Tests
         [Fact]
         public void ShoesDroppedHigherUpTheLegsAreNotWorn()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(170f, -2.45f, 165f, -1.95f);
             Assert.NotNull(Item("shoes2"));
             Assert.Equal("shoes1_left", Sprite("character1", "Body/LeftLeg/UpperLeg/LowerLeg/Shoe/Sprite"));
@@ -398,7 +391,7 @@ namespace Game.Tests
         [Fact]
         public void BedRaisesALyingCharacterToSitAndStaysRaised()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             game.Drop(165f, -1.25f, 174.5f, 0.15f);
             BaseItem character = Item("character1");
             Assert.Equal(BaseItem.AttachType.LieCenter, character.attachType);
@@ -415,7 +408,7 @@ namespace Game.Tests
         [Fact]
         public void RaisedBedLetsNoCharacterLieDown()
         {
-            GameRun game = OpenPlace5();
+            GameRun game = InPlace(5);
             Tap(game, 175.85f, -2.1f);
             game.Frames(30);
             game.Drop(165f, -1.25f, 174.5f, 0.15f);

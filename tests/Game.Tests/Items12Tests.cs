@@ -17,13 +17,6 @@ namespace Game.Tests
     {
         private static readonly Vector2 MOUTH = new Vector2(138.5f, -0.5f);
 
-        private static GameRun OpenPlace6(string dataFolder = null)
-        {
-            GameRun game = new GameRun(dataFolder);
-            game.OpenPlace(6);
-            return game;
-        }
-
         private static int Count(string id)
         {
             int n = 0;
@@ -83,7 +76,7 @@ namespace Game.Tests
         [Fact]
         public void SprinklerWatersTheMoundsInTurnWhileOpenAndStopsOnASecondTap()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             game.Tap("sprinkler6/Model");
             Assert.Contains("efc_water_spray ", game.Screen);
             game.Frames(125);
@@ -98,7 +91,7 @@ namespace Game.Tests
         [Fact]
         public void SprinklerSkipsAMoundWithNoPlantInIt()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Drag(game, 71f, -2.0f, 60f, -2.0f);
             game.Tap("sprinkler6/Model");
             game.Frames(260);
@@ -109,7 +102,7 @@ namespace Game.Tests
         [Fact]
         public void StarsSpreadAcrossThePlaceComeOutAtNightAndTwinkle()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Transform stars = Item("star6").model;
             Assert.False(stars.gameObject.activeSelf);
             Assert.True(stars.childCount > 20);
@@ -124,7 +117,7 @@ namespace Game.Tests
         [Fact]
         public void SunSetsOnATapDarkensThePlaceAndItIsStillNightAfterARestart()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             game.Tap("sun6/Model");
             game.Frames(130);
             Assert.Contains("sun6/Model/Moon ", game.Screen);
@@ -141,7 +134,7 @@ namespace Game.Tests
         [Fact]
         public void SunFollowsTheCameraAcrossTheSky()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             float x = Item("sun6").transform.position.x;
             Drag(game, 62f, 3f, 58f, 3f);
             Assert.True(Item("sun6").transform.position.x > x);
@@ -151,7 +144,7 @@ namespace Game.Tests
         [Fact]
         public void StethoscopeBoxOpensWhilePressedOrHeldByACharacter()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Host.Touch(TouchPhase.Began, new Vector2(135f, -2.3f));
             game.Frames(3);
             Assert.Contains("stethoscopebox6/Model/Unfold ", game.Screen);
@@ -168,7 +161,7 @@ namespace Game.Tests
         [Fact]
         public void StethoscopeListensOnTheChestAndGoesBackToItsBox()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Drag(game, 135f, -2.3f, 138f, -1.5f);
             Vector2 at = Item("stethoscope6").model.position;
             Hold(game, at, new Vector2(138.4f, -1.3f), 10);
@@ -181,7 +174,7 @@ namespace Game.Tests
         [Fact]
         public void StretcherTakesAPatientAndRefusesAPillow()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Drag(game, 78f, -2.4f, 75f, -1f);
             Assert.Same(Item("stretcher6"), Item("patient6").parentItem);
             Drag(game, 80.5f, -2.4f, 75.8f, -0.8f);
@@ -192,7 +185,7 @@ namespace Game.Tests
         [Fact]
         public void SuitcaseOpensOnATapTakesThingsAndIsStillOpenAfterARestart()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             game.Tap("suitcase6/Model");
             Assert.Contains("suitcase6/Model/Open ", game.Screen);
             Assert.DoesNotContain("suitcase6/Model/Close ", game.Screen);
@@ -208,7 +201,7 @@ namespace Game.Tests
         [Fact]
         public void SurfboardHoldsOneThingAtATime()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Drag(game, 91.5f, -2.35f, 86f, -1.8f);
             Assert.Same(Item("surfboard6"), Item("duck6").parentItem);
             Drag(game, 80.5f, -2.4f, 86.5f, -1.8f);
@@ -218,7 +211,7 @@ namespace Game.Tests
         [Fact]
         public void SwimRingTakesOnlyTheBathDuck()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Drag(game, 80.5f, -2.4f, 89f, -1.5f);
             Assert.Null(Item("pillow6").parentItem);
             Drag(game, 91.5f, -2.35f, 89f, -1.5f);
@@ -228,7 +221,7 @@ namespace Game.Tests
         [Fact]
         public void SwingRocksWhileSomethingSitsOnItAndComesToRestWhenItIsTakenOff()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Drag(game, 80.5f, -2.4f, 94f, -1.2f);
             Assert.Same(Item("swing6"), Item("pillow6").parentItem);
             float max = 0f;
@@ -246,7 +239,7 @@ namespace Game.Tests
         [Fact]
         public void PhoneRingsOnTheFirstPressOnly()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             game.Tap("phone6/Model");
             game.Tap("phone6/Model");
             Assert.Equal(2, game.Output.Split("[audio] sound_phone_ring").Length);
@@ -255,7 +248,7 @@ namespace Game.Tests
         [Fact]
         public void TelescopeTiltsItsTubeBackAndForthAndKeepsItsAngle()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Transform pole = Item("telescope6").model.Find("Pole");
             Assert.Equal(15f, Mathf.DeltaAngle(0f, pole.localEulerAngles.z), 1);
             float[] angles = { 0f, -15f, 0f, 15f, 0f };
@@ -275,7 +268,7 @@ namespace Game.Tests
         [Fact]
         public void TelescopeBSlidesUpWhileItsPoleStaysAndIsStillUpAfterARestart()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             game.Tap("telescopeb6/Model");
             game.Frames(35);
             Assert.Contains("[audio] sound_telescope_1", game.Output);
@@ -288,7 +281,7 @@ namespace Game.Tests
         [Fact]
         public void TestTubePoursIntoAnEmptierTubeOnItsLeftMixingTheColour()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             CupItem red = (CupItem)Item("testtube6a");
             CupItem blue = (CupItem)Item("testtube6b");
             Hold(game, new Vector2(107f, -2.1f), new Vector2(104.8f, -1.6f), 40);
@@ -304,7 +297,7 @@ namespace Game.Tests
         [Fact]
         public void TestTubeDoesNotPourIntoATubeOnItsRight()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Hold(game, new Vector2(104.5f, -2.1f), new Vector2(106.8f, -1.6f), 40);
             Assert.Equal(0.5f, ((CupItem)Item("testtube6b")).fillAmount, 2);
             Assert.Equal(1f, ((CupItem)Item("testtube6a")).fillAmount, 2);
@@ -313,7 +306,7 @@ namespace Game.Tests
         [Fact]
         public void ThermometerBColumnMovesOnATapAndKeepsItsLevel()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             ThermometerBItem item = (ThermometerBItem)Item("thermometerb6");
             Assert.Equal(0.5f, item.fillAmount, 2);
             game.Tap("thermometerb6/Model");
@@ -329,7 +322,7 @@ namespace Game.Tests
         [Fact]
         public void ThermometerInAMouthShowsATemperatureThatIsKept()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Hold(game, new Vector2(112f, -2.5f), MOUTH, 20);
             Release(game, MOUTH);
             Transform num = Item("thermometer6").model.Find("Num");
@@ -343,7 +336,7 @@ namespace Game.Tests
         [Fact]
         public void TissueBoxBGivesTwoTissuesAndOneMoreWhenOneIsThrownAway()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             for (int i = 0; i < 3; i++)
             {
                 Tap(game, 114.5f, -2.1f);
@@ -359,7 +352,7 @@ namespace Game.Tests
         [Fact]
         public void TissueBoxGivesTheNextTissueWhenOneIsPulledOut()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Assert.Contains("tissuebox6/tissue6/Model  (119.50, -1.80)", game.Screen);
             Drag(game, 119.5f, -1.8f, 121f, 0f);
             Assert.Contains("[audio] sound_paper", game.Output);
@@ -370,7 +363,7 @@ namespace Game.Tests
         [Fact]
         public void ToothBrushOpensTheMouthWhileItBrushes()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Hold(game, new Vector2(132.5f, -2.5f), MOUTH, 5);
             Assert.Equal("mouth_open", MouthSprite());
             Assert.Contains("[audio] sound_tooth_brush", game.Output);
@@ -382,7 +375,7 @@ namespace Game.Tests
         [Fact]
         public void ToothToolInAMouthPlaysItsGameAndGoesBackToItsHolder()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Hold(game, new Vector2(127.5f, -1.55f), MOUTH, 10);
             Assert.Equal("mouth_open", MouthSprite());
             Assert.Contains("[audio] sound_tooth_drill", game.Output);
@@ -397,7 +390,7 @@ namespace Game.Tests
         [Fact]
         public void ToothDisplayerFillsInItsGameAndBlinksWhenDone()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Hold(game, new Vector2(127.5f, -1.55f), MOUTH, 125);
             Assert.Contains("[audio] sound_blink", game.Output);
             Assert.Contains("Game1/Hole2  (124.90, -1.20)  sprite=tooth_hole6  color=1.00,1.00,1.00,1.0", game.Screen);
@@ -411,7 +404,7 @@ namespace Game.Tests
         [Fact]
         public void TouchMoveSlidesUpAndDownWithinItsRangeAndKeepsItsPlace()
         {
-            GameRun game = OpenPlace6();
+            GameRun game = InPlace(6);
             Drag(game, 122f, -2.1f, 122f, 1f);
             Assert.Contains("touchmove6/Model  (122.00, -0.60)", game.Screen);
             Drag(game, 122f, -0.1f, 122f, -0.9f);

@@ -16,13 +16,6 @@ namespace Game.Tests
     // umbrella1 (116), character13 (119), vibrator1 (122.5), scannerscreen1 (126, -1).
     public class Items13Tests
     {
-        private static GameRun OpenPlace1()
-        {
-            GameRun game = new GameRun();
-            game.OpenPlace(1);
-            return game;
-        }
-
         // A child of the item's model; the model itself for null
         private static string Sprite(string id, string path)
         {
@@ -57,7 +50,7 @@ namespace Game.Tests
         [Fact]
         public void TrashcanBOpensOnATapTakesWhatIsDroppedInAndStaysOpenAfterARestart()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Tap("trashcanb1/Model");
             Assert.Contains("[audio] sound_trashcan_open", game.Output);
             Assert.Contains("trashcanb1/Model/Open ", game.Screen);
@@ -72,7 +65,7 @@ namespace Game.Tests
         [Fact]
         public void TrashcanBKeepsWhatIsDroppedWhileShutOrBelowItsDestroyPoint()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drop(26f, -2.4f, 28.5f, -1.3f);
             Assert.NotNull(Item("paper1"));
             game.Tap("trashcanb1/Model");
@@ -84,7 +77,7 @@ namespace Game.Tests
         [Fact]
         public void TvShowsTheNextPictureOnATapWrapsAroundAndKeepsItAfterARestart()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Tap("tv1/Model");
             Assert.Equal("tv1_2", Sprite("tv1", "Light"));
             Assert.Contains("[audio] sound_tv_change", game.Output);
@@ -98,7 +91,7 @@ namespace Game.Tests
         [Fact]
         public void TvBFreezesItsPictureOnATapKeepsItAfterARestartAndPlaysOnAtTheNextTap()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Frames(7);
             game.Tap("tvb1/Model");
             string frozen = Sprite("tvb1", "Light");
@@ -115,7 +108,7 @@ namespace Game.Tests
         [Fact]
         public void VendingMachineGivesThreeSodasThenItsButtonHidesAlsoAfterARestart()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             for (int i = 0; i < 4; i++)
             {
                 Hold(game, 1, new Vector2(37.1f, -1.2f));
@@ -130,7 +123,7 @@ namespace Game.Tests
         [Fact]
         public void VendingMachineButtonComesBackWhenASodaIsThrownAway()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             for (int i = 0; i < 3; i++)
             {
                 game.Tap("vendingbox1/Model");
@@ -144,7 +137,7 @@ namespace Game.Tests
         [Fact]
         public void WasherWashesWhatIsShutInsideAlsoAfterARestartAndSparklesWhenOpened()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Tap("washer1/Model");
             game.Frames(10);
             game.Drop(48f, -2.45f, 40f, -1.5f);
@@ -163,7 +156,7 @@ namespace Game.Tests
         [Fact]
         public void WasherShutEmptyDoesNotWashAndTakesNothingWhileShut()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Tap("washer1/Model");
             game.Frames(10);
             game.Tap("washer1/Model");
@@ -176,7 +169,7 @@ namespace Game.Tests
         [Fact]
         public void TowelHangsOnARackWideOnTheOtherAndFoldsWhenPickedUp()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drop(48f, -2.45f, 43f, -0.8f);
             Assert.Contains("towelrack1/Model/Platform/towel1/Model/State2 ", game.Screen);
             game.Drop(43f, -1.35f, 45.5f, -0.8f);
@@ -189,7 +182,7 @@ namespace Game.Tests
         [Fact]
         public void WaterFloatsTheDuckAtItsSurfaceAndLetsTheStoneKeepItsOwnHeight()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drop(56.5f, -2.35f, 52f, -1.5f);
             game.Drop(59f, -2.4f, 53f, -1.5f);
             Assert.Same(Item("water1"), Item("duck1").parentItem);
@@ -202,7 +195,7 @@ namespace Game.Tests
         [Fact]
         public void WaxingMachineShakesWhileHeldAndStopsWhenLetGo()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             Vector3 rest = Child("waxingmachine1", null).localPosition;
             Host.Touch(TouchPhase.Began, new Vector2(61.5f, -2.1f));
             game.Frames(3);
@@ -215,7 +208,7 @@ namespace Game.Tests
         [Fact]
         public void WaterBottleShowsItsDropsWhileHeld()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             Host.Touch(TouchPhase.Began, new Vector2(64f, -2.2f));
             game.Frames(2);
             Assert.Contains("waterbottle1/Model/DragEfc ", game.Screen);
@@ -227,7 +220,7 @@ namespace Game.Tests
         [Fact]
         public void WaterPipeNozzleFollowsTheFingerWithinItsBoxSpraysWhileHeldAndKeepsItsPlaceAfterARestart()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             Host.Touch(TouchPhase.Began, new Vector2(74.6f, 1.5f));
             game.Frames(2);
             Assert.Contains("efc_water_spray ", game.Screen);
@@ -243,7 +236,7 @@ namespace Game.Tests
         [Fact]
         public void WindBellRingsOnceAPlayAndTheOtherRingsItsClickSound()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Tap("windbell1/Model");
             game.Frames(3);
             Assert.NotEqual("windbell1_1", Sprite("windbell1", null));
@@ -256,7 +249,7 @@ namespace Game.Tests
         [Fact]
         public void TouristBoatSailsLeftOnATapIsStillThereAfterARestartAndSailsBack()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Tap("boat1/Model");
             game.Frames(1150);
             Assert.Equal(33f, Item("boat1").transform.position.x, 2);
@@ -273,7 +266,7 @@ namespace Game.Tests
         [Fact]
         public void TreasureOpenedShowsItsLastDoorFrameAndTakesThingsAlsoAfterARestart()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             Assert.False(Child("treasure1", "Platform").GetComponent<BoxCollider2D>().enabled);
             ((TreasureItem)Item("treasure1")).OpenStatue();
             game.Frames(10);
@@ -287,7 +280,7 @@ namespace Game.Tests
         [Fact]
         public void FourKeyBoxesShowingTheirKeysOpenTheIslandDoorAndThenStayAsTheyAre()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             foreach (string id in new string[] { "keybox1", "keybox2", "keybox2", "keybox3", "keybox3", "keybox3", "keybox4" })
             {
                 game.Tap(id + "/Model");
@@ -304,7 +297,7 @@ namespace Game.Tests
         [Fact]
         public void KeyBoxTurnedPastItsKeyIsTakenOffTheKeyUntilItComesRound()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             foreach (string id in new string[] { "keybox4", "keybox4", "keybox1", "keybox2", "keybox2", "keybox3", "keybox3", "keybox3" })
             {
                 game.Tap(id + "/Model");
@@ -320,7 +313,7 @@ namespace Game.Tests
         [Fact]
         public void UmbrellaOpensInACharactersHandWithItsSoundAndShutsWhenTakenAway()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drop(116f, -2f, 118.5f, -1.5f);
             Assert.Contains("TakePoint/umbrella1/Model/Open ", game.Screen);
             Assert.Contains("[audio] sound_umberlla", game.Output);
@@ -332,7 +325,7 @@ namespace Game.Tests
         [Fact]
         public void UmbrellaHeldAtARestartIsOpenAgainWithoutItsSound()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drop(116f, -2f, 118.5f, -1.5f);
             game = game.Restart();
             Assert.Contains("TakePoint/umbrella1/Model/Open ", game.Screen);
@@ -342,7 +335,7 @@ namespace Game.Tests
         [Fact]
         public void VibratorShakesACharacterOnItLightsTheDisplayerAndHumsUntilItIsTakenOff()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             Vector3 rest = Child("vibrator1", "Platform").localPosition;
             game.Drop(119f, -1.25f, 122.5f, -0.2f);
             Assert.Contains("[audio] sound_vibrator", game.Output);
@@ -356,7 +349,7 @@ namespace Game.Tests
         [Fact]
         public void WateringPotHeldOverAPlantTwoSecondsMakesItGrowInAFlowerpotAndInAMound()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             Hold(game, 65, new Vector2(66.5f, -2.25f), new Vector2(67f, -1.8f), new Vector2(69.666f, -1.2f));
             Assert.Contains("Flowerpot13/Model/Platform/flower9/Model ", game.Screen);
             Assert.DoesNotContain("wateringpot1/Model/DragEfc ", game.Screen);
@@ -368,7 +361,7 @@ namespace Game.Tests
         [Fact]
         public void WateringPotGrowsNothingInUnderTwoSecondsNorWhatHasGrown()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             Hold(game, 50, new Vector2(66.5f, -2.25f), new Vector2(67f, -1.8f), new Vector2(69.666f, -1.2f));
             Assert.Contains("Flowerpot13/Model/Platform/growplant9/Model ", game.Screen);
             Hold(game, 130, new Vector2(69.666f, -2.25f), new Vector2(70f, -1.8f), new Vector2(69.666f, -1.2f));

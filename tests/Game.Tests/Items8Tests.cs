@@ -19,13 +19,6 @@ namespace Game.Tests
     // probe bmachine8, character1 (127), beverage8 (130), shirt8 (132.5), pants8 (135), hook8 (138, 0) with linkrope8.
     public class Items8Tests
     {
-        private static GameRun OpenPlace(int mapId)
-        {
-            GameRun game = new GameRun();
-            game.OpenPlace(mapId);
-            return game;
-        }
-
         private static int Count(string id)
         {
             int n = 0;
@@ -76,7 +69,7 @@ namespace Game.Tests
         [Fact]
         public void TrashcanDestroysWhatIsDroppedIntoItButNotWhatIsDroppedAtItsFoot()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(95f, -2.45f, 30f, -2.05f);
             Assert.Equal(1, Count("pill8"));
             game.Drop(30f, -2.45f, 30f, -1.6f);
@@ -87,7 +80,7 @@ namespace Game.Tests
         [Fact]
         public void ClosestoolTakesItemsOnlyWithItsLidOpenAndKeepsTheLidOpen()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(95f, -2.45f, 32.5f, -1.4f);
             Assert.Equal(1, Count("pill8"));
             Tap(game, 32.5f, -2f);
@@ -103,7 +96,7 @@ namespace Game.Tests
         [Fact]
         public void TyresOnACarWheelChangeItAndPopTheOldTyreOut()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(62.5f, -2.2f, 67.9f, -2.4f);
             Assert.Equal("tyre_1", Sprite("car8", "FrontMask/Body/LeftTyre"));
             Assert.Equal(0, Count("tyre8a"));
@@ -119,7 +112,7 @@ namespace Game.Tests
         [Fact]
         public void CarTurnsItsWheelsWithItsSoundWhileDragged()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Hold(game, 69f, -1.8f, 72f, -1.8f, 2);
             Assert.NotEqual(0f, Child("car8", "FrontMask/Body/LeftTyre").eulerAngles.z);
             Assert.Contains("[audio] sound_car_2", game.Output);
@@ -129,7 +122,7 @@ namespace Game.Tests
         [Fact]
         public void CarSprayHeldOverTheCarBodyPaintsItInThreeSeconds()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Hold(game, 60f, -2.2f, 70.5f, -2.2f, 45);
             Color32 half = Child("car8", "FrontMask/Color1/Paint").GetComponent<SpriteRenderer>().color;
             Assert.InRange(half.g, 60, 160);
@@ -144,7 +137,7 @@ namespace Game.Tests
         [Fact]
         public void CarToolRocksItsHeadWhileDraggedAndStopsOnRelease()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Hold(game, 57.5f, -2.3f, 58.5f, -1.5f, 5);
             Assert.NotEqual(0f, Child("cartool8", "Tool").localEulerAngles.z);
             Release(game, 58.5f, -1.5f);
@@ -154,7 +147,7 @@ namespace Game.Tests
         [Fact]
         public void CarBrushRisesSpinsAndLowersSparklingTheCarUnderIt()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(69f, -1.8f, 76f, -1.8f);
             Tap(game, 73f, -2.2f);
             game.Frames(40);
@@ -173,7 +166,7 @@ namespace Game.Tests
         [Fact]
         public void CarBrushWithNoCarUnderItSparklesNothing()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             for (int i = 0; i < 3; i++)
             {
                 Tap(game, 73f, -2.2f);
@@ -186,7 +179,7 @@ namespace Game.Tests
         [Fact]
         public void CameraLensDropsTwoPhotosAtMostAndItsBodyNone()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Tap(game, 54.6f, -2.3f);
             Assert.Equal(0, Count("photo8"));
             for (int i = 0; i < 3; i++)
@@ -202,7 +195,7 @@ namespace Game.Tests
         [Fact]
         public void CameraCSlidesOnItsRailAndTakesTwoPhotosThenErrs()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Hold(game, 113f, 0.5f, 117f, -1f, 20);
             Release(game, 117f, -1f);
             Assert.Equal(0, Count("imagedata10"));
@@ -222,7 +215,7 @@ namespace Game.Tests
         [Fact]
         public void CatMachineDoorOpensTheBoxSoWhatIsInItCanBeTaken()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             BaseItem cup = Item("catmachinebox8").childItems[0];
             Hold(game, 82f, -1.8f, 86f, -1f, 20);
             Release(game, 86f, -1f);
@@ -243,7 +236,7 @@ namespace Game.Tests
         [Fact]
         public void ChocolateFoodHeldInTheFountainASecondGetsCoated()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Hold(game, 52.5f, -2.3f, 40f, -1.8f, 20);
             Release(game, 40f, -1.8f);
             Assert.DoesNotContain("chocolatefood8/Model/ChocolateState ", game.Screen);
@@ -260,7 +253,7 @@ namespace Game.Tests
         public void ClocksShowTheDeviceTimeTheHandsTwoHoursAhead()
         {
             DateTime before = DateTime.Now;
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             DateTime after = DateTime.Now;
             string digits = Sprite("clockb8", "Num1/0") + Sprite("clockb8", "Num1/1") + Sprite("clockb8", "Num2/0") + Sprite("clockb8", "Num2/1");
             Assert.Contains(digits, new[] { before.ToString("HHmm"), after.ToString("HHmm") });
@@ -279,7 +272,7 @@ namespace Game.Tests
         [Fact]
         public void BodyDataArmFoldsOutOnATapAndStaysSo()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Tap(game, 98.95f, -1.12f);
             game.Frames(40);
             Assert.Contains("bodydata8/Model/Displayer/Sprite  (98.39, -1.08)", game.Screen);
@@ -291,7 +284,7 @@ namespace Game.Tests
         [Fact]
         public void BodyDataCountsWhileSomeoneLiesOnItsBedUntilItsArmFoldsOut()
         {
-            GameRun game = OpenPlace(5);
+            GameRun game = InPlace(5);
             game.Drop(165f, -1.25f, 174.5f, 0.15f);
             FrameAnimation ecg = Child("bodydata8", "Displayer/ECG").GetComponent<FrameAnimation>();
             Assert.True(ecg.isPlaying);
@@ -305,7 +298,7 @@ namespace Game.Tests
         [Fact]
         public void BodyScannerButtonsPickTheGameItsScreenShows()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Tap(game, 87.8f, -2.3f);
             Assert.Contains("bodyscanner8/Model/BtnGame2/Sprite ", game.Screen);
             Assert.DoesNotContain("bodyscanner8/Model/BtnGame1/Sprite ", game.Screen);
@@ -322,7 +315,7 @@ namespace Game.Tests
         [Fact]
         public void BodyScannerScreenDissolvesAPillPutOnWhatLiesOnIt()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(92.5f, -2.45f, 87f, -1.5f);
             Assert.Contains("bodyscannerdisplayer8/Model/Displayer/Game1/WaterLine  (90.00, -0.64)", game.Screen);
             game.Drop(95f, -2.45f, 87f, -0.8f);
@@ -338,7 +331,7 @@ namespace Game.Tests
         [Fact]
         public void EyeMachineDisplayerKnobsSlideWithinTheirRangeAndStaySo()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(101.1f, -1.6f, 101.1f, -1f);
             Assert.Equal(-1f, Child("eyemachinedisplayer8", "BtnLeft/Scale").position.y, 2);
             game.Drop(102.9f, -1.6f, 102.9f, -4f);
@@ -352,7 +345,7 @@ namespace Game.Tests
         [Fact]
         public void EyeMachineBoxTellsTheMachineWhoSitsAndWhichChartIsOn()
         {
-            GameRun game = OpenPlace(3);
+            GameRun game = InPlace(3);
             game.Drop(61f, -1.25f, 57.2f, -0.85f);
             BaseItem patient = Item("eyemachinebox9").childItems.Find(item => item.itemData.scriptType == 1);
             Assert.True(Child("eyemachinedisplayer8", "Displayer").gameObject.activeSelf);
@@ -368,7 +361,7 @@ namespace Game.Tests
         [Fact]
         public void LinkRopeStaysOnACharacterAndGoesBackToItsHookFromTheFloor()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(138f, 0.15f, 127f, -1.2f);
             Assert.Same(Item("character1"), Item("linkrope8").parentItem);
             game.Drop(127f, -1.45f, 133f, -2f);
@@ -379,7 +372,7 @@ namespace Game.Tests
         [Fact]
         public void ProbeOnABodyShowsItOnTheScreenOnlyWhileHeld()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Hold(game, 124.2f, -1.2f, 130f, -2.2f, 5);
             Assert.DoesNotContain("bmachinedisplayer8/Model/Displayer", game.Screen);
             Host.Touch(TouchPhase.Moved, new Vector2(127f, -1.25f));
@@ -394,7 +387,7 @@ namespace Game.Tests
         [Fact]
         public void ProbeLetGoOnTheFloorGoesBackToItsMachine()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(124.2f, -1.2f, 121f, -2f);
             Assert.Same(Item("probeholder8"), Item("bmachine8").parentItem);
             Assert.Equal(124.2f, Item("bmachine8").transform.position.x, 2);
@@ -404,7 +397,7 @@ namespace Game.Tests
         [Fact]
         public void BeverageHeldAtTheMouthIsDrunkEmpty()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Hold(game, 130f, -2.2f, 127f, -0.3f, 30);
             Assert.Contains("[audio] sound_drinking", game.Output);
             Assert.Equal(30f, Item("beverage8").transform.localEulerAngles.z, 0);
@@ -420,7 +413,7 @@ namespace Game.Tests
         [Fact]
         public void BasketballHoopLetsABallThroughOnlyFromAbove()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(119.5f, -2.35f, 117f, 0f);
             Assert.Equal(-2.6f, Item("ball8").transform.position.y, 2);
             Assert.DoesNotContain("[audio] sound_basketball_hoop", game.Output);
@@ -434,7 +427,7 @@ namespace Game.Tests
         [Fact]
         public void BoardEraserRubsOutThePaintItPassesOver()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(105f, -1.4f, 107f, -1.4f);
             int painted = Painted();
             Assert.True(painted > 0);
@@ -462,7 +455,7 @@ namespace Game.Tests
         [Fact]
         public void ClothesOnACharacterAreWornAndTheOldShirtDropsOut()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             game.Drop(132.5f, -2.4f, 127f, -1.25f);
             Assert.Equal("tops2", Sprite("character1", "Body/Tops/Sprite"));
             Assert.Equal(BaseItem.AttachType.Wear, Item("shirt8").attachType);
@@ -479,7 +472,7 @@ namespace Game.Tests
         [Fact]
         public void ClothingUnfoldsWhenPickedUpAndFoldsWhereItIsDropped()
         {
-            GameRun game = OpenPlace(2);
+            GameRun game = InPlace(2);
             Hold(game, 132.5f, -2.4f, 131f, -1f, 2);
             Assert.Contains("shirt8/Model/Body/Tops/Sprite ", game.Screen);
             Assert.Equal("tops_icon1", Sprite("shirt8", "Body/Tops/Icon/Sprite"));

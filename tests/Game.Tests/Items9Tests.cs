@@ -16,13 +16,6 @@ namespace Game.Tests
     // with its seat (57.2), eyemachinedisplayer8 (52), a table (48) with eyetesttool9 and eyetesttool9b.
     public class Items9Tests
     {
-        private static GameRun OpenPlace3()
-        {
-            GameRun game = new GameRun();
-            game.OpenPlace(3);
-            return game;
-        }
-
         private static CharacterItem CharacterAt(float x)
         {
             foreach (BaseItem item in Singleton<Scene>.Instance.GetItemsByScriptType(1))
@@ -39,7 +32,7 @@ namespace Game.Tests
         [Fact]
         public void FanSpinsUpOnATapAndKeepsSpinningAfterARestart()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("fan9/Model");
             game.Frames(45);
             Assert.Contains("[audio] sound_fan_1", game.Output);
@@ -54,7 +47,7 @@ namespace Game.Tests
         [Fact]
         public void FanSpinsDownOnASecondTap()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("fan9/Model");
             game.Frames(45);
             game.Tap("fan9/Model");
@@ -67,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void FaceLiftLightSwingsAStepATapAndIgnoresATapWhileSwinging()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("faceliftlight9/Model");
             game.Tap("faceliftlight9/Model");
             game.Frames(35);
@@ -82,7 +75,7 @@ namespace Game.Tests
         [Fact]
         public void WaterDispenserTintsItsWaterAndItsOutletIsAWaterTrigger()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             Assert.Contains("waterdispenser9/Model/Water ", game.Screen);
             Assert.Equal(new Color32(120, 200, 255, 255), (Color32)Child("waterdispenser9", "Water").GetComponent<SpriteRenderer>().color);
             Transform outlet = Child("waterdispenser9", "WaterOutlet");
@@ -93,7 +86,7 @@ namespace Game.Tests
         [Fact]
         public void FaucetRunsOnATapAndStillRunsAfterARestart()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             Assert.DoesNotContain("faucet9/Model/Water ", game.Screen);
             game.Tap("faucet9/Model");
             game.Frames(20);
@@ -108,7 +101,7 @@ namespace Game.Tests
         [Fact]
         public void GrillSmokesAndBurnsTheSausageUntilItIsTakenOff()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(104.5f, -1f, 101.2f, -0.9f);
             Assert.Contains("[audio] sound_grilling", game.Output);
             Assert.NotNull(Host.Find("Efc2/efc_smoke_1"));
@@ -121,7 +114,7 @@ namespace Game.Tests
         [Fact]
         public void BurntFoodKeepsItsColourAfterARestart()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(104.5f, -1f, 101.2f, -0.9f);
             game.Frames(210);
             game = game.Restart();
@@ -131,7 +124,7 @@ namespace Game.Tests
         [Fact]
         public void StackFoodStacksOnFoodOnTheGroundAndTheStackIsKept()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(109f, -0.95f, 107.75f, -2f);
             game.Drop(110f, -1f, 107.75f, -2.35f);
             game.Drop(111f, -0.9f, 107.75f, -2.1f);
@@ -144,7 +137,7 @@ namespace Game.Tests
         [Fact]
         public void StackFoodDoesNotStackOnFoodLyingOnATable()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(110f, -1f, 109f, -0.8f);
             Assert.Same(Item("bun9").parentItem, Item("patty9").parentItem);
             Assert.DoesNotContain("[audio] sound_explode", game.Output);
@@ -153,7 +146,7 @@ namespace Game.Tests
         [Fact]
         public void EggDroppedFromHighBreaksAndFromLowDoesNot()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(106.3f, -0.9f, 106.3f, -0.4f);
             Assert.NotNull(Item("egg9"));
             game.Drop(106.3f, -0.9f, 106.3f, 2.5f);
@@ -164,7 +157,7 @@ namespace Game.Tests
         [Fact]
         public void GasStoveLightsOnATapAndKeepsItsFlameAndKnobAfterARestart()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("gasstove9/Model");
             game.Tap("gasstove9/Model");
             game.Frames(20);
@@ -179,7 +172,7 @@ namespace Game.Tests
         [Fact]
         public void OvenLightShowsOnATapAndPulses()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("gasstoveb9/Model");
             Assert.Contains("[audio] sound_gas_stove", game.Output);
             game.Frames(30);
@@ -194,7 +187,7 @@ namespace Game.Tests
         [Fact]
         public void GemBoxSparklesGivesTwoGemsAndThenRefuses()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             for (int i = 0; i < 20; i++)
             {
                 game.Tap("gembox9/Model");
@@ -207,7 +200,7 @@ namespace Game.Tests
         [Fact]
         public void CapsuleOnTheGashaponMachinePopsIntoItsPrize()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("gashaponmachine9/Model/Platform/gashapon9/Model");
             game.Frames(30);
             Assert.Contains("gashaponmachine9/Model/Platform/toy9/Model ", game.Screen);
@@ -218,7 +211,7 @@ namespace Game.Tests
         [Fact]
         public void FoldingChairFoldsInItsBoxAndOpensOutside()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(126.5f, -2f, 129.5f, -1.2f);
             Assert.Same(Item("flodingchairbox9"), Item("flodingchair9").parentItem);
             Assert.Contains("flodingchair9/Model/Close ", game.Screen);
@@ -234,7 +227,7 @@ namespace Game.Tests
         [Fact]
         public void FoldingChairBoxRefusesAChairWithSomethingOnIt()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("gashaponmachine9/Model/Platform/gashapon9/Model");
             game.Frames(30);
             game.Drop(122.65f, -1.6f, 126.5f, -1.4f);
@@ -247,7 +240,7 @@ namespace Game.Tests
         [Fact]
         public void FishingRodLowersTheBaitThatComesUpWithAFish()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("fishingrod9/Model");
             game.Frames(45);
             Assert.Contains("fishingbait9/Model  (134.80, 0.80)", game.Screen);
@@ -261,7 +254,7 @@ namespace Game.Tests
         [Fact]
         public void BaitLeftWhileSinkingIsBackAtItsPlaceAfterARestart()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("fishingbait9/Model");
             game.Frames(15);
             Assert.True(Item("fishingbait9").transform.position.y < 1.5f);
@@ -272,7 +265,7 @@ namespace Game.Tests
         [Fact]
         public void BaitWaitsForItsCatchToBeTakenAndGivesTwoFishAtMost()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             for (int i = 0; i < 2; i++)
             {
                 game.Tap("fishingbait9/Model");
@@ -288,7 +281,7 @@ namespace Game.Tests
         [Fact]
         public void FaceLiftMachineRefusesAnEmptyBedAndGivesTheChosenFaceToTheOneLyingOnIt()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("faceliftmachine9/Model/Btns/BtnConfirm/Up");
             Assert.Contains("[audio] sound_error", game.Output);
             game.Drop(76f, -1.25f, 71.8f, 0f);
@@ -308,7 +301,7 @@ namespace Game.Tests
         [Fact]
         public void FaceLiftBedShowsTheFaceOfTheOneLaidOnItOnTheMachine()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Tap("faceliftmachine9/Model/Btns/Btn1/Up");
             Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye2", game.Screen);
             game.Drop(76f, -1.25f, 71.8f, 0f);
@@ -319,7 +312,7 @@ namespace Game.Tests
         [Fact]
         public void FaceMaskKeepsItsWornLookOnAFaceAndNotElsewhere()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(63.7f, -0.95f, 61f, -0.35f);
             Assert.Same(CharacterAt(61f), Item("facemask9").parentItem);
             Assert.Contains("facemask9/Model/DragModel ", game.Screen);
@@ -333,7 +326,7 @@ namespace Game.Tests
         [Fact]
         public void FaceSprayHeldOnAFaceForASecondTintsItAndMakesItIll()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             Host.Touch(TouchPhase.Began, new Vector2(65.3f, -0.8f));
             Host.Touch(TouchPhase.Moved, new Vector2(62.5f, -1.2f));
             game.Frames(20);
@@ -348,7 +341,7 @@ namespace Game.Tests
         [Fact]
         public void EyeMachineShowsTheChartOnItsDisplayerOnlyWhileSomeoneSits()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(47.2f, -0.9f, 57.2f, -1.2f);
             Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer/BlurImage ", game.Screen);
             game.Drop(61f, -1.25f, 57.2f, -0.85f);
@@ -361,7 +354,7 @@ namespace Game.Tests
         [Fact]
         public void EyeChartDroppedOnTheSeatReplacesTheOneThere()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(47.2f, -0.9f, 57.2f, -1.2f);
             Assert.Same(Item("eyemachinebox9"), Item("eyetesttool9").parentItem);
             game.Drop(48.8f, -0.9f, 57.2f, -1.2f);
@@ -373,7 +366,7 @@ namespace Game.Tests
         [Fact]
         public void FlowerpotTakesOneSproutThatGrowsInItWhenWatered()
         {
-            GameRun game = OpenPlace3();
+            GameRun game = InPlace(3);
             game.Drop(140.5f, -2.3f, 138f, -1.2f);
             game.Drop(143f, -2.3f, 138f, -1f);
             Assert.Single(Item("Flowerpot9").childItems);

@@ -2,6 +2,7 @@ using Game.Core;
 using Game.Main.View;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -9,13 +10,6 @@ namespace Game.Tests
     // orange1 (12.8), shelf1 (14.6, takes fruit only), holder1 (16.6), cabinet1 (19); the ground is at -2.6.
     public class PlaceTests
     {
-        private static GameRun OpenPlace1()
-        {
-            GameRun game = new GameRun();
-            game.OpenPlace(1);
-            return game;
-        }
-
         private static Transform Item(string id)
         {
             return Singleton<Scene>.Instance.GetItemById(id).transform;
@@ -24,7 +18,7 @@ namespace Game.Tests
         [Fact]
         public void PlaceOpensWithItsItems()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             Assert.Contains("Item/table1/Model ", game.Screen);
             Assert.Contains("Item/table1/Model/Platform/cup1/Model ", game.Screen);
             Assert.Contains("Item/cabinet1/Model ", game.Screen);
@@ -34,7 +28,7 @@ namespace Game.Tests
         [Fact]
         public void ItemDroppedInTheAirFallsToTheGround()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drag(new Vector2(7.5f, -0.8f), new Vector2(9.6f, 1.5f));
             game.Frames(60);
             Assert.Equal(-2.6f, Item("cup1").position.y, 2);
@@ -44,7 +38,7 @@ namespace Game.Tests
         [Fact]
         public void ItemDroppedOnATrayIsItsChildAndMovesWithIt()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drag(new Vector2(7.5f, -0.8f), new Vector2(11f, -1.5f));
             game.Frames(30);
             Assert.Same(Item("tray1").GetComponent<Game.Component.BaseItem>(), Item("cup1").GetComponent<Game.Component.BaseItem>().parentItem);
@@ -57,7 +51,7 @@ namespace Game.Tests
         [Fact]
         public void ShelfTakesFruitAndRefusesTheCup()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drag(new Vector2(7.5f, -0.8f), new Vector2(14.6f, 0f));
             game.Frames(60);
             Assert.Equal(-2.6f, Item("cup1").position.y, 2);
@@ -69,7 +63,7 @@ namespace Game.Tests
         [Fact]
         public void TapShowsTheLampLightAndTapAgainHidesIt()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Tap("lamp1/Model");
             Assert.Contains("lamp1/Model/Light ", game.Screen);
             game.Frames(20);
@@ -80,7 +74,7 @@ namespace Game.Tests
         [Fact]
         public void PlaceIsSavedOnBackAndRestoredAfterARestart()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drag(new Vector2(7.5f, -0.8f), new Vector2(11f, -1.5f));
             game.Frames(30);
             game.Tap("lamp1/Model");
@@ -97,7 +91,7 @@ namespace Game.Tests
         [Fact]
         public void StorageBoxCarriesAnItemToAnotherPlace()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drag(new Vector2(8.6f, -0.85f), Host.Find("StorageBox").transform.position);
             game.Frames(30);
             Host.Back();
@@ -130,7 +124,7 @@ namespace Game.Tests
         [Fact]
         public void AppleDroppedOnTheCupMakesJuice()
         {
-            GameRun game = OpenPlace1();
+            GameRun game = InPlace(1);
             game.Drag(new Vector2(8.6f, -0.85f), new Vector2(7.5f, -0.8f));
             game.Frames(30);
             Assert.NotNull(Singleton<Scene>.Instance.GetItemById("juice1"));
