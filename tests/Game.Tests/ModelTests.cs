@@ -90,30 +90,81 @@ namespace Game.Tests
             return list;
         }
 
+        // Every field set to its own value, written as JSON text, read back
         [Fact]
-        public void ArchiveDataSurvivesJsonTextBothWays()
+        public void ArchiveDataKeepsEachFieldThroughJsonText()
         {
             new GameRun();
             ItemData cup = Singleton<SceneModel>.Instance.GetItemData("cup1");
             ItemArchiveData data = new ItemArchiveData(cup);
-            data.index = 1005;
-            data.x = 1.5f;
-            data.state = 2;
-            data.createIndexs.Add(1006);
-            data.floatParam1 = 0.25f;
+            FieldInfo[] fields = typeof(ItemArchiveData).GetFields();
+            for (int k = 0; k < fields.Length; k++)
+            {
+                if (fields[k].FieldType != typeof(ItemData))
+                {
+                    fields[k].SetValue(data, Value(fields[k].FieldType, k));
+                }
+            }
             JSONObject json = new JSONObject();
             data.PackData(json);
-            string text = json.ToString();
 
-            ItemArchiveData back = ItemArchiveData.UnpackData(JSONNode.Parse(text).AsObject, cup);
-            Assert.Equal(1005u, back.index);
-            Assert.Equal(1.5f, back.x);
-            Assert.Equal(2, back.state);
-            Assert.Equal(1006u, back.createIndexs[0]);
-            Assert.Equal(0.25f, back.floatParam1);
-            JSONObject again = new JSONObject();
-            back.PackData(again);
-            Assert.Equal(text, again.ToString());
+            ItemArchiveData back = ItemArchiveData.UnpackData(JSONNode.Parse(json.ToString()).AsObject, cup);
+            for (int k = 0; k < fields.Length; k++)
+            {
+                Assert.True(Text(fields[k].GetValue(data)) == Text(fields[k].GetValue(back)), fields[k].Name);
+            }
+        }
+
+        private static object Value(Type type, int k)
+        {
+            if (type == typeof(int))
+            {
+                return k;
+            }
+            if (type == typeof(uint))
+            {
+                return (uint)(1000 + k);
+            }
+            if (type == typeof(float))
+            {
+                return k + 0.25f;
+            }
+            if (type == typeof(bool))
+            {
+                return true;
+            }
+            if (type == typeof(string))
+            {
+                return "s" + k;
+            }
+            if (type == typeof(Color32))
+            {
+                return new Color32(k, k + 1, k + 2, 255);
+            }
+            if (type == typeof(List<uint>))
+            {
+                return new List<uint> { (uint)k, (uint)k + 1 };
+            }
+            if (type == typeof(List<int>))
+            {
+                return new List<int> { k, k + 1 };
+            }
+            return new List<ItemArchiveData.ChildNode> { new ItemArchiveData.ChildNode((uint)k, 2) };
+        }
+
+        private static string Text(object value)
+        {
+            if (value is string || !(value is System.Collections.IEnumerable))
+            {
+                return Convert.ToString(value, CultureInfo.InvariantCulture);
+            }
+            StringBuilder text = new StringBuilder();
+            foreach (object o in (System.Collections.IEnumerable)value)
+            {
+                ItemArchiveData.ChildNode node = o as ItemArchiveData.ChildNode;
+                text.Append(node != null ? node.index + "/" + node.attachType : o.ToString()).Append(' ');
+            }
+            return text.ToString();
         }
 
         [Fact]
