@@ -55,6 +55,32 @@ namespace Game.Tests
             this.Hold(name, 1);
         }
 
+        public void Tap(float x, float y)
+        {
+            Host.Touch(TouchPhase.Began, new Vector2(x, y));
+            Host.Frame();
+            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
+            Host.Frame();
+        }
+
+        // Picks up at (x1, y1), moves to (x2, y2) and keeps the finger there for the frames
+        public void Hold(float x1, float y1, float x2, float y2, int frames)
+        {
+            Host.Touch(TouchPhase.Began, new Vector2(x1, y1));
+            Host.Frame();
+            Host.Touch(TouchPhase.Moved, new Vector2((x1 + x2) / 2f, (y1 + y2) / 2f));
+            Host.Frame();
+            Host.Touch(TouchPhase.Moved, new Vector2(x2, y2));
+            this.Frames(frames);
+        }
+
+        // Lets go of a held touch and lets what was dropped settle
+        public void Release(float x, float y)
+        {
+            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
+            this.Frames(30);
+        }
+
         // Touches the object, keeps the finger there for the frames, and lets go
         public void Hold(string name, int frames)
         {

@@ -77,23 +77,6 @@ namespace Game.Tests
             game.Frames(30);
         }
 
-        // Touches at (x1, y1), moves to (x2, y2) and holds the finger there for the frames
-        private static void DragAndHold(GameRun game, float x1, float y1, float x2, float y2, int frames)
-        {
-            Host.Touch(TouchPhase.Began, new Vector2(x1, y1));
-            Host.Frame();
-            Host.Touch(TouchPhase.Moved, new Vector2((x1 + x2) / 2f, (y1 + y2) / 2f));
-            Host.Frame();
-            Host.Touch(TouchPhase.Moved, new Vector2(x2, y2));
-            game.Frames(frames);
-        }
-
-        private static void Release(GameRun game, float x, float y)
-        {
-            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
-            game.Frames(30);
-        }
-
         [Fact]
         public void LampTurnsOnAndOffOnATapAndStaysOnAfterARestart()
         {
@@ -195,8 +178,8 @@ namespace Game.Tests
         public void HeightMachinePoleFollowsTheFingerShowsTheHeightAndIsKept()
         {
             GameRun game = Open(57f);
-            DragAndHold(game, 56.5f, -1f, 56.5f, 0.95f, 1);
-            Release(game, 56.5f, 0.95f);
+            game.Hold(56.5f, -1f, 56.5f, 0.95f, 1);
+            game.Release(56.5f, 0.95f);
             Transform num = Item("heightmachine10", 56.5f).model.Find("Num");
             Assert.Equal("0 9 9", num.Find("0").GetComponent<SpriteRenderer>().sprite.name + " " + num.Find("1").GetComponent<SpriteRenderer>().sprite.name + " " + num.Find("2").GetComponent<SpriteRenderer>().sprite.name);
             game = Restart(game, 57f);
@@ -208,8 +191,8 @@ namespace Game.Tests
         public void HeightMachinePoleStopsAtItsTop()
         {
             GameRun game = Open(57f);
-            DragAndHold(game, 56.5f, -1f, 56.5f, 3.5f, 1);
-            Release(game, 56.5f, 3.5f);
+            game.Hold(56.5f, -1f, 56.5f, 3.5f, 1);
+            game.Release(56.5f, 3.5f);
             Assert.Equal(4.5f, Item("heightmachine10", 56.5f).model.Find("Pole").localPosition.y, 3);
             Assert.Equal("2", Item("heightmachine10", 56.5f).model.Find("Num/0").GetComponent<SpriteRenderer>().sprite.name);
         }
@@ -263,10 +246,10 @@ namespace Game.Tests
             GameRun game = Open(78f);
             CupItem near = (CupItem)Item("cup10", 75.8f);
             CupItem far = (CupItem)Item("cup10", 75f);
-            DragAndHold(game, 79f, -2.1f, 76.2f, -2f, 45);
+            game.Hold(79f, -2.1f, 76.2f, -2f, 45);
             Assert.True(near.fillAmount > 0.5f && far.fillAmount == 0f);
             game.Frames(90);
-            Release(game, 76.2f, -2f);
+            game.Release(76.2f, -2f);
             Assert.True(near.isFull() && far.isFull());
             Assert.Equal(80f / 255f, near.model.Find("Water").GetComponent<SpriteRenderer>().color.g, 2);
         }
@@ -275,7 +258,7 @@ namespace Game.Tests
         public void KettlePoursNothingIntoACupOnItsRight()
         {
             GameRun game = Open(78f);
-            DragAndHold(game, 79f, -2.1f, 75.5f, -2f, 30);
+            game.Hold(79f, -2.1f, 75.5f, -2f, 30);
             Assert.True(((CupItem)Item("cup10", 75f)).fillAmount > 0f);
             Assert.Equal(0f, ((CupItem)Item("cup10", 75.8f)).fillAmount);
         }
@@ -366,9 +349,9 @@ namespace Game.Tests
         {
             GameRun game = Open(133f);
             Transform hair = Item("character10", 132.5f).model.Find("Body/Head/FrontHair");
-            DragAndHold(game, 135f, -2.3f, 134.1f, -0.56f, 10);
+            game.Hold(135f, -2.3f, 134.1f, -0.56f, 10);
             Assert.NotEqual(0f, hair.localEulerAngles.z);
-            Release(game, 134.1f, -0.56f);
+            game.Release(134.1f, -0.56f);
             Assert.Equal(0f, hair.localEulerAngles.z);
         }
 
@@ -376,8 +359,8 @@ namespace Game.Tests
         public void HairDyeColoursTheHairItIsHeldOverAndTheColourIsKept()
         {
             GameRun game = Open(133f);
-            DragAndHold(game, 137.5f, -2.25f, 134f, -0.67f, 100);
-            Release(game, 134f, -0.67f);
+            game.Hold(137.5f, -2.25f, 134f, -0.67f, 100);
+            game.Release(134f, -0.67f);
             Assert.Equal(new Color32(230, 60, 170, 255), ((CharacterItem)Item("character10", 132.5f)).GetHairColor());
             game = Restart(game, 133f);
             Assert.Equal(new Color32(230, 60, 170, 255), ((CharacterItem)Item("character10", 132.5f)).GetHairColor());

@@ -56,7 +56,6 @@ namespace Game.Tests
             game.Frames(30);
         }
 
-        // Leaves the place (it saves) and opens it again in a new run over the same archive
         [Fact]
         public void MaskMakerMakesTheChosenMaskThatKeepsItsLookAfterARestart()
         {

@@ -15,14 +15,6 @@ namespace Game.Tests
     // character1 (45). Place 1: estatecar14 (110), its container's button "4" at (110.3, -0.5).
     public class Items14Tests
     {
-        private static void Tap(GameRun game, float x, float y)
-        {
-            Host.Touch(TouchPhase.Began, new Vector2(x, y));
-            Host.Frame();
-            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
-            Host.Frame();
-        }
-
         // What rides in the vehicle, by id (places hold other items of the same id)
         private static BaseItem Rider(string vehicleId, string id)
         {
@@ -45,7 +37,7 @@ namespace Game.Tests
             GameRun game = new GameRun();
             game.OpenPlace(4);
             game.Drop(23.2f, -1f, 4f, 0f);
-            Tap(game, 6.05f, -0.3f);
+            game.Tap(6.05f, -0.3f);
             Assert.False(Singleton<Scene>.Instance.canTouchScene);
             game.Frames(80);
             Assert.Equal(6, MapId());
@@ -61,7 +53,7 @@ namespace Game.Tests
             GameRun game = new GameRun();
             game.OpenPlace(6);
             game.Drop(45f, -1.5f, 29.5f, -1f);
-            Tap(game, 32.45f, 0.3f);
+            game.Tap(32.45f, 0.3f);
             game.Frames(120);
             Assert.Equal(4, MapId());
             Assert.NotNull(Rider("elevator14", "character1"));
@@ -94,17 +86,17 @@ namespace Game.Tests
             GameRun game = new GameRun();
             game.OpenPlace(4);
             game.Drop(23.2f, -1f, 13.5f, 0f);
-            Tap(game, 15.5f, -0.5f);
+            game.Tap(15.5f, -0.5f);
             game.Frames(80);
             Assert.Equal(1, MapId());
             Assert.NotNull(Rider("estatecarbox14", "cup1"));
-            Tap(game, 110.3f, -0.5f);
+            game.Tap(110.3f, -0.5f);
             Assert.Contains("[audio] sound_car_1", game.Output);
             game.Frames(90);
             Assert.Equal(4, MapId());
             Assert.True(Item("estatecar14").transform.position.x < 10f);
             int taps = game.Output.Split("sound_btn_1").Length;
-            Tap(game, Item("estatecarbox14").transform.position.x + 1.5f, -0.5f);
+            game.Tap(Item("estatecarbox14").transform.position.x + 1.5f, -0.5f);
             Assert.Equal(taps, game.Output.Split("sound_btn_1").Length);
             game.Frames(260);
             Assert.True(Singleton<Scene>.Instance.canTouchScene);

@@ -40,32 +40,6 @@ namespace Game.Tests
             return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);
         }
 
-        private static void Tap(GameRun game, float x, float y)
-        {
-            Host.Touch(TouchPhase.Began, new Vector2(x, y));
-            Host.Frame();
-            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
-            Host.Frame();
-        }
-
-        // Picks up at from, moves to to and keeps the finger there for the frames
-        private static void Hold(GameRun game, float x1, float y1, float x2, float y2, int frames)
-        {
-            Host.Touch(TouchPhase.Began, new Vector2(x1, y1));
-            Host.Frame();
-            Host.Touch(TouchPhase.Moved, new Vector2((x1 + x2) / 2f, (y1 + y2) / 2f));
-            Host.Frame();
-            Host.Touch(TouchPhase.Moved, new Vector2(x2, y2));
-            game.Frames(frames);
-        }
-
-        private static void Release(GameRun game, float x, float y)
-        {
-            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
-            game.Frames(30);
-        }
-
-        // Leaves the place (it saves) and opens it again in a new run over the same archive
         [Fact]
         public void TrashcanDestroysWhatIsDroppedIntoItButNotWhatIsDroppedAtItsFoot()
         {
@@ -83,7 +57,7 @@ namespace Game.Tests
             GameRun game = InPlace(2);
             game.Drop(95f, -2.45f, 32.5f, -1.4f);
             Assert.Equal(1, Count("pill8"));
-            Tap(game, 32.5f, -2f);
+            game.Tap(32.5f, -2f);
             Assert.Contains("closestool8/Model/Open ", game.Screen);
             Assert.Contains("[audio] sound_closestool_open_close", game.Output);
             game.Drop(32.5f, -2.45f, 32.5f, -1.2f);
@@ -113,21 +87,21 @@ namespace Game.Tests
         public void CarTurnsItsWheelsWithItsSoundWhileDragged()
         {
             GameRun game = InPlace(2);
-            Hold(game, 69f, -1.8f, 72f, -1.8f, 2);
+            game.Hold(69f, -1.8f, 72f, -1.8f, 2);
             Assert.NotEqual(0f, Child("car8", "FrontMask/Body/LeftTyre").eulerAngles.z);
             Assert.Contains("[audio] sound_car_2", game.Output);
-            Release(game, 72f, -1.8f);
+            game.Release(72f, -1.8f);
         }
 
         [Fact]
         public void CarSprayHeldOverTheCarBodyPaintsItInThreeSeconds()
         {
             GameRun game = InPlace(2);
-            Hold(game, 60f, -2.2f, 70.5f, -2.2f, 45);
+            game.Hold(60f, -2.2f, 70.5f, -2.2f, 45);
             Color32 half = Child("car8", "FrontMask/Color1/Paint").GetComponent<SpriteRenderer>().color;
             Assert.InRange(half.g, 60, 160);
             game.Frames(50);
-            Release(game, 70.5f, -2.2f);
+            game.Release(70.5f, -2.2f);
             Assert.Contains("car8/Model/FrontMask/Color1/Paint  (69.00, -1.50)  sprite=car8_color1  color=1.00,0.00,0.00,1.00", game.Screen);
             Assert.Contains("Color2/Paint  (69.00, -2.05)  sprite=car8_color2  color=0.24,0.24,0.78,1.00", game.Screen);
             game = game.Restart();
@@ -138,9 +112,9 @@ namespace Game.Tests
         public void CarToolRocksItsHeadWhileDraggedAndStopsOnRelease()
         {
             GameRun game = InPlace(2);
-            Hold(game, 57.5f, -2.3f, 58.5f, -1.5f, 5);
+            game.Hold(57.5f, -2.3f, 58.5f, -1.5f, 5);
             Assert.NotEqual(0f, Child("cartool8", "Tool").localEulerAngles.z);
-            Release(game, 58.5f, -1.5f);
+            game.Release(58.5f, -1.5f);
             Assert.Equal(0f, Child("cartool8", "Tool").localEulerAngles.z);
         }
 
@@ -149,15 +123,15 @@ namespace Game.Tests
         {
             GameRun game = InPlace(2);
             game.Drop(69f, -1.8f, 76f, -1.8f);
-            Tap(game, 73f, -2.2f);
+            game.Tap(73f, -2.2f);
             game.Frames(40);
             Assert.Equal(-2.4f, Child("carbrush8", "Brush").position.y, 2);
-            Tap(game, 73f, -2.2f);
+            game.Tap(73f, -2.2f);
             game.Frames(60);
             Assert.Contains("[audio] sound_car_brush_2", game.Output);
             game = game.Restart();
             Assert.Equal(-2.4f, Child("carbrush8", "Brush").position.y, 2);
-            Tap(game, 73f, -2.2f);
+            game.Tap(73f, -2.2f);
             game.Frames(130);
             Assert.Equal(-6.6f, Child("carbrush8", "Brush").position.y, 2);
             Assert.Contains("[audio] sound_blink", game.Output);
@@ -169,7 +143,7 @@ namespace Game.Tests
             GameRun game = InPlace(2);
             for (int i = 0; i < 3; i++)
             {
-                Tap(game, 73f, -2.2f);
+                game.Tap(73f, -2.2f);
                 game.Frames(130);
             }
             Assert.Equal(-6.6f, Child("carbrush8", "Brush").position.y, 2);
@@ -180,11 +154,11 @@ namespace Game.Tests
         public void CameraLensDropsTwoPhotosAtMostAndItsBodyNone()
         {
             GameRun game = InPlace(2);
-            Tap(game, 54.6f, -2.3f);
+            game.Tap(54.6f, -2.3f);
             Assert.Equal(0, Count("photo8"));
             for (int i = 0; i < 3; i++)
             {
-                Tap(game, 55.2f, -1.7f);
+                game.Tap(55.2f, -1.7f);
                 game.Frames(30);
             }
             Assert.Equal(2, Count("photo8"));
@@ -196,19 +170,19 @@ namespace Game.Tests
         public void CameraCSlidesOnItsRailAndTakesTwoPhotosThenErrs()
         {
             GameRun game = InPlace(2);
-            Hold(game, 113f, 0.5f, 117f, -1f, 20);
-            Release(game, 117f, -1f);
+            game.Hold(113f, 0.5f, 117f, -1f, 20);
+            game.Release(117f, -1f);
             Assert.Equal(0, Count("imagedata10"));
             Assert.Equal(114.5f, Item("camerac8").transform.position.x, 2);
             Assert.Equal(0f, Item("camerac8").transform.position.y, 2);
-            Tap(game, 114.5f, 0.5f);
+            game.Tap(114.5f, 0.5f);
             game.Frames(30);
-            Tap(game, 114.5f, 0.5f);
+            game.Tap(114.5f, 0.5f);
             game.Frames(30);
             Assert.Equal(2, Count("imagedata10"));
             Assert.Equal(-2.6f, Item("imagedata10").transform.position.y, 2);
             Assert.DoesNotContain("[audio] sound_error", game.Output);
-            Tap(game, 114.5f, 0.5f);
+            game.Tap(114.5f, 0.5f);
             Assert.Contains("[audio] sound_error", game.Output);
         }
 
@@ -217,11 +191,11 @@ namespace Game.Tests
         {
             GameRun game = InPlace(2);
             BaseItem cup = Item("catmachinebox8").childItems[0];
-            Hold(game, 82f, -1.8f, 86f, -1f, 20);
-            Release(game, 86f, -1f);
+            game.Hold(82f, -1.8f, 86f, -1f, 20);
+            game.Release(86f, -1f);
             Assert.Same(Item("catmachinebox8"), cup.parentItem);
             Assert.False(cup.coll.enabled);
-            Tap(game, 82f, -1.6f);
+            game.Tap(82f, -1.6f);
             game.Frames(40);
             Assert.Contains("catmachine8/Model  (83.42, -1.60)", game.Screen);
             Assert.Contains("[audio] sound_cat_door_move_open", game.Output);
@@ -237,13 +211,13 @@ namespace Game.Tests
         public void ChocolateFoodHeldInTheFountainASecondGetsCoated()
         {
             GameRun game = InPlace(2);
-            Hold(game, 52.5f, -2.3f, 40f, -1.8f, 20);
-            Release(game, 40f, -1.8f);
+            game.Hold(52.5f, -2.3f, 40f, -1.8f, 20);
+            game.Release(40f, -1.8f);
             Assert.DoesNotContain("chocolatefood8/Model/ChocolateState ", game.Screen);
-            Hold(game, 40f, -2.3f, 40f, -1.6f, 35);
+            game.Hold(40f, -2.3f, 40f, -1.6f, 35);
             Assert.Contains("chocolatefood8/Model/ChocolateState ", game.Screen);
             Assert.Contains("[audio] sound_explode", game.Output);
-            Release(game, 40f, -1.6f);
+            game.Release(40f, -1.6f);
             game = game.Restart();
             Assert.Contains("chocolatefood8/Model/ChocolateState ", game.Screen);
             Assert.False(Item("chocolatefood8").model.GetComponent<SpriteRenderer>().enabled);
@@ -273,7 +247,7 @@ namespace Game.Tests
         public void BodyDataArmFoldsOutOnATapAndStaysSo()
         {
             GameRun game = InPlace(2);
-            Tap(game, 98.95f, -1.12f);
+            game.Tap(98.95f, -1.12f);
             game.Frames(40);
             Assert.Contains("bodydata8/Model/Displayer/Sprite  (98.39, -1.08)", game.Screen);
             game = game.Restart();
@@ -290,7 +264,7 @@ namespace Game.Tests
             Assert.True(ecg.isPlaying);
             Assert.Contains("[audio] sound_ecg", game.Output);
             Assert.InRange(int.Parse(Sprite("bodydata8", "Displayer/Num1/0") + Sprite("bodydata8", "Displayer/Num1/1")), 60, 99);
-            Tap(game, 179.95f, -1.12f);
+            game.Tap(179.95f, -1.12f);
             Assert.False(ecg.isPlaying);
             Assert.Equal("0", Sprite("bodydata8", "Displayer/Num1/0"));
         }
@@ -299,7 +273,7 @@ namespace Game.Tests
         public void BodyScannerButtonsPickTheGameItsScreenShows()
         {
             GameRun game = InPlace(2);
-            Tap(game, 87.8f, -2.3f);
+            game.Tap(87.8f, -2.3f);
             Assert.Contains("bodyscanner8/Model/BtnGame2/Sprite ", game.Screen);
             Assert.DoesNotContain("bodyscanner8/Model/BtnGame1/Sprite ", game.Screen);
             game.Drop(92.5f, -2.45f, 87f, -1.5f);
@@ -373,13 +347,13 @@ namespace Game.Tests
         public void ProbeOnABodyShowsItOnTheScreenOnlyWhileHeld()
         {
             GameRun game = InPlace(2);
-            Hold(game, 124.2f, -1.2f, 130f, -2.2f, 5);
+            game.Hold(124.2f, -1.2f, 130f, -2.2f, 5);
             Assert.DoesNotContain("bmachinedisplayer8/Model/Displayer", game.Screen);
             Host.Touch(TouchPhase.Moved, new Vector2(127f, -1.25f));
             game.Frames(5);
             Assert.Contains("bmachinedisplayer8/Model/Displayer/Image3 ", game.Screen);
             Assert.DoesNotContain("bmachinedisplayer8/Model/Displayer/Image1 ", game.Screen);
-            Release(game, 127f, -1.25f);
+            game.Release(127f, -1.25f);
             Assert.DoesNotContain("bmachinedisplayer8/Model/Displayer", game.Screen);
             Assert.Same(Item("character1"), Item("bmachine8").parentItem);
         }
@@ -398,15 +372,15 @@ namespace Game.Tests
         public void BeverageHeldAtTheMouthIsDrunkEmpty()
         {
             GameRun game = InPlace(2);
-            Hold(game, 130f, -2.2f, 127f, -0.3f, 30);
+            game.Hold(130f, -2.2f, 127f, -0.3f, 30);
             Assert.Contains("[audio] sound_drinking", game.Output);
             Assert.Equal(30f, Item("beverage8").transform.localEulerAngles.z, 0);
             game.Frames(40);
-            Release(game, 127f, -0.3f);
+            game.Release(127f, -0.3f);
             Assert.Equal(0f, Field<float>(Item("beverage8"), "fillAmount"));
             game = game.Restart();
             Assert.Equal(0f, Field<float>(Item("beverage8"), "fillAmount"));
-            Hold(game, 127f, -2.2f, 127f, -0.3f, 10);
+            game.Hold(127f, -2.2f, 127f, -0.3f, 10);
             Assert.DoesNotContain("[audio] sound_drinking", game.Output);
         }
 
@@ -431,13 +405,13 @@ namespace Game.Tests
             game.Drop(105f, -1.4f, 107f, -1.4f);
             int painted = Painted();
             Assert.True(painted > 0);
-            Hold(game, 109.5f, -2.45f, 107.5f, -1.3f, 1);
+            game.Hold(109.5f, -2.45f, 107.5f, -1.3f, 1);
             for (float x = 107.5f; x >= 104.5f; x -= 0.5f)
             {
                 Host.Touch(TouchPhase.Moved, new Vector2(x, -1.3f));
                 Host.Frame();
             }
-            Release(game, 104.5f, -1.3f);
+            game.Release(104.5f, -1.3f);
             Assert.True(Painted() < painted / 2);
         }
 
@@ -473,11 +447,11 @@ namespace Game.Tests
         public void ClothingUnfoldsWhenPickedUpAndFoldsWhereItIsDropped()
         {
             GameRun game = InPlace(2);
-            Hold(game, 132.5f, -2.4f, 131f, -1f, 2);
+            game.Hold(132.5f, -2.4f, 131f, -1f, 2);
             Assert.Contains("shirt8/Model/Body/Tops/Sprite ", game.Screen);
             Assert.Equal("tops_icon1", Sprite("shirt8", "Body/Tops/Icon/Sprite"));
             Assert.DoesNotContain("shirt8/Model/Icon ", game.Screen);
-            Release(game, 131f, -1f);
+            game.Release(131f, -1f);
             Assert.Contains("shirt8/Model/Icon ", game.Screen);
             Assert.DoesNotContain("shirt8/Model/Body", game.Screen);
         }

@@ -28,7 +28,6 @@ namespace Game.Tests
             return null;
         }
 
-        // Leaves the place (it saves) and opens it again in a new run over the same archive
         [Fact]
         public void FanSpinsUpOnATapAndKeepsSpinningAfterARestart()
         {
