@@ -70,6 +70,7 @@ namespace Game.Component
 
         private const float DRAG_START_DIST = 0.1f;         //移动超过这个距离才开始拖拽
         private const float GRAVITY = 30f;
+        private const float REBOUND = 0.3f;                 //弹起的速度是落地速度的多少/The share of its landing speed it bounces up with
         private const float MOVE_SPEED = 8f;
         private const float PLATFORM_GAP = 0.05f;
 
@@ -88,7 +89,8 @@ namespace Game.Component
         public Transform placePoint;                        //占用的父物件放置点
         public bool saveChildNodesData = true;              //是否存子物件的关系
 
-        public bool isDrag;
+        public bool isDrag;                                 //按住（能拖的物件）/Held by the finger (an item that can be dragged)
+        public bool dragStarted;                            //按住后已经动了/It has moved since it was held
         public bool isInSBArea;                             //拖到储物间上面
         public List<ColliderData> itemColls = new List<ColliderData>();
         public List<ColliderData> itemCompColls = new List<ColliderData>();
@@ -154,6 +156,13 @@ namespace Game.Component
             this.curModelOffsetY = this.model.localPosition.y;
             this.frontMask = this.model.Find("FrontMask");
             this.backMask = this.model.Find("BackMask");
+            //模型里的RootMask是物件自己的遮罩，不跟模型动/A model's RootMask is the item's own Mask: it stays when the model moves
+            Transform rootMask = this.model.Find("RootMask");
+            if (rootMask != null)
+            {
+                rootMask.name = "Mask";
+                rootMask.SetParent(this.transform, true);
+            }
             this.InitPlatforms(this.model);
 
             float scale = this.itemData.scale > 0f ? this.itemData.scale : 1f;
@@ -206,6 +215,7 @@ namespace Game.Component
             this.isTouchDown = true;
             this.touchDownPos = touchEventData.curPos;
             this.dragOffset = this.transform.position - (Vector3)touchEventData.curPos;
+            this.isDrag = this.itemData.canDrag;
             this.PlayClickSound();
         }
 
@@ -215,7 +225,7 @@ namespace Game.Component
             {
                 return;
             }
-            if (!this.isDrag)
+            if (!this.dragStarted)
             {
                 if (!this.itemData.canDrag || Vector2.Distance(this.touchDownPos, touchEventData.curPos) < DRAG_START_DIST)
                 {
@@ -232,7 +242,7 @@ namespace Game.Component
         public virtual void TouchUp(TouchEventData touchEventData)
         {
             this.isTouchDown = false;
-            if (this.isDrag)
+            if (this.dragStarted)
             {
                 this.StopDrag();
                 this.CheckColls();
@@ -242,6 +252,7 @@ namespace Game.Component
             }
             else
             {
+                this.isDrag = false;
                 this.TriggerTouchUpEvent();
             }
         }
@@ -269,6 +280,7 @@ namespace Game.Component
         private void StartDrag()
         {
             this.isDrag = true;
+            this.dragStarted = true;
             this.moveAnimType = MoveAnimType.Static;
             if (this.parentItem != null)
             {
@@ -286,6 +298,7 @@ namespace Game.Component
         {
             this.UpdateTriggers();
             this.isDrag = false;
+            this.dragStarted = false;
             this.PlayDragRotateAnim(false);
             this.StopDragSound();
             this.StopDragEffect();
@@ -335,7 +348,7 @@ namespace Game.Component
         private void UpdateTriggers()
         {
             List<Collider2D> now = new List<Collider2D>();
-            if (this.isDrag && this.coll != null && this.coll.enabled)
+            if (this.dragStarted && this.coll != null && this.coll.enabled)
             {
                 Bounds b = this.coll.bounds;
                 int mask = (1 << LayerConst.ITEM) | (1 << LayerConst.PLATFORM_CHECK_AREA) | (1 << LayerConst.ITEM_COMPONENT) | (1 << LayerConst.STORAGE_BOX);
@@ -842,7 +855,7 @@ namespace Game.Component
 
         private void Update()
         {
-            if (this.isDrag)
+            if (this.dragStarted)
             {
                 this.UpdateTriggers();
             }
@@ -851,7 +864,15 @@ namespace Game.Component
                 this.fallSpeed += GRAVITY * Time.deltaTime;
                 Vector3 pos = this.transform.position;
                 float y = pos.y - this.fallSpeed * Time.deltaTime;
-                if (y <= this.moveEndPoint.y)
+                if (y <= this.moveEndPoint.y && this.needRebound)
+                {
+                    //落地弹起一次/It bounces once on landing
+                    this.needRebound = false;
+                    this.fallSpeed = -this.fallSpeed * REBOUND;
+                    this.fallStartX = this.moveEndPoint.x;
+                    this.transform.position = new Vector3(this.moveEndPoint.x, this.moveEndPoint.y, pos.z);
+                }
+                else if (y <= this.moveEndPoint.y)
                 {
                     this.FreeFallEnd();
                 }
@@ -1019,7 +1040,8 @@ namespace Game.Component
             {
                 //放在平台上的跟着平台动/What is put on a platform moves with the platform
                 Transform platform = attachType == AttachType.Place ? this.GetPlatformUnder(item.transform.position) : null;
-                item.SetParent(platform != null ? platform : this.transform);
+                //坐着的跟着座位动/What sits moves with the seat
+                item.SetParent(attachType == AttachType.Sit ? this.GetSitPoint() : platform != null ? platform : this.transform);
             }
             item.parentItem = this;
             item.attachType = attachType;

@@ -250,18 +250,35 @@ namespace Game.Main.View
         private void CreateItems(List<ItemArchiveData> datas)
         {
             List<BaseItem> created = new List<BaseItem>();
+            List<uint> childIndexes = new List<uint>();
             for (int i = 0; i < datas.Count; i++)
             {
                 created.Add(this.NewItem(datas[i]));
+                foreach (List<ItemArchiveData.ChildNode> nodes in new[] { datas[i].frontNodes, datas[i].aheadNodes, datas[i].behindNodes, datas[i].backNodes })
+                {
+                    foreach (ItemArchiveData.ChildNode node in nodes)
+                    {
+                        childIndexes.Add(node.index);
+                    }
+                }
             }
+            //从最底的父物件挂起：物件先挂到父物件上，再挂自己的子物件/From the bottom parents up: an item hangs on its parent before its children hang on it
             for (int i = 0; i < created.Count; i++)
             {
-                ItemArchiveData data = created[i].archiveData;
-                this.AttachNodes(created[i], data.frontNodes, BaseItem.DepthType.Front);
-                this.AttachNodes(created[i], data.aheadNodes, BaseItem.DepthType.Ahead);
-                this.AttachNodes(created[i], data.behindNodes, BaseItem.DepthType.Behind);
-                this.AttachNodes(created[i], data.backNodes, BaseItem.DepthType.Back);
+                if (!childIndexes.Contains(created[i].archiveData.index))
+                {
+                    this.AttachChildNodes(created[i]);
+                }
             }
+        }
+
+        private void AttachChildNodes(BaseItem item)
+        {
+            ItemArchiveData data = item.archiveData;
+            this.AttachNodes(item, data.frontNodes, BaseItem.DepthType.Front);
+            this.AttachNodes(item, data.aheadNodes, BaseItem.DepthType.Ahead);
+            this.AttachNodes(item, data.behindNodes, BaseItem.DepthType.Behind);
+            this.AttachNodes(item, data.backNodes, BaseItem.DepthType.Back);
         }
 
         private void AttachNodes(BaseItem item, List<ItemArchiveData.ChildNode> nodes, BaseItem.DepthType depthType)
@@ -272,7 +289,10 @@ namespace Game.Main.View
                 BaseItem child = this.GetItemByIndex(list[i].index);
                 if (child != null)
                 {
+                    //子物件转到父物件的角度，挂上后保持原来的相对角度/The child turns with its parent, so it hangs at the angle it had on it
+                    child.transform.eulerAngles = new Vector3(0f, 0f, item.transform.eulerAngles.z + child.itemData.normalAngle);
                     item.AttachItem(child, depthType, (BaseItem.AttachType)list[i].attachType, true);
+                    this.AttachChildNodes(child);
                 }
             }
         }
@@ -907,7 +927,7 @@ namespace Game.Main.View
                 DepthSystem depth = item.depthSystem;
                 depth.UpdateThickness();
                 Vector3 pos = item.transform.position;
-                if (item.isDrag)
+                if (item.dragStarted)
                 {
                     item.transform.position = new Vector3(pos.x, pos.y, ZAxisConst.DRAG_ITEM);
                 }
@@ -1043,7 +1063,7 @@ namespace Game.Main.View
             {
                 return;
             }
-            bool isQuickly = !item.isDrag && Time.time - this.touchTime <= QUICKLY_TOUCH_TIME;
+            bool isQuickly = !item.dragStarted && Time.time - this.touchTime <= QUICKLY_TOUCH_TIME;
             this.touchData.curPos = pos;
             item.TouchUp(this.touchData);
             if (this.GetTouchItem(pos) == item)

@@ -38,7 +38,7 @@ namespace Game.Component
                 model.SetLocalX(RIGHT_POSITION);
             }
 
-            Transform trans = model.Find("Mask");
+            Transform trans = transform.Find("Mask");
             trans.SetLocalZ(-0.00001f);
         }
 
