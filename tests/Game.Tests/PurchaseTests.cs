@@ -118,7 +118,7 @@ namespace Game.Tests
         {
             GameRun game = new GameRun();
             game.OpenPlace(1);
-            Directory.CreateDirectory(Path.Combine(game.dataFolder, "archive.dat.tmp"));
+            Directory.CreateDirectory(Path.Combine(game.dataFolder, "archive.dat"));
             Host.Back();
             game.Frames(60);
             Assert.Contains("MessageView/BG/BtnConfirm ", game.Screen);

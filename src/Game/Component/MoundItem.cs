@@ -1,5 +1,4 @@
 using Game.Const;
-using Game.Main.Model;
 
 namespace Game.Component
 {
@@ -10,11 +9,6 @@ namespace Game.Component
     public class MoundItem : BaseItem
     {
         private GrowPlantItem plant;
-
-        public override void Init(ItemArchiveData data)
-        {
-            base.Init(data);
-        }
 
         public bool CanGrowUp()
         {

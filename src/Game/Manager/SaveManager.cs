@@ -43,30 +43,15 @@ namespace Game.Manager
             }
         }
 
-        //压缩并写入存档，先写临时文件再替换，失败时旧存档不变
+        //压缩并写入存档，失败时返回 false
         public bool SaveArchive(string json)
         {
-            string path = ArchivePath;
-            string tempPath = path + ".tmp";
             try
             {
-                File.WriteAllBytes(tempPath, Compressor.Compress(json));
-                if (File.Exists(path))
-                {
-                    File.Replace(tempPath, path, null);
-                }
-                else
-                {
-                    File.Move(tempPath, path);
-                }
+                File.WriteAllBytes(ArchivePath, Compressor.Compress(json));
                 return true;
             }
-            catch (IOException e)
-            {
-                Debug.LogError("save archive failed: " + e.Message);
-                return false;
-            }
-            catch (UnauthorizedAccessException e)
+            catch (Exception e)
             {
                 Debug.LogError("save archive failed: " + e.Message);
                 return false;

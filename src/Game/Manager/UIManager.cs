@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using Game.Core;
 using Game.Main.View;
 using UnityEngine;
@@ -6,14 +5,12 @@ using UnityEngine;
 namespace Game.Manager
 {
     /// <summary>
-    /// 界面管理：界面的父容器跟随摄像机，记录打开的界面
-    /// Keeps the views: their parent follows the camera (100 pixels a unit), and the open views are listed
+    /// 界面管理：界面的父容器跟随摄像机
+    /// Keeps the views: their parent follows the camera (100 pixels a unit)
     /// </summary>
     public class UIManager : Singleton<UIManager>
     {
         public Transform uiLayer;
-
-        private List<BaseView> views = new List<BaseView>();
 
         public UIManager()
         {
@@ -29,21 +26,15 @@ namespace Game.Manager
         //打开的界面放在最上层/An opened view goes on top
         public void AddView(BaseView view)
         {
-            if (!this.views.Contains(view))
-            {
-                this.views.Add(view);
-            }
             view.transform.SetAsLastSibling();
         }
 
         public void CloseView(BaseView view)
         {
-            this.views.Remove(view);
         }
 
         public void RemoveView(BaseView view)
         {
-            this.views.Remove(view);
         }
     }
 }

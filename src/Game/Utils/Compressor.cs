@@ -40,20 +40,12 @@ namespace Game.Utils
             return Zip(Encoding.UTF8.GetBytes(text));
         }
 
-        //压缩数据 -> 文本；数据损坏或不完整时返回空字符串（存档读作没有内容）
+        //压缩数据 -> 文本；数据损坏时返回空字符串（存档读作没有内容）
         public static string UnCompress(byte[] bytes)
         {
             try
             {
-                byte[] data = Unzip(bytes);
-                //gzip 末尾 4 字节是原长度，截断的文件对不上
-                int n = bytes.Length;
-                uint size = n < 4 ? 0u : (uint)(bytes[n - 4] | (bytes[n - 3] << 8) | (bytes[n - 2] << 16) | (bytes[n - 1] << 24));
-                if (n < 18 || size != (uint)data.Length)
-                {
-                    return string.Empty;
-                }
-                return Encoding.UTF8.GetString(data);
+                return Encoding.UTF8.GetString(Unzip(bytes));
             }
             catch (InvalidDataException)
             {

@@ -13,16 +13,7 @@ namespace Game.Utils
         private static byte[] ReadBytes(MemoryStream ms, int count)
         {
             byte[] bytes = new byte[count];
-            int read = 0;
-            while (read < count)
-            {
-                int n = ms.Read(bytes, read, count - read);
-                if (n <= 0)
-                {
-                    throw new EndOfStreamException("config ended at " + ms.Position + ", " + count + " bytes wanted");
-                }
-                read += n;
-            }
+            ms.Read(bytes, 0, count);
             return bytes;
         }
 
@@ -40,12 +31,7 @@ namespace Game.Utils
         //一个字节 0-255
         public static int ReadByte(MemoryStream ms)
         {
-            int b = ms.ReadByte();
-            if (b < 0)
-            {
-                throw new EndOfStreamException("config ended at " + ms.Position);
-            }
-            return b;
+            return ms.ReadByte();
         }
 
         public static bool ReadBool(MemoryStream ms)

@@ -32,7 +32,6 @@ namespace Game.Main.Controller
             model.ParseItemConfig(new MemoryStream(Resources.Load<TextAsset>(PathConst.CONFIG + "item").bytes));
             model.ParseComposeConfig(new MemoryStream(Resources.Load<TextAsset>(PathConst.CONFIG + "compose").bytes));
             model.LoadArchiveData();
-            Trace.Log("配置/Config: " + model.itemConfig.Length + " items, " + model.composeConfig.Length + " compose rules");
             Game.Component.GlobalEventSystem.Bind("game.save_data_failed", (evt) => this.OCMessageView(true));
             Game.Component.GlobalEventSystem.Bind("game.change_scene_by_elevator", OnChangeSceneByElevator);
             Game.Component.GlobalEventSystem.Bind("game.change_scene_by_estate_car", OnChangeSceneByEstateCar);

@@ -113,10 +113,6 @@ namespace Game.Main.Model
         public int putParentAttachType;
         public int putParentDepthType;
 
-        public ItemArchiveData()
-        {
-        }
-
         //新物件：默认值取自配置
         public ItemArchiveData(ItemData data)
         {

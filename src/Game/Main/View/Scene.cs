@@ -747,10 +747,6 @@ namespace Game.Main.View
             this.isCableCarExist = this.GetItemByScriptType(ItemScriptTypeConst.CABLE_CAR) != null;
         }
 
-        /// <summary>
-        /// 电梯、房车里的东西（mapId 101、102）放回车上：存档不存它们和车的关系，只存它们在车上的位置；新场景地图自带的车上东西让给它们
-        /// Puts what rides in the vehicle (mapId 101, 102) back in it: the archive keeps only their place in it; in a new place the layout's load gives way to them
-        /// </summary>
         //人物存在储物间数据里，每个场景都有：别的场景的留着保存，但不在这里出现
         //Characters are kept with the storage box data, so every place has them: those of other places stay to be saved, unseen here
         private void HideOtherPlaceItems()
@@ -767,6 +763,10 @@ namespace Game.Main.View
             }
         }
 
+        /// <summary>
+        /// 电梯、房车里的东西（mapId 101、102）放回车上：存档不存它们和车的关系，只存它们在车上的位置；新场景地图自带的车上东西让给它们
+        /// Puts what rides in the vehicle (mapId 101, 102) back in it: the archive keeps only their place in it; in a new place the layout's load gives way to them
+        /// </summary>
         private void PutRiders(int scriptType, int rideMapId)
         {
             BaseItem vehicle = this.GetItemByScriptType(scriptType);
