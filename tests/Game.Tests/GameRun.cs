@@ -131,16 +131,64 @@ namespace Game.Tests
             return Singleton<Scene>.Instance.GetItemById(id);
         }
 
+        // The item with this id nearest to x
+        public static BaseItem Item(string id, float x)
+        {
+            BaseItem found = null;
+            foreach (BaseItem item in Singleton<Scene>.Instance.items)
+            {
+                if (item.itemData.id == id && (found == null || Mathf.Abs(item.transform.position.x - x) < Mathf.Abs(found.transform.position.x - x)))
+                {
+                    found = item;
+                }
+            }
+            return found;
+        }
+
+        // How many items with this id the place has
+        public static int Count(string id)
+        {
+            int n = 0;
+            foreach (BaseItem item in Singleton<Scene>.Instance.items)
+            {
+                n += item != null && item.itemData.id == id ? 1 : 0;
+            }
+            return n;
+        }
+
+        // How many times the part is in the text
+        public static int Count(string text, string part)
+        {
+            return text.Split(part).Length - 1;
+        }
+
         // A part of the item's model; null is the model itself
         public static Transform Child(string id, string path)
         {
             return path == null ? Item(id).model : Item(id).model.Find(path);
         }
 
+        // The name of the sprite the object shows, null for none
+        public static string Sprite(Transform t)
+        {
+            Sprite sprite = t.GetComponent<SpriteRenderer>().sprite;
+            return sprite != null ? sprite.name : null;
+        }
+
+        public static string Sprite(string id, string path)
+        {
+            return Sprite(Child(id, path));
+        }
+
         // Drags from one point to the other and lets what was dropped settle
         public void Drop(float x1, float y1, float x2, float y2)
         {
-            this.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
+            this.Drop(new Vector2(x1, y1), new Vector2(x2, y2));
+        }
+
+        public void Drop(Vector2 from, Vector2 to)
+        {
+            this.Drag(from, to);
             this.Frames(30);
         }
 

@@ -4,6 +4,7 @@ using Game.Main.View;
 using Game.Manager;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -20,8 +21,7 @@ namespace Game.Tests
         // Opens place 4 and scrolls the camera to x with a drag on the empty sky
         private static GameRun Open(float x)
         {
-            GameRun game = new GameRun();
-            game.OpenPlace(4);
+            GameRun game = InPlace(4);
             ScrollTo(game, x);
             return game;
         }
@@ -38,56 +38,18 @@ namespace Game.Tests
             game.Frames(2);
         }
 
-        // Leaves the place (it saves) and opens it again in a new run over the same archive
-        private static GameRun Restart(GameRun game, float x)
-        {
-            Host.Back();
-            game.Frames(60);
-            game = new GameRun(game.dataFolder);
-            game.OpenPlace(4);
-            ScrollTo(game, x);
-            return game;
-        }
-
-        // The item with this id nearest to x
-        private static BaseItem Item(string id, float x)
-        {
-            BaseItem found = null;
-            foreach (BaseItem item in Singleton<Scene>.Instance.items)
-            {
-                if (item.itemData.id == id && (found == null || Mathf.Abs(item.transform.position.x - x) < Mathf.Abs(found.transform.position.x - x)))
-                {
-                    found = item;
-                }
-            }
-            return found;
-        }
-
-        private static void Tap(GameRun game, float x, float y)
-        {
-            Host.Touch(TouchPhase.Began, new Vector2(x, y));
-            Host.Frame();
-            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
-            game.Frames(3);
-        }
-
-        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
-        {
-            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
-            game.Frames(30);
-        }
-
         [Fact]
         public void LampTurnsOnAndOffOnATapAndStaysOnAfterARestart()
         {
             GameRun game = Open(33f);
             Transform light = Item("lamp10", 33f).model.Find("LightFront");
-            Tap(game, 33f, -1.6f);
+            game.Tap(33f, -1.6f);
             Assert.True(light.gameObject.activeSelf);
             Assert.Contains("[audio] sound_lamp_open_close", game.Output);
-            game = Restart(game, 33f);
+            game = game.Restart();
+            ScrollTo(game, 33f);
             Assert.True(Item("lamp10", 33f).model.Find("LightFront").gameObject.activeSelf);
-            Tap(game, 33f, -1.6f);
+            game.Tap(33f, -1.6f);
             Assert.False(Item("lamp10", 33f).model.Find("LightFront").gameObject.activeSelf);
         }
 
@@ -97,15 +59,16 @@ namespace Game.Tests
             GameRun game = Open(36.5f);
             BaseItem apple = Item("apple1", 36.5f);
             float appleY = apple.transform.position.y;
-            Tap(game, 36.5f, -2.1f);
+            game.Tap(36.5f, -2.1f);
             game.Frames(30);
-            Tap(game, 36.5f, -2.1f);
+            game.Tap(36.5f, -2.1f);
             game.Frames(30);
             Assert.Equal(0.6f, Item("lift10", 36.5f).model.Find("Lift").localPosition.y, 3);
             Assert.Equal(appleY + 0.6f, apple.transform.position.y, 3);
-            game = Restart(game, 36.5f);
+            game = game.Restart();
+            ScrollTo(game, 36.5f);
             Assert.Equal(0.6f, Item("lift10", 36.5f).model.Find("Lift").localPosition.y, 3);
-            Tap(game, 36.5f, -1.8f);
+            game.Tap(36.5f, -1.8f);
             game.Frames(30);
             Assert.Equal(0f, Item("lift10", 36.5f).model.Find("Lift").localPosition.y, 3);
         }
@@ -115,13 +78,13 @@ namespace Game.Tests
         {
             GameRun game = Open(148f);
             Transform mask = Item("kiddieride10", 149.5f).model.Find("FrontMask");
-            Tap(game, 149.5f, -1.7f);
+            game.Tap(149.5f, -1.7f);
             Assert.Contains("[audio] sound_kiddie_ride", game.Output);
             game.Frames(10);
             Assert.True(mask.localPosition.y > 0f);
             game.Frames(60);
             Assert.Equal(0f, mask.localPosition.y);
-            Drag(game, 146.5f, -1.25f, 149.5f, -0.9f);
+            game.Drop(146.5f, -1.25f, 149.5f, -0.9f);
             game.Frames(100);
             float y = mask.localPosition.y;
             game.Frames(5);
@@ -132,11 +95,12 @@ namespace Game.Tests
         public void PhotoFromTheWallCameraKeepsItsPictureAfterARestart()
         {
             GameRun game = Open(40f);
-            Tap(game, 40f, 0.5f);
+            game.Tap(40f, 0.5f);
             game.Frames(40);
             Sprite photo = Item("imagedata10", 40f).model.Find("Sprite").GetComponent<SpriteRenderer>().sprite;
             Assert.Equal(120, photo.texture.width);
-            game = Restart(game, 40f);
+            game = game.Restart();
+            ScrollTo(game, 40f);
             photo = Item("imagedata10", 40f).model.Find("Sprite").GetComponent<SpriteRenderer>().sprite;
             Assert.Equal(120 * 80 * 3, photo.texture.GetRawTextureData().Length);
         }
@@ -146,9 +110,10 @@ namespace Game.Tests
         {
             GameRun game = Open(45f);
             Assert.False(Item("icecream10", 43f).model.Find("IceCream").gameObject.activeSelf);
-            Drag(game, 43f, -2.25f, 45.5f, -1.2f);
+            game.Drop(43f, -2.25f, 45.5f, -1.2f);
             Assert.True(Item("icecream10", 45.5f).model.Find("IceCream").gameObject.activeSelf);
-            game = Restart(game, 45f);
+            game = game.Restart();
+            ScrollTo(game, 45f);
             Assert.True(Item("icecream10", 45.5f).model.Find("IceCream").gameObject.activeSelf);
         }
 
@@ -156,11 +121,11 @@ namespace Game.Tests
         public void FullConeTakesNothingButAnEmptyOneDoes()
         {
             GameRun game = Open(46f);
-            Drag(game, 48.5f, -2.35f, 43f, -1.6f);
+            game.Drop(48.5f, -2.35f, 43f, -1.6f);
             Assert.Equal(Item("icecream10", 43f), Item("apple1", 43f).parentItem);
-            Drag(game, 43f, -1.6f, 48.5f, -2f);
-            Drag(game, 43f, -2.25f, 45.5f, -1.2f);
-            Drag(game, 48.5f, -2.35f, 45.5f, -1.6f);
+            game.Drop(43f, -1.6f, 48.5f, -2f);
+            game.Drop(43f, -2.25f, 45.5f, -1.2f);
+            game.Drop(48.5f, -2.35f, 45.5f, -1.6f);
             Assert.Null(Item("apple1", 45.5f).parentItem);
         }
 
@@ -168,9 +133,9 @@ namespace Game.Tests
         public void OrangeStandTakesTheOrangeAndNotTheApple()
         {
             GameRun game = Open(51f);
-            Drag(game, 48.5f, -2.35f, 51f, -1.5f);
+            game.Drop(48.5f, -2.35f, 51f, -1.5f);
             Assert.Null(Item("apple1", 51f).parentItem);
-            Drag(game, 53.5f, -2.35f, 51.3f, -1.5f);
+            game.Drop(53.5f, -2.35f, 51.3f, -1.5f);
             Assert.Equal(Item("idplatform10", 51f), Item("orange1", 51f).parentItem);
         }
 
@@ -182,7 +147,8 @@ namespace Game.Tests
             game.Release(56.5f, 0.95f);
             Transform num = Item("heightmachine10", 56.5f).model.Find("Num");
             Assert.Equal("0 9 9", num.Find("0").GetComponent<SpriteRenderer>().sprite.name + " " + num.Find("1").GetComponent<SpriteRenderer>().sprite.name + " " + num.Find("2").GetComponent<SpriteRenderer>().sprite.name);
-            game = Restart(game, 57f);
+            game = game.Restart();
+            ScrollTo(game, 57f);
             Assert.Equal(2.55f, Item("heightmachine10", 56.5f).model.Find("Pole").localPosition.y, 3);
             Assert.Equal("9", Item("heightmachine10", 56.5f).model.Find("Num/2").GetComponent<SpriteRenderer>().sprite.name);
         }
@@ -204,7 +170,7 @@ namespace Game.Tests
             int count = Singleton<Scene>.Instance.items.Count;
             for (int i = 0; i < 4; i++)
             {
-                Tap(game, 59.5f, -1.6f);
+                game.Tap(59.5f, -1.6f);
                 game.Frames(20);
             }
             Assert.Equal(count + 3, Singleton<Scene>.Instance.items.Count);
@@ -217,11 +183,11 @@ namespace Game.Tests
         {
             GameRun game = Open(63f);
             Transform state = Item("itemcreatorb10", 63f).model.Find("State");
-            Drag(game, 63f, -1.8f, 64.3f, 0f);
-            Drag(game, 63f, -1.8f, 62f, 0f);
+            game.Drop(63f, -1.8f, 64.3f, 0f);
+            game.Drop(63f, -1.8f, 62f, 0f);
             Assert.NotNull(Item("juice1", 62f));
             Assert.True(state.Find("2").gameObject.activeSelf);
-            Drag(game, 62f, -2.25f, 65.5f, -1.8f);
+            game.Drop(62f, -2.25f, 65.5f, -1.8f);
             Assert.True(state.Find("4").gameObject.activeSelf);
             Assert.False(state.Find("2").gameObject.activeSelf);
         }
@@ -231,12 +197,13 @@ namespace Game.Tests
         {
             GameRun game = Open(71f);
             BaseItem holder = Item("jewelryholder10", 68.5f);
-            Drag(game, 70.8f, -2.4f, 68.5f, -1f);
+            game.Drop(70.8f, -2.4f, 68.5f, -1f);
             Assert.Equal(holder, Item("hat1", 68.5f).parentItem);
             Assert.Equal(holder.model.Find("Head"), Item("hat1", 68.5f).transform.parent);
-            Drag(game, 72.6f, -2.45f, 68.5f, -1.5f);
+            game.Drop(72.6f, -2.45f, 68.5f, -1.5f);
             Assert.Null(Item("mask1", 68.5f).parentItem);
-            game = Restart(game, 71f);
+            game = game.Restart();
+            ScrollTo(game, 71f);
             Assert.Equal(Item("jewelryholder10", 68.5f).model.Find("Head"), Item("hat1", 68.5f).transform.parent);
         }
 
@@ -267,7 +234,7 @@ namespace Game.Tests
         public void SprinklerGrowsTheSproutsIntoFlowers()
         {
             GameRun game = Open(155.5f);
-            Tap(game, 155.5f, -2.35f);
+            game.Tap(155.5f, -2.35f);
             game.Frames(130);
             Assert.Contains("[audio] sound_explode", game.Output);
             game.Frames(130);
@@ -282,7 +249,7 @@ namespace Game.Tests
             float[] boxes = { 86.5f, 89f, 89f, 91.5f, 91.5f, 91.5f, 94f };
             for (int i = 0; i < boxes.Length; i++)
             {
-                Tap(game, boxes[i], -2.2f);
+                game.Tap(boxes[i], -2.2f);
             }
             game.Frames(130);
         }
@@ -292,13 +259,14 @@ namespace Game.Tests
         {
             GameRun game = Open(92f);
             BaseItem door = Item("islanddoor10", 97f);
-            Tap(game, 97f, 1.8f);
+            game.Tap(97f, 1.8f);
             Assert.False(door.model.Find("TopDoor/Fire").gameObject.activeSelf);
             Assert.Contains("[audio] sound_candle_close", game.Output);
             OpenIslandDoor(game);
             Assert.Equal(6.47f, door.model.Find("TopDoor").localPosition.y, 2);
             Assert.False(door.model.GetComponent<BoxCollider2D>().enabled);
-            game = Restart(game, 92f);
+            game = game.Restart();
+            ScrollTo(game, 92f);
             Assert.Equal(6.47f, Item("islanddoor10", 97f).model.Find("TopDoor").localPosition.y, 2);
         }
 
@@ -319,15 +287,16 @@ namespace Game.Tests
         public void HairMachineGivesTheSeatedCharacterTheHairPickedOnItsDisplay()
         {
             GameRun game = Open(129f);
-            Drag(game, 132.5f, -1.25f, 126f, -0.9f);
+            game.Drop(132.5f, -1.25f, 126f, -0.9f);
             CharacterItem character = (CharacterItem)Item("character10", 126f);
-            Tap(game, 128.9f, -1.3f);
+            game.Tap(128.9f, -1.3f);
             Assert.Equal("front_hair2", Item("hairdressingmachine10", 126f).model.Find("Display/Head/FrontHair/Sprite").GetComponent<SpriteRenderer>().sprite.name);
-            Tap(game, 127.2f, 1.2f);
+            game.Tap(127.2f, 1.2f);
             game.Frames(100);
             Assert.Equal(2, character.GetHairId());
             Assert.Contains("[audio] sound_hair_change", game.Output);
-            game = Restart(game, 129f);
+            game = game.Restart();
+            ScrollTo(game, 129f);
             Assert.Equal(2, ((CharacterItem)Item("character10", 126f)).GetHairId());
             Assert.Equal("front_hair2", Item("hairdressingmachine10", 126f).model.Find("Display/Head/FrontHair/Sprite").GetComponent<SpriteRenderer>().sprite.name);
         }
@@ -336,9 +305,9 @@ namespace Game.Tests
         public void HairMachineWithNobodySeatedBouncesWithAnErrorAndItsArrowsWrap()
         {
             GameRun game = Open(129f);
-            Tap(game, 127.9f, -1.3f);
+            game.Tap(127.9f, -1.3f);
             Assert.Equal("front_hair2", Item("hairdressingmachine10", 126f).model.Find("Display/Head/FrontHair/Sprite").GetComponent<SpriteRenderer>().sprite.name);
-            Tap(game, 127.2f, 1.2f);
+            game.Tap(127.2f, 1.2f);
             Assert.Contains("[audio] sound_error", game.Output);
             Assert.True(Item("hairdressingmachine10", 126f).model.Find("HeadCover").localPosition.y < 5f);
             Assert.Equal(1, ((CharacterItem)Item("character10", 132.5f)).GetHairId());
@@ -362,7 +331,8 @@ namespace Game.Tests
             game.Hold(137.5f, -2.25f, 134f, -0.67f, 100);
             game.Release(134f, -0.67f);
             Assert.Equal(new Color32(230, 60, 170, 255), ((CharacterItem)Item("character10", 132.5f)).GetHairColor());
-            game = Restart(game, 133f);
+            game = game.Restart();
+            ScrollTo(game, 133f);
             Assert.Equal(new Color32(230, 60, 170, 255), ((CharacterItem)Item("character10", 132.5f)).GetHairColor());
         }
 
@@ -373,7 +343,7 @@ namespace Game.Tests
             BaseItem support = Item("infusionsupport10", 140f);
             BaseItem old = Item("infusionbag10", 140.45f);
             BaseItem bag = Item("infusionbag10", 142.5f);
-            Drag(game, 142.5f, -2.2f, 140.45f, 0f);
+            game.Drop(142.5f, -2.2f, 140.45f, 0f);
             Assert.Equal(support, bag.parentItem);
             Assert.Null(old.parentItem);
             Assert.Equal(-2.6f, old.transform.position.y, 2);
@@ -385,13 +355,14 @@ namespace Game.Tests
         {
             GameRun game = Open(143f);
             InfusionBagItem bag = (InfusionBagItem)Item("infusionbag10", 140.45f);
-            Drag(game, 139.55f, -0.7f, 146.3f, -1.45f);
+            game.Drop(139.55f, -0.7f, 146.3f, -1.45f);
             Assert.IsAssignableFrom<CharacterItem>(Item("infusionbracelet10", 146.5f).parentItem);
             Assert.Contains("[audio] sound_embed", game.Output);
             game.Frames(300);
             float fill = bag.fillAmount;
             Assert.True(fill < 0.6f);
-            game = Restart(game, 143f);
+            game = game.Restart();
+            ScrollTo(game, 143f);
             Assert.True(((InfusionBagItem)Item("infusionbag10", 140.45f)).fillAmount <= fill);
         }
 
@@ -400,7 +371,7 @@ namespace Game.Tests
         {
             GameRun game = Open(143f);
             BaseItem bracelet = Item("infusionbracelet10", 139.55f);
-            Drag(game, 139.55f, -0.7f, 143.5f, -2f);
+            game.Drop(139.55f, -0.7f, 143.5f, -2f);
             game.Frames(30);
             Assert.Equal(Item("infusionholder10", 139.55f), bracelet.parentItem);
             Assert.Equal(139.55f, bracelet.transform.position.x, 2);
@@ -411,8 +382,8 @@ namespace Game.Tests
         {
             GameRun game = Open(143f);
             BaseItem bracelet = Item("infusionbracelet10", 139.55f);
-            Drag(game, 139.55f, -0.7f, 146.3f, -1.45f);
-            Drag(game, 140f, -1.1f, 137.8f, 2.4f);
+            game.Drop(139.55f, -0.7f, 146.3f, -1.45f);
+            game.Drop(140f, -1.1f, 137.8f, 2.4f);
             Assert.Equal(9, Item("infusionsupport10", 140f).archiveData.layer);
             Assert.Equal(Item("infusionholder10", 138f), bracelet.parentItem);
         }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using Game.Component;
-using Game.Core;
-using Game.Main.View;
 using Game.Utils;
 using UnityEngine;
 using Xunit;
@@ -17,53 +15,14 @@ namespace Game.Tests
     // bodydata8 (178.5).
     public class Items11Tests
     {
-        private static string Sprite(string id, string path)
-        {
-            Transform t = path == "" ? Item(id).model : Child(id, path);
-            return t.GetComponent<SpriteRenderer>().sprite.name;
-        }
-
-        private static int Count(string id)
-        {
-            int count = 0;
-            foreach (BaseItem item in Singleton<Scene>.Instance.items)
-            {
-                count += item.itemData.id == id ? 1 : 0;
-            }
-            return count;
-        }
-
-        private static int Count(string text, string part)
-        {
-            return text.Split(part).Length - 1;
-        }
-
-        private static void Tap(GameRun game, float x, float y)
-        {
-            Host.Touch(TouchPhase.Began, new Vector2(x, y));
-            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
-            game.Frames(3);
-        }
-
-        // Takes the item at (x1, y1) to (x2, y2) and keeps the finger there for the frames
-        private static void Hold(GameRun game, float x1, float y1, float x2, float y2, int frames)
-        {
-            Host.Touch(TouchPhase.Began, new Vector2(x1, y1));
-            Host.Touch(TouchPhase.Moved, new Vector2((x1 + x2) / 2f, (y1 + y2) / 2f));
-            Host.Touch(TouchPhase.Moved, new Vector2(x2, y2));
-            game.Frames(frames);
-            Host.Touch(TouchPhase.Ended, new Vector2(x2, y2));
-            game.Frames(30);
-        }
-
         [Fact]
         public void MaskMakerMakesTheChosenMaskThatKeepsItsLookAfterARestart()
         {
             GameRun game = InPlace(5);
-            Tap(game, 158.3f, -0.9f);
-            Tap(game, 158.3f, -0.9f);
-            Tap(game, 158.9f, -0.9f);
-            Tap(game, 160.9f, -0.9f);
+            game.Tap(158.3f, -0.9f);
+            game.Tap(158.3f, -0.9f);
+            game.Tap(158.9f, -0.9f);
+            game.Tap(160.9f, -0.9f);
             game.Frames(200);
             Assert.Equal(Item("maskmaker1"), Item("makermask1").parentItem);
             Assert.True(Item("makermask1").transform.position.x > 160f);
@@ -80,7 +39,7 @@ namespace Game.Tests
             GameRun game = InPlace(5);
             for (int i = 0; i < 3; i++)
             {
-                Tap(game, 160.9f, -0.9f);
+                game.Tap(160.9f, -0.9f);
                 game.Frames(200);
             }
             Assert.Equal(2, Count("makermask1"));
@@ -96,7 +55,7 @@ namespace Game.Tests
             Assert.Equal(Item("box1"), toy.parentItem);
             Assert.False(toy.model.gameObject.activeSelf);
             game.Drop(103.5f, -1.05f, 107.5f, -2f);
-            Tap(game, 107.5f, -2.25f);
+            game.Tap(107.5f, -2.25f);
             game.Frames(30);
             Assert.Null(Item("box1"));
             Assert.Null(toy.parentItem);
@@ -137,18 +96,18 @@ namespace Game.Tests
         public void PhotoPicksAPhotoAndKeepsIt()
         {
             GameRun game = InPlace(5);
-            string photo = Sprite("photo1", "");
+            string photo = Sprite("photo1", null);
             Assert.Matches("^photo_[1-4]$", photo);
             game = game.Restart();
             Assert.Equal(photo, "photo_" + Item("photo1").archiveData.state);
-            Assert.Equal(photo, Sprite("photo1", ""));
+            Assert.Equal(photo, Sprite("photo1", null));
         }
 
         [Fact]
         public void ScenePhotoShowsThePhotoItsConfigNames()
         {
             InPlace(5);
-            Assert.Equal("scene_2_photo_3", Sprite("scenephoto1", ""));
+            Assert.Equal("scene_2_photo_3", Sprite("scenephoto1", null));
         }
 
         [Fact]
@@ -182,7 +141,7 @@ namespace Game.Tests
         {
             GameRun game = InPlace(5);
             int before = game.Output.Length;
-            Tap(game, 100f, -2.2f);
+            game.Tap(100f, -2.2f);
             int price = int.Parse(Sprite("pos1", "Num/0") + Sprite("pos1", "Num/1") + Sprite("pos1", "Num/2"));
             Assert.InRange(price, 1, 999);
             Assert.Contains("[audio] sound_btn_1", game.Output.Substring(before));
@@ -192,7 +151,7 @@ namespace Game.Tests
         public void PushPullCabinetDoorSlidesOnATapAndStaysAfterARestart()
         {
             GameRun game = InPlace(5);
-            Tap(game, 116.75f, -1.8f);
+            game.Tap(116.75f, -1.8f);
             game.Frames(30);
             Assert.Equal(118.25f, Child("pushpull1", "Front/RightDoor").position.x, 2);
             Assert.Contains("[audio] sound_push_pull_door_1", game.Output);
@@ -208,7 +167,7 @@ namespace Game.Tests
             game.Drop(106.5f, -2.3f, 118.25f, -0.5f);
             BaseItem toy = Item("toy1");
             Assert.Equal(Item("pushpull1"), toy.parentItem);
-            Tap(game, 116.75f, -1.8f);
+            game.Tap(116.75f, -1.8f);
             Assert.False(toy.coll.enabled);
             Assert.False(Item("pushpull1").GetPlatform().GetComponent<BoxCollider2D>().enabled);
         }
@@ -239,11 +198,11 @@ namespace Game.Tests
         public void ItemChooserDropsTheShownItemTwiceThenRefuses()
         {
             GameRun game = InPlace(5);
-            Tap(game, 128f, -1.2f);
-            Tap(game, 128f, -1.2f);
+            game.Tap(128f, -1.2f);
+            game.Tap(128f, -1.2f);
             for (int i = 0; i < 3; i++)
             {
-                Tap(game, 128f, -2.1f);
+                game.Tap(128f, -2.1f);
             }
             game.Frames(30);
             Assert.Equal(2, Count("juice1"));
@@ -258,12 +217,12 @@ namespace Game.Tests
         public void ShowerHeadTurnsTheWaterOnAndOffAndKeepsItOn()
         {
             GameRun game = InPlace(5);
-            Tap(game, 131.5f, 0.5f);
+            game.Tap(131.5f, 0.5f);
             Assert.NotNull(Host.Find("Efc/efc_water_spray"));
             game = game.Restart();
             Assert.NotNull(Host.Find("Efc/efc_water_spray"));
             Assert.Contains("[audio] sound_water_2", game.Output);
-            Tap(game, 131.5f, 0.5f);
+            game.Tap(131.5f, 0.5f);
             Assert.Null(Host.Find("Efc/efc_water_spray"));
         }
 
@@ -271,16 +230,16 @@ namespace Game.Tests
         public void SleepingBagUnrollsOnATapAndStaysOpenWithSomethingOnIt()
         {
             GameRun game = InPlace(5);
-            Tap(game, 134.5f, -2.3f);
+            game.Tap(134.5f, -2.3f);
             game.Frames(30);
             Assert.Null(Item("sleepingbag1"));
             game.Drop(106.5f, -2.3f, 134.5f, -1.5f);
             Assert.Equal(Item("sleepingbag2"), Item("toy1").parentItem);
-            Tap(game, 133.8f, -2.5f);
+            game.Tap(133.8f, -2.5f);
             game.Frames(30);
             Assert.NotNull(Item("sleepingbag2"));
             game.Drop(134.5f, -2.2f, 131f, -2f);
-            Tap(game, 133.8f, -2.5f);
+            game.Tap(133.8f, -2.5f);
             game.Frames(30);
             Assert.NotNull(Item("sleepingbag1"));
         }
@@ -289,7 +248,7 @@ namespace Game.Tests
         public void SlidingDoorSlidesOpenOnATapAndStaysOpen()
         {
             GameRun game = InPlace(5);
-            Tap(game, 138f, -1.1f);
+            game.Tap(138f, -1.1f);
             game.Frames(40);
             Assert.Equal(141.74f, Item("slidingdoor1").model.position.x, 2);
             Assert.Contains("[audio] sound_sliding_door", game.Output);
@@ -304,7 +263,7 @@ namespace Game.Tests
             BaseItem machine = Item("slotmachine1");
             for (int i = 0; i < 8 && machine.childItems.Count == 0; i++)
             {
-                Tap(game, 146f, -1f);
+                game.Tap(146f, -1f);
                 game.Frames(450);
             }
             string prize = machine.childItems[0].itemData.id;
@@ -319,9 +278,9 @@ namespace Game.Tests
         public void SlotMachineIgnoresATapWhileItSpins()
         {
             GameRun game = InPlace(5);
-            Tap(game, 146f, -1f);
+            game.Tap(146f, -1f);
             game.Frames(30);
-            Tap(game, 146f, -1f);
+            game.Tap(146f, -1f);
             Assert.Equal(1, Count(game.Output, "[audio] sound_slot_machine_1"));
         }
 
@@ -329,13 +288,13 @@ namespace Game.Tests
         public void SpeakerPlaysItsTracksInTurnThenStopsAndResumesAfterARestart()
         {
             GameRun game = InPlace(5);
-            Tap(game, 149.5f, -1.9f);
-            Tap(game, 149.5f, -1.9f);
+            game.Tap(149.5f, -1.9f);
+            game.Tap(149.5f, -1.9f);
             Assert.Contains("[audio] sound_music_1", game.Output);
             game = game.Restart();
             Assert.Contains("[audio] sound_music_2", game.Output);
             Assert.NotNull(Host.Find("efc_music_note_1"));
-            Tap(game, 149.5f, -1.9f);
+            game.Tap(149.5f, -1.9f);
             Assert.Null(Item("speaker1").GetComponentInChildren<AudioSource>());
             Assert.Null(Host.Find("efc_music_note_1"));
         }
@@ -355,7 +314,8 @@ namespace Game.Tests
         public void ScissorsHeldOverAHeadCutANewHairstyle()
         {
             GameRun game = InPlace(5);
-            Hold(game, 167.5f, -2.4f, 165f, 0.3f, 25);
+            game.Hold(167.5f, -2.4f, 165f, 0.3f, 23);
+            game.Release(165f, 0.3f);
             Assert.InRange(((CharacterItem)Item("character1")).GetHairId(), 2, 3);
             Assert.Contains("[audio] sound_explode", game.Output);
         }
@@ -364,7 +324,8 @@ namespace Game.Tests
         public void ScissorsTakenAwayTooSoonCutNothing()
         {
             GameRun game = InPlace(5);
-            Hold(game, 167.5f, -2.4f, 165f, 0.3f, 10);
+            game.Hold(167.5f, -2.4f, 165f, 0.3f, 8);
+            game.Release(165f, 0.3f);
             Assert.Equal(1, ((CharacterItem)Item("character1")).GetHairId());
         }
 
@@ -395,7 +356,7 @@ namespace Game.Tests
             BaseItem character = Item("character1");
             Assert.Equal(BaseItem.AttachType.LieCenter, character.attachType);
             Assert.NotNull(Child("bodydata8", "Displayer/Num1/0").GetComponent<SpriteRenderer>().sprite);
-            Tap(game, 175.85f, -2.1f);
+            game.Tap(175.85f, -2.1f);
             game.Frames(30);
             Assert.Equal(BaseItem.AttachType.Sit, character.attachType);
             Assert.Equal(-0.852f, character.transform.localPosition.y, 2);
@@ -408,9 +369,11 @@ namespace Game.Tests
         public void RaisedBedLetsNoCharacterLieDown()
         {
             GameRun game = InPlace(5);
-            Tap(game, 175.85f, -2.1f);
+            game.Tap(175.85f, -2.1f);
             game.Frames(30);
+            Assert.Equal("sitliebed1_front_3", Sprite("sitliebed1", "Front"));
             game.Drop(165f, -1.25f, 174.5f, 0.15f);
+            Assert.Equal(174.5f, Item("character1").transform.position.x, 2);
             Assert.NotEqual(BaseItem.AttachType.LieCenter, Item("character1").attachType);
         }
     }

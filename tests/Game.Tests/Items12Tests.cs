@@ -17,49 +17,6 @@ namespace Game.Tests
     {
         private static readonly Vector2 MOUTH = new Vector2(138.5f, -0.5f);
 
-        private static int Count(string id)
-        {
-            int n = 0;
-            foreach (BaseItem item in Singleton<Scene>.Instance.items)
-            {
-                n += item.itemData.id == id ? 1 : 0;
-            }
-            return n;
-        }
-
-        private static void Tap(GameRun game, float x, float y)
-        {
-            Host.Touch(TouchPhase.Began, new Vector2(x, y));
-            Host.Frame();
-            Host.Touch(TouchPhase.Ended, new Vector2(x, y));
-            game.Frames(5);
-        }
-
-        private static void Drag(GameRun game, float x1, float y1, float x2, float y2)
-        {
-            game.Drag(new Vector2(x1, y1), new Vector2(x2, y2));
-            game.Frames(40);
-        }
-
-        // Takes the item at from to the point and keeps the finger there for the frames
-        private static void Hold(GameRun game, Vector2 from, Vector2 to, int frames)
-        {
-            Host.Touch(TouchPhase.Began, from);
-            game.Frames(1);
-            for (int i = 1; i <= 6; i++)
-            {
-                Host.Touch(TouchPhase.Moved, Vector2.Lerp(from, to, i / 6f));
-                game.Frames(1);
-            }
-            game.Frames(frames);
-        }
-
-        private static void Release(GameRun game, Vector2 at)
-        {
-            Host.Touch(TouchPhase.Ended, at);
-            game.Frames(40);
-        }
-
         // The mouth of the character beside the tooth tools
         private static string MouthSprite()
         {
@@ -67,7 +24,7 @@ namespace Game.Tests
             {
                 if (item.transform.position.x > 100f)
                 {
-                    return item.model.Find("Body/Head/Face/Mouth/Sprite").GetComponent<SpriteRenderer>().sprite.name;
+                    return Sprite(item.model.Find("Body/Head/Face/Mouth/Sprite"));
                 }
             }
             return null;
@@ -92,7 +49,7 @@ namespace Game.Tests
         public void SprinklerSkipsAMoundWithNoPlantInIt()
         {
             GameRun game = InPlace(6);
-            Drag(game, 71f, -2.0f, 60f, -2.0f);
+            game.Drop(71f, -2.0f, 60f, -2.0f);
             game.Tap("sprinkler6/Model");
             game.Frames(260);
             Assert.Equal(1, Count("flower6"));
@@ -136,7 +93,7 @@ namespace Game.Tests
         {
             GameRun game = InPlace(6);
             float x = Item("sun6").transform.position.x;
-            Drag(game, 62f, 3f, 58f, 3f);
+            game.Drop(62f, 3f, 58f, 3f);
             Assert.True(Item("sun6").transform.position.x > x);
             Assert.DoesNotContain("[error]", game.Output);
         }
@@ -153,7 +110,7 @@ namespace Game.Tests
             game.Frames(3);
             Assert.Contains("stethoscopebox6/Model/Fold ", game.Screen);
             Assert.DoesNotContain("stethoscope6/Model ", game.Screen);
-            Drag(game, 135f, -2.3f, 138f, -1.5f);
+            game.Drop(135f, -2.3f, 138f, -1.5f);
             Assert.Equal("character1", Item("stethoscopebox6").parentItem.itemData.id);
             Assert.Contains("stethoscopebox6/Model/Unfold ", game.Screen);
         }
@@ -162,11 +119,11 @@ namespace Game.Tests
         public void StethoscopeListensOnTheChestAndGoesBackToItsBox()
         {
             GameRun game = InPlace(6);
-            Drag(game, 135f, -2.3f, 138f, -1.5f);
+            game.Drop(135f, -2.3f, 138f, -1.5f);
             Vector2 at = Item("stethoscope6").model.position;
-            Hold(game, at, new Vector2(138.4f, -1.3f), 10);
+            game.Hold(at.x, at.y, 138.4f, -1.3f, 15);
             Assert.Contains("[audio] sound_heartbeat", game.Output);
-            Release(game, new Vector2(138.4f, -1.3f));
+            game.Release(138.4f, -1.3f);
             Assert.Same(Item("stethoscopebox6"), Item("stethoscope6").parentItem);
             Assert.Equal(at.y, Item("stethoscope6").model.position.y, 1);
         }
@@ -175,9 +132,9 @@ namespace Game.Tests
         public void StretcherTakesAPatientAndRefusesAPillow()
         {
             GameRun game = InPlace(6);
-            Drag(game, 78f, -2.4f, 75f, -1f);
+            game.Drop(78f, -2.4f, 75f, -1f);
             Assert.Same(Item("stretcher6"), Item("patient6").parentItem);
-            Drag(game, 80.5f, -2.4f, 75.8f, -0.8f);
+            game.Drop(80.5f, -2.4f, 75.8f, -0.8f);
             Assert.Null(Item("pillow6").parentItem);
             Assert.Equal(-2.6f, Item("pillow6").transform.position.y, 2);
         }
@@ -189,11 +146,11 @@ namespace Game.Tests
             game.Tap("suitcase6/Model");
             Assert.Contains("suitcase6/Model/Open ", game.Screen);
             Assert.DoesNotContain("suitcase6/Model/Close ", game.Screen);
-            Drag(game, 80.5f, -2.4f, 83f, -1.5f);
+            game.Drop(80.5f, -2.4f, 83f, -1.5f);
             Assert.Same(Item("suitcase6"), Item("pillow6").parentItem);
             game = game.Restart();
             Assert.Contains("suitcase6/Model/Open ", game.Screen);
-            Tap(game, 83f, -1.2f);
+            game.Tap(83f, -1.2f);
             Assert.Contains("suitcase6/Model/Close ", game.Screen);
             Assert.Contains("[audio] sound_suitcase_close", game.Output);
         }
@@ -202,9 +159,9 @@ namespace Game.Tests
         public void SurfboardHoldsOneThingAtATime()
         {
             GameRun game = InPlace(6);
-            Drag(game, 91.5f, -2.35f, 86f, -1.8f);
+            game.Drop(91.5f, -2.35f, 86f, -1.8f);
             Assert.Same(Item("surfboard6"), Item("duck6").parentItem);
-            Drag(game, 80.5f, -2.4f, 86.5f, -1.8f);
+            game.Drop(80.5f, -2.4f, 86.5f, -1.8f);
             Assert.Null(Item("pillow6").parentItem);
         }
 
@@ -212,9 +169,9 @@ namespace Game.Tests
         public void SwimRingTakesOnlyTheBathDuck()
         {
             GameRun game = InPlace(6);
-            Drag(game, 80.5f, -2.4f, 89f, -1.5f);
+            game.Drop(80.5f, -2.4f, 89f, -1.5f);
             Assert.Null(Item("pillow6").parentItem);
-            Drag(game, 91.5f, -2.35f, 89f, -1.5f);
+            game.Drop(91.5f, -2.35f, 89f, -1.5f);
             Assert.Same(Item("swimring6"), Item("duck6").parentItem);
         }
 
@@ -222,7 +179,7 @@ namespace Game.Tests
         public void SwingRocksWhileSomethingSitsOnItAndComesToRestWhenItIsTakenOff()
         {
             GameRun game = InPlace(6);
-            Drag(game, 80.5f, -2.4f, 94f, -1.2f);
+            game.Drop(80.5f, -2.4f, 94f, -1.2f);
             Assert.Same(Item("swing6"), Item("pillow6").parentItem);
             float max = 0f;
             for (int i = 0; i < 60; i++)
@@ -231,7 +188,7 @@ namespace Game.Tests
                 max = Mathf.Max(max, Mathf.Abs(Mathf.DeltaAngle(0f, Item("swing6").model.localEulerAngles.z)));
             }
             Assert.True(max > 4f);
-            Drag(game, Item("pillow6").model.position.x, Item("pillow6").model.position.y, 91f, -1f);
+            game.Drop(Item("pillow6").model.position.x, Item("pillow6").model.position.y, 91f, -1f);
             game.Frames(300);
             Assert.Equal(0f, Mathf.DeltaAngle(0f, Item("swing6").model.localEulerAngles.z), 2);
         }
@@ -284,11 +241,11 @@ namespace Game.Tests
             GameRun game = InPlace(6);
             CupItem red = (CupItem)Item("testtube6a");
             CupItem blue = (CupItem)Item("testtube6b");
-            Hold(game, new Vector2(107f, -2.1f), new Vector2(104.8f, -1.6f), 40);
+            game.Hold(107f, -2.1f, 104.8f, -1.6f, 45);
             Assert.Equal(1f, blue.fillAmount, 2);
             Assert.True(red.fillAmount < 0.6f);
             Assert.Contains("testtube6b/Model/Water  (104.50, -2.20)  sprite=test_tube6_water  color=0.53,0.24,0.53", game.Screen);
-            Release(game, new Vector2(104.8f, -1.6f));
+            game.Release(104.8f, -1.6f);
             game = game.Restart();
             Assert.Equal(1f, ((CupItem)Item("testtube6b")).fillAmount, 2);
             Assert.Contains("testtube6b/Model/Water  (104.50, -2.20)  sprite=test_tube6_water  color=0.53,0.24,0.53", game.Screen);
@@ -298,7 +255,7 @@ namespace Game.Tests
         public void TestTubeDoesNotPourIntoATubeOnItsRight()
         {
             GameRun game = InPlace(6);
-            Hold(game, new Vector2(104.5f, -2.1f), new Vector2(106.8f, -1.6f), 40);
+            game.Hold(104.5f, -2.1f, 106.8f, -1.6f, 45);
             Assert.Equal(0.5f, ((CupItem)Item("testtube6b")).fillAmount, 2);
             Assert.Equal(1f, ((CupItem)Item("testtube6a")).fillAmount, 2);
         }
@@ -323,8 +280,8 @@ namespace Game.Tests
         public void ThermometerInAMouthShowsATemperatureThatIsKept()
         {
             GameRun game = InPlace(6);
-            Hold(game, new Vector2(112f, -2.5f), MOUTH, 20);
-            Release(game, MOUTH);
+            game.Hold(112f, -2.5f, MOUTH.x, MOUTH.y, 25);
+            game.Release(MOUTH.x, MOUTH.y);
             Transform num = Item("thermometer6").model.Find("Num");
             string temp = num.Find("0").GetComponent<SpriteRenderer>().sprite.name + num.Find("1").GetComponent<SpriteRenderer>().sprite.name;
             Assert.InRange(int.Parse(temp), 36, 42);
@@ -339,12 +296,12 @@ namespace Game.Tests
             GameRun game = InPlace(6);
             for (int i = 0; i < 3; i++)
             {
-                Tap(game, 114.5f, -2.1f);
+                game.Tap(114.5f, -2.1f);
                 game.Frames(30);
             }
             Assert.Equal(2, Count("tissue6") - 1);
             Assert.DoesNotContain("tissueboxb6/Model/Tissue ", game.Screen);
-            Drag(game, 114.5f, -2.45f, 117f, -1.8f);
+            game.Drop(114.5f, -2.45f, 117f, -1.8f);
             Assert.Equal(1, Count("tissue6") - 1);
             Assert.Contains("tissueboxb6/Model/Tissue ", game.Screen);
         }
@@ -354,7 +311,7 @@ namespace Game.Tests
         {
             GameRun game = InPlace(6);
             Assert.Contains("tissuebox6/tissue6/Model  (119.50, -1.80)", game.Screen);
-            Drag(game, 119.5f, -1.8f, 121f, 0f);
+            game.Drop(119.5f, -1.8f, 121f, 0f);
             Assert.Contains("[audio] sound_paper", game.Output);
             Assert.Equal(2, Count("tissue6"));
             Assert.Contains("tissuebox6/tissue6/Model  (119.50, -1.80)", game.Screen);
@@ -364,23 +321,23 @@ namespace Game.Tests
         public void ToothBrushOpensTheMouthWhileItBrushes()
         {
             GameRun game = InPlace(6);
-            Hold(game, new Vector2(132.5f, -2.5f), MOUTH, 5);
+            game.Hold(132.5f, -2.5f, MOUTH.x, MOUTH.y, 10);
             Assert.Equal("mouth_open", MouthSprite());
             Assert.Contains("[audio] sound_tooth_brush", game.Output);
-            Hold(game, MOUTH, new Vector2(137f, 1f), 5);
+            game.Hold(MOUTH.x, MOUTH.y, 137f, 1f, 10);
             Assert.Equal("mouth1", MouthSprite());
-            Release(game, new Vector2(137f, 1f));
+            game.Release(137f, 1f);
         }
 
         [Fact]
         public void ToothToolInAMouthPlaysItsGameAndGoesBackToItsHolder()
         {
             GameRun game = InPlace(6);
-            Hold(game, new Vector2(127.5f, -1.55f), MOUTH, 10);
+            game.Hold(127.5f, -1.55f, MOUTH.x, MOUTH.y, 15);
             Assert.Equal("mouth_open", MouthSprite());
             Assert.Contains("[audio] sound_tooth_drill", game.Output);
             Assert.Contains("toothdisplayer6/Model/Displayer/Game1/Hole1 ", game.Screen);
-            Release(game, MOUTH);
+            game.Release(MOUTH.x, MOUTH.y);
             Assert.Equal("mouth1", MouthSprite());
             Assert.Same(Item("toothholder6a"), Item("toothtool6a").parentItem);
             Assert.Equal(127.5f, Item("toothtool6a").transform.position.x, 2);
@@ -391,23 +348,23 @@ namespace Game.Tests
         public void ToothDisplayerFillsInItsGameAndBlinksWhenDone()
         {
             GameRun game = InPlace(6);
-            Hold(game, new Vector2(127.5f, -1.55f), MOUTH, 125);
+            game.Hold(127.5f, -1.55f, MOUTH.x, MOUTH.y, 130);
             Assert.Contains("[audio] sound_blink", game.Output);
             Assert.Contains("Game1/Hole2  (124.90, -1.20)  sprite=tooth_hole6  color=1.00,1.00,1.00,1.0", game.Screen);
-            Release(game, MOUTH);
-            Hold(game, new Vector2(130f, -1.55f), MOUTH, 95);
+            game.Release(MOUTH.x, MOUTH.y);
+            game.Hold(130f, -1.55f, MOUTH.x, MOUTH.y, 100);
             Assert.Contains("Game2/CompleteSprite ", game.Screen);
             Assert.DoesNotContain("Game2/Tile", game.Screen);
-            Release(game, MOUTH);
+            game.Release(MOUTH.x, MOUTH.y);
         }
 
         [Fact]
         public void TouchMoveSlidesUpAndDownWithinItsRangeAndKeepsItsPlace()
         {
             GameRun game = InPlace(6);
-            Drag(game, 122f, -2.1f, 122f, 1f);
+            game.Drop(122f, -2.1f, 122f, 1f);
             Assert.Contains("touchmove6/Model  (122.00, -0.60)", game.Screen);
-            Drag(game, 122f, -0.1f, 122f, -0.9f);
+            game.Drop(122f, -0.1f, 122f, -0.9f);
             Assert.Contains("touchmove6/Model  (122.00, -1.40)", game.Screen);
             game = game.Restart();
             Assert.Contains("touchmove6/Model  (122.00, -1.40)", game.Screen);

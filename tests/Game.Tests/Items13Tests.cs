@@ -1,6 +1,4 @@
 using Game.Component;
-using Game.Core;
-using Game.Main.View;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameRun;
@@ -16,36 +14,6 @@ namespace Game.Tests
     // umbrella1 (116), character13 (119), vibrator1 (122.5), scannerscreen1 (126, -1).
     public class Items13Tests
     {
-        // A child of the item's model; the model itself for null
-        private static string Sprite(string id, string path)
-        {
-            return Child(id, path).GetComponent<SpriteRenderer>().sprite.name;
-        }
-
-        private static int Count(string text, string part)
-        {
-            return text.Split(part).Length - 1;
-        }
-
-        // Presses at a point, moves the finger to each of the others, holds there for the frames, lets go and waits
-        private static void Hold(GameRun game, int frames, params Vector2[] points)
-        {
-            Host.Touch(TouchPhase.Began, points[0]);
-            Host.Frame();
-            for (int i = 1; i < points.Length; i++)
-            {
-                Host.Touch(TouchPhase.Moved, points[i]);
-                Host.Frame();
-            }
-            for (int i = 0; i < frames; i++)
-            {
-                Host.Touch(TouchPhase.Stationary, points[points.Length - 1]);
-                Host.Frame();
-            }
-            Host.Touch(TouchPhase.Ended, points[points.Length - 1]);
-            game.Frames(30);
-        }
-
         [Fact]
         public void TrashcanBOpensOnATapTakesWhatIsDroppedInAndStaysOpenAfterARestart()
         {
@@ -110,7 +78,8 @@ namespace Game.Tests
             GameRun game = InPlace(1);
             for (int i = 0; i < 4; i++)
             {
-                Hold(game, 1, new Vector2(37.1f, -1.2f));
+                game.Tap(37.1f, -1.2f);
+                game.Frames(30);
             }
             Assert.Equal(3, Count(game.Screen, "vendingmachine1/Model/Platform/soda1/Model "));
             Assert.DoesNotContain("vendingbox1/Model ", game.Screen);
@@ -128,6 +97,7 @@ namespace Game.Tests
                 game.Tap("vendingbox1/Model");
                 game.Frames(30);
             }
+            Assert.DoesNotContain("vendingbox1/Model ", game.Screen);
             game.Tap("trashcanb1/Model");
             game.Drop(36.2f, -1.95f, 28.5f, -1.2f);
             Assert.Contains("vendingbox1/Model ", game.Screen);
@@ -224,7 +194,8 @@ namespace Game.Tests
             game.Frames(2);
             Assert.Contains("efc_water_spray ", game.Screen);
             Assert.Contains("[audio] sound_car_water", game.Output);
-            Hold(game, 1, new Vector2(74.6f, 1.5f), new Vector2(70f, 3f));
+            game.Hold(74.6f, 1.5f, 70f, 3f, 2);
+            game.Release(70f, 3f);
             Assert.DoesNotContain("efc_water_spray ", game.Screen);
             Assert.Equal(new Vector2(-2.4f, 9f), (Vector2)Item("waterpipe1").model.localPosition);
             Assert.Equal(75.5f, Item("waterpipe1").transform.position.x);
@@ -349,10 +320,12 @@ namespace Game.Tests
         public void WateringPotHeldOverAPlantTwoSecondsMakesItGrowInAFlowerpotAndInAMound()
         {
             GameRun game = InPlace(1);
-            Hold(game, 65, new Vector2(66.5f, -2.25f), new Vector2(67f, -1.8f), new Vector2(69.666f, -1.2f));
+            game.Hold(66.5f, -2.25f, 69.666f, -1.2f, 66);
+            game.Release(69.666f, -1.2f);
             Assert.Contains("Flowerpot13/Model/Platform/flower9/Model ", game.Screen);
             Assert.DoesNotContain("wateringpot1/Model/DragEfc ", game.Screen);
-            Hold(game, 65, new Vector2(69.666f, -2.25f), new Vector2(70f, -1.8f), new Vector2(72.166f, -1.2f));
+            game.Hold(69.666f, -2.25f, 72.166f, -1.2f, 66);
+            game.Release(72.166f, -1.2f);
             Assert.Contains("Mound6/Model/Platform/flower6/Model ", game.Screen);
             Assert.Equal(2, Count(game.Output, "[audio] sound_explode"));
         }
@@ -361,9 +334,11 @@ namespace Game.Tests
         public void WateringPotGrowsNothingInUnderTwoSecondsNorWhatHasGrown()
         {
             GameRun game = InPlace(1);
-            Hold(game, 50, new Vector2(66.5f, -2.25f), new Vector2(67f, -1.8f), new Vector2(69.666f, -1.2f));
+            game.Hold(66.5f, -2.25f, 69.666f, -1.2f, 51);
+            game.Release(69.666f, -1.2f);
             Assert.Contains("Flowerpot13/Model/Platform/growplant9/Model ", game.Screen);
-            Hold(game, 130, new Vector2(69.666f, -2.25f), new Vector2(70f, -1.8f), new Vector2(69.666f, -1.2f));
+            game.Hold(69.666f, -2.25f, 69.666f, -1.2f, 131);
+            game.Release(69.666f, -1.2f);
             Assert.Contains("Flowerpot13/Model/Platform/flower9/Model ", game.Screen);
             Assert.Equal(1, Count(game.Output, "[audio] sound_explode"));
         }

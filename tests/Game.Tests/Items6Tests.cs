@@ -1,9 +1,8 @@
 using Game.Component;
 using Game.Component.Character;
-using Game.Core;
-using Game.Main.View;
 using UnityEngine;
 using Xunit;
+using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
@@ -12,47 +11,22 @@ namespace Game.Tests
     public class Items6Tests
     {
         // Place 6, scrolled left to the character's corner
-        private static GameRun OpenPlace6(string dataFolder = null)
+        private static GameRun OpenPlace6()
         {
-            GameRun game = new GameRun(dataFolder);
-            game.OpenPlace(6);
+            GameRun game = InPlace(6);
             game.Drag(new Vector2(55f, 3f), new Vector2(59f, 3f));
             return game;
         }
 
-        private static BaseItem Item(string id)
-        {
-            foreach (BaseItem item in Singleton<Scene>.Instance.items)
-            {
-                if (item.itemData.id == id && item.transform.position.x < 56f)
-                {
-                    return item;
-                }
-            }
-            return null;
-        }
-
+        // The character of this corner (place 6 has another at 138.5)
         private static CharacterItem Character()
         {
-            return (CharacterItem)Item("character1");
-        }
-
-        // Drags an item by the middle of its model onto a point, and lets the moves end
-        private static void DragTo(GameRun game, BaseItem item, Vector2 to)
-        {
-            game.Drag(item.coll.bounds.center, to);
-            game.Frames(40);
+            return (CharacterItem)Item("character1", 45f);
         }
 
         private static Vector2 At(Transform part)
         {
             return part.GetComponent<BoxCollider2D>().bounds.center;
-        }
-
-        private static string Sprite(Transform part)
-        {
-            SpriteRenderer r = part.Find("Sprite").GetComponent<SpriteRenderer>();
-            return r.sprite != null ? r.sprite.name : "";
         }
 
         [Fact]
@@ -76,15 +50,15 @@ namespace Game.Tests
         {
             GameRun game = OpenPlace6();
             CharacterItem c = Character();
-            DragTo(game, c, new Vector2(47.4f, -0.5f));
+            game.Drop(c.coll.bounds.center, new Vector2(47.4f, -0.5f));
             Assert.Same(Item("chair1"), c.parentItem);
             Assert.Equal(Leg.State.Sit, c.leftLeg.state);
             Assert.Equal(-2.6f, c.transform.position.y, 1);
-            DragTo(game, c, new Vector2(41.6f, 0.2f));
+            game.Drop(c.coll.bounds.center, new Vector2(41.6f, 0.2f));
             Assert.Same(Item("bed1"), c.parentItem);
             Assert.Equal(90f, c.transform.localEulerAngles.z, 0);
             Assert.Equal(Face.State.Sleep, c.face.state);
-            Assert.Equal("eye_close", Sprite(c.face.eye));
+            Assert.Equal("eye_close", Sprite(c.face.eye.Find("Sprite")));
         }
 
         [Fact]
@@ -93,11 +67,11 @@ namespace Game.Tests
             GameRun game = OpenPlace6();
             CharacterItem c = Character();
             BaseItem glass = Item("glass1");
-            DragTo(game, glass, At(c.leftHand.lowerArm));
+            game.Drop(glass.coll.bounds.center, At(c.leftHand.lowerArm));
             Assert.Same(c, glass.parentItem);
             Assert.True(glass.attachType == BaseItem.AttachType.LeftHandTake || glass.attachType == BaseItem.AttachType.RightHandTake);
             float gap = glass.transform.position.x - c.transform.position.x;
-            DragTo(game, c, new Vector2(43.5f, -1.5f));
+            game.Drop(c.coll.bounds.center, new Vector2(43.5f, -1.5f));
             Assert.Equal(gap, glass.transform.position.x - c.transform.position.x, 2);
         }
 
@@ -106,17 +80,17 @@ namespace Game.Tests
         {
             GameRun game = OpenPlace6();
             CharacterItem c = Character();
-            DragTo(game, Item("hat1"), At(c.head.transform));
-            DragTo(game, Item("mask1"), At(c.face.transform));
-            DragTo(game, Item("bracelet1"), At(c.leftHand.lowerArm));
-            DragTo(game, Item("trousers1"), At(c.leftLeg.transform) - new Vector2(0.1f, 0f));
+            game.Drop(Item("hat1").coll.bounds.center, At(c.head.transform));
+            game.Drop(Item("mask1").coll.bounds.center, At(c.face.transform));
+            game.Drop(Item("bracelet1").coll.bounds.center, At(c.leftHand.lowerArm));
+            game.Drop(Item("trousers1").coll.bounds.center, At(c.leftLeg.transform) - new Vector2(0.1f, 0f));
             Assert.Equal(BaseItem.AttachType.PutHead, Item("hat1").attachType);
             Assert.Equal(BaseItem.AttachType.PutFace, Item("mask1").attachType);
             Assert.False(c.frontHair.IsVisibled());
             Assert.Equal(1, CountHidden(c.leftHand.lowerArmClothing, c.rightHand.lowerArmClothing));
             Assert.Equal(BaseItem.AttachType.PutLeftLeg, Item("trousers1").attachType);
             Assert.False(c.leftLeg.lowerLegClothing.gameObject.activeSelf || c.leftLeg.shoes.gameObject.activeSelf);
-            DragTo(game, Item("hat1"), new Vector2(48f, 1f));
+            game.Drop(Item("hat1").coll.bounds.center, new Vector2(48f, 1f));
             Assert.True(c.frontHair.IsVisibled());
         }
 
@@ -130,9 +104,12 @@ namespace Game.Tests
         {
             GameRun game = OpenPlace6();
             CharacterItem c = Character();
-            DragTo(game, Item("glass1"), At(c.head.transform));
-            DragTo(game, Item("hat1"), At(c.leftHand.lowerArm));
-            DragTo(game, Item("bracelet1"), At(c.face.transform));
+            game.Drop(Item("glass1").coll.bounds.center, At(c.head.transform));
+            Assert.Equal(At(c.head.transform).x, Item("glass1").transform.position.x, 2);
+            game.Drop(Item("hat1").coll.bounds.center, At(c.leftHand.lowerArm));
+            Assert.Equal(At(c.leftHand.lowerArm).x, Item("hat1").transform.position.x, 2);
+            game.Drop(Item("bracelet1").coll.bounds.center, At(c.face.transform));
+            Assert.Equal(At(c.face.transform).x, Item("bracelet1").transform.position.x, 2);
             Assert.Empty(c.childItems);
             Assert.Null(Item("glass1").parentItem);
         }
@@ -147,7 +124,7 @@ namespace Game.Tests
             game.Frames(1);
             Host.Touch(TouchPhase.Moved, At(c.face.mouth));
             game.Frames(2);
-            Assert.Equal("mouth_open", Sprite(c.face.mouth));
+            Assert.Equal("mouth_open", Sprite(c.face.mouth.Find("Sprite")));
             Host.Touch(TouchPhase.Ended, At(c.face.mouth));
             game.Frames(2);
             Assert.Null(Item("cake1"));
@@ -160,10 +137,10 @@ namespace Game.Tests
         {
             GameRun game = OpenPlace6();
             CharacterItem c = Character();
-            DragTo(game, Item("poison1"), At(c.face.mouth));
-            Assert.Equal("eye_ill", Sprite(c.face.eye));
-            DragTo(game, Item("pill1"), At(c.face.mouth));
-            Assert.Equal("eye_happy", Sprite(c.face.eye));
+            game.Drop(Item("poison1").coll.bounds.center, At(c.face.mouth));
+            Assert.Equal("eye_ill", Sprite(c.face.eye.Find("Sprite")));
+            game.Drop(Item("pill1").coll.bounds.center, At(c.face.mouth));
+            Assert.Equal("eye_happy", Sprite(c.face.eye.Find("Sprite")));
             Assert.Contains("[audio] sound_blink", game.Output);
         }
 
@@ -172,23 +149,20 @@ namespace Game.Tests
         {
             GameRun game = OpenPlace6();
             CharacterItem c = Character();
-            DragTo(game, Item("hat1"), At(c.head.transform));
-            DragTo(game, Item("poison1"), At(c.face.mouth));
+            game.Drop(Item("hat1").coll.bounds.center, At(c.head.transform));
+            game.Drop(Item("poison1").coll.bounds.center, At(c.face.mouth));
             c.SetHair(2);
             c.SetHairColor(new Color32(200, 40, 40, 255));
             c.SetBodyColor(new Color32(150, 100, 60, 255));
-            DragTo(game, c, new Vector2(41.6f, 0.2f));
-            Host.Back();
-            game.Frames(60);
-
-            OpenPlace6(game.dataFolder);
+            game.Drop(c.coll.bounds.center, new Vector2(41.6f, 0.2f));
+            game = game.Restart();
             c = Character();
             Assert.Same(c, Item("hat1").parentItem);
             Assert.False(c.frontHair.IsVisibled());
             Assert.Equal(2, c.GetHairId());
             Assert.Equal(new Color32(200, 40, 40, 255), c.GetHairColor());
             Assert.Equal(new Color32(150, 100, 60, 255), c.GetBodyColor());
-            Assert.Equal("eye_ill", Sprite(c.face.eye));
+            Assert.Equal("eye_ill", Sprite(c.face.eye.Find("Sprite")));
             Assert.Equal(90f, c.transform.localEulerAngles.z, 0);
         }
 
@@ -198,12 +172,12 @@ namespace Game.Tests
             GameRun game = OpenPlace6();
             CharacterItem c = Character();
             c.IsLock(true);
-            DragTo(game, Item("hat1"), At(c.head.transform));
+            game.Drop(Item("hat1").coll.bounds.center, At(c.head.transform));
             Assert.Null(Item("hat1").parentItem);
             c.IsLock(false);
-            DragTo(game, c, new Vector2(41.6f, 0.2f));
-            DragTo(game, Item("cake1"), At(c.face.mouth));
-            DragTo(game, Item("glass1"), At(c.leftHand.lowerArm));
+            game.Drop(c.coll.bounds.center, new Vector2(41.6f, 0.2f));
+            game.Drop(Item("cake1").coll.bounds.center, At(c.face.mouth));
+            game.Drop(Item("glass1").coll.bounds.center, At(c.leftHand.lowerArm));
             Assert.NotNull(Item("cake1"));
             Assert.Empty(c.childItems);
         }

@@ -2,8 +2,6 @@ using System;
 using System.Reflection;
 using BasicScript.Component;
 using Game.Component;
-using Game.Core;
-using Game.Main.View;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameRun;
@@ -19,22 +17,6 @@ namespace Game.Tests
     // probe bmachine8, character1 (127), beverage8 (130), shirt8 (132.5), pants8 (135), hook8 (138, 0) with linkrope8.
     public class Items8Tests
     {
-        private static int Count(string id)
-        {
-            int n = 0;
-            foreach (BaseItem item in Singleton<Scene>.Instance.items)
-            {
-                n += item != null && item.itemData.id == id ? 1 : 0;
-            }
-            return n;
-        }
-
-        private static string Sprite(string id, string path)
-        {
-            Sprite sprite = Child(id, path).GetComponent<SpriteRenderer>().sprite;
-            return sprite != null ? sprite.name : null;
-        }
-
         private static T Field<T>(object obj, string name)
         {
             return (T)obj.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(obj);

@@ -16,18 +16,6 @@ namespace Game.Tests
     // with its seat (57.2), eyemachinedisplayer8 (52), a table (48) with eyetesttool9 and eyetesttool9b.
     public class Items9Tests
     {
-        private static CharacterItem CharacterAt(float x)
-        {
-            foreach (BaseItem item in Singleton<Scene>.Instance.GetItemsByScriptType(1))
-            {
-                if (Mathf.Abs(item.transform.position.x - x) < 2f)
-                {
-                    return (CharacterItem)item;
-                }
-            }
-            return null;
-        }
-
         [Fact]
         public void FanSpinsUpOnATapAndKeepsSpinningAfterARestart()
         {
@@ -290,8 +278,8 @@ namespace Game.Tests
             Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye3", game.Screen);
             game.Tap("faceliftmachine9/Model/Btns/BtnConfirm/Up");
             game.Frames(100);
-            Assert.Equal(3, CharacterAt(73f).GetEyeId());
-            Assert.Equal(new Color32(255, 222, 194, 255), CharacterAt(73f).GetBodyColor());
+            Assert.Equal(3, ((CharacterItem)Item("character1", 73f)).GetEyeId());
+            Assert.Equal(new Color32(255, 222, 194, 255), ((CharacterItem)Item("character1", 73f)).GetBodyColor());
             Assert.Contains("[audio] sound_face_lift_machine_2", game.Output);
             game = game.Restart();
             Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye3", game.Screen);
@@ -304,7 +292,7 @@ namespace Game.Tests
             game.Tap("faceliftmachine9/Model/Btns/Btn1/Up");
             Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye2", game.Screen);
             game.Drop(76f, -1.25f, 71.8f, 0f);
-            Assert.Same(Item("faceliftmachinebed9"), CharacterAt(73f).parentItem);
+            Assert.Same(Item("faceliftmachinebed9"), Item("character1", 73f).parentItem);
             Assert.Contains("faceliftmachine9/Model/Head/Face/Eye/Sprite  (69.50, -0.35)  sprite=eye1", game.Screen);
         }
 
@@ -313,7 +301,7 @@ namespace Game.Tests
         {
             GameRun game = InPlace(3);
             game.Drop(63.7f, -0.95f, 61f, -0.35f);
-            Assert.Same(CharacterAt(61f), Item("facemask9").parentItem);
+            Assert.Same(Item("character1", 61f), Item("facemask9").parentItem);
             Assert.Contains("facemask9/Model/DragModel ", game.Screen);
             Assert.False(Item("facemask9").model.GetComponent<SpriteRenderer>().enabled);
             game.Drop(61f, -0.35f, 58f, -1f);
@@ -329,11 +317,11 @@ namespace Game.Tests
             Host.Touch(TouchPhase.Began, new Vector2(65.3f, -0.8f));
             Host.Touch(TouchPhase.Moved, new Vector2(62.5f, -1.2f));
             game.Frames(20);
-            Assert.NotEqual(new Color32(120, 200, 120, 255), CharacterAt(61f).headColor);
+            Assert.NotEqual(new Color32(120, 200, 120, 255), ((CharacterItem)Item("character1", 61f)).headColor);
             game.Frames(20);
             Host.Touch(TouchPhase.Ended, new Vector2(62.5f, -1.2f));
             game.Frames(2);
-            Assert.Equal(new Color32(120, 200, 120, 255), CharacterAt(61f).headColor);
+            Assert.Equal(new Color32(120, 200, 120, 255), ((CharacterItem)Item("character1", 61f)).headColor);
             Assert.Contains("Head/Face/Eye/Sprite  (61.00, -0.30)  sprite=eye_ill", game.Screen);
             Assert.Contains("[audio] sound_explode", game.Output);
         }
@@ -344,7 +332,7 @@ namespace Game.Tests
             game.Drop(47.2f, -0.9f, 57.2f, -1.2f);
             Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer/BlurImage ", game.Screen);
             game.Drop(61f, -1.25f, 57.2f, -0.85f);
-            Assert.Same(Item("eyemachinebox9"), CharacterAt(57.2f).parentItem);
+            Assert.Same(Item("eyemachinebox9"), Item("character1", 57.2f).parentItem);
             Assert.Contains("eyemachinedisplayer8/Model/Displayer/BlurImage  (52.00, -1.60)  sprite=1", game.Screen);
             game.Drop(57.2f, -1.25f, 61f, -1.25f);
             Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer", game.Screen);

@@ -10,11 +10,6 @@ namespace Game.Tests
     // orange1 (12.8), shelf1 (14.6, takes fruit only), holder1 (16.6), cabinet1 (19); the ground is at -2.6.
     public class PlaceTests
     {
-        private static Transform Item(string id)
-        {
-            return Singleton<Scene>.Instance.GetItemById(id).transform;
-        }
-
         [Fact]
         public void PlaceOpensWithItsItems()
         {
@@ -31,8 +26,8 @@ namespace Game.Tests
             GameRun game = InPlace(1);
             game.Drag(new Vector2(7.5f, -0.8f), new Vector2(9.6f, 1.5f));
             game.Frames(60);
-            Assert.Equal(-2.6f, Item("cup1").position.y, 2);
-            Assert.Equal(9.6f, Item("cup1").position.x, 1);
+            Assert.Equal(-2.6f, Item("cup1").transform.position.y, 2);
+            Assert.Equal(9.6f, Item("cup1").transform.position.x, 1);
         }
 
         [Fact]
@@ -41,11 +36,11 @@ namespace Game.Tests
             GameRun game = InPlace(1);
             game.Drag(new Vector2(7.5f, -0.8f), new Vector2(11f, -1.5f));
             game.Frames(30);
-            Assert.Same(Item("tray1").GetComponent<Game.Component.BaseItem>(), Item("cup1").GetComponent<Game.Component.BaseItem>().parentItem);
+            Assert.Same(Item("tray1"), Item("cup1").parentItem);
             game.Drag(new Vector2(11.8f, -2.45f), new Vector2(13.8f, -2.45f));
             game.Frames(60);
-            Assert.Equal(Item("tray1").position.x, Item("cup1").position.x, 1);
-            Assert.True(Item("cup1").position.z < Item("tray1").position.z);
+            Assert.Equal(Item("tray1").transform.position.x, Item("cup1").transform.position.x, 1);
+            Assert.True(Item("cup1").transform.position.z < Item("tray1").transform.position.z);
         }
 
         [Fact]
@@ -54,7 +49,7 @@ namespace Game.Tests
             GameRun game = InPlace(1);
             game.Drag(new Vector2(7.5f, -0.8f), new Vector2(14.6f, 0f));
             game.Frames(60);
-            Assert.Equal(-2.6f, Item("cup1").position.y, 2);
+            Assert.Equal(-2.6f, Item("cup1").transform.position.y, 2);
             game.Drag(new Vector2(12.8f, -2.35f), new Vector2(14.6f, 0f));
             game.Frames(60);
             Assert.Contains("shelf1/Model/Platform/orange1/Model ", game.Screen);

@@ -46,7 +46,7 @@ namespace Game.Tests
             Assert.Contains("$2.99", game.Screen);
             game.Tap("BtnPurchase");
             TypeYear(game, "1990");
-            Assert.Contains("store: purchase unlock_all unpaid", game.Output);
+            Assert.Contains("unlock all: purchase failed", game.Output);
             Assert.False(Singleton<SaveManager>.Instance.IsUnlock);
             Assert.Contains("PurchaseView/Block1/BtnPurchase ", game.Screen);
 
@@ -61,7 +61,7 @@ namespace Game.Tests
             game.Tap("BtnPurchase");
             TypeYear(game, (DateTime.Now.Year - 10).ToString());
             Assert.Contains("age check refused", game.Output);
-            Assert.DoesNotContain("store: purchase", game.Output);
+            Assert.DoesNotContain("unlock all:", game.Output);
         }
 
         [Fact]
