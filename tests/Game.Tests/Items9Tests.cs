@@ -75,7 +75,7 @@ namespace Game.Tests
         public void WaterDispenserTintsItsWaterAndItsOutletIsAWaterTrigger()
         {
             GameRun game = InPlace(3);
-            Assert.Contains("waterdispenser9/Model/Water ", game.Screen);
+            Assert.DoesNotContain("waterdispenser9/Model/Water ", game.Screen);
             Assert.Equal(new Color32(120, 200, 255, 255), (Color32)Child("waterdispenser9", "Water").GetComponent<SpriteRenderer>().color);
             Transform outlet = Child("waterdispenser9", "WaterOutlet");
             Assert.Equal(12, outlet.gameObject.layer);

@@ -17,6 +17,7 @@ namespace Game.Component
         private Transform water;
         private float startFill;                //新物件的水量（scriptParams）
         private float lastAdd;                  //上次倒进来的水量
+        private WaterDispenserItem dispenser;   //杯子在它的出水口下面/the dispenser (or faucet) whose outlet the cup is held under
 
         public override void Init(ItemArchiveData data)
         {
@@ -34,6 +35,38 @@ namespace Game.Component
         {
             base.LateUpdate();
             this.LatedUpdateFill();
+            if (this.dispenser != null)
+            {
+                this.AddFill(Time.deltaTime / 2);
+                this.UpdateMixColor(this.dispenser.itemData.bodyColor);
+            }
+        }
+
+        //饮水机只在有杯子时出水；水龙头开着就一直出水/A dispenser's stream shows only while it has cups; a faucet's runs while it is open
+        protected override void OnItemCompTriggerEnter(ColliderData collData)
+        {
+            base.OnItemCompTriggerEnter(collData);
+            if (collData.trigger.type == ItemComponentTrigger.Type.WaterOutlet)
+            {
+                this.dispenser = (WaterDispenserItem)collData.item;
+                if (!(this.dispenser is FaucetItem))
+                {
+                    this.dispenser.AddTargetItem(this);
+                }
+            }
+        }
+
+        protected override void OnItemCompTriggerExit(ColliderData collData)
+        {
+            base.OnItemCompTriggerExit(collData);
+            if (collData.item == this.dispenser)
+            {
+                if (!(this.dispenser is FaucetItem))
+                {
+                    this.dispenser.RemoveTargetItem(this);
+                }
+                this.dispenser = null;
+            }
         }
 
         //水面保持水平
