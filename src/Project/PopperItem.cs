@@ -28,6 +28,27 @@ namespace Game.Component {
         }
 
         protected override void LateUpdate () {
+            base.LateUpdate ();
+            if (anim == Anim.Static) {
+                return;
+            }
+            animTime -= Time.deltaTime;
+            if (animTime > 0) {
+                model.localPosition = originalPos + new Vector3 (UnityEngine.Random.Range (-0.04f, 0.04f), UnityEngine.Random.Range (-0.04f, 0.04f));
+                return;
+            }
+            anim = Anim.Static;
+            model.localPosition = originalPos;
+            CreatePopcorn ();
+        }
+
+        public override void QuicklyTouch (TouchEventData touchEventData) {
+            base.QuicklyTouch (touchEventData);
+            if (anim == Anim.Static) {
+                anim = Anim.Shake;
+                animTime = 1f;
+                originalPos = model.localPosition;
+            }
         }
 
         private void CreatePopcorn () {

@@ -7,6 +7,7 @@ namespace Game.Tests
 {
     // The water dispenser and the popcorn machine (ground at -2.6). Place 3: waterdispenser9 (95, its outlet at -2.1) with
     // a cup10 beside it (96.3), faucet9 (98, on the wall at -0.8, its outlet at 97.7, -1.4) with a cup10 under it (97.7).
+    // Place 5: popper1 (114).
     public class Items18Tests
     {
         [Fact]
@@ -26,6 +27,20 @@ namespace Game.Tests
             game.Hold(97.7f, -2.25f, 97.7f, -1.5f, 10);
             game.Release(97.7f, -1.5f);
             Assert.Contains("faucet9/Model/Water ", game.Screen);
+        }
+
+        [Fact]
+        public void PopcornMachineShakesOnATapThenMakesAPopcornOnIt()
+        {
+            GameRun game = InPlace(5);
+            BaseItem popper = Item("popper1");
+            game.Tap("popper1/Model");
+            game.Frames(5);
+            Assert.NotEqual(0f, popper.model.localPosition.x);
+            Assert.Empty(popper.childItems);
+            game.Frames(30);
+            Assert.Equal(0f, popper.model.localPosition.x);
+            Assert.Equal("popcorn1", popper.childItems[0].itemData.id);
         }
     }
 }
