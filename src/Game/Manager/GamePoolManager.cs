@@ -37,8 +37,14 @@ namespace Game.Manager
         public void Despawn(Transform obj)
         {
             string path;
-            if (obj == null || !this.paths.TryGetValue(obj, out path))
+            if (obj == null)
             {
+                return;
+            }
+            //不是池里取出的（如 EffectManager 显示的特效）就直接销毁
+            if (!this.paths.TryGetValue(obj, out path))
+            {
+                Object.Destroy(obj.gameObject);
                 return;
             }
             obj.gameObject.SetActive(false);
