@@ -81,6 +81,7 @@ namespace Game.Tests
             Assert.Equal(141.74f, Item("slidingdoor1").model.position.x, 2);
             Assert.Equal(139.9f, Item("slidingdoor1").transform.Find("Mask").position.x, 2);
         }
+
         [Fact]
         public void ThirdToothToolPlaysGame3AndGoesBackToItsHolder()
         {
