@@ -10,7 +10,7 @@ namespace SimpleJSON
         private readonly List<JSONNode> list = new List<JSONNode>();
 
         // Out of range reads as null; setting out of range appends. Null is stored as JSONNull.
-        public override JSONNode this[int index]
+        public JSONNode this[int index]
         {
             get
             {
@@ -37,7 +37,7 @@ namespace SimpleJSON
             }
         }
 
-        public override int Count
+        public int Count
         {
             get { return list.Count; }
         }

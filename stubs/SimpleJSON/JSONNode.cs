@@ -1,6 +1,5 @@
 // Working replacement of the SimpleJSON library (not available here): the base node, conversions and the parser.
 using System;
-using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
 
@@ -10,23 +9,6 @@ namespace SimpleJSON
     // a null node (or JSONNull) converts to 0 / 0f / false / null string.
     public abstract class JSONNode
     {
-        public virtual JSONNode this[string key]
-        {
-            get { return null; }
-            set { }
-        }
-
-        public virtual JSONNode this[int index]
-        {
-            get { return null; }
-            set { }
-        }
-
-        public virtual int Count
-        {
-            get { return 0; }
-        }
-
         // Text of a value node; the JSON text for objects and arrays; null for JSONNull.
         public virtual string Value
         {
@@ -83,11 +65,6 @@ namespace SimpleJSON
                 }
                 return 0f;
             }
-        }
-
-        public virtual double AsDouble
-        {
-            get { return ParseDouble(Value); }
         }
 
         // "true"/"false" text, otherwise any non-zero number is true.
@@ -180,16 +157,6 @@ namespace SimpleJSON
             return new JSONNumber(s);
         }
 
-        public static implicit operator JSONNode(double n)
-        {
-            string s = n.ToString("R", CultureInfo.InvariantCulture);
-            if (double.IsNaN(n) || double.IsInfinity(n))
-            {
-                return new JSONString(s);
-            }
-            return new JSONNumber(s);
-        }
-
         public static implicit operator JSONNode(bool b)
         {
             return new JSONBool(b);
@@ -220,11 +187,6 @@ namespace SimpleJSON
         public static implicit operator float(JSONNode n)
         {
             return IsNull(n) ? 0f : n.AsFloat;
-        }
-
-        public static implicit operator double(JSONNode n)
-        {
-            return IsNull(n) ? 0.0 : n.AsDouble;
         }
 
         public static implicit operator bool(JSONNode n)

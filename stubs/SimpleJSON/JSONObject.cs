@@ -11,7 +11,7 @@ namespace SimpleJSON
         private readonly Dictionary<string, JSONNode> items = new Dictionary<string, JSONNode>();
 
         // Missing key reads as null. Setting null stores a JSONNull (written as null).
-        public override JSONNode this[string key]
+        public JSONNode this[string key]
         {
             get
             {
@@ -22,37 +22,6 @@ namespace SimpleJSON
             {
                 Add(key, value);
             }
-        }
-
-        // Value at position index (insertion order), or null.
-        public override JSONNode this[int index]
-        {
-            get
-            {
-                if (index < 0 || index >= order.Count)
-                {
-                    return null;
-                }
-                return items[order[index]];
-            }
-            set
-            {
-                if (index >= 0 && index < order.Count)
-                {
-                    items[order[index]] = value ?? JSONNull.Instance;
-                }
-            }
-        }
-
-        public override int Count
-        {
-            get { return order.Count; }
-        }
-
-        // A copy, so the object may be changed while looping over it.
-        public List<string> Keys
-        {
-            get { return new List<string>(order); }
         }
 
         // Adds the key, or replaces its value in place if it is already there.
@@ -67,11 +36,6 @@ namespace SimpleJSON
                 order.Add(key);
             }
             items[key] = value;
-        }
-
-        public bool HasKey(string key)
-        {
-            return items.ContainsKey(key);
         }
 
         // Returns the removed node, or null if the key was absent.

@@ -10,10 +10,6 @@ namespace UnityEngine
         {
         }
 
-        public void Call(string methodName, params object[] args)
-        {
-        }
-
         public T Call<T>(string methodName, params object[] args)
         {
             return Answer<T>();
@@ -25,11 +21,6 @@ namespace UnityEngine
         }
 
         public T GetStatic<T>(string fieldName)
-        {
-            return Answer<T>();
-        }
-
-        public T CallStatic<T>(string methodName, params object[] args)
         {
             return Answer<T>();
         }

@@ -3,8 +3,6 @@ namespace UnityEngine
 {
     public sealed class AudioClip : Object
     {
-        public float length = 1f;
-
         private AudioClip()
         {
         }

@@ -11,17 +11,6 @@ namespace UnityEngine
 
         public AudioClip clip;
         public bool loop;
-        public float volume = 1f;
-        public float pitch = 1f;
-        public bool mute;
-        public bool playOnAwake = true;
-        public float time;
-
-        // A clip without loop ends after its length (a placeholder lasts 1 s of game time).
-        public bool isPlaying
-        {
-            get { return this.playing && this.clip != null && (this.loop || Time.now < this.started + this.clip.length); }
-        }
 
         public void Play()
         {
@@ -41,24 +30,9 @@ namespace UnityEngine
             }
         }
 
-        public void PlayOneShot(AudioClip clip, float volumeScale)
-        {
-            PlayOneShot(clip);
-        }
-
         public void Stop()
         {
             this.playing = false;
-        }
-
-        public void Pause()
-        {
-            this.playing = false;
-        }
-
-        public void UnPause()
-        {
-            this.playing = this.clip != null;
         }
     }
 }

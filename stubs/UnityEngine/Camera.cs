@@ -10,11 +10,6 @@ namespace UnityEngine
 
         public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float depth;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-        public int cullingMask = -1;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
         public RenderTexture targetTexture;
         private float aspectValue = -1f;
 
@@ -32,16 +27,6 @@ namespace UnityEngine
         {
             get { return this.aspectValue > 0f ? this.aspectValue : (float)Screen.width / Screen.height; }
             set { this.aspectValue = value; }
-        }
-
-        public int pixelWidth
-        {
-            get { return Screen.width; }
-        }
-
-        public int pixelHeight
-        {
-            get { return Screen.height; }
         }
 
         // The enabled live camera named "Main Camera" (or tagged MainCamera), else the first enabled one drawing to the screen.

@@ -4,23 +4,11 @@ namespace UnityEngine
 {
     public sealed class Canvas : Behaviour
     {
-        public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
-        public Camera worldCamera;
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public bool overrideSorting;
-        public float planeDistance = 100f;
 
         internal override bool WantsRectTransform
         {
             get { return true; }
         }
-    }
-
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
     }
 }

@@ -10,11 +10,6 @@ namespace UnityEngine
         // World axis-aligned box around the shape (z: the object's z, no depth).
         public abstract Bounds bounds { get; }
 
-        public bool OverlapPoint(Vector2 point)
-        {
-            return HitFraction(point, point) >= 0f;
-        }
-
         // Where the segment a->b first meets the shape, as a fraction 0..1 of its length; -1 when it misses.
         internal abstract float HitFraction(Vector2 a, Vector2 b);
 

@@ -20,17 +20,6 @@ namespace UnityEngine
             this.a = (byte)a;
         }
 
-        // t is clamped to 0..1; channels are truncated to bytes.
-        public static Color32 Lerp(Color32 a, Color32 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color32(
-                (int)(a.r + (b.r - a.r) * t),
-                (int)(a.g + (b.g - a.g) * t),
-                (int)(a.b + (b.b - a.b) * t),
-                (int)(a.a + (b.a - a.a) * t));
-        }
-
         public bool Equals(Color32 other) { return r == other.r && g == other.g && b == other.b && a == other.a; }
         public override bool Equals(object obj) { return obj is Color32 && Equals((Color32)obj); }
         public override int GetHashCode() { return (r << 24) | (g << 16) | (b << 8) | a; }

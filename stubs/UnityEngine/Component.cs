@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Component (the engine is not here): a part of a GameObject, forwarding to it.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -24,25 +22,9 @@ namespace UnityEngine
             set { this.go.name = value; }
         }
 
-        public string tag
-        {
-            get { return this.go.tag; }
-            set { this.go.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.go.tag == tag;
-        }
-
         public T GetComponent<T>()
         {
             return this.go.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return this.go.GetComponent(type);
         }
 
         public T[] GetComponents<T>()
@@ -53,11 +35,6 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             return this.go.GetComponentInChildren<T>(false);
-        }
-
-        public T GetComponentInChildren<T>(bool includeInactive)
-        {
-            return this.go.GetComponentInChildren<T>(includeInactive);
         }
 
         public T[] GetComponentsInChildren<T>()
@@ -73,11 +50,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return this.go.GetComponentInParent<T>(false);
-        }
-
-        public T GetComponentInParent<T>(bool includeInactive)
-        {
-            return this.go.GetComponentInParent<T>(includeInactive);
         }
 
         // Called on the copy after Instantiate's MemberwiseClone: engine parts deep-copy their own collections here.

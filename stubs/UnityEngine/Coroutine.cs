@@ -10,7 +10,6 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
-        internal string invokeName;
 
         // What it waits for: Next (a frame), Seconds, EndOfFrame, Inner (another coroutine).
         internal Coroutines.Wait wait;

@@ -31,33 +31,11 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void Stop(MonoBehaviour owner, Coroutine co, IEnumerator routine)
-        {
-            foreach (Coroutine c in running)
-            {
-                if (ReferenceEquals(c.owner, owner) && ((co != null && ReferenceEquals(c, co)) || (routine != null && ReferenceEquals(c.routine, routine))))
-                {
-                    c.done = true;
-                }
-            }
-        }
-
         internal static void StopAll(MonoBehaviour owner)
         {
             foreach (Coroutine c in running)
             {
                 if (ReferenceEquals(c.owner, owner))
-                {
-                    c.done = true;
-                }
-            }
-        }
-
-        internal static void StopInvokes(MonoBehaviour owner, string name)
-        {
-            foreach (Coroutine c in running)
-            {
-                if (ReferenceEquals(c.owner, owner) && c.invokeName != null && (name == null || c.invokeName == name))
                 {
                     c.done = true;
                 }

@@ -16,17 +16,7 @@ namespace UnityEngine
             Write("[log] ", message);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write("[log] ", message);
-        }
-
         public static void LogWarning(object message)
-        {
-            Write("[warning] ", message);
-        }
-
-        public static void LogWarning(object message, Object context)
         {
             Write("[warning] ", message);
         }
@@ -36,24 +26,9 @@ namespace UnityEngine
             Write("[error] ", message);
         }
 
-        public static void LogError(object message, Object context)
-        {
-            Write("[error] ", message);
-        }
-
         public static void LogException(Exception exception)
         {
             Write("[error] ", exception);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write("[log] ", string.Format(format, args));
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write("[error] ", string.Format(format, args));
         }
 
         private static void Write(string prefix, object message)

@@ -27,22 +27,9 @@ namespace UnityEngine
             World.Created(this);
         }
 
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type t in components)
-            {
-                AddComponent(t);
-            }
-        }
-
         public Transform transform
         {
             get { return this.tr; }
-        }
-
-        public GameObject gameObject
-        {
-            get { return this; }
         }
 
         public bool activeSelf
@@ -74,11 +61,6 @@ namespace UnityEngine
             bool was = this.activeInHierarchy;
             this.selfActive = value;
             World.ActiveChanged(this, was);
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return this.tag == tag;
         }
 
         public T AddComponent<T>() where T : Component
@@ -115,20 +97,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public T GetComponentInChildren<T>()
-        {
-            return GetComponentInChildren<T>(false);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive)
         {
             T[] all = GetComponentsInChildren<T>(includeInactive);
             return all.Length > 0 ? all[0] : default(T);
-        }
-
-        public T[] GetComponentsInChildren<T>()
-        {
-            return GetComponentsInChildren<T>(false);
         }
 
         // Self first, then the children depth first; inactive objects only when asked.
@@ -140,11 +112,6 @@ namespace UnityEngine
                 CollectDown(this.tr, list, includeInactive);
             }
             return list.ToArray();
-        }
-
-        public T GetComponentInParent<T>()
-        {
-            return GetComponentInParent<T>(false);
         }
 
         // Self first, then up the parents; inactive objects only when asked.
@@ -186,12 +153,6 @@ namespace UnityEngine
                     CollectDown(child, list, includeInactive);
                 }
             }
-        }
-
-        // The first live active object with this name, or path "A/B".
-        public static GameObject Find(string name)
-        {
-            return World.Find(name);
         }
     }
 }

@@ -9,9 +9,6 @@ namespace UnityEngine
 {
     public static class Host
     {
-        // Set when the game calls Application.Quit.
-        public static bool QuitRequested;
-
         // One frame: time +1/30 s; the next touch and keys into Input; UI pointer events; Start for new behaviours;
         // Update; coroutines; LateUpdate; WaitForEndOfFrame coroutines; trigger enter/exit; then what Destroy asked for.
         public static void Frame()
@@ -28,14 +25,6 @@ namespace UnityEngine
             Coroutines.RunEndOfFrame();
             Physics2D.CheckTriggers();
             World.RunDestroys();
-        }
-
-        public static void Frames(int count)
-        {
-            for (int i = 0; i < count; i++)
-            {
-                Frame();
-            }
         }
 
         // A touch at a world point, presented by the next Frame (touches queue up: one per frame). Began and Moved stay
@@ -78,7 +67,6 @@ namespace UnityEngine
             PlayerPrefs.Forget();
             Random.InitState(0);
             RenderTexture.active = null;
-            QuitRequested = false;
         }
 
         // The first active object with this name, or whose path ends with "A/B".

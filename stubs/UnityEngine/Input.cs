@@ -13,21 +13,9 @@ namespace UnityEngine
         private static Touch current;
         private static Vector3 mouse;
 
-        public static bool multiTouchEnabled = true;
-
-        public static bool touchSupported
-        {
-            get { return true; }
-        }
-
         public static int touchCount
         {
             get { return hasTouch ? 1 : 0; }
-        }
-
-        public static Touch[] touches
-        {
-            get { return hasTouch ? new Touch[] { current } : new Touch[0]; }
         }
 
         public static Touch GetTouch(int index)
@@ -39,39 +27,14 @@ namespace UnityEngine
             return current;
         }
 
-        public static Vector3 mousePosition
-        {
-            get { return mouse; }
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && hasTouch && current.phase == TouchPhase.Began;
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && hasTouch && current.phase != TouchPhase.Ended && current.phase != TouchPhase.Canceled;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && hasTouch && (current.phase == TouchPhase.Ended || current.phase == TouchPhase.Canceled);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return key == KeyCode.Mouse0 ? GetMouseButtonDown(0) : keys.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return key == KeyCode.Mouse0 ? GetMouseButton(0) : keys.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return key == KeyCode.Mouse0 && GetMouseButtonUp(0);
         }
 
         internal static void QueueTouch(TouchPhase phase, Vector2 worldPos)

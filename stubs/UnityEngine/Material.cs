@@ -26,18 +26,6 @@ namespace UnityEngine
             this.textures = new Dictionary<string, Texture>(source.textures);
         }
 
-        public Color color
-        {
-            get { return GetColor("_Color"); }
-            set { SetColor("_Color", value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture("_MainTex"); }
-            set { SetTexture("_MainTex", value); }
-        }
-
         public void SetFloat(string name, float value)
         {
             this.floats[name] = value;
@@ -49,41 +37,9 @@ namespace UnityEngine
             return this.floats.TryGetValue(name, out v) ? v : 0f;
         }
 
-        public void SetInt(string name, int value)
-        {
-            this.floats[name] = value;
-        }
-
-        public int GetInt(string name)
-        {
-            return (int)GetFloat(name);
-        }
-
-        public void SetColor(string name, Color value)
-        {
-            this.colors[name] = value;
-        }
-
-        public Color GetColor(string name)
-        {
-            Color c;
-            return this.colors.TryGetValue(name, out c) ? c : Color.white;
-        }
-
         public void SetTexture(string name, Texture value)
         {
             this.textures[name] = value;
-        }
-
-        public Texture GetTexture(string name)
-        {
-            Texture t;
-            return this.textures.TryGetValue(name, out t) ? t : null;
-        }
-
-        public bool HasProperty(string name)
-        {
-            return this.floats.ContainsKey(name) || this.colors.ContainsKey(name) || this.textures.ContainsKey(name);
         }
     }
 }

@@ -38,11 +38,6 @@ namespace UnityEngine
             return m;
         }
 
-        internal static bool Has(MonoBehaviour b, string name)
-        {
-            return Find(b.GetType(), name, Type.EmptyTypes) != null;
-        }
-
         // Calls b.name(); an exception is logged as Unity does and the frame goes on.
         internal static void Send(MonoBehaviour b, string name)
         {

@@ -24,58 +24,5 @@ namespace UnityEngine
             }
             return Coroutines.Start(this, routine);
         }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            Coroutines.Stop(this, routine, null);
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            Coroutines.Stop(this, null, routine);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Coroutines.StopAll(this);
-        }
-
-        // Calls the named method (no arguments) after time seconds.
-        public void Invoke(string methodName, float time)
-        {
-            Coroutine c = StartCoroutine(InvokeLater(methodName, time));
-            if (c != null)
-            {
-                c.invokeName = methodName;
-            }
-        }
-
-        public void CancelInvoke()
-        {
-            Coroutines.StopInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Coroutines.StopInvokes(this, methodName);
-        }
-
-        internal IEnumerator InvokeLater(string methodName, float time)
-        {
-            if (time > 0f)
-            {
-                yield return new WaitForSeconds(time);
-            }
-            else
-            {
-                yield return null;
-            }
-            Messages.Send(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
     }
 }

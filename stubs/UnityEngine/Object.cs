@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Object (the engine is not here): names, copies, destruction and Unity's "destroyed equals null".
-using System;
-
 namespace UnityEngine
 {
     public class Object
@@ -31,35 +29,10 @@ namespace UnityEngine
             return o;
         }
 
-        public int GetInstanceID()
-        {
-            return this.id;
-        }
-
         // Copies a GameObject with its hierarchy and components; copying a component copies its GameObject.
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)World.Instantiate(original, null, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent) where T : Object
-        {
-            return (T)World.Instantiate(original, parent, false, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)World.Instantiate(original, parent, worldPositionStays, null, null);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            return (T)World.Instantiate(original, null, false, position, rotation);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            return (T)World.Instantiate(original, parent, true, position, rotation);
         }
 
         public static Object Instantiate(Object original)
@@ -78,25 +51,10 @@ namespace UnityEngine
             World.Destroy(obj, t);
         }
 
-        public static void DestroyImmediate(Object obj)
-        {
-            World.DestroyNow(obj);
-        }
-
-        // There is one scene here, nothing is unloaded.
-        public static void DontDestroyOnLoad(Object target)
-        {
-        }
-
         // True for a real reference that has not been destroyed.
         internal static bool Alive(Object o)
         {
             return !ReferenceEquals(o, null) && !o.destroyed;
-        }
-
-        public static implicit operator bool(Object o)
-        {
-            return Alive(o);
         }
 
         public static bool operator ==(Object a, Object b)

@@ -4,9 +4,6 @@ namespace UnityEngine
     public enum ParticleSystemGradientMode
     {
         Color,
-        Gradient,
-        TwoColors,
-        TwoGradients,
-        RandomColor
+        TwoColors
     }
 }

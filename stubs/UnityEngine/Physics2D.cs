@@ -8,9 +8,7 @@ namespace UnityEngine
 {
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
         private const float Far = 100000f;
 
         public static bool queriesHitTriggers = true;
@@ -18,30 +16,10 @@ namespace UnityEngine
         // Trigger pairs overlapping at the last check.
         private static Dictionary<long, Collider2D[]> touching = new Dictionary<long, Collider2D[]>();
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
-        {
-            return First(RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers));
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
-        {
-            return First(RaycastAll(origin, direction, distance, DefaultRaycastLayers));
-        }
-
         // A zero direction is a test of the point.
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             return First(RaycastAll(origin, direction, distance, layerMask));
-        }
-
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
-        {
-            return RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance)
-        {
-            return RaycastAll(origin, direction, distance, DefaultRaycastLayers);
         }
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
@@ -60,21 +38,6 @@ namespace UnityEngine
                 }
             }
             return Sorted(hits);
-        }
-
-        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return First(BoxCastAll(origin, size, angle, direction, distance, layerMask));
-        }
-
-        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction)
-        {
-            return BoxCastAll(origin, size, angle, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance)
-        {
-            return BoxCastAll(origin, size, angle, direction, distance, DefaultRaycastLayers);
         }
 
         // The box (angle ignored) swept along direction*distance is taken as one box around start and end.
@@ -96,31 +59,6 @@ namespace UnityEngine
                 }
             }
             return Sorted(hits);
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            return OverlapPoint(point, DefaultRaycastLayers);
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask)
-        {
-            return First(RaycastAll(point, Vector2.zero, 0f, layerMask)).collider;
-        }
-
-        public static Collider2D[] OverlapPointAll(Vector2 point)
-        {
-            return OverlapPointAll(point, DefaultRaycastLayers);
-        }
-
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask)
-        {
-            return ToColliders(RaycastAll(point, Vector2.zero, 0f, layerMask));
-        }
-
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle)
-        {
-            return OverlapBoxAll(point, size, angle, DefaultRaycastLayers);
         }
 
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask)

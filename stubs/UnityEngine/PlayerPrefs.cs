@@ -23,48 +23,6 @@ namespace UnityEngine
             Set(key, value.ToString(CultureInfo.InvariantCulture));
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string v;
-            float f;
-            return Values().TryGetValue(key, out v) && float.TryParse(v, NumberStyles.Float, CultureInfo.InvariantCulture, out f) ? f : defaultValue;
-        }
-
-        public static void SetFloat(string key, float value)
-        {
-            Set(key, value.ToString("R", CultureInfo.InvariantCulture));
-        }
-
-        public static string GetString(string key, string defaultValue = "")
-        {
-            string v;
-            return Values().TryGetValue(key, out v) ? v : defaultValue;
-        }
-
-        public static void SetString(string key, string value)
-        {
-            Set(key, value ?? "");
-        }
-
-        public static bool HasKey(string key)
-        {
-            return Values().ContainsKey(key);
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (Values().Remove(key))
-            {
-                Save();
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            Values().Clear();
-            Save();
-        }
-
         public static void Save()
         {
             StringBuilder sb = new StringBuilder();

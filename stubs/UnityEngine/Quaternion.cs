@@ -20,8 +20,6 @@ namespace UnityEngine
             this.w = w;
         }
 
-        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
         // Rotation of angle degrees around axis.
         public static Quaternion AngleAxis(float angle, Vector3 axis)
         {
@@ -91,14 +89,6 @@ namespace UnityEngine
                 a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
                 a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-        }
-
-        // Rotates the vector v by q.
-        public static Vector3 operator *(Quaternion q, Vector3 v)
-        {
-            Vector3 u = new Vector3(q.x, q.y, q.z);
-            Vector3 t = Vector3.Cross(u, v) * 2f;
-            return v + t * q.w + Vector3.Cross(u, t);
         }
 
         public override string ToString()

@@ -11,12 +11,6 @@ namespace UnityEngine
             rng = new System.Random(seed);
         }
 
-        // Float in 0..1.
-        public static float value
-        {
-            get { return Range(0f, 1f); }
-        }
-
         // min inclusive, max exclusive; min when the range is empty.
         public static int Range(int minInclusive, int maxExclusive)
         {

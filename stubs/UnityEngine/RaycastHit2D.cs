@@ -5,18 +5,7 @@ namespace UnityEngine
     {
         public Collider2D collider;
         public Vector2 point;
-        public Vector2 normal;
         public float distance;
         public float fraction;
-
-        public Transform transform
-        {
-            get { return this.collider != null ? this.collider.transform : null; }
-        }
-
-        public static implicit operator bool(RaycastHit2D hit)
-        {
-            return hit.collider != null;
-        }
     }
 }

@@ -5,21 +5,11 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100f, 100f);
 
-        // Kept, not used: the area is always centred on the position.
-        public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
-
         // The local position's x,y.
         public Vector2 anchoredPosition
         {
             get { return new Vector2(this.lp.x, this.lp.y); }
             set { this.lp = new Vector3(value.x, value.y, this.lp.z); }
-        }
-
-        public Rect rect
-        {
-            get { return new Rect(-this.sizeDelta.x / 2f, -this.sizeDelta.y / 2f, this.sizeDelta.x, this.sizeDelta.y); }
         }
 
         // World rectangle (rotation ignored).

@@ -13,14 +13,5 @@ namespace UnityEngine
             this.h = height;
             this.depth = depth;
         }
-
-        public bool Create()
-        {
-            return true;
-        }
-
-        public void Release()
-        {
-        }
     }
 }

@@ -7,29 +7,10 @@ namespace UnityEngine
         private Material shared;
         private bool ownMaterial;
 
-        public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public int sortingLayerID;
-
         public bool enabled
         {
             get { return this.on; }
             set { this.on = value; }
-        }
-
-        public bool isVisible
-        {
-            get { return this.on && this.go.activeInHierarchy; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return this.shared; }
-            set
-            {
-                this.shared = value;
-                this.ownMaterial = false;
-            }
         }
 
         // As Unity: the first read makes this renderer's own copy.
@@ -49,11 +30,6 @@ namespace UnityEngine
                 this.shared = value;
                 this.ownMaterial = true;
             }
-        }
-
-        public virtual Bounds bounds
-        {
-            get { return new Bounds(this.transform.position, Vector3.zero); }
         }
 
         internal override void AfterClone()

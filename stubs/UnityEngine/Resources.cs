@@ -46,12 +46,6 @@ namespace UnityEngine
             return o;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            T one = Load<T>(path);
-            return one != null ? new T[] { one } : new T[0];
-        }
-
         public static void UnloadUnusedAssets()
         {
             cache.Clear();

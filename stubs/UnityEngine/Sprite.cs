@@ -28,17 +28,6 @@ namespace UnityEngine
             get { return this.area; }
         }
 
-        // In pixels from the rect's bottom-left.
-        public Vector2 pivot
-        {
-            get { return this.pivotPixels; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return this.unitPixels; }
-        }
-
         // In units, around the pivot.
         public Bounds bounds
         {

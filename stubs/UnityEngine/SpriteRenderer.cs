@@ -5,11 +5,9 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
 
         // The sprite's box (a placeholder is 1x1 unit) scaled with the object, rotation ignored.
-        public override Bounds bounds
+        public Bounds bounds
         {
             get
             {

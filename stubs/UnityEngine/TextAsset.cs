@@ -7,11 +7,6 @@ namespace UnityEngine
     {
         private byte[] data;
 
-        public TextAsset(string text)
-        {
-            this.data = Encoding.UTF8.GetBytes(text);
-        }
-
         internal TextAsset(byte[] data, string name)
         {
             this.data = data;

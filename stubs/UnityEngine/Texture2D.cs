@@ -54,62 +54,12 @@ namespace UnityEngine
         {
         }
 
-        public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
-        {
-        }
-
         public void Apply()
         {
         }
 
         public void Apply(bool updateMipmaps)
         {
-        }
-
-        public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
-        {
-        }
-
-        public Color GetPixel(int x, int y)
-        {
-            int i = Index(x, y);
-            byte[] d = Data;
-            switch (this.format)
-            {
-                case TextureFormat.RGB24:
-                    return new Color32(d[i], d[i + 1], d[i + 2], 255);
-                case TextureFormat.ARGB32:
-                    return new Color32(d[i + 1], d[i + 2], d[i + 3], d[i]);
-                default:
-                    return new Color32(d[i], d[i + 1], d[i + 2], d[i + 3]);
-            }
-        }
-
-        public void SetPixel(int x, int y, Color color)
-        {
-            int i = Index(x, y);
-            byte[] d = Data;
-            Color32 c = color;
-            switch (this.format)
-            {
-                case TextureFormat.RGB24:
-                    d[i] = c.r;
-                    d[i + 1] = c.g;
-                    d[i + 2] = c.b;
-                    break;
-                case TextureFormat.ARGB32:
-                    d[i] = c.a;
-                    d[i + 1] = c.r;
-                    d[i + 2] = c.g;
-                    d[i + 3] = c.b;
-                    break;
-                default:
-                    d[i] = c.r;
-                    d[i + 1] = c.g;
-                    d[i + 2] = c.b;
-                    d[i + 3] = c.a;
-                    break;
-            }
         }
 
         // Takes the size from a PNG header; the pixels stay blank.
@@ -122,14 +72,6 @@ namespace UnityEngine
                 this.data = null;
             }
             return true;
-        }
-
-        // Clamped to the texture, as Unity's Clamp mode.
-        private int Index(int x, int y)
-        {
-            x = Math.Max(0, Math.Min(this.w - 1, x));
-            y = Math.Max(0, Math.Min(this.h - 1, y));
-            return (y * this.w + x) * BytesPerPixel;
         }
     }
 }

@@ -15,46 +15,15 @@ namespace UnityEngine
             get { return (float)(FrameSeconds * scale); }
         }
 
-        public static float unscaledDeltaTime
-        {
-            get { return (float)FrameSeconds; }
-        }
-
-        public static float fixedDeltaTime
-        {
-            get { return (float)FrameSeconds; }
-        }
-
         public static float time
         {
             get { return (float)now; }
-        }
-
-        public static float timeSinceLevelLoad
-        {
-            get { return (float)now; }
-        }
-
-        public static float unscaledTime
-        {
-            get { return (float)real; }
         }
 
         // The frame clock too, so runs repeat.
         public static float realtimeSinceStartup
         {
             get { return (float)real; }
-        }
-
-        public static int frameCount
-        {
-            get { return frames; }
-        }
-
-        public static float timeScale
-        {
-            get { return scale; }
-            set { scale = value; }
         }
 
         internal static void Advance()

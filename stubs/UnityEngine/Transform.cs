@@ -24,19 +24,6 @@ namespace UnityEngine
             set { SetParent(value, true); }
         }
 
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (!ReferenceEquals(t.parentT, null))
-                {
-                    t = t.parentT;
-                }
-                return t;
-            }
-        }
-
         public int childCount
         {
             get { return this.children.Count; }
@@ -143,16 +130,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 up
-        {
-            get { return TransformDirection(new Vector3(0f, 1f, 0f)); }
-        }
-
-        public Vector3 right
-        {
-            get { return TransformDirection(new Vector3(1f, 0f, 0f)); }
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             for (Transform t = this; !ReferenceEquals(t, null); t = t.parentT)
@@ -160,11 +137,6 @@ namespace UnityEngine
                 p = t.ToParent(p);
             }
             return p;
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -179,33 +151,6 @@ namespace UnityEngine
                 p = chain[i].FromParent(p);
             }
             return p;
-        }
-
-        // Rotation only (no scale), as Unity's TransformDirection.
-        public Vector3 TransformDirection(Vector3 d)
-        {
-            Vector2 r = Rotate(new Vector2(d.x, d.y), WorldEuler().z);
-            return new Vector3(r.x, r.y, d.z);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            this.position = this.position + TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            this.le = this.le + eulers;
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
         }
 
         public void SetParent(Transform p)
@@ -244,11 +189,6 @@ namespace UnityEngine
             World.ActiveChanged(this.gameObject, wasActive);
         }
 
-        public int GetSiblingIndex()
-        {
-            return World.SiblingList(this).IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> list = World.SiblingList(this);
@@ -259,19 +199,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in this.children.ToArray())
-            {
-                c.SetParent(null, true);
-            }
         }
 
         // A copy of the children, so the loop may change them.

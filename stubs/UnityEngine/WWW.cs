@@ -44,11 +44,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public float progress
-        {
-            get { return 1f; }
-        }
-
         public override bool keepWaiting
         {
             get { return false; }
@@ -58,11 +53,6 @@ namespace UnityEngine
         public string error
         {
             get { return this.failure; }
-        }
-
-        public byte[] bytes
-        {
-            get { return this.data ?? new byte[0]; }
         }
 
         public string text

@@ -3,20 +3,8 @@ namespace UnityEngine.EventSystems
 {
     public class BaseEventData
     {
-        private bool usedFlag;
-
         public BaseEventData(EventSystem eventSystem)
         {
-        }
-
-        public bool used
-        {
-            get { return this.usedFlag; }
-        }
-
-        public void Use()
-        {
-            this.usedFlag = true;
         }
     }
 }

@@ -36,11 +36,6 @@ namespace UnityEngine.EventSystems
             return this.overUI;
         }
 
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return this.overUI;
-        }
-
         internal static void Reset()
         {
             instance = null;

@@ -6,24 +6,14 @@ namespace UnityEngine.EventSystems
 {
     public class PointerEventData : BaseEventData
     {
-        public enum InputButton
-        {
-            Left = 0,
-            Right = 1,
-            Middle = 2
-        }
-
         public int pointerId;
         public Vector2 position;
         public Vector2 delta;
         public Vector2 pressPosition;
-        public Vector2 scrollDelta;
-        public InputButton button;
         public int clickCount;
         public float clickTime;
         public bool eligibleForClick;
         public bool dragging;
-        public bool useDragThreshold = true;
         public GameObject pointerEnter;
         public GameObject pointerPress;
         public GameObject rawPointerPress;
@@ -34,11 +24,6 @@ namespace UnityEngine.EventSystems
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
         {
-        }
-
-        public bool IsPointerMoving()
-        {
-            return this.delta.sqrMagnitude > 0f;
         }
     }
 }

@@ -6,12 +6,5 @@ namespace UnityEngine.EventSystems
         public GameObject gameObject;
         public Vector2 screenPosition;
         public Vector3 worldPosition;
-        public float distance;
-        public int sortingOrder;
-
-        public bool isValid
-        {
-            get { return this.gameObject != null; }
-        }
     }
 }

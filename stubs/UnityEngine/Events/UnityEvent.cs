@@ -12,16 +12,6 @@ namespace UnityEngine.Events
             this.listeners.Add(call);
         }
 
-        public void RemoveListener(UnityAction call)
-        {
-            this.listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            this.listeners.Clear();
-        }
-
         // Over a copy, so a listener may change the list.
         public void Invoke()
         {
@@ -39,16 +29,6 @@ namespace UnityEngine.Events
         public void AddListener(UnityAction<T0> call)
         {
             this.listeners.Add(call);
-        }
-
-        public void RemoveListener(UnityAction<T0> call)
-        {
-            this.listeners.Remove(call);
-        }
-
-        public void RemoveAllListeners()
-        {
-            this.listeners.Clear();
         }
 
         public void Invoke(T0 arg0)

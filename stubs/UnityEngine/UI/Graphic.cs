@@ -22,10 +22,6 @@ namespace UnityEngine.UI
             get { return (RectTransform)this.transform; }
         }
 
-        public virtual void SetNativeSize()
-        {
-        }
-
         internal override bool WantsRectTransform
         {
             get { return true; }

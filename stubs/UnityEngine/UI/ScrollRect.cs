@@ -17,7 +17,6 @@ namespace UnityEngine.UI
         public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public Vector2 velocity;
         public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
         private bool seen;
@@ -88,11 +87,6 @@ namespace UnityEngine.UI
                 this.horizontalNormalizedPosition = value.x;
                 this.verticalNormalizedPosition = value.y;
             }
-        }
-
-        public void StopMovement()
-        {
-            this.velocity = Vector2.zero;
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)

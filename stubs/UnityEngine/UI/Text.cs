@@ -6,7 +6,5 @@ namespace UnityEngine.UI
         public string text = "";
         public int fontSize = 14;
         public float lineSpacing = 1f;
-        public TextAnchor alignment;
-        public bool supportRichText = true;
     }
 }
