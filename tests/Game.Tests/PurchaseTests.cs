@@ -36,7 +36,7 @@ namespace Game.Tests
         {
             Environment.SetEnvironmentVariable("DEVELOPMENT_BUILD", null);
             Environment.SetEnvironmentVariable("WWW_ROOT", null);
-            StoreStandIn.answerPaid = false;
+            StoreSettings.answerPaid = false;
         }
 
         [Fact]
@@ -79,7 +79,7 @@ namespace Game.Tests
         [Fact]
         public void PaidStoreShowsTheUnlockedLookWithNoButton()
         {
-            StoreStandIn.answerPaid = true;
+            StoreSettings.answerPaid = true;
             GameRun game = OpenPurchaseView();
             game.Tap("BtnPurchase");
             TypeYear(game, "1990");

@@ -6,7 +6,7 @@ namespace UnityEngine.Purchasing
     {
         public static void Initialize(IStoreListener listener, params string[] productIds)
         {
-            listener.OnInitialized(new StandInStore(listener, productIds));
+            listener.OnInitialized(new StoreController(listener, productIds));
         }
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for the billing service (Unity IAP and the app store behind it, not here): the one switch of the stand-in store.
 namespace UnityEngine.Purchasing
 {
-    public static class StoreStandIn
+    public static class StoreSettings
     {
         // Tests only: false (the default) means the store answers unpaid: a purchase fails, a restore finds nothing.
         // Only a test's own code may set it true, to see the unlocked look; nothing in the game or its settings sets it.

@@ -4,18 +4,18 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Purchasing
 {
-    // Unpaid unless a test set StoreStandIn.answerPaid: a purchase fails, a restore finds nothing.
-    internal class StandInStore : IStoreController
+    // Unpaid unless a test set StoreSettings.answerPaid: a purchase fails, a restore finds nothing.
+    internal class StoreController : IStoreController
     {
         private IStoreListener listener;
         private Dictionary<string, Product> products = new Dictionary<string, Product>();
 
-        public StandInStore(IStoreListener listener, string[] productIds)
+        public StoreController(IStoreListener listener, string[] productIds)
         {
             this.listener = listener;
             foreach (string id in productIds)
             {
-                this.products[id] = new Product(id, StoreStandIn.PRICE);
+                this.products[id] = new Product(id, StoreSettings.PRICE);
             }
         }
 
@@ -29,8 +29,8 @@ namespace UnityEngine.Purchasing
         public void InitiatePurchase(string productId)
         {
             Product product = this.WithID(productId);
-            Debug.Log("store: purchase " + productId + (StoreStandIn.answerPaid ? " paid" : " unpaid"));
-            if (StoreStandIn.answerPaid && product != null)
+            Debug.Log("store: purchase " + productId + (StoreSettings.answerPaid ? " paid" : " unpaid"));
+            if (StoreSettings.answerPaid && product != null)
             {
                 this.listener.ProcessPurchase(product);
             }
@@ -42,8 +42,8 @@ namespace UnityEngine.Purchasing
 
         public void RestoreTransactions(Action<bool> callback)
         {
-            Debug.Log("store: restore" + (StoreStandIn.answerPaid ? " finds " + this.products.Count : " finds nothing"));
-            if (StoreStandIn.answerPaid)
+            Debug.Log("store: restore" + (StoreSettings.answerPaid ? " finds " + this.products.Count : " finds nothing"));
+            if (StoreSettings.answerPaid)
             {
                 foreach (Product product in this.products.Values)
                 {
