@@ -8,9 +8,9 @@
 //   RectTransform(w,h)               makes the transform a RectTransform of that size
 //   SpriteRenderer(sprite[,r,g,b[,a]])   Image(sprite[,r,g,b[,a]][,noraycast][,fill=f])   colours as 0-255 numbers
 //   Text(any words, commas too)      Button      CanvasGroup(alpha)      Canvas(sortingOrder)     Camera(size)
-//   BoxCollider2D(w,h[,offx,offy][,trigger])   CircleCollider2D(r[,offx,offy][,trigger])
+//   BoxCollider2D(w,h[,offx,offy][,trigger])
 //   ScrollRect(content path below it, default its first child[,horizontal][,vertical])
-//   AudioSource(clip[,loop])   ParticleSystem   MeshRenderer   SortingGroup(order)
+//   AudioSource(clip[,loop])   ParticleSystem   MeshRenderer
 //   The word `disabled` among an engine component's values turns it off.
 // Any other Name is a component class found by its simple name (the game's first): its values go, in order, to its
 // public instance fields (base class first, each class in declaration order); an empty value skips its field. Values are
@@ -247,13 +247,6 @@ namespace UnityEngine
                     box.isTrigger = trigger;
                     c = box;
                     break;
-                case "CircleCollider2D":
-                    CircleCollider2D circle = go.AddComponent<CircleCollider2D>();
-                    circle.radius = At(v, 0) != "" ? Float(v[0]) : 0.5f;
-                    circle.offset = new Vector2(At(v, 1) != "" ? Float(v[1]) : 0f, At(v, 2) != "" ? Float(v[2]) : 0f);
-                    circle.isTrigger = trigger;
-                    c = circle;
-                    break;
                 case "ScrollRect":
                     ScrollRect scroll = go.AddComponent<ScrollRect>();
                     if (horizontal || vertical)
@@ -279,11 +272,6 @@ namespace UnityEngine
                     audio.clip = At(v, 0) != "" ? Resources.Load<AudioClip>(v[0]) : null;
                     audio.loop = loop;
                     c = audio;
-                    break;
-                case "SortingGroup":
-                    Rendering.SortingGroup sg = go.AddComponent<Rendering.SortingGroup>();
-                    sg.sortingOrder = At(v, 0) != "" ? (int)Float(v[0]) : 0;
-                    c = sg;
                     break;
                 case "MeshRenderer":
                     go.AddComponent<MeshRenderer>().enabled = !disabled;

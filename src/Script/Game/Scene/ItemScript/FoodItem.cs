@@ -2,7 +2,6 @@ using Game.Main;
 using Game.Main.Model;
 using Game.Main.View;
 using UnityEngine;
-using UnityEngine.Rendering;
 
 namespace Game.Component
 {
