@@ -9,7 +9,7 @@ namespace SimpleJSON
     {
         private readonly List<JSONNode> list = new List<JSONNode>();
 
-        // Out of range reads as null; setting out of range appends. Null is stored as JSONNull.
+        // Out of range reads as null.
         public JSONNode this[int index]
         {
             get
@@ -19,21 +19,6 @@ namespace SimpleJSON
                     return null;
                 }
                 return list[index];
-            }
-            set
-            {
-                if (value is null)
-                {
-                    value = JSONNull.Instance;
-                }
-                if (index < 0 || index >= list.Count)
-                {
-                    list.Add(value);
-                }
-                else
-                {
-                    list[index] = value;
-                }
             }
         }
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's UnityEngine.AudioSource (the engine is not here): keeps clip and state; a clip that starts
+// Stand-in for Unity's UnityEngine.AudioSource (the engine is not here): keeps clip and loop; a clip that starts
 // writes one line "[audio] <clip name>" to the console.
 using System;
 
@@ -6,16 +6,11 @@ namespace UnityEngine
 {
     public sealed class AudioSource : Behaviour
     {
-        private bool playing;
-        private double started;
-
         public AudioClip clip;
         public bool loop;
 
         public void Play()
         {
-            this.playing = this.clip != null;
-            this.started = Time.now;
             if (this.clip != null)
             {
                 Console.Out.WriteLine("[audio] " + this.clip.name);
@@ -32,7 +27,6 @@ namespace UnityEngine
 
         public void Stop()
         {
-            this.playing = false;
         }
     }
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public RenderTexture targetTexture;
-        private float aspectValue = -1f;
 
         public Camera()
         {
@@ -25,8 +24,7 @@ namespace UnityEngine
 
         public float aspect
         {
-            get { return this.aspectValue > 0f ? this.aspectValue : (float)Screen.width / Screen.height; }
-            set { this.aspectValue = value; }
+            get { return (float)Screen.width / Screen.height; }
         }
 
         // The enabled live camera named "Main Camera" (or tagged MainCamera), else the first enabled one drawing to the screen.

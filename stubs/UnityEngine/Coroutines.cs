@@ -24,7 +24,6 @@ namespace UnityEngine
         {
             Coroutine co = new Coroutine();
             co.owner = owner;
-            co.routine = routine;
             co.stack.Push(routine);
             running.Add(co);
             Step(co);

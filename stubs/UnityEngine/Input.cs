@@ -11,7 +11,6 @@ namespace UnityEngine
         private static List<KeyCode> keys = new List<KeyCode>();
         private static bool hasTouch;
         private static Touch current;
-        private static Vector3 mouse;
 
         public static int touchCount
         {
@@ -62,8 +61,6 @@ namespace UnityEngine
                 current.position = pos;
                 current.phase = t.Key;
                 current.fingerId = 0;
-                current.tapCount = 1;
-                current.deltaTime = Time.deltaTime;
                 hasTouch = true;
             }
             else if (hasTouch)
@@ -78,10 +75,6 @@ namespace UnityEngine
                     current.deltaPosition = Vector2.zero;
                 }
             }
-            if (hasTouch)
-            {
-                mouse = new Vector3(current.position.x, current.position.y, 0f);
-            }
         }
 
         internal static void Reset()
@@ -91,7 +84,6 @@ namespace UnityEngine
             keys.Clear();
             hasTouch = false;
             current = new Touch();
-            mouse = Vector3.zero;
         }
     }
 }

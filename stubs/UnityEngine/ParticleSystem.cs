@@ -22,7 +22,6 @@ namespace UnityEngine
 
             public MinMaxGradient startColor
             {
-                get { return this.system.startColorValue; }
                 set { this.system.startColorValue = value; }
             }
         }
@@ -33,12 +32,10 @@ namespace UnityEngine
             public ParticleSystemGradientMode mode;
             public Color colorMin;
             public Color colorMax;
-            public Color color;
 
             public MinMaxGradient(Color color)
             {
                 this.mode = ParticleSystemGradientMode.Color;
-                this.color = color;
                 this.colorMin = color;
                 this.colorMax = color;
             }

@@ -33,8 +33,7 @@ namespace UnityEngine
                 float f = all[i].HitFraction(origin, end);
                 if (f >= 0f)
                 {
-                    Vector2 point = origin + (end - origin) * f;
-                    hits.Add(new Hit(all[i], i, f, point, f * (end - origin).magnitude));
+                    hits.Add(new Hit(all[i], i, f));
                 }
             }
             return Sorted(hits);
@@ -55,7 +54,7 @@ namespace UnityEngine
                 Bounds b = all[i].bounds;
                 if (Overlap(b, lo, hi))
                 {
-                    hits.Add(new Hit(all[i], i, 0f, new Vector2(b.center.x, b.center.y), 0f));
+                    hits.Add(new Hit(all[i], i, 0f));
                 }
             }
             return Sorted(hits);
@@ -213,9 +212,6 @@ namespace UnityEngine
             for (int i = 0; i < hits.Count; i++)
             {
                 result[i].collider = hits[i].collider;
-                result[i].point = hits[i].point;
-                result[i].fraction = hits[i].fraction;
-                result[i].distance = hits[i].distance;
             }
             return result;
         }
@@ -241,17 +237,13 @@ namespace UnityEngine
             public int order;
             public float fraction;
             public float z;
-            public Vector2 point;
-            public float distance;
 
-            public Hit(Collider2D collider, int order, float fraction, Vector2 point, float distance)
+            public Hit(Collider2D collider, int order, float fraction)
             {
                 this.collider = collider;
                 this.order = order;
                 this.fraction = fraction;
                 this.z = collider.transform.position.z;
-                this.point = point;
-                this.distance = distance;
             }
         }
     }

@@ -217,7 +217,6 @@ namespace UnityEngine
                     if (fill != null)
                     {
                         v.Remove(fill);
-                        img.type = Image.Type.Filled;
                         img.fillAmount = Float(fill.Substring(5));
                     }
                     img.sprite = SpriteOf(At(v, 0));

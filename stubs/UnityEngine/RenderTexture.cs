@@ -5,13 +5,10 @@ namespace UnityEngine
     {
         public static RenderTexture active;
 
-        public int depth;
-
         public RenderTexture(int width, int height, int depth)
         {
             this.w = width;
             this.h = height;
-            this.depth = depth;
         }
     }
 }

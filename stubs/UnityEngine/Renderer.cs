@@ -25,11 +25,6 @@ namespace UnityEngine
                 }
                 return this.shared;
             }
-            set
-            {
-                this.shared = value;
-                this.ownMaterial = true;
-            }
         }
 
         internal override void AfterClone()

@@ -11,13 +11,11 @@ namespace UnityEngine
         public virtual int width
         {
             get { return this.w; }
-            set { this.w = value; }
         }
 
         public virtual int height
         {
             get { return this.h; }
-            set { this.h = value; }
         }
     }
 }

@@ -7,7 +7,5 @@ namespace UnityEngine
         public Vector2 position;
         public Vector2 deltaPosition;
         public TouchPhase phase;
-        public int tapCount;
-        public float deltaTime;
     }
 }

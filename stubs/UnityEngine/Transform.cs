@@ -21,7 +21,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return this.parentT; }
-            set { SetParent(value, true); }
         }
 
         public int childCount
@@ -102,7 +101,6 @@ namespace UnityEngine
         public Quaternion localRotation
         {
             get { return Quaternion.Euler(this.le); }
-            set { this.le = value.eulerAngles; }
         }
 
         public Quaternion rotation

@@ -11,11 +11,8 @@ namespace UnityEngine
         private byte[] data;
         private string failure;
 
-        public string url;
-
         public WWW(string url)
         {
-            this.url = url;
             string root = Environment.GetEnvironmentVariable("WWW_ROOT");
             if (string.IsNullOrEmpty(root))
             {

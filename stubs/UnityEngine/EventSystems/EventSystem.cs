@@ -27,7 +27,6 @@ namespace UnityEngine.EventSystems
                 }
                 return instance;
             }
-            set { instance = value; }
         }
 
         // Whether the touch of this frame is over a UI target.
@@ -55,8 +54,6 @@ namespace UnityEngine.EventSystems
             this.overUI = hit != null;
             RaycastResult result = new RaycastResult();
             result.gameObject = hit;
-            result.screenPosition = t.position;
-            result.worldPosition = world;
 
             if (t.phase == TouchPhase.Began || this.press == null)
             {
@@ -73,7 +70,6 @@ namespace UnityEngine.EventSystems
             }
             this.press.position = t.position;
             this.press.delta = t.deltaPosition;
-            this.press.pointerCurrentRaycast = result;
             if (t.phase == TouchPhase.Moved)
             {
                 Hover(this.press, hit);
@@ -88,14 +84,9 @@ namespace UnityEngine.EventSystems
         private void Press(Touch t, RaycastResult result)
         {
             PointerEventData data = new PointerEventData(this);
-            data.pointerId = t.fingerId;
             data.position = t.position;
             data.pressPosition = t.position;
             data.eligibleForClick = true;
-            data.clickCount = 1;
-            data.clickTime = Time.time;
-            data.pointerCurrentRaycast = result;
-            data.pointerPressRaycast = result;
             this.press = data;
             GameObject hit = result.gameObject;
             Hover(data, hit);
@@ -103,7 +94,6 @@ namespace UnityEngine.EventSystems
             {
                 return;
             }
-            data.rawPointerPress = hit;
             data.pointerPress = FindHandler(hit, typeof(IPointerDownHandler), typeof(IPointerClickHandler), typeof(IPointerUpHandler));
             data.pointerDrag = FindHandler(hit, typeof(IBeginDragHandler), typeof(IDragHandler), null);
             Execute<IPointerDownHandler>(data.pointerPress, h => h.OnPointerDown(data));
@@ -181,7 +171,6 @@ namespace UnityEngine.EventSystems
                     Execute<IPointerEnterHandler>(go, h => h.OnPointerEnter(data));
                 }
             }
-            data.pointerEnter = hit;
         }
 
         private static GameObject RaycastUI(Vector3 world)

@@ -3,14 +3,7 @@ namespace UnityEngine.UI
 {
     public class Image : Graphic
     {
-        public enum Type
-        {
-            Simple,
-            Filled
-        }
-
         public Sprite sprite;
-        public Type type;
         public float fillAmount = 1f;
 
         // The sprite's size in pixels (a placeholder is 100x100).

@@ -69,24 +69,11 @@ namespace UnityEngine.UI
                 float range = this.Range.y;
                 return this.content == null || range <= 0f ? 0f : 1f - this.content.anchoredPosition.y / range;
             }
-            set
-            {
-                if (this.content != null)
-                {
-                    Vector2 p = this.content.anchoredPosition;
-                    this.content.anchoredPosition = new Vector2(p.x, (1f - value) * this.Range.y);
-                }
-            }
         }
 
         public Vector2 normalizedPosition
         {
             get { return new Vector2(this.horizontalNormalizedPosition, this.verticalNormalizedPosition); }
-            set
-            {
-                this.horizontalNormalizedPosition = value.x;
-                this.verticalNormalizedPosition = value.y;
-            }
         }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
