@@ -1,11 +1,10 @@
 // Working replacement of the SimpleJSON library (not available here): a JSON array.
-using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
 namespace SimpleJSON
 {
-    public class JSONArray : JSONNode, IEnumerable<JSONNode>
+    public class JSONArray : JSONNode
     {
         private readonly List<JSONNode> list = new List<JSONNode>();
 
@@ -30,16 +29,6 @@ namespace SimpleJSON
         public void Add(JSONNode value)
         {
             list.Add(value is null ? JSONNull.Instance : value);
-        }
-
-        public IEnumerator<JSONNode> GetEnumerator()
-        {
-            return list.GetEnumerator();
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
 
         internal override void WriteTo(StringBuilder sb)

@@ -1,11 +1,10 @@
 // Working replacement of the SimpleJSON library (not available here): a JSON object, keys kept in insertion order.
-using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
 namespace SimpleJSON
 {
-    public class JSONObject : JSONNode, IEnumerable<KeyValuePair<string, JSONNode>>
+    public class JSONObject : JSONNode
     {
         private readonly List<string> order = new List<string>();
         private readonly Dictionary<string, JSONNode> items = new Dictionary<string, JSONNode>();
@@ -49,19 +48,6 @@ namespace SimpleJSON
             items.Remove(key);
             order.Remove(key);
             return n;
-        }
-
-        public IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator()
-        {
-            foreach (string key in order.ToArray())
-            {
-                yield return new KeyValuePair<string, JSONNode>(key, items[key]);
-            }
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
 
         internal override void WriteTo(StringBuilder sb)

@@ -1,10 +1,8 @@
 // Stand-in for Unity's UnityEngine.AndroidJavaObject (the engine is not here): there is no Android; calls answer default
 // values, or another empty AndroidJavaObject when one is asked for, so a chain of calls finds nothing without failing.
-using System;
-
 namespace UnityEngine
 {
-    public class AndroidJavaObject : IDisposable
+    public class AndroidJavaObject
     {
         public AndroidJavaObject(string className, params object[] args)
         {
@@ -32,10 +30,6 @@ namespace UnityEngine
                 return (T)(object)new AndroidJavaObject("");
             }
             return default(T);
-        }
-
-        public void Dispose()
-        {
         }
     }
 }

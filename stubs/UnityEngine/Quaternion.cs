@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Quaternion (the engine is not here): only the members the game calls.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -85,11 +84,6 @@ namespace UnityEngine
                 a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
                 a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
         }
     }
 }

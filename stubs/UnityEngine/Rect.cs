@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.Rect (the engine is not here): only the members the game calls.
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Rect
@@ -20,10 +18,5 @@ namespace UnityEngine
 
         public float yMin { get { return y; } }
         public float yMax { get { return y + height; } }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
-        }
     }
 }

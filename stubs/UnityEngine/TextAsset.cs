@@ -1,6 +1,4 @@
 // Stand-in for Unity's UnityEngine.TextAsset (the engine is not here): a .bytes or .txt file from Resources.
-using System.Text;
-
 namespace UnityEngine
 {
     public sealed class TextAsset : Object
@@ -16,16 +14,6 @@ namespace UnityEngine
         public byte[] bytes
         {
             get { return this.data; }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(this.data); }
-        }
-
-        public override string ToString()
-        {
-            return this.text;
         }
     }
 }

@@ -1,11 +1,10 @@
 // Stand-in for Unity's UnityEngine.Transform (the engine is not here): a real hierarchy with 2D world math (z rotation, non-uniform scale; z adds up).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 lp;
         internal Vector3 le;
@@ -197,12 +196,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        // A copy of the children, so the loop may change them.
-        public IEnumerator GetEnumerator()
-        {
-            return this.children.ToArray().GetEnumerator();
         }
 
         // Local point -> parent space: scale, rotate by z, move; z: scaled and added.
