@@ -1,17 +1,16 @@
 // Working replacement of the SimpleJSON library (not available here): a JSON object, keys kept in insertion order.
-using System.Collections;
 using System.Collections.Generic;
 using System.Text;
 
 namespace SimpleJSON
 {
-    public class JSONObject : JSONNode, IEnumerable<KeyValuePair<string, JSONNode>>
+    public class JSONObject : JSONNode
     {
         private readonly List<string> order = new List<string>();
         private readonly Dictionary<string, JSONNode> items = new Dictionary<string, JSONNode>();
 
         // Missing key reads as null. Setting null stores a JSONNull (written as null).
-        public override JSONNode this[string key]
+        public JSONNode this[string key]
         {
             get
             {
@@ -22,37 +21,6 @@ namespace SimpleJSON
             {
                 Add(key, value);
             }
-        }
-
-        // Value at position index (insertion order), or null.
-        public override JSONNode this[int index]
-        {
-            get
-            {
-                if (index < 0 || index >= order.Count)
-                {
-                    return null;
-                }
-                return items[order[index]];
-            }
-            set
-            {
-                if (index >= 0 && index < order.Count)
-                {
-                    items[order[index]] = value ?? JSONNull.Instance;
-                }
-            }
-        }
-
-        public override int Count
-        {
-            get { return order.Count; }
-        }
-
-        // A copy, so the object may be changed while looping over it.
-        public List<string> Keys
-        {
-            get { return new List<string>(order); }
         }
 
         // Adds the key, or replaces its value in place if it is already there.
@@ -69,11 +37,6 @@ namespace SimpleJSON
             items[key] = value;
         }
 
-        public bool HasKey(string key)
-        {
-            return items.ContainsKey(key);
-        }
-
         // Returns the removed node, or null if the key was absent.
         public JSONNode Remove(string key)
         {
@@ -85,19 +48,6 @@ namespace SimpleJSON
             items.Remove(key);
             order.Remove(key);
             return n;
-        }
-
-        public IEnumerator<KeyValuePair<string, JSONNode>> GetEnumerator()
-        {
-            foreach (string key in order.ToArray())
-            {
-                yield return new KeyValuePair<string, JSONNode>(key, items[key]);
-            }
-        }
-
-        IEnumerator IEnumerable.GetEnumerator()
-        {
-            return GetEnumerator();
         }
 
         internal override void WriteTo(StringBuilder sb)

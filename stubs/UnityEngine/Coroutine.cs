@@ -7,10 +7,8 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal MonoBehaviour owner;
-        internal IEnumerator routine;
         internal Stack<IEnumerator> stack = new Stack<IEnumerator>();
         internal bool done;
-        internal string invokeName;
 
         // What it waits for: Next (a frame), Seconds, EndOfFrame, Inner (another coroutine).
         internal Coroutines.Wait wait;

@@ -11,23 +11,10 @@ namespace UnityEngine
         private static List<KeyCode> keys = new List<KeyCode>();
         private static bool hasTouch;
         private static Touch current;
-        private static Vector3 mouse;
-
-        public static bool multiTouchEnabled = true;
-
-        public static bool touchSupported
-        {
-            get { return true; }
-        }
 
         public static int touchCount
         {
             get { return hasTouch ? 1 : 0; }
-        }
-
-        public static Touch[] touches
-        {
-            get { return hasTouch ? new Touch[] { current } : new Touch[0]; }
         }
 
         public static Touch GetTouch(int index)
@@ -39,39 +26,14 @@ namespace UnityEngine
             return current;
         }
 
-        public static Vector3 mousePosition
-        {
-            get { return mouse; }
-        }
-
         public static bool GetMouseButtonDown(int button)
         {
             return button == 0 && hasTouch && current.phase == TouchPhase.Began;
         }
 
-        public static bool GetMouseButton(int button)
-        {
-            return button == 0 && hasTouch && current.phase != TouchPhase.Ended && current.phase != TouchPhase.Canceled;
-        }
-
-        public static bool GetMouseButtonUp(int button)
-        {
-            return button == 0 && hasTouch && (current.phase == TouchPhase.Ended || current.phase == TouchPhase.Canceled);
-        }
-
         public static bool GetKeyDown(KeyCode key)
         {
             return key == KeyCode.Mouse0 ? GetMouseButtonDown(0) : keys.Contains(key);
-        }
-
-        public static bool GetKey(KeyCode key)
-        {
-            return key == KeyCode.Mouse0 ? GetMouseButton(0) : keys.Contains(key);
-        }
-
-        public static bool GetKeyUp(KeyCode key)
-        {
-            return key == KeyCode.Mouse0 && GetMouseButtonUp(0);
         }
 
         internal static void QueueTouch(TouchPhase phase, Vector2 worldPos)
@@ -99,8 +61,6 @@ namespace UnityEngine
                 current.position = pos;
                 current.phase = t.Key;
                 current.fingerId = 0;
-                current.tapCount = 1;
-                current.deltaTime = Time.deltaTime;
                 hasTouch = true;
             }
             else if (hasTouch)
@@ -115,10 +75,6 @@ namespace UnityEngine
                     current.deltaPosition = Vector2.zero;
                 }
             }
-            if (hasTouch)
-            {
-                mouse = new Vector3(current.position.x, current.position.y, 0f);
-            }
         }
 
         internal static void Reset()
@@ -128,7 +84,6 @@ namespace UnityEngine
             keys.Clear();
             hasTouch = false;
             current = new Touch();
-            mouse = Vector3.zero;
         }
     }
 }

@@ -8,9 +8,7 @@ namespace UnityEngine
 {
     public static class Physics2D
     {
-        public const int DefaultRaycastLayers = -5;
         public const int AllLayers = -1;
-        public const int IgnoreRaycastLayer = 4;
         private const float Far = 100000f;
 
         public static bool queriesHitTriggers = true;
@@ -18,30 +16,10 @@ namespace UnityEngine
         // Trigger pairs overlapping at the last check.
         private static Dictionary<long, Collider2D[]> touching = new Dictionary<long, Collider2D[]>();
 
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction)
-        {
-            return First(RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers));
-        }
-
-        public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance)
-        {
-            return First(RaycastAll(origin, direction, distance, DefaultRaycastLayers));
-        }
-
         // A zero direction is a test of the point.
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
         {
             return First(RaycastAll(origin, direction, distance, layerMask));
-        }
-
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction)
-        {
-            return RaycastAll(origin, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance)
-        {
-            return RaycastAll(origin, direction, distance, DefaultRaycastLayers);
         }
 
         public static RaycastHit2D[] RaycastAll(Vector2 origin, Vector2 direction, float distance, int layerMask)
@@ -55,26 +33,10 @@ namespace UnityEngine
                 float f = all[i].HitFraction(origin, end);
                 if (f >= 0f)
                 {
-                    Vector2 point = origin + (end - origin) * f;
-                    hits.Add(new Hit(all[i], i, f, point, f * (end - origin).magnitude));
+                    hits.Add(new Hit(all[i], i, f));
                 }
             }
             return Sorted(hits);
-        }
-
-        public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-        {
-            return First(BoxCastAll(origin, size, angle, direction, distance, layerMask));
-        }
-
-        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction)
-        {
-            return BoxCastAll(origin, size, angle, direction, float.PositiveInfinity, DefaultRaycastLayers);
-        }
-
-        public static RaycastHit2D[] BoxCastAll(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance)
-        {
-            return BoxCastAll(origin, size, angle, direction, distance, DefaultRaycastLayers);
         }
 
         // The box (angle ignored) swept along direction*distance is taken as one box around start and end.
@@ -92,35 +54,10 @@ namespace UnityEngine
                 Bounds b = all[i].bounds;
                 if (Overlap(b, lo, hi))
                 {
-                    hits.Add(new Hit(all[i], i, 0f, new Vector2(b.center.x, b.center.y), 0f));
+                    hits.Add(new Hit(all[i], i, 0f));
                 }
             }
             return Sorted(hits);
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point)
-        {
-            return OverlapPoint(point, DefaultRaycastLayers);
-        }
-
-        public static Collider2D OverlapPoint(Vector2 point, int layerMask)
-        {
-            return First(RaycastAll(point, Vector2.zero, 0f, layerMask)).collider;
-        }
-
-        public static Collider2D[] OverlapPointAll(Vector2 point)
-        {
-            return OverlapPointAll(point, DefaultRaycastLayers);
-        }
-
-        public static Collider2D[] OverlapPointAll(Vector2 point, int layerMask)
-        {
-            return ToColliders(RaycastAll(point, Vector2.zero, 0f, layerMask));
-        }
-
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle)
-        {
-            return OverlapBoxAll(point, size, angle, DefaultRaycastLayers);
         }
 
         public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask)
@@ -275,9 +212,6 @@ namespace UnityEngine
             for (int i = 0; i < hits.Count; i++)
             {
                 result[i].collider = hits[i].collider;
-                result[i].point = hits[i].point;
-                result[i].fraction = hits[i].fraction;
-                result[i].distance = hits[i].distance;
             }
             return result;
         }
@@ -303,17 +237,13 @@ namespace UnityEngine
             public int order;
             public float fraction;
             public float z;
-            public Vector2 point;
-            public float distance;
 
-            public Hit(Collider2D collider, int order, float fraction, Vector2 point, float distance)
+            public Hit(Collider2D collider, int order, float fraction)
             {
                 this.collider = collider;
                 this.order = order;
                 this.fraction = fraction;
                 this.z = collider.transform.position.z;
-                this.point = point;
-                this.distance = distance;
             }
         }
     }

@@ -1,6 +1,5 @@
 // Stand-in for Unity's UnityEngine.Quaternion (the engine is not here): only the members the game calls.
 using System;
-using System.Globalization;
 
 namespace UnityEngine
 {
@@ -19,8 +18,6 @@ namespace UnityEngine
             this.z = z;
             this.w = w;
         }
-
-        public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
 
         // Rotation of angle degrees around axis.
         public static Quaternion AngleAxis(float angle, Vector3 axis)
@@ -71,10 +68,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
-            set
-            {
-                this = Euler(value);
-            }
         }
 
         private static float Wrap(double radians)
@@ -91,19 +84,6 @@ namespace UnityEngine
                 a.w * b.y - a.x * b.z + a.y * b.w + a.z * b.x,
                 a.w * b.z + a.x * b.y - a.y * b.x + a.z * b.w,
                 a.w * b.w - a.x * b.x - a.y * b.y - a.z * b.z);
-        }
-
-        // Rotates the vector v by q.
-        public static Vector3 operator *(Quaternion q, Vector3 v)
-        {
-            Vector3 u = new Vector3(q.x, q.y, q.z);
-            Vector3 t = Vector3.Cross(u, v) * 2f;
-            return v + t * q.w + Vector3.Cross(u, t);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F5}, {1:F5}, {2:F5}, {3:F5})", x, y, z, w);
         }
     }
 }

@@ -1,16 +1,9 @@
 // Stand-in for Unity's UnityEngine.TextAsset (the engine is not here): a .bytes or .txt file from Resources.
-using System.Text;
-
 namespace UnityEngine
 {
     public sealed class TextAsset : Object
     {
         private byte[] data;
-
-        public TextAsset(string text)
-        {
-            this.data = Encoding.UTF8.GetBytes(text);
-        }
 
         internal TextAsset(byte[] data, string name)
         {
@@ -21,16 +14,6 @@ namespace UnityEngine
         public byte[] bytes
         {
             get { return this.data; }
-        }
-
-        public string text
-        {
-            get { return Encoding.UTF8.GetString(this.data); }
-        }
-
-        public override string ToString()
-        {
-            return this.text;
         }
     }
 }

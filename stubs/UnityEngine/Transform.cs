@@ -1,11 +1,10 @@
 // Stand-in for Unity's UnityEngine.Transform (the engine is not here): a real hierarchy with 2D world math (z rotation, non-uniform scale; z adds up).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Vector3 lp;
         internal Vector3 le;
@@ -21,20 +20,6 @@ namespace UnityEngine
         public Transform parent
         {
             get { return this.parentT; }
-            set { SetParent(value, true); }
-        }
-
-        public Transform root
-        {
-            get
-            {
-                Transform t = this;
-                while (!ReferenceEquals(t.parentT, null))
-                {
-                    t = t.parentT;
-                }
-                return t;
-            }
         }
 
         public int childCount
@@ -115,7 +100,6 @@ namespace UnityEngine
         public Quaternion localRotation
         {
             get { return Quaternion.Euler(this.le); }
-            set { this.le = value.eulerAngles; }
         }
 
         public Quaternion rotation
@@ -143,16 +127,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 up
-        {
-            get { return TransformDirection(new Vector3(0f, 1f, 0f)); }
-        }
-
-        public Vector3 right
-        {
-            get { return TransformDirection(new Vector3(1f, 0f, 0f)); }
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             for (Transform t = this; !ReferenceEquals(t, null); t = t.parentT)
@@ -160,11 +134,6 @@ namespace UnityEngine
                 p = t.ToParent(p);
             }
             return p;
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 p)
@@ -179,33 +148,6 @@ namespace UnityEngine
                 p = chain[i].FromParent(p);
             }
             return p;
-        }
-
-        // Rotation only (no scale), as Unity's TransformDirection.
-        public Vector3 TransformDirection(Vector3 d)
-        {
-            Vector2 r = Rotate(new Vector2(d.x, d.y), WorldEuler().z);
-            return new Vector3(r.x, r.y, d.z);
-        }
-
-        public void Translate(Vector3 translation)
-        {
-            this.position = this.position + TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            this.le = this.le + eulers;
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
         }
 
         public void SetParent(Transform p)
@@ -244,11 +186,6 @@ namespace UnityEngine
             World.ActiveChanged(this.gameObject, wasActive);
         }
 
-        public int GetSiblingIndex()
-        {
-            return World.SiblingList(this).IndexOf(this);
-        }
-
         public void SetSiblingIndex(int index)
         {
             List<Transform> list = World.SiblingList(this);
@@ -259,25 +196,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void SetAsFirstSibling()
-        {
-            SetSiblingIndex(0);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (Transform c in this.children.ToArray())
-            {
-                c.SetParent(null, true);
-            }
-        }
-
-        // A copy of the children, so the loop may change them.
-        public IEnumerator GetEnumerator()
-        {
-            return this.children.ToArray().GetEnumerator();
         }
 
         // Local point -> parent space: scale, rotate by z, move; z: scaled and added.

@@ -11,11 +11,8 @@ namespace UnityEngine
         private byte[] data;
         private string failure;
 
-        public string url;
-
         public WWW(string url)
         {
-            this.url = url;
             string root = Environment.GetEnvironmentVariable("WWW_ROOT");
             if (string.IsNullOrEmpty(root))
             {
@@ -44,11 +41,6 @@ namespace UnityEngine
             get { return true; }
         }
 
-        public float progress
-        {
-            get { return 1f; }
-        }
-
         public override bool keepWaiting
         {
             get { return false; }
@@ -58,11 +50,6 @@ namespace UnityEngine
         public string error
         {
             get { return this.failure; }
-        }
-
-        public byte[] bytes
-        {
-            get { return this.data ?? new byte[0]; }
         }
 
         public string text

@@ -4,14 +4,5 @@ namespace UnityEngine.EventSystems
     public struct RaycastResult
     {
         public GameObject gameObject;
-        public Vector2 screenPosition;
-        public Vector3 worldPosition;
-        public float distance;
-        public int sortingOrder;
-
-        public bool isValid
-        {
-            get { return this.gameObject != null; }
-        }
     }
 }
