@@ -37,7 +37,9 @@ namespace Game.Component {
 
             var _render = model.GetComponent<SpriteRenderer> ();
             var _sprite = _render.sprite;
-            texture = _sprite.texture;
+            texture = new Texture2D (_sprite.texture.width, _sprite.texture.height, TextureFormat.RGB24, false);
+            texture.name = _sprite.texture.name;
+            _render.sprite = Sprite.Create (texture, new Rect (0, 0, texture.width, texture.height), new Vector2 (0.5f, 0.5f));
 
             texWidth = texture.width;
             texHeight = texture.height;
@@ -63,6 +65,7 @@ namespace Game.Component {
                         index += 3;
                     }
                 }
+                textureNeedsUpdate = true;
             } else {
                 textureNeedsUpdate = true;
                 UpdateTexture ();

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Reflection;
 using Game.Component;
@@ -106,6 +107,21 @@ namespace Game.Tests
             this.OpenMap();
             this.Tap("BtnScene" + "AFDCBE"[mapId - 1] + "/Image");
             this.Frames(60);
+        }
+
+        // Runs the steps on a device whose numbers have a decimal comma (French)
+        public static void OnACommaDecimalDevice(Action steps)
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("fr-FR");
+            try
+            {
+                steps();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         // A new game, opened at the place

@@ -54,6 +54,21 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void LampAndRailCameraReadTheirDecimalSettingsOnACommaDecimalDevice()
+        {
+            OnACommaDecimalDevice(() =>
+            {
+                GameRun game = Open(36f);
+                game.Tap(33f, -1.6f);
+                Assert.True(Item("lamp10", 33f).model.Find("LightFront").gameObject.activeSelf);
+                game.Hold(40f, 0.5f, 45f, 0.5f, 5);
+                game.Release(45f, 0.5f);
+                Assert.Equal(41.5f, Item("camerac10").transform.position.x, 2);
+                Assert.DoesNotContain("[error]", game.Output);
+            });
+        }
+
+        [Fact]
         public void LiftRisesAStepATapCarryingWhatIsOnItAndComesDownOnTheThird()
         {
             GameRun game = Open(36.5f);

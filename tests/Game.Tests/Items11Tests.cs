@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using Game.Component;
+using Game.Core;
+using Game.Main.View;
 using Game.Utils;
 using UnityEngine;
 using Xunit;
@@ -90,6 +92,16 @@ namespace Game.Tests
             }
             Assert.True(colours[0x0000ff] > 100);
             Assert.True(colours[0xff0000] > 100);
+        }
+
+        [Fact]
+        public void PaintOnOneBoardStaysOffAnotherBoard()
+        {
+            GameRun game = InPlace(5);
+            BaseItem other = Singleton<Scene>.Instance.CreateItem("paintboard1", new Vector3(89f, 0.5f));
+            game.Frames(2);
+            game.Drop(88f, -1.4f, 90f, -1f);
+            Assert.DoesNotContain((byte)0, other.model.GetComponent<SpriteRenderer>().sprite.texture.GetRawTextureData());
         }
 
         [Fact]

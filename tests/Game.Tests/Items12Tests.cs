@@ -369,5 +369,17 @@ namespace Game.Tests
             game = game.Restart();
             Assert.Contains("touchmove6/Model  (122.00, -1.40)", game.Screen);
         }
+
+        [Fact]
+        public void TouchMoveKeepsItsPlaceOnACommaDecimalDevice()
+        {
+            OnACommaDecimalDevice(() =>
+            {
+                GameRun game = InPlace(6);
+                game.Drop(122f, -2.1f, 122f, 1f);
+                game = game.Restart();
+                Assert.Contains("touchmove6/Model  (122.00, -0.60)", game.Screen);
+            });
+        }
     }
 }

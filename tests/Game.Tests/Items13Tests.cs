@@ -275,6 +275,8 @@ namespace Game.Tests
             Assert.DoesNotContain("sound_blink", game.Output);
             game.Tap("keybox4/Model");
             game.Tap("keybox4/Model");
+            Assert.Equal("key_5", Sprite("keybox4", "Key"));
+            game.Tap("keybox4/Model");
             Assert.Equal("key_1", Sprite("keybox4", "Key"));
             game.Tap("keybox4/Model");
             Assert.Contains("[audio] sound_blink", game.Output);

@@ -145,6 +145,17 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void APillTakesAwayAFaceTintThatHasNoBlue()
+        {
+            GameRun game = OpenPlace6();
+            CharacterItem c = Character();
+            c.ChangeHeadColor(new Color32(200, 120, 0, 255));
+            game.Drop(Item("pill1").coll.bounds.center, At(c.face.mouth));
+            game.Frames(10);
+            Assert.Equal(new Color32(0, 0, 0, 0), c.headColor);
+        }
+
+        [Fact]
         public void ClothesHairColoursAndBedAreSavedAndComeBackAfterARestart()
         {
             GameRun game = OpenPlace6();

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Game.Main.Model;
 using Game.XH;
 using SimpleJSON;
@@ -26,7 +27,7 @@ namespace Game.Component
             this.water = this.model.Find("Water");
             this.waterSprite = this.water.GetComponent<SpriteRenderer>();
             this.waterSprite.color = data.color;
-            float.TryParse(this.itemData.scriptParams, out this.startFill);
+            float.TryParse(this.itemData.scriptParams, NumberStyles.Float, CultureInfo.InvariantCulture, out this.startFill);
             this.fillAmount = Mathf.Clamp01(this.startFill + data.floatParam1);
             this.UpdateWater();
         }

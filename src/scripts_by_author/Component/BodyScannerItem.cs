@@ -124,7 +124,7 @@ namespace Game.Component
                             Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.7f, -0.003f), 3);
                         }
                     }
-                    else if (state == State.Game2)
+                    else if (state == State.Game2 && displayer != null)
                     {
                         //有物体吸附就播放动画
                         ((BodyScannerDisplayerItem)displayer).PlayGame2Anim();

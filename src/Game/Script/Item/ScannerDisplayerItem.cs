@@ -1,3 +1,4 @@
+using System.Globalization;
 using Game.Core;
 using Game.Manager;
 using UnityEngine;
@@ -12,7 +13,7 @@ namespace Game.Component
     {
 
         private Transform displayer;
-        private Vector2 originalPos;
+        private Vector3 originalPos;
         private float curX;
         private float curY;
 
@@ -28,7 +29,7 @@ namespace Game.Component
             curY = data.modelY;
             if (curX != 0 || curY != 0)
             {
-                displayer.localPosition = originalPos + new Vector2(curX, curY);
+                displayer.localPosition = originalPos + new Vector3(curX, curY);
             }
         }
 
@@ -49,14 +50,14 @@ namespace Game.Component
         {
             this.curX = -x * 0.3f;
             this.curY = -y * 0.91f;
-            displayer.localPosition = originalPos + new Vector2(curX, curY);
+            displayer.localPosition = originalPos + new Vector3(curX, curY);
         }
 
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["34"] = curX.ToString("F3");
-            obj["39"] = curY.ToString("F3");
+            obj["34"] = curX.ToString("F3", CultureInfo.InvariantCulture);
+            obj["39"] = curY.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Game.Core;
 using Game.Manager;
 using UnityEngine;
@@ -95,8 +96,8 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["34"] = curX.ToString("F3"); 
-            obj["39"] = curY.ToString("F3");
+            obj["34"] = curX.ToString("F3", CultureInfo.InvariantCulture); 
+            obj["39"] = curY.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -198,7 +198,7 @@ namespace Game.Component
         public override bool CanSit()
         {
             if (state == State.Lie || isChanging) return false;
-            return base.CanLie();
+            return base.CanSit();
         }
 
         public override void PackData(JSONObject obj)

@@ -120,15 +120,23 @@ namespace Game.Component {
             state = val;
             if(state == State.Close)
             {
-                leftDoor.SetLocalX(-closeX);
-                rightDoor.SetLocalX(closeX);
+                if(doorType == DoorType.Animation) {
+                    frameAnim.GotoFirstFrame();
+                } else {
+                    leftDoor.SetLocalX(-closeX);
+                    rightDoor.SetLocalX(closeX);
+                }
                 
                 SetBtnState(ElevatorButtonItem.State.Close);
             }
             else 
             {
-                leftDoor.SetLocalX(-openX);
-                rightDoor.SetLocalX(openX);
+                if(doorType == DoorType.Animation) {
+                    frameAnim.GotoLastFrame();
+                } else {
+                    leftDoor.SetLocalX(-openX);
+                    rightDoor.SetLocalX(openX);
+                }
                 
                 SetBtnState(ElevatorButtonItem.State.Open);
             }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Game.Core;
 using Game.Main.Model;
@@ -143,8 +144,8 @@ namespace Game.Component {
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["2"] = originalX.ToString("F5");
-            obj["3"] = originalY.ToString("F5");
+            obj["2"] = originalX.ToString("F5", CultureInfo.InvariantCulture);
+            obj["3"] = originalY.ToString("F5", CultureInfo.InvariantCulture);
         }
     }
 }

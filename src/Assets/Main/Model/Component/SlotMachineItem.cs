@@ -115,7 +115,8 @@ namespace Game.Component
                 if (shakeTimer >= 1)
                 {
                     shakeStage++;
-                    if (shakeStage > 0)
+                    shakeTimer = 0;
+                    if (shakeStage > 1)
                     {
                         isShake = false;
                         SetAllCollidersEnabled(true);

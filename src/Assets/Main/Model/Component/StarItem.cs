@@ -149,17 +149,17 @@ namespace Game.Component
                 }
             }
 
-            if (start1 < star1s.Count - 1)
+            if (start1 < star1s.Count)
             {
-                for (int i = start1 + 1; i < star1s.Count; i++)
+                for (int i = start1; i < star1s.Count; i++)
                 {
                     star1s[i].transform.gameObject.SetActive(false);
                 }
             }
 
-            if (start2 < star2s.Count - 1)
+            if (start2 < star2s.Count)
             {
-                for (int i = start2 + 1; i < star2s.Count; i++)
+                for (int i = start2; i < star2s.Count; i++)
                 {
                     star2s[i].transform.gameObject.SetActive(false);
                 }
@@ -207,6 +207,7 @@ namespace Game.Component
         public void Init()
         {
             appear = true;
+            gameObject.SetActive(true);
             sprite.color = new Color(1, 1, 1, 1);
             waitTime = Random.Range(0f, 20f);
             animTime = 0;

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using Game.Core;
 using Game.Manager;
 using Game.Main.Controller;
@@ -102,7 +103,7 @@ namespace Game.Main.View
                                 if (picture.isDone && picture.error == null && this.transform != null)
                                 {
                                     Singleton<SceneModel>.Instance.promoTxt = promo.text;
-                                    Texture2D texture = new Texture2D(www.texture.width, www.texture.height,
+                                    Texture2D texture = new Texture2D(picture.texture.width, picture.texture.height,
                                         TextureFormat.ARGB32, mipChain: false);
                                     picture.LoadImageIntoTexture(texture);
                                     texture.wrapMode = TextureWrapMode.Clamp;
@@ -112,7 +113,7 @@ namespace Game.Main.View
                                     recomendImage.SetNativeSize();
                                     recomendImage.gameObject.SetActive(true);
                                     recomendImage.rectTransform.anchoredPosition =
-                                        new Vector2(float.Parse(pos[0]), float.Parse(pos[1]));
+                                        new Vector2(float.Parse(pos[0], CultureInfo.InvariantCulture), float.Parse(pos[1], CultureInfo.InvariantCulture));
                                     isBtnRecommendShow = true;
                                     btnRecomendAnimTimer = 0;
                                     isBtnRecommendAppear = false;

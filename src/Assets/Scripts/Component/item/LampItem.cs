@@ -1,3 +1,4 @@
+using System.Globalization;
 using BasicScript.Component;
 using Game.Core;
 using Game.Main.Model;
@@ -90,7 +91,7 @@ namespace Game.Component
 			else
 			{
 				lightTrans.gameObject.SetActive(true);
-				GlobalEventSystem.Fire(new BaseEvent("game.open_close_lamp", new object[]{archiveData.index, true, float.Parse(itemData.scriptParams)}));
+				GlobalEventSystem.Fire(new BaseEvent("game.open_close_lamp", new object[]{archiveData.index, true, float.Parse(itemData.scriptParams, CultureInfo.InvariantCulture)}));
 			}
 		}
 
@@ -106,7 +107,7 @@ namespace Game.Component
 				if(hadEletric)
 				{
 					lightTrans.gameObject.SetActive(true);
-					GlobalEventSystem.Fire(new BaseEvent("game.open_close_lamp", new object[]{archiveData.index, true, float.Parse(itemData.scriptParams)}));
+					GlobalEventSystem.Fire(new BaseEvent("game.open_close_lamp", new object[]{archiveData.index, true, float.Parse(itemData.scriptParams, CultureInfo.InvariantCulture)}));
 				}
 				else
 				{

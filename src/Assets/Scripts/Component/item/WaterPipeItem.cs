@@ -1,3 +1,4 @@
+using System.Globalization;
 using Game.Core;
 using Game.Manager;
 using UnityEngine;
@@ -73,8 +74,8 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj[Const.AttributeName.MODEL_X] = model.localPosition.x.ToString("F3");
-            obj[Const.AttributeName.MODEL_Y] = model.localPosition.y.ToString("F3");
+            obj[Const.AttributeName.MODEL_X] = model.localPosition.x.ToString("F3", CultureInfo.InvariantCulture);
+            obj[Const.AttributeName.MODEL_Y] = model.localPosition.y.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Game.Component.Character;
 using Game.Const;
 using Game.Core;
@@ -1132,6 +1133,7 @@ namespace Game.Component
         {
             if (item.itemData.hideTops)
             {
+                bool visible = true;
                 for (int i = 0; i < this.childItems.Count; i++)
                 {
                     BaseItem baseItem = this.childItems[i];
@@ -1144,17 +1146,17 @@ namespace Game.Component
                     {
                         if (baseItem.itemData.hideTops && baseItem.attachType == AttachType.PutLeftHand)
                         {
-                            hand.SetLowerArmClothingVisible(false);
-                            return;
+                            visible = false;
+                            break;
                         }
                     }
                     else if (hand.dir == Hand.Dir.Right && baseItem.itemData.hideTops && baseItem.attachType == AttachType.PutRightHand)
                     {
-                        hand.SetLowerArmClothingVisible(false);
-                        return;
+                        visible = false;
+                        break;
                     }
                 }
-                hand.SetLowerArmClothingVisible(true);
+                hand.SetLowerArmClothingVisible(visible);
             }
             if (item.itemData.putHandFlip && hand.dir == Hand.Dir.Left)
             {
@@ -1166,6 +1168,7 @@ namespace Game.Component
         {
             if (item.itemData.hidePants)
             {
+                bool visible = true;
                 for (int i = 0; i < this.childItems.Count; i++)
                 {
                     BaseItem baseItem = this.childItems[i];
@@ -1178,17 +1181,17 @@ namespace Game.Component
                     {
                         if (baseItem.itemData.hidePants && baseItem.attachType == AttachType.PutLeftLeg)
                         {
-                            leg.SetLowerLegClothingVisible(false);
-                            return;
+                            visible = false;
+                            break;
                         }
                     }
                     else if (leg.dir == Leg.Dir.Right && baseItem.itemData.hidePants && baseItem.attachType == AttachType.PutRightLeg)
                     {
-                        leg.SetLowerLegClothingVisible(false);
-                        return;
+                        visible = false;
+                        break;
                     }
                 }
-                leg.SetLowerLegClothingVisible(true);
+                leg.SetLowerLegClothingVisible(visible);
             }
             if (item.itemData.hideShoes)
             {
@@ -1311,7 +1314,7 @@ namespace Game.Component
 
         public void Cure()
         {
-            if (this.isIll || ((this.headColor.r != 0 || this.headColor.g != 0) && this.headColor.b != 0))
+            if (this.isIll || (this.headColor.r != 0 || this.headColor.g != 0 || this.headColor.b != 0))
             {
                 this.waitCure = 1f;
             }
@@ -1524,7 +1527,7 @@ namespace Game.Component
                 }
                 else if (num < -0.2f)
                 {
-                    this.animator.AddPower(2, -num + 0.2f);
+                    this.animator.AddPower(2, -num - 0.2f);
                 }
                 else
                 {
@@ -1577,13 +1580,13 @@ namespace Game.Component
             {
                 if (this.archiveData.mapId == Singleton<Scene>.Instance.GetMapId() || (this.archiveData.mapId == 101 && Singleton<Scene>.Instance.isElevatorExist) || (this.archiveData.mapId == 103 && Singleton<Scene>.Instance.isCableCarExist) || (this.archiveData.mapId == 102 && Singleton<Scene>.Instance.isEstateCarExist))
                 {
-                    obj["64"] = base.transform.position.x.ToString("F5");
-                    obj["65"] = base.transform.position.y.ToString("F5");
+                    obj["64"] = base.transform.position.x.ToString("F5", CultureInfo.InvariantCulture);
+                    obj["65"] = base.transform.position.y.ToString("F5", CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    obj["64"] = this.archiveData.mapX.ToString("F5");
-                    obj["65"] = this.archiveData.mapY.ToString("F5");
+                    obj["64"] = this.archiveData.mapX.ToString("F5", CultureInfo.InvariantCulture);
+                    obj["65"] = this.archiveData.mapY.ToString("F5", CultureInfo.InvariantCulture);
                     obj["66"] = ((!this.archiveData.resetPlace) ? 0 : 1);
                     obj["67"] = this.archiveData.placeX;
                     obj["68"] = this.archiveData.placeY;

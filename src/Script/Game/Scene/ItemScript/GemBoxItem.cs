@@ -32,8 +32,11 @@ namespace Game.Component
                         item.DropDown(createTF.position, true);
                     }
                     Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
-                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.2f, -0.0004f), 1f);
-                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0, -0.0004f), 3);
+                    if(item != null)
+                    {
+                        Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.2f, -0.0004f), 1f);
+                        Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0, -0.0004f), 3);
+                    }
                 }
                 else
                 {

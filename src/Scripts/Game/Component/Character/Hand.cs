@@ -209,6 +209,11 @@ namespace Game.Component.Character
                 {
                     ChangeToTakeState();
                 }
+                else
+                {
+                    state = State.Default;
+                    ChangeState(val);
+                }
             }
         }
 

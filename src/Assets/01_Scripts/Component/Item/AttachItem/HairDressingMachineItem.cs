@@ -201,7 +201,7 @@ namespace Game.Component
             {
                 if (hit2D.collider.transform.name.Equals("ConfirmBtn"))
                 {
-                    for (int i = 0; i < childItems.Count; i++)
+                    for (int i = 0; i < childItems.Count && state == State.Static; i++)
                     {
                         BaseItem item = childItems[i];
                         if (item.itemData.canSit)

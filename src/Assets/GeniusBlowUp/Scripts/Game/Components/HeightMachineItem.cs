@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using Game.Main.Model;
 using Game.Const;
@@ -132,7 +133,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["39"] = ploeY.ToString("F3");
+            obj["39"] = ploeY.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

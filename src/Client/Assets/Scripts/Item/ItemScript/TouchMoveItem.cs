@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Game.Main.Model;
 using Game.XH;
 using UnityEngine;
@@ -25,8 +26,8 @@ namespace Game.Component
             var scriptParams = data.itemData.scriptParams.Split(',');
             if (scriptParams.Length == 2)
             {
-                MIN_MODEL_Y = float.Parse(scriptParams[0]);
-                MAX_MODEL_Y = float.Parse(scriptParams[1]);
+                MIN_MODEL_Y = float.Parse(scriptParams[0], CultureInfo.InvariantCulture);
+                MAX_MODEL_Y = float.Parse(scriptParams[1], CultureInfo.InvariantCulture);
             }
             else
             {
@@ -66,7 +67,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["39"] = modelY.ToString("F3");
+            obj["39"] = modelY.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Game.Main.Model;
 using Game.XH;
 using UnityEngine;
@@ -151,8 +152,8 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["67"] = originalPlaceX.ToString("F5");
-            obj["68"] = originalPlaceY.ToString("F5");
+            obj["67"] = originalPlaceX.ToString("F5", CultureInfo.InvariantCulture);
+            obj["68"] = originalPlaceY.ToString("F5", CultureInfo.InvariantCulture);
             obj["33"] = (int)point;
         }
 

@@ -63,7 +63,7 @@ namespace Game.Component
 
         private void SetIndex(int val)
         {
-            if (val >= spriteAssets.data.sprites.Count - 1)
+            if (val >= spriteAssets.data.sprites.Count)
             {
                 val = 0;
             }

@@ -24,7 +24,7 @@ namespace Game.Component
             base.Init(data);
             this.stateTrans = model.Find("State");
             this.stateNum = stateTrans.childCount;
-            this.step = this.itemData.createAmount / (stateNum - 1);
+            this.step = (this.itemData.createAmount + stateNum - 2) / (stateNum - 1);
         }
 
         public override void ResetState()

@@ -33,7 +33,7 @@ namespace Game.Component
                     item.DropDown(createPos.position, true);
                 }
 
-                if (!string.IsNullOrEmpty(this.itemData.effect))
+                if (!string.IsNullOrEmpty(this.itemData.effect) && item != null)
                 {
                     Singleton<AudioManager>.Instance.PlaySound("sound_explode", 0);
                     Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + this.itemData.effect, item.transform.position + new Vector3(0, 0.4f, -0.0004f), 1f);

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Game.Const;
 using Game.Core;
 using UnityEngine;
@@ -29,8 +30,8 @@ namespace Game.Component {
 			if (!string.IsNullOrEmpty(itemData.scriptParams)) {
 				canMove = true;
 				string[] range = itemData.scriptParams.Split(',');
-				minX = float.Parse(range[0]);
-				maxX = float.Parse(range[1]);
+				minX = float.Parse(range[0], CultureInfo.InvariantCulture);
+				maxX = float.Parse(range[1], CultureInfo.InvariantCulture);
 			}
 		}
 
@@ -86,6 +87,7 @@ namespace Game.Component {
 			if (myCamera != null) {
 				myCamera.targetTexture = null;
 			}
+			Destroy(texture);
 		}
 	}
 }
