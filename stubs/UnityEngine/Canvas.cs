@@ -5,6 +5,7 @@ namespace UnityEngine
     public sealed class Canvas : Behaviour
     {
         public int sortingOrder;
+        public RenderMode renderMode;
 
         internal override bool WantsRectTransform
         {

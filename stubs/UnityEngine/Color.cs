@@ -52,9 +52,9 @@ namespace UnityEngine
             return new Color(c.r / 255f, c.g / 255f, c.b / 255f, c.a / 255f);
         }
 
-        private static int ToByte(float v)
+        private static byte ToByte(float v)
         {
-            return (int)Math.Round(Mathf.Clamp01(v) * 255f, MidpointRounding.AwayFromZero);
+            return (byte)Math.Round(Mathf.Clamp01(v) * 255f, MidpointRounding.AwayFromZero);
         }
 
         public bool Equals(Color other) { return r.Equals(other.r) && g.Equals(other.g) && b.Equals(other.b) && a.Equals(other.a); }

@@ -10,14 +10,12 @@ namespace UnityEngine
         public byte b;
         public byte a;
 
-        // Takes ints so both int variables and byte values bind to it (a byte overload
-        // would make calls mixing int literals and byte casts ambiguous). Each value is cast to byte.
-        public Color32(int r, int g, int b, int a)
+        public Color32(byte r, byte g, byte b, byte a)
         {
-            this.r = (byte)r;
-            this.g = (byte)g;
-            this.b = (byte)b;
-            this.a = (byte)a;
+            this.r = r;
+            this.g = g;
+            this.b = b;
+            this.a = a;
         }
 
         public bool Equals(Color32 other) { return r == other.r && g == other.g && b == other.b && a == other.a; }

@@ -25,6 +25,13 @@ namespace UnityEngine
             return Load(path, typeof(T)) as T;
         }
 
+        // All the assets at the path: here a file holds one (a placeholder sprite is never sliced); none when missing.
+        public static T[] LoadAll<T>(string path) where T : Object
+        {
+            T one = Load<T>(path);
+            return one != null ? new T[] { one } : new T[0];
+        }
+
         public static Object Load(string path, Type systemTypeInstance)
         {
             if (string.IsNullOrEmpty(path))

@@ -16,7 +16,7 @@ namespace Game.Manager
         {
             GameObject go = new GameObject("UILayer");
             go.layer = 5;
-            go.AddComponent<Canvas>();
+            go.AddComponent<Canvas>().renderMode = RenderMode.WorldSpace;
             this.uiLayer = go.transform;
             this.uiLayer.SetParent(Singleton<CameraManager>.Instance.cameraTrans, false);
             this.uiLayer.localPosition = new Vector3(0, 0, 10);

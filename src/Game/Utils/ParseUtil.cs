@@ -29,9 +29,9 @@ namespace Game.Utils
         }
 
         //一个字节 0-255
-        public static int ReadByte(MemoryStream ms)
+        public static byte ReadByte(MemoryStream ms)
         {
-            return ms.ReadByte();
+            return (byte)ms.ReadByte();
         }
 
         public static bool ReadBool(MemoryStream ms)

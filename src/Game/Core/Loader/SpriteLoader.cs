@@ -5,8 +5,8 @@ using UnityEngine;
 namespace Game.Core.Loader
 {
     /// <summary>
-    /// 从Resources加载图片，加载完成后派发LOAD_COMPLETE
-    /// Loads the sprites at a path from Resources and fires LOAD_COMPLETE
+    /// 从Resources加载路径下的所有图片，加载到了才派发LOAD_COMPLETE
+    /// Loads all the sprites at a path from Resources (a sliced sheet's too) and fires LOAD_COMPLETE when there are any
     /// </summary>
     public class SpriteLoader : EventObject
     {
@@ -21,8 +21,11 @@ namespace Game.Core.Loader
 
         public void Load()
         {
-            this.resource = new Sprite[] { Resources.Load<Sprite>(this.path) };
-            Fire(new BaseEvent(LoadEvent.LOAD_COMPLETE));
+            this.resource = Resources.LoadAll<Sprite>(this.path);
+            if (this.resource.Length > 0)
+            {
+                Fire(new BaseEvent(LoadEvent.LOAD_COMPLETE));
+            }
         }
 
         public override void Destroy()

@@ -338,7 +338,7 @@ namespace Game.Main.Model
         private static Color32 ReadColor(JSONObject obj, string keyR, string keyG, string keyB, Color32 def)
         {
             if (obj[keyR] == null || obj[keyG] == null || obj[keyB] == null) return def;
-            return new Color32(ReadInt(obj, keyR, 0), ReadInt(obj, keyG, 0), ReadInt(obj, keyB, 0), 255);
+            return new Color32((byte)ReadInt(obj, keyR, 0), (byte)ReadInt(obj, keyG, 0), (byte)ReadInt(obj, keyB, 0), 255);
         }
 
         //数组 [1,2,3]，或逗号分隔的字符串 "1,2,3"

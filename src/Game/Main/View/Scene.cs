@@ -1076,19 +1076,23 @@ namespace Game.Main.View
             }
         }
 
-        //手指下最前面的物件
+        //手指下最前面的物件：零长的射线不按深度排，取z最小的/The frontmost item under the finger: a zero-length ray's hits are not in depth order, so the least z wins
         private BaseItem GetTouchItem(Vector2 pos)
         {
             RaycastHit2D[] hits = Physics2D.RaycastAll(pos, Vector2.zero, 100f, 1 << LayerConst.ITEM);
+            BaseItem front = null;
+            float frontZ = float.MaxValue;
             for (int i = 0; i < hits.Length; i++)
             {
                 BaseItem item = hits[i].collider.GetComponentInParent<BaseItem>();
-                if (item != null && item.itemData.canTouch && this.items.Contains(item))
+                float z = hits[i].collider.transform.position.z;
+                if (item != null && item.itemData.canTouch && this.items.Contains(item) && z < frontZ)
                 {
-                    return item;
+                    front = item;
+                    frontZ = z;
                 }
             }
-            return null;
+            return front;
         }
 
         //镜头不超出地图：左边是0，右边是SceneLayer/Border

@@ -498,6 +498,7 @@ namespace Game.Main.Model
                 {
                     mapsData.Add(mapId, dataList1);
                 }
+                itemArchiveData = dataList1;
                 storageboxData.Clear();
                 ParseItemArchiveData(sb.ToString(), storageboxData);
                 elevatorData.Clear();
