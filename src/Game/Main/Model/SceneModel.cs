@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using System;
+using Game.Const;
 using Game.Core;
 using Game.Manager;
 using SimpleJSON;
@@ -243,7 +244,7 @@ namespace Game.Main.Model
             for (int i = 0; i < itemConfig.Length; i++)
             {
                 ItemData tempdata = itemConfig[i];
-                if (tempdata.scriptType == 25 && tempdata.tyreId == id)
+                if (tempdata.scriptType == ItemScriptTypeConst.TYRE && tempdata.tyreId == id)
                     return tempdata;
             }
             return null;
@@ -256,7 +257,7 @@ namespace Game.Main.Model
             for (int i = 0; i < itemConfig.Length; i++)
             {
                 ItemData tempdata = itemConfig[i];
-                if (tempdata.scriptType == 14 && tempdata.topsId == id)
+                if (tempdata.scriptType == ItemScriptTypeConst.CLOTHING && tempdata.topsId == id)
                     return tempdata;
             }
             return null;
@@ -269,7 +270,7 @@ namespace Game.Main.Model
             for (int i = 0; i < itemConfig.Length; i++)
             {
                 ItemData tempdata = itemConfig[i];
-                if (tempdata.scriptType == 163 && tempdata.topsId == id)
+                if (tempdata.scriptType == ItemScriptTypeConst.BABY_CLOTHING && tempdata.topsId == id)
                     return tempdata;
             }
             return null;
@@ -282,7 +283,7 @@ namespace Game.Main.Model
             for (int i = 0; i < itemConfig.Length; i++)
             {
                 ItemData tempdata = itemConfig[i];
-                if (tempdata.scriptType == 14 && tempdata.pantsId == id)
+                if (tempdata.scriptType == ItemScriptTypeConst.CLOTHING && tempdata.pantsId == id)
                     return tempdata;
             }
             return null;
@@ -294,7 +295,7 @@ namespace Game.Main.Model
             for (int i = 0; i < itemConfig.Length; i++)
             {
                 ItemData tempdata = itemConfig[i];
-                if (tempdata.scriptType == 15 && tempdata.shoesId == id)
+                if (tempdata.scriptType == ItemScriptTypeConst.SHOES && tempdata.shoesId == id)
                     return tempdata;
             }
             return null;
@@ -353,15 +354,15 @@ namespace Game.Main.Model
                         LoadArchiveData();
                         return;
                     }
-                    if (!elevatorExit && item.itemData.scriptType == 73)
+                    if (!elevatorExit && item.itemData.scriptType == ItemScriptTypeConst.ELEVATOR)
                     {
                         elevatorExit = true;
                     }
-                    if (!estateCarExist && item.itemData.scriptType == 153)
+                    if (!estateCarExist && item.itemData.scriptType == ItemScriptTypeConst.ESTATE_CAR)
                     {
                         estateCarExist = true;
                     }
-                    if (!cableCarExist && item.itemData.scriptType == 185)
+                    if (!cableCarExist && item.itemData.scriptType == ItemScriptTypeConst.CABLE_CAR)
                     {
                         cableCarExist = true;
                     }
@@ -374,7 +375,7 @@ namespace Game.Main.Model
                     return;
                 }
             }
-            JSONArray map1 = new JSONArray();
+            JSONArray mapArray = new JSONArray();
             JSONArray sb = new JSONArray();
             JSONArray elevator = new JSONArray();
             JSONArray estateCarArray = new JSONArray();
@@ -385,28 +386,28 @@ namespace Game.Main.Model
 				JSONObject itemJson = new JSONObject();
 				item.PackData(itemJson);
 
-                if (item.archiveData.layer == 9 || item.itemData.scriptType == 1 || item.ParentIsCharacter())
+                if (item.archiveData.layer == GameConst.LAYER_STORAGE_BOX || item.itemData.scriptType == ItemScriptTypeConst.CHARACTER || item.ParentIsCharacter())
                 {
 				    sb.Add(itemJson);
                 }
-                else if (elevatorExit && item.archiveData.mapId == 101)
+                else if (elevatorExit && item.archiveData.mapId == GameConst.MAP_ELEVATOR)
                 {
                     elevator.Add(itemJson);
                 }
-                else if (estateCarExist && item.archiveData.mapId == 102)
+                else if (estateCarExist && item.archiveData.mapId == GameConst.MAP_ESTATE_CAR)
                 {
                     estateCarArray.Add(itemJson);
                 }
-                else if (cableCarExist && item.archiveData.mapId == 103)
+                else if (cableCarExist && item.archiveData.mapId == GameConst.MAP_CABLE_CAR)
                 {
                     cableCarArray.Add(itemJson);
                 }
                 else
                 {
-                    map1.Add(itemJson);
+                    mapArray.Add(itemJson);
                 }
 			}
-            if (map1.Count < 1)
+            if (mapArray.Count < 1)
             {
                 Debug.LogError("ArchiveData is Error");
                 LoadArchiveData();
@@ -432,7 +433,7 @@ namespace Game.Main.Model
                 mapsDataJsonArr.Add(obj);
             }
             JSONArray mapsDataJson = new JSONArray();
-            mapsDataJson.Add(GenerateMapJson(mapId.ToString(), map1));
+            mapsDataJson.Add(GenerateMapJson(mapId.ToString(), mapArray));
             foreach (var item in mapsData)
             {
                 if(item.Key != mapId)
@@ -487,18 +488,18 @@ namespace Game.Main.Model
             bool success = SaveManager.Instance.SaveArchive(result);
             if (success)
             {
-                List<ItemArchiveData> dataList1 = new List<ItemArchiveData>();
-                ParseItemArchiveData(map1.ToString(), dataList1);
+                List<ItemArchiveData> mapDataList = new List<ItemArchiveData>();
+                ParseItemArchiveData(mapArray.ToString(), mapDataList);
                 if (mapsData.ContainsKey(mapId))
                 {
                     mapsData[mapId].Clear();
-                    mapsData[mapId] = dataList1;
+                    mapsData[mapId] = mapDataList;
                 }
                 else
                 {
-                    mapsData.Add(mapId, dataList1);
+                    mapsData.Add(mapId, mapDataList);
                 }
-                itemArchiveData = dataList1;
+                itemArchiveData = mapDataList;
                 storageboxData.Clear();
                 ParseItemArchiveData(sb.ToString(), storageboxData);
                 elevatorData.Clear();
@@ -542,10 +543,10 @@ namespace Game.Main.Model
                     JSONNode temp = archiveJson["mapsData"];
                     if (temp != null)
                     {
-                        JSONArray map1 = temp.AsArray;
-                        for (int i = 0; i < map1.Count; i++)
+                        JSONArray mapsArray = temp.AsArray;
+                        for (int i = 0; i < mapsArray.Count; i++)
                         {
-                            JSONObject mapDataJson = map1[i].AsObject;
+                            JSONObject mapDataJson = mapsArray[i].AsObject;
                             mapsData.Add(int.Parse(mapDataJson["key"]), ParseItemArchiveData(mapDataJson["data"].AsArray));
                         }
                     }
@@ -691,11 +692,11 @@ namespace Game.Main.Model
                 for (int i = 0; i < jsonArr.Count; i++)
                 {
                     JSONObject itemDataJson = jsonArr[i].AsObject;
-                    ItemData data = GetItemData(itemDataJson["1"]);
+                    ItemData data = GetItemData(itemDataJson[AttributeName.ID]);
                     if (data != null) {
                         list.Add(BaseItem.UnpackData(itemDataJson, data));
                     } else {
-                        Debug.LogError("ID：" + itemDataJson["1"] + "的物件不存在！");
+                        Debug.LogError("ID：" + itemDataJson[AttributeName.ID] + "的物件不存在！");
                     }
                 }
             }
@@ -714,11 +715,11 @@ namespace Game.Main.Model
                 for (int i = 0; i < jsonArr.Count; i++)
                 {
                     JSONObject itemDataJson = jsonArr[i].AsObject;
-                    ItemData itemData = GetItemData(itemDataJson["1"]);
+                    ItemData itemData = GetItemData(itemDataJson[AttributeName.ID]);
                     if (itemData != null) {
                         list.Add(BaseItem.UnpackData(itemDataJson, itemData));
                     } else {
-                        Debug.LogError("ID：" + itemDataJson["1"] + "的物件不存在！");
+                        Debug.LogError("ID：" + itemDataJson[AttributeName.ID] + "的物件不存在！");
                     }
                 }
             }
