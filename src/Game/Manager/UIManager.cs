@@ -1,3 +1,4 @@
+using Game.Const;
 using Game.Core;
 using Game.Main.View;
 using UnityEngine;
@@ -15,7 +16,7 @@ namespace Game.Manager
         public UIManager()
         {
             GameObject go = new GameObject("UILayer");
-            go.layer = 5;
+            go.layer = LayerConst.UI;
             go.AddComponent<Canvas>().renderMode = RenderMode.WorldSpace;
             this.uiLayer = go.transform;
             this.uiLayer.SetParent(Singleton<CameraManager>.Instance.cameraTrans, false);

@@ -1,3 +1,4 @@
+using Game.Const;
 using Game.Core;
 using Game.Core.Loader;
 using Game.Main.Event;
@@ -18,7 +19,7 @@ namespace Game.Main.View
 		public Image image;
 
 		private SpriteLoader loader;
-		private int layer = 5;
+		private int layer = LayerConst.UI;
 		private Color color = Color.white;
 
 		public System.Action completeAction;
@@ -34,7 +35,7 @@ namespace Game.Main.View
 			}
 		}
 
-		public ImageContainer (string path, string resourceName,Transform transform = null, string spriteName = "", int layer = 5)
+		public ImageContainer (string path, string resourceName,Transform transform = null, string spriteName = "", int layer = LayerConst.UI)
 		{
 			this.path = path;
 			this.resourceName = resourceName;
@@ -78,7 +79,7 @@ namespace Game.Main.View
 			}
 		}
 
-		public void SetImage (string path, string resourceName, string spriteName = "", int layer = 5)
+		public void SetImage (string path, string resourceName, string spriteName = "", int layer = LayerConst.UI)
 		{
 			if (this.path == path && this.resourceName == resourceName && this.spriteName == spriteName) {
 				if (completeAction != null) {
@@ -111,11 +112,11 @@ namespace Game.Main.View
 			}
 
 			if (spriteName.Equals(string.Empty)) {
-				this.image.sprite = (Sprite)this.loader.resource [0];
+				this.image.sprite = this.loader.resource [0];
 			} else {
 				for (int i = 0; i < this.loader.resource.Length; i++) {
 					if (this.loader.resource [i].name.Equals (spriteName)) {
-						this.image.sprite = (Sprite)this.loader.resource [i];
+						this.image.sprite = this.loader.resource [i];
 						break;
 					}
 				}

@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Globalization;
+using Game.Const;
 using Game.Core;
 using Game.Manager;
 using Game.Main.Controller;
@@ -72,7 +73,7 @@ namespace Game.Main.View
             Client.Instance.StartCoroutine(MainLoop());
             Client.Instance.StartCoroutine(DownLoadPromo());
 
-            Singleton<AudioManager>.Instance.PlayMusic("music_main_view");
+            Singleton<AudioManager>.Instance.PlayMusic(AudioConst.MAIN_VIEW);
         }
 
         private IEnumerator DownLoadPromo()
@@ -206,7 +207,7 @@ namespace Game.Main.View
 
         private void OnBtnStartDown(BaseEventData evt)
         {
-            Singleton<AudioManager>.Instance.PlaySound("sound_btn_1", 0);
+            Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1, 0);
 
             isStartAnimPlaying = false;
 

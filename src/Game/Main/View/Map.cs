@@ -1,3 +1,4 @@
+using Game.Const;
 using Game.Core;
 using Game.Core.Loader;
 using Game.Main;
@@ -43,7 +44,7 @@ public class Map : EventObject
         sceneLayer.position = new Vector3(0, 0, 0);
 
         Transform t = sceneLayer.Find("Texture");
-        t.position = new Vector3(0, 0, 5);
+        t.position = new Vector3(0, 0, ZAxisConst.SCENE_LAYER_TEXTURE_Z);
 
         sceneLyaerFront = sceneLayer.Find("Texture/Front");
         if (sceneLyaerFront != null)

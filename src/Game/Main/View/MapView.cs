@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System.Collections.Generic;
 using UnityEngine.EventSystems;
+using Game.Const;
 using Game.Core;
 using BasicScript.Component;
 using System.Collections;
@@ -96,7 +97,7 @@ namespace Game.Main.View {
 			UIEventSystem.Get (btnLight).AddEventListener (EventTriggerType.PointerClick, (evt) => {
 				GameObject go = btnLight.transform.Find ("Image").gameObject;
 				go.SetActive (!go.activeSelf);
-				Singleton<AudioManager>.Instance.PlaySound("sound_lamp_open_close",0);
+				Singleton<AudioManager>.Instance.PlaySound(AudioConst.LAMP_OPEN_CLOSE,0);
 				Singleton<SaveManager> .Instance.IsMapViewLampOpen = go.activeSelf;
 			});
 			 
@@ -105,7 +106,7 @@ namespace Game.Main.View {
 			ButtonObject btnPurchaseScript = btnPurchase.AddComponent<ButtonObject> ();
 			btnPurchaseScript.InitParams (1.25f, 1.25f, 1, 1);
 			UIEventSystem.Get (btnPurchase).AddEventListener (EventTriggerType.PointerDown, (evt) => {
-				Singleton<AudioManager>.Instance.PlaySound("sound_btn_1",0);
+				Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1,0);
 				btnPurchaseScript.ZoomIn ();
 			});
 			UIEventSystem.Get (btnPurchase).AddEventListener (EventTriggerType.PointerUp, (evt) => {
@@ -122,7 +123,7 @@ namespace Game.Main.View {
 			ButtonObject btnBackScript = btnBack.AddComponent<ButtonObject> ();
 			btnBackScript.InitParams (1.25f, 1.25f, 1, 1);
 			UIEventSystem.Get (btnBack).AddEventListener (EventTriggerType.PointerDown, (evt) => {
-				Singleton<AudioManager>.Instance.PlaySound("sound_btn_1",0);
+				Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1,0);
 				btnBackScript.ZoomIn ();
 			});
 			UIEventSystem.Get (btnBack).AddEventListener (EventTriggerType.PointerUp, (evt) => {
@@ -151,7 +152,7 @@ namespace Game.Main.View {
 			scrollArea.Find ("CableCar1").gameObject.AddComponent<MapViewCableCar> ();
 			scrollArea.Find ("CableCar2").gameObject.AddComponent<MapViewCableCar> ();
 
-			Singleton<AudioManager>.Instance.PlayMusic ("music_main_scene");
+			Singleton<AudioManager>.Instance.PlayMusic (AudioConst.MAIN_SCENE);
 		}
 
 		void IsSunVisibled(bool val) {
@@ -195,7 +196,7 @@ namespace Game.Main.View {
 			});
 
 			UIEventSystem.Get (btnObj).AddEventListener (EventTriggerType.PointerDown, (evt) => {
-				Singleton<AudioManager>.Instance.PlaySound("sound_btn_1", 0);
+				Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1, 0);
 				btnScript.ZoomIn ();
 			});
 			UIEventSystem.Get (btnObj).AddEventListener (EventTriggerType.PointerUp, (evt) => {
@@ -232,7 +233,7 @@ namespace Game.Main.View {
 			if (resetAudioPlayer == null) {
 				resetAudioPlayer = Singleton<AudioManager>.Instance.CreateAudioPlayer (transform, false);
 			}
-			Singleton<AudioManager>.Instance.PlayAudio ("sound_btn_reset", false, resetAudioPlayer);
+			Singleton<AudioManager>.Instance.PlayAudio (AudioConst.RESET, false, resetAudioPlayer);
 			Client.Instance.StartCoroutine (PlayBtnResetZoomInAnim ());
 			Client.Instance.StartCoroutine (PlayFillResetBtnAnim ());
 		}

@@ -297,7 +297,7 @@ namespace Game.Main.View
             }
         }
 
-        public BaseItem CreateItem(string id, Vector3 pos, int layer = 0)
+        public BaseItem CreateItem(string id, Vector3 pos, int layer = GameConst.LAYER_SCENE)
         {
             SceneModel model = Singleton<SceneModel>.Instance;
             ItemData data = model.GetItemData(id);
@@ -958,7 +958,7 @@ namespace Game.Main.View
         private void CreateStorageBox()
         {
             GameObject prefab = Resources.Load<GameObject>("prefabs/map/storagebox");
-            GameObject go = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject();
+            GameObject go = prefab != null ? Object.Instantiate(prefab) : new GameObject();
             go.name = "StorageBox";
             go.SetActive(true);
             this.storageBox = go.transform;
