@@ -62,7 +62,7 @@ namespace Game.Manager
         public static Transform Create(string path)
         {
             GameObject prefab = Resources.Load<GameObject>(path);
-            GameObject go = prefab != null ? (GameObject)Object.Instantiate(prefab) : new GameObject();
+            GameObject go = prefab != null ? Object.Instantiate(prefab) : new GameObject();
             go.name = path.Substring(path.LastIndexOf('/') + 1);
             go.SetActive(true);
             return go.transform;

@@ -17,23 +17,23 @@ namespace Game.Main.View
 
         protected override void OnLoaded()
         {
-            var btnTest1 = transform.Find("BtnSceneA").GetComponent<Button>();
-            btnTest1.onClick.AddListener(OnBtnAClick);
+            var btnSceneA = transform.Find("BtnSceneA").GetComponent<Button>();
+            btnSceneA.onClick.AddListener(OnBtnAClick);
 
-            var btnTest2 = transform.Find("BtnSceneB").GetComponent<Button>();
-            btnTest2.onClick.AddListener(OnBtnBClick);
+            var btnSceneB = transform.Find("BtnSceneB").GetComponent<Button>();
+            btnSceneB.onClick.AddListener(OnBtnBClick);
 
-            var btnTest3 = transform.Find("BtnSceneC").GetComponent<Button>();
-            btnTest3.onClick.AddListener(OnBtnCClick);
+            var btnSceneC = transform.Find("BtnSceneC").GetComponent<Button>();
+            btnSceneC.onClick.AddListener(OnBtnCClick);
 
-            var btnTest4 = transform.Find("BtnSceneD").GetComponent<Button>();
-            btnTest4.onClick.AddListener(OnBtnDClick);
+            var btnSceneD = transform.Find("BtnSceneD").GetComponent<Button>();
+            btnSceneD.onClick.AddListener(OnBtnDClick);
 
-            var btnTest5 = transform.Find("BtnSceneE").GetComponent<Button>();
-            btnTest5.onClick.AddListener(OnBtnEClick);
+            var btnSceneE = transform.Find("BtnSceneE").GetComponent<Button>();
+            btnSceneE.onClick.AddListener(OnBtnEClick);
 
-            var btnTest6 = transform.Find("BtnSceneF").GetComponent<Button>();
-            btnTest6.onClick.AddListener(OnBtnFClick);
+            var btnSceneF = transform.Find("BtnSceneF").GetComponent<Button>();
+            btnSceneF.onClick.AddListener(OnBtnFClick);
 
             var btnReset = transform.Find("BtnReset").GetComponent<Button>();
             btnReset.onClick.AddListener(OnBtnResetClick);

@@ -39,41 +39,41 @@ namespace Game.Main.View
 
                 Transform starDemo = demo.Find("Stars/0");
 
-                List<JSONObject> temp = new List<JSONObject>();
-                List<JSONObject> noList = new List<JSONObject>();
-                List<JSONObject> list = new List<JSONObject>();
+                List<JSONObject> promos = new List<JSONObject>();
+                List<JSONObject> notInstalledList = new List<JSONObject>();
+                List<JSONObject> installedList = new List<JSONObject>();
 
                 for (int i = 0; i < jarr.Count; i++) {
                     JSONObject json = jarr[i].AsObject;
-                    temp.Add(json);
+                    promos.Add(json);
                 }
 
                 List<string> allApps = GetAllApps();
 
-                for (int i = 0; i < temp.Count; i++) {
-                    JSONObject json = temp[i];
+                for (int i = 0; i < promos.Count; i++) {
+                    JSONObject json = promos[i];
                     if (IsInstallApp(json["id"], allApps)) {
                         json["install"] = true;
-                        list.Add(json);
+                        installedList.Add(json);
                     }
                     else {
                         json["install"] = false;
-                        noList.Add(json);
+                        notInstalledList.Add(json);
                     }
                 }
 
-                temp.Clear();
-                for (int i = 0; i < noList.Count; i++) {
-                    temp.Add(noList[i]);
+                promos.Clear();
+                for (int i = 0; i < notInstalledList.Count; i++) {
+                    promos.Add(notInstalledList[i]);
                 }
 
-                for (int i = 0; i < list.Count; i++) {
-                    temp.Add(list[i]);
+                for (int i = 0; i < installedList.Count; i++) {
+                    promos.Add(installedList[i]);
                 }
 
                 iconLoaders.Clear();
-                for (int i = 0; i < temp.Count; ++i) {
-                    JSONObject json = temp[i];
+                for (int i = 0; i < promos.Count; ++i) {
+                    JSONObject json = promos[i];
 
                     Transform go = UnityEngine.Object.Instantiate(demo.gameObject).transform;
                     go.name = i + string.Empty;
@@ -115,7 +115,7 @@ namespace Game.Main.View
                     iconLoaders[0].Load();
                 }
 
-                RectTransform rt = ((RectTransform) scrollViewContent.GetComponent<RectTransform>());
+                RectTransform rt = scrollViewContent.GetComponent<RectTransform>();
                 rt.sizeDelta = new Vector2(rt.sizeDelta.x, 170 * jarr.Count + 20);
             }
 
@@ -151,10 +151,10 @@ namespace Game.Main.View
         {
             List<string> list = new List<string>();
             try {
-                AndroidJavaClass jc = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
-                AndroidJavaObject currentActivity = jc.GetStatic<AndroidJavaObject>("currentActivity");
-                AndroidJavaObject pm = currentActivity.Call<AndroidJavaObject>("getPackageManager");
-                AndroidJavaObject packages = pm.Call<AndroidJavaObject>("getInstalledPackages", 0);
+                AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer");
+                AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity");
+                AndroidJavaObject packageManager = currentActivity.Call<AndroidJavaObject>("getPackageManager");
+                AndroidJavaObject packages = packageManager.Call<AndroidJavaObject>("getInstalledPackages", 0);
                 int count = packages.Call<int>("size");
 
                 for (int i = 0; i < count; i++) {

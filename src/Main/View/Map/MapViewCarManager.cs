@@ -12,8 +12,8 @@ public class MapViewCarManager : MonoBehaviour {
 
     private void Start ()
     {
-        int n1 = transform.childCount;
-        for (int i = 0; i < n1; i++)
+        int childCount = transform.childCount;
+        for (int i = 0; i < childCount; i++)
         {
             Transform child = transform.GetChild(i);
             if (child.name.StartsWith("Car"))
@@ -29,15 +29,15 @@ public class MapViewCarManager : MonoBehaviour {
                 bottom = child;
             }
         }
-        int n2 = Random.Range(1, 4);
-        for (int i = 0; i < n2; i++)
+        int topCarCount = Random.Range(1, 4);
+        for (int i = 0; i < topCarCount; i++)
         {
             MapViewCar car = CreateNewCar(true, true, top);
             topCars.Add(car);
         }
         createTopCarTimer = Time.realtimeSinceStartup;
-        int n3 = Random.Range(1, 4);
-        for (int i = 0; i < n3; i++)
+        int bottomCarCount = Random.Range(1, 4);
+        for (int i = 0; i < bottomCarCount; i++)
         {
             MapViewCar car = CreateNewCar(false, true, bottom);
             bottomCars.Add(car);
