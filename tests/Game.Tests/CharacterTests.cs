@@ -6,9 +6,9 @@ using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
-    // The character in place 6 (issue 6): bed1 (41.6), character1 (45), chair1 (47.4), a table (50) holding hat1,
+    // The character in place 6: bed1 (41.6), character1 (45), chair1 (47.4), a table (50) holding hat1,
     // mask1, bracelet1, trousers1 and a table (53.4) holding glass1, cake1, poison1, pill1; the ground is at -2.6.
-    public class Items6Tests
+    public class CharacterTests
     {
         // Place 6, scrolled left to the character's corner
         private static GameRun OpenPlace6()

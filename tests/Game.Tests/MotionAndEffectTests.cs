@@ -5,11 +5,11 @@ using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
-    // Issue 17, through the game as it runs (ground at -2.6). Place 1: cup1 on table1 (7.5, -0.8). Place 4: character10 (146.5),
+    // Through the game as it runs (ground at -2.6). Place 1: cup1 on table1 (7.5, -0.8). Place 4: character10 (146.5),
     // kiddieride10 (149.5). Place 5: slidingdoor1 (138, its wall at 139.9), scissor1 (167.5). Place 6: swing6 (94),
     // toothdisplayer6 (124.5), toothtool6b (130, game 2), toothbrush6 (132.5), stethoscopebox6 (135) with stethoscope6,
     // character1 (138.5: mouth 138.5, -0.5; left hand 138, -1.5), toothholder6c (141.5) with toothtool6c (game 3).
-    public class Items17Tests
+    public class MotionAndEffectTests
     {
         [Fact]
         public void ARiderBobsWithTheKiddieRideAndSwingsWithTheSwing()

@@ -8,7 +8,7 @@ namespace Game.Tests
     // The water dispenser and the popcorn machine (ground at -2.6). Place 3: waterdispenser9 (95, its outlet at -2.1) with
     // a cup10 beside it (96.3), faucet9 (98, on the wall at -0.8, its outlet at 97.7, -1.4) with a cup10 under it (97.7).
     // Place 5: popper1 (114).
-    public class Items18Tests
+    public class WaterDispenserAndPopcornMachineTests
     {
         [Fact]
         public void WaterDispenserRunsAndFillsACupOnlyWhileTheCupIsHeldUnderItAndAFaucetRunsWhateverCupsDo()

@@ -8,14 +8,14 @@ using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
-    // Item scripts, part 1, in place 2 (ground at -2.6): trashcan8 (30), closestool8 (32.5), clocka8 (35, 0),
+    // Item scripts in place 2 (ground at -2.6): trashcan8 (30), closestool8 (32.5), clocka8 (35, 0),
     // clockb8 (37.5, 0), chocolatefountain8 (40), chocolatefood8 (52.5), camera8 (55, lens at 55.2, -1.8), cartool8 (57.5),
     // carspray8 (60), tyre8a (62.5), tyre8b (65), car8 (69, left wheel at 67.9, -2.4), carbrush8 (76), catmachinebox8 with
     // a cup behind catmachine8 (82), bodyscanner8 (87, buttons at 86.2 / 87.8, -2.3), bodyscannerdisplayer8 (90), a tray
     // (92.5), pill8 (95), bodydata8 (97.5), eyemachinedisplayer8 (102, knobs at 101.1 / 102.9), paintboard1 (106),
     // boarderaser8 (109.5), camerac8 (113, 0), basketballhoop8 (117), ball8 (119.5), bmachinedisplayer8 (123) with its
     // probe bmachine8, character1 (127), beverage8 (130), shirt8 (132.5), pants8 (135), hook8 (138, 0) with linkrope8.
-    public class Items8Tests
+    public class Place2ItemTests
     {
         private static T Field<T>(object obj, string name)
         {

@@ -13,7 +13,7 @@ namespace Game.Tests
     // and "6" (6.05, -0.3), elevatorbtn14 (8.4), estatecar14 (15.2) with estatecarbox14 on it (14, its platform at -2.1)
     // and the button "1" (15.5, -0.5); cup1 on table1 (23.2, -1). Place 6: elevator14 (30, buttons at 32.45),
     // character1 (45). Place 1: estatecar14 (110), its container's button "4" at (110.3, -0.5).
-    public class Items14Tests
+    public class ElevatorAndEstateCarTests
     {
         // What rides in the vehicle, by id (places hold other items of the same id)
         private static BaseItem Rider(string vehicleId, string id)

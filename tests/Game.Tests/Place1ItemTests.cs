@@ -5,14 +5,14 @@ using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
-    // Item scripts, part 6, in place 1 (ground at -2.6): paper1 (26), trashcanb1 (28.5), tv1 (31), tvb1 (33.5),
+    // Item scripts in place 1 (ground at -2.6): paper1 (26), trashcanb1 (28.5), tv1 (31), tvb1 (33.5),
     // vendingmachine1 (36.5) with its button vendingbox1 (37.1, -1.2), washer1 (40), towelrack1 (43), towelrack2 (45.5,
     // scriptParams 1), towel1 (48), water1 (52.5, surface -1.8), duck1 (56.5, floats), stone1 (59), waxingmachine1 (61.5),
     // waterbottle1 (64), wateringpot1 (66.5), Flowerpot13 (69) with growplant9, Mound6 (71.5) with sprout6,
     // waterpipe1 (75.5, -6.5: its nozzle at 74.6, 1.5), windbell1 (79, 2.7), windbell2 (81.5, 2.7), boat1 (52, 0.8),
     // treasure1 (85), treasurekey1 (88), keybox1..4 (90.5, 93, 95.5, 98: key_2, key_3, key_4, key_2), islanddoor10 (102),
     // umbrella1 (116), character13 (119), vibrator1 (122.5), scannerscreen1 (126, -1).
-    public class Items13Tests
+    public class Place1ItemTests
     {
         [Fact]
         public void TrashcanBOpensOnATapTakesWhatIsDroppedInAndStaysOpenAfterARestart()

@@ -9,13 +9,13 @@ using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
-    // Item scripts, part 4, in place 5 (ground at -2.6): paintboard1 (89), brush1 (92), photo1 (94.5, 0.5),
+    // Item scripts in place 5 (ground at -2.6): paintboard1 (89), brush1 (92), photo1 (94.5, 0.5),
     // scenephoto1 (97, 0.5), pos1 (100), packer1 (103.5), toy1 (106.5), popcorncup1 (109), popcorn1 (111.5),
     // popper1 (114), pushpull1 (117.5), scanner1 (121.5), scannerscreen1 (124.5), selectcreate1 (128), shower1 (131.5, 0.5),
     // sleepingbag1 (134.5), slidingdoor1 (138), slotmachine1 (146), speaker1 (149.5), specialplatform1 (153, -0.5),
     // apple1 (155.5), maskmaker1 (159.5), character1 (165), scissor1 (167.5), shoes2 (170), sitliebed1 (174.5, -1.6),
     // bodydata8 (178.5).
-    public class Items11Tests
+    public class Place5ItemTests
     {
         [Fact]
         public void MaskMakerMakesTheChosenMaskThatKeepsItsLookAfterARestart()

@@ -7,14 +7,14 @@ using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
-    // Item scripts, part 2, in place 3 (ground at -2.6): fan9 (89), faceliftlight9 (92), waterdispenser9 (95),
+    // Item scripts in place 3 (ground at -2.6): fan9 (89), faceliftlight9 (92), waterdispenser9 (95),
     // faucet9 (98, on the wall at -0.8), grill9 (101.5), a table (105.5) with sausage9 and egg9, a table (110) with
     // bun9, patty9 and bun9b, gasstove9 (114), gasstoveb9 (117), gembox9 (120), gashaponmachine9 (123) with two
     // gashapon9 capsules, flodingchair9 (126.5), flodingchairbox9 (129.5), fishingrod9 (133), fishingbait9 (134.8, 1.6),
     // Flowerpot9 (138), two growplant9 (140.5, 143), wateringpot1 (146); on the left: character1 (76), faceliftmachine9 (69.5, buttons at
     // 69.05-69.95) with its bed (71.8), a table (64.5) with facemask9 and facespray9, character1 (61), eyemachine9 (56)
     // with its seat (57.2), eyemachinedisplayer8 (52), a table (48) with eyetesttool9 and eyetesttool9b.
-    public class Items9Tests
+    public class Place3ItemTests
     {
         [Fact]
         public void FanSpinsUpOnATapAndKeepsSpinningAfterARestart()

@@ -7,13 +7,13 @@ using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
-    // Item scripts, part 5, in place 6 (ground at -2.6): Mound6 with sprout6 (66, 71) and sprinkler6 (68.5), stretcher6 (75),
+    // Item scripts in place 6 (ground at -2.6): Mound6 with sprout6 (66, 71) and sprinkler6 (68.5), stretcher6 (75),
     // patient6 (78), pillow6 (80.5), suitcase6 (83), surfboard6 (86), swimring6 (89), duck6 (91.5), swing6 (94), phone6 (97),
     // telescope6 (99.5), telescopeb6 (102), testtube6b (104.5, half blue), testtube6a (107, full red), thermometerb6 (109.5),
     // thermometer6 (112), tissueboxb6 (114.5), bin6 (117), tissuebox6 (119.5), touchmove6 (122), toothdisplayer6 (124.5),
     // toothholder6a/b (127.5, 130) with toothtool6a/b, toothbrush6 (132.5), stethoscopebox6 (135) with rope6 and
     // stethoscope6, character1 (138.5: mouth 138.5, -0.5; body 138.5, -1.25; left hand 138, -1.5); sun6 and star6 in the sky.
-    public class Items12Tests
+    public class Place6ItemTests
     {
         private static readonly Vector2 MOUTH = new Vector2(138.5f, -0.5f);
 

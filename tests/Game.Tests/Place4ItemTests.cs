@@ -8,7 +8,7 @@ using static Game.Tests.GameRun;
 
 namespace Game.Tests
 {
-    // Item scripts, part 3, in place 4 (ground at -2.6): lamp10 (33), lift10 (36.5) with an apple, camerac10 (40, on the
+    // Item scripts in place 4 (ground at -2.6): lamp10 (33), lift10 (36.5) with an apple, camerac10 (40, on the
     // wall), icecream10 (43), icecreammachine10 (45.5), apple1 (48.5), idplatform10 (51), orange1 (53.5),
     // heightmachine10 (56.5), itemcreator10 (59.5), itemcreatorb10 (63), bin10 (65.5), jewelryholder10 (68.5), hat1 (70.8),
     // mask1 (72.6), cup10 (75, 75.8), kettle10 (79), cup10 (81), treasurekey1 (84), keybox1..4 (86.5-94), islanddoor10 (97),
@@ -16,7 +16,7 @@ namespace Game.Tests
     // hairdryer10 (135), hairdye10 (137.5), infusionsupport10 (140) with its hook and a bag, infusionbag10 (142.5),
     // infusionbracelet10 (on the hook), character10 (146.5), kiddieride10 (149.5), Mound6 (153, 158) with
     // growplant10, sprinkler6 (155.5).
-    public class Items10Tests
+    public class Place4ItemTests
     {
         // Opens place 4 and scrolls the camera to x with a drag on the empty sky
         private static GameRun Open(float x)
