@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Game.Component;
+using Game.Const;
 using Game.Core;
 using Game.Main.Model;
 using Game.Main.View;
@@ -61,7 +62,7 @@ namespace Game.Tests
             game.Frames(60);
             game = new GameRun(game.dataFolder);
             game.OpenPlace(4);
-            Assert.Equal(101, Rider("elevator14", "character1").archiveData.mapId);
+            Assert.Equal(GameConst.MAP_ELEVATOR, Rider("elevator14", "character1").archiveData.mapId);
         }
 
         [Fact]
@@ -145,7 +146,7 @@ namespace Game.Tests
             Assert.True(Holds(Singleton<SceneModel>.Instance.estateCarData, box));
             game.Tap("BtnSceneA/Image");
             game.Frames(60);
-            Assert.Single(Singleton<Scene>.Instance.GetItemsByScriptType(154));
+            Assert.Single(Singleton<Scene>.Instance.GetItemsByScriptType(ItemScriptTypeConst.ESTATE_CAR_CONTAINER));
             Assert.Same(Item("estatecar14"), Singleton<Scene>.Instance.GetItemByIndex(box).parentItem);
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using BasicScript.Component;
 using Game.Component;
+using Game.Const;
 using UnityEngine;
 using Xunit;
 using static Game.Tests.GameRun;
@@ -303,7 +304,7 @@ namespace Game.Tests
         {
             GameRun game = InPlace(3);
             game.Drop(61f, -1.25f, 57.2f, -0.85f);
-            BaseItem patient = Item("eyemachinebox9").childItems.Find(item => item.itemData.scriptType == 1);
+            BaseItem patient = Item("eyemachinebox9").childItems.Find(item => item.itemData.scriptType == ItemScriptTypeConst.CHARACTER);
             Assert.True(Child("eyemachinedisplayer8", "Displayer").gameObject.activeSelf);
             Assert.DoesNotContain("eyemachinedisplayer8/Model/Displayer/BlurImage ", game.Screen);
             game.Drop(48.8f, -0.9f, 57.2f, -1.2f);

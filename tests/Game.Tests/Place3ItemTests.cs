@@ -1,4 +1,5 @@
 using Game.Component;
+using Game.Const;
 using Game.Core;
 using Game.Main.View;
 using UnityEngine;
@@ -66,7 +67,7 @@ namespace Game.Tests
             Assert.DoesNotContain("waterdispenser9/Model/Water ", game.Screen);
             Assert.Equal(new Color32(120, 200, 255, 255), (Color32)Child("waterdispenser9", "Water").GetComponent<SpriteRenderer>().color);
             Transform outlet = Child("waterdispenser9", "WaterOutlet");
-            Assert.Equal(12, outlet.gameObject.layer);
+            Assert.Equal(LayerConst.ITEM_COMPONENT, outlet.gameObject.layer);
             Assert.Equal(ItemComponentTrigger.Type.WaterOutlet, outlet.GetComponent<ItemComponentTrigger>().type);
         }
 
@@ -191,7 +192,7 @@ namespace Game.Tests
             game.Tap("gashaponmachine9/Model/Platform/gashapon9/Model");
             game.Frames(30);
             Assert.Contains("gashaponmachine9/Model/Platform/toy9/Model ", game.Screen);
-            Assert.Single(Singleton<Scene>.Instance.GetItemsByScriptType(34));
+            Assert.Single(Singleton<Scene>.Instance.GetItemsByScriptType(ItemScriptTypeConst.GASHAPON));
             Assert.Contains("[audio] sound_explode", game.Output);
         }
 

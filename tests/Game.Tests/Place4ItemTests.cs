@@ -1,4 +1,5 @@
 using Game.Component;
+using Game.Const;
 using Game.Core;
 using Game.Main.View;
 using Game.Manager;
@@ -399,7 +400,7 @@ namespace Game.Tests
             BaseItem bracelet = Item("infusionbracelet10", 139.55f);
             game.Drop(139.55f, -0.7f, 146.3f, -1.45f);
             game.Drop(140f, -1.1f, 137.8f, 2.4f);
-            Assert.Equal(9, Item("infusionsupport10", 140f).archiveData.layer);
+            Assert.Equal(GameConst.LAYER_STORAGE_BOX, Item("infusionsupport10", 140f).archiveData.layer);
             Assert.Equal(Item("infusionholder10", 138f), bracelet.parentItem);
         }
     }
