@@ -141,10 +141,10 @@ namespace UnityEngine
                     }
                     continue;
                 }
-                object y = top.Current;
-                IEnumerator nested = y as IEnumerator;
-                Coroutine inner = y as Coroutine;
-                WaitForSeconds seconds = y as WaitForSeconds;
+                object yielded = top.Current;
+                IEnumerator nested = yielded as IEnumerator;
+                Coroutine inner = yielded as Coroutine;
+                WaitForSeconds seconds = yielded as WaitForSeconds;
                 if (nested != null)
                 {
                     co.stack.Push(nested);
@@ -165,7 +165,7 @@ namespace UnityEngine
                     co.readyFrame = Time.frames + 1;
                     co.until = Time.now + seconds.seconds;
                 }
-                else if (y is WaitForEndOfFrame)
+                else if (yielded is WaitForEndOfFrame)
                 {
                     co.wait = Wait.EndOfFrame;
                     co.readyFrame = World.pastLateUpdate ? Time.frames + 1 : Time.frames;

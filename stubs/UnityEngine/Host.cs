@@ -94,7 +94,7 @@ namespace UnityEngine
                     continue;
                 }
                 Vector3 p = go.transform.position;
-                sb.Append(PathOf(go.transform)).Append("  (").Append(N(p.x)).Append(", ").Append(N(p.y)).Append(')');
+                sb.Append(PathOf(go.transform)).Append("  (").Append(Format(p.x)).Append(", ").Append(Format(p.y)).Append(')');
                 Sprite sprite = showSprite ? sr.sprite : showImage ? img.sprite : null;
                 if (sprite != null && !string.IsNullOrEmpty(sprite.name))
                 {
@@ -103,12 +103,12 @@ namespace UnityEngine
                 Color c = showSprite ? sr.color : showImage ? img.color : txt.color;
                 if (c != Color.white)
                 {
-                    sb.Append("  color=").Append(N(c.r)).Append(',').Append(N(c.g)).Append(',').Append(N(c.b)).Append(',').Append(N(c.a));
+                    sb.Append("  color=").Append(Format(c.r)).Append(',').Append(Format(c.g)).Append(',').Append(Format(c.b)).Append(',').Append(Format(c.a));
                 }
                 float alpha = GroupAlpha(go.transform);
                 if (alpha < 1f)
                 {
-                    sb.Append("  alpha=").Append(N(alpha));
+                    sb.Append("  alpha=").Append(Format(alpha));
                 }
                 if (showText)
                 {
@@ -143,7 +143,7 @@ namespace UnityEngine
             return a;
         }
 
-        private static string N(float v)
+        private static string Format(float v)
         {
             string s = v.ToString("0.00", CultureInfo.InvariantCulture);
             return s == "-0.00" ? "0.00" : s;

@@ -59,11 +59,11 @@ namespace UnityEngine
 
         public static bool operator ==(Object a, Object b)
         {
-            bool aa = Alive(a);
-            bool ba = Alive(b);
-            if (!aa || !ba)
+            bool aAlive = Alive(a);
+            bool bAlive = Alive(b);
+            if (!aAlive || !bAlive)
             {
-                return !aa && !ba;
+                return !aAlive && !bAlive;
             }
             return ReferenceEquals(a, b);
         }

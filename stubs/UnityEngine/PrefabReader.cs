@@ -139,7 +139,7 @@ namespace UnityEngine
             float[] numbers = Numbers(token);
             if (numbers != null && (numbers.Length == 2 || numbers.Length == 3))
             {
-                go.tr.lp = new Vector3(numbers[0], numbers[1], numbers.Length == 3 ? numbers[2] : 0f);
+                go.tr.localPos = new Vector3(numbers[0], numbers[1], numbers.Length == 3 ? numbers[2] : 0f);
                 return;
             }
             if (token == "off")
@@ -149,7 +149,7 @@ namespace UnityEngine
             }
             if (token.StartsWith("rot="))
             {
-                go.tr.le = new Vector3(0f, 0f, Float(token.Substring(4)));
+                go.tr.localEuler = new Vector3(0f, 0f, Float(token.Substring(4)));
                 return;
             }
             if (token.StartsWith("scale="))
@@ -159,7 +159,7 @@ namespace UnityEngine
                 {
                     throw new FormatException("bad " + token);
                 }
-                go.tr.ls = new Vector3(s[0], s.Length > 1 ? s[1] : s[0], 1f);
+                go.tr.localScl = new Vector3(s[0], s.Length > 1 ? s[1] : s[0], 1f);
                 return;
             }
             if (token.StartsWith("layer="))

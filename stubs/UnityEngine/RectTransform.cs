@@ -8,8 +8,8 @@ namespace UnityEngine
         // The local position's x,y.
         public Vector2 anchoredPosition
         {
-            get { return new Vector2(this.lp.x, this.lp.y); }
-            set { this.lp = new Vector3(value.x, value.y, this.lp.z); }
+            get { return new Vector2(this.localPos.x, this.localPos.y); }
+            set { this.localPos = new Vector3(value.x, value.y, this.localPos.z); }
         }
 
         // World rectangle (rotation ignored).

@@ -6,9 +6,9 @@ namespace UnityEngine
 {
     public class Transform : Component
     {
-        internal Vector3 lp;
-        internal Vector3 le;
-        internal Vector3 ls = Vector3.one;
+        internal Vector3 localPos;
+        internal Vector3 localEuler;
+        internal Vector3 localScl = Vector3.one;
         internal Transform parentT;
         internal List<Transform> children = new List<Transform>();
 
@@ -74,32 +74,32 @@ namespace UnityEngine
 
         public Vector3 localPosition
         {
-            get { return this.lp; }
-            set { this.lp = value; }
+            get { return this.localPos; }
+            set { this.localPos = value; }
         }
 
         public Vector3 position
         {
-            get { return ReferenceEquals(this.parentT, null) ? this.lp : this.parentT.TransformPoint(this.lp); }
-            set { this.lp = ReferenceEquals(this.parentT, null) ? value : this.parentT.InverseTransformPoint(value); }
+            get { return ReferenceEquals(this.parentT, null) ? this.localPos : this.parentT.TransformPoint(this.localPos); }
+            set { this.localPos = ReferenceEquals(this.parentT, null) ? value : this.parentT.InverseTransformPoint(value); }
         }
 
         // Angles read back in 0..360 as Unity gives them.
         public Vector3 localEulerAngles
         {
-            get { return Wrap(this.le); }
-            set { this.le = value; }
+            get { return Wrap(this.localEuler); }
+            set { this.localEuler = value; }
         }
 
         public Vector3 eulerAngles
         {
             get { return Wrap(WorldEuler()); }
-            set { this.le = ReferenceEquals(this.parentT, null) ? value : value - this.parentT.WorldEuler(); }
+            set { this.localEuler = ReferenceEquals(this.parentT, null) ? value : value - this.parentT.WorldEuler(); }
         }
 
         public Quaternion localRotation
         {
-            get { return Quaternion.Euler(this.le); }
+            get { return Quaternion.Euler(this.localEuler); }
         }
 
         public Quaternion rotation
@@ -110,18 +110,18 @@ namespace UnityEngine
 
         public Vector3 localScale
         {
-            get { return this.ls; }
-            set { this.ls = value; }
+            get { return this.localScl; }
+            set { this.localScl = value; }
         }
 
         public Vector3 lossyScale
         {
             get
             {
-                Vector3 s = this.ls;
+                Vector3 s = this.localScl;
                 for (Transform t = this.parentT; !ReferenceEquals(t, null); t = t.parentT)
                 {
-                    s = new Vector3(s.x * t.ls.x, s.y * t.ls.y, s.z * t.ls.z);
+                    s = new Vector3(s.x * t.localScl.x, s.y * t.localScl.y, s.z * t.localScl.z);
                 }
                 return s;
             }
@@ -181,7 +181,7 @@ namespace UnityEngine
                 this.position = pos;
                 this.eulerAngles = euler;
                 Vector3 ps = ReferenceEquals(p, null) ? Vector3.one : p.lossyScale;
-                this.ls = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
+                this.localScl = new Vector3(Div(scale.x, ps.x), Div(scale.y, ps.y), Div(scale.z, ps.z));
             }
             World.ActiveChanged(this.gameObject, wasActive);
         }
@@ -201,32 +201,32 @@ namespace UnityEngine
         // Local point -> parent space: scale, rotate by z, move; z: scaled and added.
         internal Vector3 ToParent(Vector3 p)
         {
-            Vector2 r = Rotate(new Vector2(p.x * this.ls.x, p.y * this.ls.y), this.le.z);
-            return new Vector3(r.x + this.lp.x, r.y + this.lp.y, p.z * this.ls.z + this.lp.z);
+            Vector2 r = Rotate(new Vector2(p.x * this.localScl.x, p.y * this.localScl.y), this.localEuler.z);
+            return new Vector3(r.x + this.localPos.x, r.y + this.localPos.y, p.z * this.localScl.z + this.localPos.z);
         }
 
         internal Vector3 FromParent(Vector3 p)
         {
-            Vector2 r = Rotate(new Vector2(p.x - this.lp.x, p.y - this.lp.y), -this.le.z);
-            return new Vector3(Div(r.x, this.ls.x), Div(r.y, this.ls.y), Div(p.z - this.lp.z, this.ls.z));
+            Vector2 r = Rotate(new Vector2(p.x - this.localPos.x, p.y - this.localPos.y), -this.localEuler.z);
+            return new Vector3(Div(r.x, this.localScl.x), Div(r.y, this.localScl.y), Div(p.z - this.localPos.z, this.localScl.z));
         }
 
         // Sum of the local angles up the chain (only z is real in 2D).
         internal Vector3 WorldEuler()
         {
-            Vector3 e = this.le;
+            Vector3 e = this.localEuler;
             for (Transform t = this.parentT; !ReferenceEquals(t, null); t = t.parentT)
             {
-                e = e + t.le;
+                e = e + t.localEuler;
             }
             return e;
         }
 
         internal void CopyFrom(Transform other)
         {
-            this.lp = other.lp;
-            this.le = other.le;
-            this.ls = other.ls;
+            this.localPos = other.localPos;
+            this.localEuler = other.localEuler;
+            this.localScl = other.localScl;
         }
 
         private static Vector2 Rotate(Vector2 v, float degrees)

@@ -478,39 +478,39 @@ namespace UnityEngine
             }
             copy.name = src.name + "(Clone)";
 
-            Transform ct = copy.tr;
+            Transform copyT = copy.tr;
             Vector3 worldPos = src.tr.position;
             Vector3 worldEuler = src.tr.WorldEuler();
             bool live = ReferenceEquals(parent, null) || parent.gameObject.live;
             if (live)
             {
-                SetLive(ct);
+                SetLive(copyT);
             }
             if (!ReferenceEquals(parent, null))
             {
-                ct.parentT = parent;
-                parent.children.Add(ct);
+                copyT.parentT = parent;
+                parent.children.Add(copyT);
                 if (worldPositionStays)
                 {
-                    ct.position = worldPos;
-                    ct.eulerAngles = worldEuler;
+                    copyT.position = worldPos;
+                    copyT.eulerAngles = worldEuler;
                 }
             }
             else if (live)
             {
-                roots.Add(ct);
+                roots.Add(copyT);
             }
             if (position.HasValue)
             {
-                ct.position = position.Value;
+                copyT.position = position.Value;
             }
             if (rotation.HasValue)
             {
-                ct.rotation = rotation.Value;
+                copyT.rotation = rotation.Value;
             }
             if (copy.live && copy.activeInHierarchy)
             {
-                Activation(ct, true);
+                Activation(copyT, true);
             }
             return map[original];
         }
@@ -538,11 +538,11 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                Component cc = CopyComponent(c);
-                cc.go = copy;
-                copy.components.Add(cc);
-                copies.Add(cc);
-                map[c] = cc;
+                Component compCopy = CopyComponent(c);
+                compCopy.go = copy;
+                copy.components.Add(compCopy);
+                copies.Add(compCopy);
+                map[c] = compCopy;
             }
             foreach (Transform child in src.tr.children)
             {
@@ -558,32 +558,32 @@ namespace UnityEngine
         // instance (its initializers) given the serialized fields: public or [SerializeField].
         private static Component CopyComponent(Component c)
         {
-            Component cc;
+            Component copy;
             if (c.GetType().Assembly == typeof(World).Assembly)
             {
-                cc = c.CloneRaw();
-                cc.id = Object.NextId();
-                MonoBehaviour b = cc as MonoBehaviour;
+                copy = c.CloneRaw();
+                copy.id = Object.NextId();
+                MonoBehaviour b = copy as MonoBehaviour;
                 if (b != null)
                 {
                     b.awoken = false;
                     b.started = false;
                     b.enableCalled = false;
                 }
-                cc.AfterClone();
-                return cc;
+                copy.AfterClone();
+                return copy;
             }
-            cc = (Component)Activator.CreateInstance(c.GetType(), true);
-            Behaviour bc = cc as Behaviour;
-            if (bc != null)
+            copy = (Component)Activator.CreateInstance(c.GetType(), true);
+            Behaviour behaviourCopy = copy as Behaviour;
+            if (behaviourCopy != null)
             {
-                bc.on = ((Behaviour)c).on;
+                behaviourCopy.on = ((Behaviour)c).on;
             }
             foreach (FieldInfo f in SerializedFields(c.GetType()))
             {
-                f.SetValue(cc, CopyValue(f.GetValue(c), f.FieldType));
+                f.SetValue(copy, CopyValue(f.GetValue(c), f.FieldType));
             }
-            return cc;
+            return copy;
         }
 
         private static FieldInfo[] SerializedFields(Type type)
