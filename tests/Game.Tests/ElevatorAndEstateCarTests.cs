@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using Game.Component;
+using Game.Const;
 using Game.Core;
 using Game.Main.Model;
 using Game.Main.View;
@@ -13,7 +14,7 @@ namespace Game.Tests
     // and "6" (6.05, -0.3), elevatorbtn14 (8.4), estatecar14 (15.2) with estatecarbox14 on it (14, its platform at -2.1)
     // and the button "1" (15.5, -0.5); cup1 on table1 (23.2, -1). Place 6: elevator14 (30, buttons at 32.45),
     // character1 (45). Place 1: estatecar14 (110), its container's button "4" at (110.3, -0.5).
-    public class Items14Tests
+    public class ElevatorAndEstateCarTests
     {
         // What rides in the vehicle, by id (places hold other items of the same id)
         private static BaseItem Rider(string vehicleId, string id)
@@ -61,7 +62,7 @@ namespace Game.Tests
             game.Frames(60);
             game = new GameRun(game.dataFolder);
             game.OpenPlace(4);
-            Assert.Equal(101, Rider("elevator14", "character1").archiveData.mapId);
+            Assert.Equal(GameConst.MAP_ELEVATOR, Rider("elevator14", "character1").archiveData.mapId);
         }
 
         [Fact]
@@ -145,7 +146,7 @@ namespace Game.Tests
             Assert.True(Holds(Singleton<SceneModel>.Instance.estateCarData, box));
             game.Tap("BtnSceneA/Image");
             game.Frames(60);
-            Assert.Single(Singleton<Scene>.Instance.GetItemsByScriptType(154));
+            Assert.Single(Singleton<Scene>.Instance.GetItemsByScriptType(ItemScriptTypeConst.ESTATE_CAR_CONTAINER));
             Assert.Same(Item("estatecar14"), Singleton<Scene>.Instance.GetItemByIndex(box).parentItem);
         }
     }
