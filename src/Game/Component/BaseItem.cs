@@ -109,8 +109,8 @@ namespace Game.Component
         public Transform dragEfc;
         public bool inWater;
         public float waterHeight;
-        public float aq;
-        public Transform ar;
+        public float targetTiltAngle;
+        public Transform waterLine;
 
         protected bool isTouchDown;
         protected Vector2 touchDownPos;
@@ -138,7 +138,7 @@ namespace Game.Component
             GameObject go;
             if (prefab != null)
             {
-                go = (GameObject)Object.Instantiate(prefab);
+                go = Object.Instantiate(prefab);
             }
             else
             {
@@ -672,7 +672,7 @@ namespace Game.Component
                         {
                             item.DropDown(pos, true);
                         }
-                        Singleton<AudioManager>.Instance.PlaySound("sound_explode");
+                        Singleton<AudioManager>.Instance.PlaySound(AudioConst.EXPLODE);
                         Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, pos + new Vector3(0f, 0.4f, -0.01f), 1f);
                         return true;
                     }
@@ -1233,7 +1233,7 @@ namespace Game.Component
 
         public virtual void PlayDestroyShakeAnim()
         {
-            Singleton<AudioManager>.Instance.PlaySound("sound_explode");
+            Singleton<AudioManager>.Instance.PlaySound(AudioConst.EXPLODE);
         }
 
         public virtual Transform GetDestroyPoint()

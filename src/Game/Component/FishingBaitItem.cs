@@ -129,11 +129,11 @@ namespace Game.Component
 
         protected override void AddWaterLine()
         {
-            if(ar == null)
+            if(waterLine == null)
             {
-                ar = Manager.GamePoolManager.Instance.Spawn(Const.PathConst.EFFECT + "efc_water_wave");
-                ar.position = new Vector3(transform.position.x, waterHeight);
-                ar.localScale = new Vector3(1, 1, 1);
+                waterLine = Manager.GamePoolManager.Instance.Spawn(Const.PathConst.EFFECT + "efc_water_wave");
+                waterLine.position = new Vector3(transform.position.x, waterHeight);
+                waterLine.localScale = new Vector3(1, 1, 1);
             }
         }
 

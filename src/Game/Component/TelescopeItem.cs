@@ -115,7 +115,7 @@ namespace Game.Component {
 
 				if (this.timer >= 1f) {
 					this.originalVal = 0;
-					this.aq = 0;
+					this.targetTiltAngle = 0;
 					this.isPlayAnim = false;
 				}
 			}

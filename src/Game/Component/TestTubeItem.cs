@@ -20,13 +20,13 @@ namespace Game.Component {
 		}
 
 		protected override void LatedUpdateFill() {
-			if (this.rotateAnimType == RotateAnimType.Static && this.ap != this.aq) {
-				this.angleDif = Mathf.Abs (this.ap - this.aq);
+			if (this.rotateAnimType == RotateAnimType.Static && this.ap != this.targetTiltAngle) {
+				this.angleDif = Mathf.Abs (this.ap - this.targetTiltAngle);
 				if ((angleDif > 180 ? Mathf.Abs (angleDif - 360) : angleDif) < 0.4f) {
-					this.ap = this.aq;
+					this.ap = this.targetTiltAngle;
 					this.rotateAnimType = RotateAnimType.Static;
 				} else {
-					this.ap = Mathf.LerpAngle (this.ap, this.aq, Time.deltaTime * 10f);
+					this.ap = Mathf.LerpAngle (this.ap, this.targetTiltAngle, Time.deltaTime * 10f);
 				}
 				this.SetLocalRotation (new Vector3 (0, 0, this.ap));
 			}
@@ -44,7 +44,7 @@ namespace Game.Component {
 
 					if (this.fillAmount <= 0) {
 						this.fillAmount = 0;
-						this.aq = 0;
+						this.targetTiltAngle = 0;
 					}
 				} else {
 					base.LatedUpdateFill ();
@@ -86,7 +86,7 @@ namespace Game.Component {
 			base.OnItemTriggerEnter(collData);
 
 			if (collData.item != null && collData.item.itemData.scriptType == ItemScriptTypeConst.TEST_TUBE && ((TestTubeItem)collData.item).fillAmount < 1 && this.fillAmount > 0) {
-				this.aq = 45;
+				this.targetTiltAngle = 45;
 				if (!this.targetItems.Contains ((TestTubeItem)collData.item)) {
 					this.targetItems.Add ((TestTubeItem)collData.item);
 				}
@@ -103,7 +103,7 @@ namespace Game.Component {
 			if (item != null && item.itemData.scriptType == ItemScriptTypeConst.TEST_TUBE) {
 				this.targetItems.Remove ((TestTubeItem)item);
 				if (targetItems.Count <= 0) {
-					this.aq = 0;
+					this.targetTiltAngle = 0;
 				}
 			}
 		}

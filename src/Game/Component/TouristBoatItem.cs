@@ -92,9 +92,9 @@ namespace Game.Component
         {
             curX = val;
             SetPositionX(curX);
-            if (ar != null)
+            if (waterLine != null)
             {
-                ar.SetX(curX);
+                waterLine.SetX(curX);
             }
         }
 
