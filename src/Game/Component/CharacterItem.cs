@@ -143,21 +143,21 @@ namespace Game.Component
 
         public virtual void CalculateHeight()
         {
-            float num = CHARACTER_HEIGHT;
-            float num2 = 0f;
+            float height = CHARACTER_HEIGHT;
+            float top = 0f;
             if (this.frontHair != null && this.frontHair.IsVisibled())
             {
                 if (this.frontHair.hairHeight >= this.backHair.hairHeight)
                 {
-                    num2 = this.hairStartY + this.frontHair.hairHeight;
+                    top = this.hairStartY + this.frontHair.hairHeight;
                 }
                 else
                 {
-                    num2 = this.hairStartY + this.backHair.hairHeight;
+                    top = this.hairStartY + this.backHair.hairHeight;
                 }
-                if (num2 > num)
+                if (top > height)
                 {
-                    num = num2;
+                    height = top;
                 }
             }
 
@@ -165,14 +165,14 @@ namespace Game.Component
             {
                 if (this.childItems[i].attachType == AttachType.PutHead || this.childItems[i].attachType == AttachType.PutFace)
                 {
-                    num2 = this.headStartY + this.childItems[i].transform.localPosition.y + this.childItems[i].model.localPosition.y * 2f;
-                    if (num2 > num)
+                    top = this.headStartY + this.childItems[i].transform.localPosition.y + this.childItems[i].model.localPosition.y * 2f;
+                    if (top > height)
                     {
-                        num = num2;
+                        height = top;
                     }
                 }
             }
-            this.characterHeight = num;
+            this.characterHeight = height;
         }
 
         public void SetHalfSideToBack(bool toBack, bool isLeft)
@@ -257,21 +257,21 @@ namespace Game.Component
                 return false;
             }
 
-            bool flag = false;
+            bool droppedWornTops = false;
             for (int i = 0; i < this.childItems.Count; i++)
             {
                 BaseItem baseItem = this.childItems[i];
-                if (baseItem.attachType == AttachType.Wear && baseItem.itemData.scriptType == 14)
+                if (baseItem.attachType == AttachType.Wear && baseItem.itemData.scriptType == ItemScriptTypeConst.CLOTHING)
                 {
                     baseItem.SetPosition(base.transform.position.x, base.transform.position.y + SIT_Y_GAP);
                     this.ReleaseAttachItem(baseItem);
                     ((ClothingItem)baseItem).CheckState();
                     baseItem.DropDown(base.transform.position + new Vector3(0f, -0.48f, 0f), false);
-                    flag = true;
+                    droppedWornTops = true;
                     break;
                 }
             }
-            if (!flag)
+            if (!droppedWornTops)
             {
                 ItemData clothingDataByTopsId = Singleton<SceneModel>.Instance.GetClothingDataByTopsId(this.body.topsId);
                 if (clothingDataByTopsId != null)
@@ -294,9 +294,9 @@ namespace Game.Component
             this.InitTops(tops.itemData.topsId);
             this.InitTopsIcon(tops.topsIconId);
             this.AttachItem(tops, DepthType.Front, AttachType.Wear, false);
-            Singleton<AudioManager>.Instance.PlaySound("sound_explode", 0);
-            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", base.transform.position + new Vector3(0f, 1.2f, -0.003f), 1f);
-            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", base.transform.position + new Vector3(0f, 1f, -0.003f), 3f);
+            Singleton<AudioManager>.Instance.PlaySound(AudioConst.EXPLODE, AudioManager.AudioType.SFX);
+            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, base.transform.position + new Vector3(0f, 1.2f, -0.003f), 1f);
+            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, base.transform.position + new Vector3(0f, 1f, -0.003f), 3f);
             return true;
         }
 
@@ -363,9 +363,9 @@ namespace Game.Component
                 this.ChangeShoes(0);
             }
             this.InitPants(id);
-            Singleton<AudioManager>.Instance.PlaySound("sound_explode", 0);
-            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", base.transform.position + new Vector3(0f, 0.4f, -0.003f), 1f);
-            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", base.transform.position + new Vector3(0f, 0.4f, -0.003f), 3f);
+            Singleton<AudioManager>.Instance.PlaySound(AudioConst.EXPLODE, AudioManager.AudioType.SFX);
+            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, base.transform.position + new Vector3(0f, 0.4f, -0.003f), 1f);
+            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, base.transform.position + new Vector3(0f, 0.4f, -0.003f), 3f);
             return true;
         }
 
@@ -412,9 +412,9 @@ namespace Game.Component
                 baseItem.DropDown(base.transform.position + new Vector3(0f, -0.5f, 0f), false);
             }
             this.InitShoes(id);
-            Singleton<AudioManager>.Instance.PlaySound("sound_explode", 0);
-            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", base.transform.position + new Vector3(0f, 0.6f, -0.003f), 1f);
-            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", base.transform.position + new Vector3(0f, 0.2f, -0.003f), 3f);
+            Singleton<AudioManager>.Instance.PlaySound(AudioConst.EXPLODE, AudioManager.AudioType.SFX);
+            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, base.transform.position + new Vector3(0f, 0.6f, -0.003f), 1f);
+            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, base.transform.position + new Vector3(0f, 0.2f, -0.003f), 3f);
             return true;
         }
 
@@ -661,11 +661,11 @@ namespace Game.Component
 
         protected override void CheckColls()
         {
-            if (this.itemData.scriptType == 1)
+            if (this.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
             {
                 if (this.storageBoxColls.Count > 0)
                 {
-                    Singleton<Scene>.Instance.AttachItemToLayer(this, 9);
+                    Singleton<Scene>.Instance.AttachItemToLayer(this, GameConst.LAYER_STORAGE_BOX);
                     this.CheckDontPutOtherSceneItem();
                     return;
                 }
@@ -678,11 +678,11 @@ namespace Game.Component
                     else if (this.leftLeg.targetList[0].itemData.sitType == 3)
                     {
                         this.SetArchiveDataPosition(this.leftLeg.targetList[0].GetSitPoint().position - new Vector3(0f, SIT_Y_GAP));
-                        this.MoveToLocalPosition(new Vector3(0f, -0.852f));
+                        this.MoveToLocalPosition(new Vector3(0f, -SIT_Y_GAP));
                     }
                     else
                     {
-                        PlacePointData placePointData = this.CheckPlatform(base.transform.position + new Vector3(0f, SIT_Y_GAP), 10, this.leftLeg.targetList[0].GetPlatform(), false, true, 0f);
+                        PlacePointData placePointData = this.CheckPlatform(base.transform.position + new Vector3(0f, SIT_Y_GAP), LayerConst.PLATFORM, this.leftLeg.targetList[0].GetPlatform(), false, true, 0f);
                         if (placePointData.result)
                         {
                             this.FreeFall(base.transform.position, placePointData.position - new Vector2(0f, SIT_Y_GAP), true);
@@ -702,7 +702,7 @@ namespace Game.Component
                         Vector3 position = collData.coll.transform.position;
                         if (position.y <= base.transform.position.y)
                         {
-                            if (collData.item.itemData.lieType == 1)
+                            if (collData.item.itemData.lieType == GameConst.LIE_LEFT)
                             {
                                 if (collData.item.AttachItem(this, DepthType.Ahead, AttachType.LieLeft, false))
                                 {
@@ -710,7 +710,7 @@ namespace Game.Component
                                     return;
                                 }
                             }
-                            else if (collData.item.itemData.lieType == 2)
+                            else if (collData.item.itemData.lieType == GameConst.LIE_RIGHT)
                             {
                                 if (collData.item.AttachItem(this, DepthType.Ahead, AttachType.LieRight, false))
                                 {
@@ -718,7 +718,7 @@ namespace Game.Component
                                     return;
                                 }
                             }
-                            else if (collData.item.itemData.lieType == 3 && collData.item.AttachItem(this, DepthType.Ahead, AttachType.LieCenter, false))
+                            else if (collData.item.itemData.lieType == GameConst.LIE_CENTER && collData.item.AttachItem(this, DepthType.Ahead, AttachType.LieCenter, false))
                             {
                                 this.FreeFall(base.transform.position, collData.item.GetLiePoint().position, true);
                                 return;
@@ -742,7 +742,7 @@ namespace Game.Component
 
         protected void InitComponentTrigger(GameObject obj, ItemComponentTrigger.Type type, ItemComponentTrigger.EnterCollision onEnter, ItemComponentTrigger.ExitCollision onExit, ItemComponentTrigger.AttachItem onAttachItem)
         {
-            obj.layer = 12;
+            obj.layer = LayerConst.ITEM_COMPONENT;
             ItemComponentTrigger itemComponentTrigger = obj.AddComponent<ItemComponentTrigger>();
             itemComponentTrigger.Init(this, type, onEnter, onExit, onAttachItem);
         }
@@ -900,7 +900,7 @@ namespace Game.Component
             {
                 return false;
             }
-            if (this.archiveData.layer == 9 && item.itemData.dontPutOtherScene)
+            if (this.archiveData.layer == GameConst.LAYER_STORAGE_BOX && item.itemData.dontPutOtherScene)
             {
                 return false;
             }
@@ -975,7 +975,7 @@ namespace Game.Component
             }
             if (updatePosition)
             {
-                item.SetLocalPosition((float)item.itemData.putHeadX, (float)item.itemData.putHeadY);
+                item.SetLocalPosition(item.itemData.putHeadX, item.itemData.putHeadY);
                 item.SetLocalScale(Vector3.one);
             }
         }
@@ -991,7 +991,7 @@ namespace Game.Component
             }
             if (updatePosition)
             {
-                item.SetLocalPosition((float)item.itemData.putFaceX, (float)item.itemData.putFaceY);
+                item.SetLocalPosition(item.itemData.putFaceX, item.itemData.putFaceY);
                 item.SetLocalScale(Vector3.one);
             }
         }
@@ -1001,7 +1001,7 @@ namespace Game.Component
             item.SetParent(this.body.transform);
             if (updatePosition)
             {
-                item.SetLocalPosition((float)item.itemData.putBodyX, (float)item.itemData.putBodyY);
+                item.SetLocalPosition(item.itemData.putBodyX, item.itemData.putBodyY);
             }
         }
 
@@ -1064,7 +1064,7 @@ namespace Game.Component
 
         public override void ReleaseAttachItem(BaseItem item)
         {
-            bool flag = false;
+            bool heightChanged = false;
             if (item.attachType == AttachType.LeftHandTake)
             {
                 this.ReleaseAttachItemFromHandTake(this.leftHand, item);
@@ -1092,16 +1092,16 @@ namespace Game.Component
             else if (item.attachType == AttachType.PutHead)
             {
                 this.ReleaseAttachItemFromHead(item);
-                flag = true;
+                heightChanged = true;
             }
             else if (item.attachType == AttachType.PutFace)
             {
                 this.ReleaseAttachItemFromFace(item);
-                flag = true;
+                heightChanged = true;
             }
 
             base.ReleaseAttachItem(item);
-            if (flag)
+            if (heightChanged)
             {
                 this.CalculateHeight();
             }
@@ -1112,7 +1112,7 @@ namespace Game.Component
             if (hand.takeItem == item)
             {
                 float z = item.GetRotation().z;
-                Singleton<Scene>.Instance.AttachItemToLayer(item, 0);
+                Singleton<Scene>.Instance.AttachItemToLayer(item, GameConst.LAYER_SCENE);
                 hand.SetTakeItem(null);
                 item.SetRotation(new Vector3(0f, 0f, z));
                 if (hand.dir == Hand.Dir.Left)
@@ -1300,12 +1300,12 @@ namespace Game.Component
                 this.waitCure = 0f;
                 this.IsIll(true);
             }
-            else if (eatItem.itemData.type == 110)
+            else if (eatItem.itemData.type == ItemTypeConst.PILL)
             {
                 this.Cure();
             }
             this.ChangeFaceAnimation(Face.State.Eat);
-            Singleton<AudioManager>.Instance.PlaySound("sound_eat", 0);
+            Singleton<AudioManager>.Instance.PlaySound(AudioConst.EAT, AudioManager.AudioType.SFX);
             if (this.parentItem != null)
             {
                 this.parentItem.OnChildDoThing(this, ChildDoThingType.Eat, eatItem);
@@ -1425,7 +1425,7 @@ namespace Game.Component
             for (int i = 0; i < this.childItems.Count; i++)
             {
                 BaseItem baseItem = this.childItems[i];
-                if (baseItem != null && baseItem.itemData.scriptType == 122 && baseItem.attachType == attachType)
+                if (baseItem != null && baseItem.itemData.scriptType == ItemScriptTypeConst.BANDAGE && baseItem.attachType == attachType)
                 {
                     return true;
                 }
@@ -1496,13 +1496,13 @@ namespace Game.Component
                     this.IsIll(false);
                     this.ChangeFaceAnimation(Face.State.Happy);
                     this.ChangeHeadColor(new Color32(0, 0, 0, 0));
-                    Singleton<AudioManager>.Instance.PlaySound("sound_blink", 0);
-                    if (this.itemData.scriptType == 123)
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BLINK, AudioManager.AudioType.SFX);
+                    if (this.itemData.scriptType == ItemScriptTypeConst.BABY)
                     {
-                        Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", base.transform.position + new Vector3(0f, 0.5f, -0.001f), 3f);
+                        Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, base.transform.position + new Vector3(0f, 0.5f, -0.001f), 3f);
                         return;
                     }
-                    Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", base.transform.position + new Vector3(0f, 2f, -0.001f), 3f);
+                    Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, base.transform.position + new Vector3(0f, 2f, -0.001f), 3f);
                 }
             }
         }
@@ -1510,7 +1510,7 @@ namespace Game.Component
         public override void UpdateFrontDepth()
         {
             base.UpdateFrontDepth();
-            if (this.parentItem != null && this.parentItem.itemData.scriptType == 157)
+            if (this.parentItem != null && this.parentItem.itemData.scriptType == ItemScriptTypeConst.RIDE)
             {
                 XHTransform.SetZ(this.transform, this.parentItem.transform.position.z);
             }
@@ -1520,21 +1520,21 @@ namespace Game.Component
         {
             if (this.lastMovePos.x != -100f && this.animator != null)
             {
-                float num = this.lastMovePos.x - base.transform.position.x;
-                if (num > 0.2f)
+                float dx = this.lastMovePos.x - base.transform.position.x;
+                if (dx > 0.2f)
                 {
-                    this.animator.AddPower(1, num - 0.2f);
+                    this.animator.AddPower(1, dx - 0.2f);
                 }
-                else if (num < -0.2f)
+                else if (dx < -0.2f)
                 {
-                    this.animator.AddPower(2, -num - 0.2f);
+                    this.animator.AddPower(2, -dx - 0.2f);
                 }
                 else
                 {
-                    float num2 = this.lastMovePos.y - base.transform.position.y;
-                    if (num2 > 0f)
+                    float dy = this.lastMovePos.y - base.transform.position.y;
+                    if (dy > 0f)
                     {
-                        this.animator.AddPower(0, num2);
+                        this.animator.AddPower(0, dy);
                     }
                 }
             }
@@ -1549,47 +1549,47 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["13"] = this.head.headId;
-            obj["16"] = this.body.topsId;
-            obj["15"] = this.body.bodyId;
-            obj["20"] = this.face.browId;
-            obj["21"] = this.face.eyeId;
-            obj["22"] = this.face.noseId;
-            obj["23"] = this.face.mouthId;
-            obj["55"] = this.face.featureId;
-            obj["27"] = (int)this.body.bodyColor.r;
-            obj["28"] = (int)this.body.bodyColor.g;
-            obj["29"] = (int)this.body.bodyColor.b;
-            obj["59"] = ((!this.isIll) ? 0 : 1);
-            obj["30"] = (int)this.headColor.r;
-            obj["31"] = (int)this.headColor.g;
-            obj["32"] = (int)this.headColor.b;
+            obj[AttributeName.HEAD_ID] = this.head.headId;
+            obj[AttributeName.TOPS_ID] = this.body.topsId;
+            obj[AttributeName.BODY_ID] = this.body.bodyId;
+            obj[AttributeName.BROW_ID] = this.face.browId;
+            obj[AttributeName.EYE_ID] = this.face.eyeId;
+            obj[AttributeName.NOSE_ID] = this.face.noseId;
+            obj[AttributeName.MOUTH_ID] = this.face.mouthId;
+            obj[AttributeName.FEATURE_ID] = this.face.featureId;
+            obj[AttributeName.BODY_COLOR_R] = (int)this.body.bodyColor.r;
+            obj[AttributeName.BODY_COLOR_G] = (int)this.body.bodyColor.g;
+            obj[AttributeName.BODY_COLOR_B] = (int)this.body.bodyColor.b;
+            obj[AttributeName.INT_PARAM_1] = ((!this.isIll) ? 0 : 1);
+            obj[AttributeName.COLOR_R] = (int)this.headColor.r;
+            obj[AttributeName.COLOR_G] = (int)this.headColor.g;
+            obj[AttributeName.COLOR_B] = (int)this.headColor.b;
             this.PackDetialData(obj);
         }
 
         protected virtual void PackDetialData(JSONObject obj)
         {
-            obj["14"] = this.frontHair.hairId;
-            obj["17"] = this.body.topsIconId;
-            obj["18"] = this.body.pantsId;
-            obj["19"] = this.leftLeg.shoesId;
-            obj["24"] = (int)this.frontHair.color.r;
-            obj["25"] = (int)this.frontHair.color.g;
-            obj["26"] = (int)this.frontHair.color.b;
+            obj[AttributeName.HAIR_ID] = this.frontHair.hairId;
+            obj[AttributeName.TOPS_ICON_ID] = this.body.topsIconId;
+            obj[AttributeName.PANTS_ID] = this.body.pantsId;
+            obj[AttributeName.SHOES_ID] = this.leftLeg.shoesId;
+            obj[AttributeName.HAIR_COLOR_R] = (int)this.frontHair.color.r;
+            obj[AttributeName.HAIR_COLOR_G] = (int)this.frontHair.color.g;
+            obj[AttributeName.HAIR_COLOR_B] = (int)this.frontHair.color.b;
             if (this.archiveData.mapId != 0)
             {
-                if (this.archiveData.mapId == Singleton<Scene>.Instance.GetMapId() || (this.archiveData.mapId == 101 && Singleton<Scene>.Instance.isElevatorExist) || (this.archiveData.mapId == 103 && Singleton<Scene>.Instance.isCableCarExist) || (this.archiveData.mapId == 102 && Singleton<Scene>.Instance.isEstateCarExist))
+                if (this.archiveData.mapId == Singleton<Scene>.Instance.GetMapId() || (this.archiveData.mapId == GameConst.MAP_ELEVATOR && Singleton<Scene>.Instance.isElevatorExist) || (this.archiveData.mapId == GameConst.MAP_CABLE_CAR && Singleton<Scene>.Instance.isCableCarExist) || (this.archiveData.mapId == GameConst.MAP_ESTATE_CAR && Singleton<Scene>.Instance.isEstateCarExist))
                 {
-                    obj["64"] = base.transform.position.x.ToString("F5", CultureInfo.InvariantCulture);
-                    obj["65"] = base.transform.position.y.ToString("F5", CultureInfo.InvariantCulture);
+                    obj[AttributeName.MAP_X] = base.transform.position.x.ToString("F5", CultureInfo.InvariantCulture);
+                    obj[AttributeName.MAP_Y] = base.transform.position.y.ToString("F5", CultureInfo.InvariantCulture);
                 }
                 else
                 {
-                    obj["64"] = this.archiveData.mapX.ToString("F5", CultureInfo.InvariantCulture);
-                    obj["65"] = this.archiveData.mapY.ToString("F5", CultureInfo.InvariantCulture);
-                    obj["66"] = ((!this.archiveData.resetPlace) ? 0 : 1);
-                    obj["67"] = this.archiveData.placeX;
-                    obj["68"] = this.archiveData.placeY;
+                    obj[AttributeName.MAP_X] = this.archiveData.mapX.ToString("F5", CultureInfo.InvariantCulture);
+                    obj[AttributeName.MAP_Y] = this.archiveData.mapY.ToString("F5", CultureInfo.InvariantCulture);
+                    obj[AttributeName.RESET_PLACE] = ((!this.archiveData.resetPlace) ? 0 : 1);
+                    obj[AttributeName.PLACE_X] = this.archiveData.placeX;
+                    obj[AttributeName.PLACE_Y] = this.archiveData.placeY;
                 }
             }
         }
