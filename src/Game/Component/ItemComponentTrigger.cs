@@ -13,7 +13,7 @@ namespace Game.Component
 
         private void OnTriggerEnter2D(Collider2D collision)
         {
-            if (collision.gameObject.layer == 9)
+            if (collision.gameObject.layer == LayerConst.ITEM)
             {
                 if (this.type == Type.LeftLeg || this.type == Type.RightLeg)
                 {
@@ -28,7 +28,7 @@ namespace Game.Component
 
         private void OnTriggerExit2D(Collider2D collision)
         {
-            if (collision.gameObject.layer == 9)
+            if (collision.gameObject.layer == LayerConst.ITEM)
             {
                 if (this.type == Type.LeftLeg || this.type == Type.RightLeg)
                 {

@@ -52,8 +52,8 @@ namespace Game.Component.Character
 		{
 			if (copy != null)
 			{
-				var spriteRenderer2 = copy.GetComponent<SpriteRenderer>();
-				ChangeSprite(spriteRenderer, spriteRenderer2);
+				var copySpriteRenderer = copy.GetComponent<SpriteRenderer>();
+				ChangeSprite(spriteRenderer, copySpriteRenderer);
 			}
 			else
 			{

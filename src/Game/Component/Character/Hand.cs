@@ -201,7 +201,7 @@ namespace Game.Component.Character
                 {
                     lowerArm.localEulerAngles = new Vector3(0, 0, 0);
                     lowerArm.localScale = new Vector3(1, 1, 1);
-                    normalUpperAngle = 30;
+                    normalUpperAngle = NORMAL_UPPER_ANGLE;
                     minUpperAngle = 20;
                     maxUpperAngle = 84;
                 }
