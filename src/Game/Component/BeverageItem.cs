@@ -5,6 +5,7 @@ using Game.XH;
 using SimpleJSON;
 using Game.Main.View;
 using Game.Manager;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -131,7 +132,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["62"] = fillAmount - 1;
+            obj[AttributeName.FLOAT_PARAM_1] = fillAmount - 1;
         }
     }
 }

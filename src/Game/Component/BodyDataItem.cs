@@ -5,6 +5,7 @@ using Game.Manager;
 using BasicScript.Component;
 using Game.Main.Model;
 using Game.XH;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -221,7 +222,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
+            obj[AttributeName.STATE] = (int)state;
         }
 
         private enum Anim

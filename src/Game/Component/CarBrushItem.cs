@@ -211,7 +211,7 @@ namespace Game.Component {
 		public override void PackData(SimpleJSON.JSONObject obj) {
 			base.PackData(obj);
 			if (state != State.Down) {
-				obj["33"] = (int)state;
+				obj[AttributeName.STATE] = (int)state;
 			}
 		}
 	}

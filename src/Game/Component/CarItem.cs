@@ -200,15 +200,15 @@ namespace Game.Component {
 
 		public override void PackData(SimpleJSON.JSONObject obj) {
 			base.PackData(obj);
-			obj["59"] = leftTyreId;
-			obj["60"] = rightTyreId;
-			obj["27"] = (int)((Color32)color1s[0].color).r;
-			obj["28"] = (int)((Color32)color1s[0].color).g;
-			obj["29"] = (int)((Color32)color1s[0].color).b;
+			obj[AttributeName.INT_PARAM_1] = leftTyreId;
+			obj[AttributeName.INT_PARAM_2] = rightTyreId;
+			obj[AttributeName.BODY_COLOR_R] = (int)((Color32)color1s[0].color).r;
+			obj[AttributeName.BODY_COLOR_G] = (int)((Color32)color1s[0].color).g;
+			obj[AttributeName.BODY_COLOR_B] = (int)((Color32)color1s[0].color).b;
 			if (color2s != null) {
-				obj["30"] = (int)((Color32)color2s[0].color).r;
-				obj["31"] = (int)((Color32)color2s[0].color).g;
-				obj["32"] = (int)((Color32)color2s[0].color).b;
+				obj[AttributeName.COLOR_R] = (int)((Color32)color2s[0].color).r;
+				obj[AttributeName.COLOR_G] = (int)((Color32)color2s[0].color).g;
+				obj[AttributeName.COLOR_B] = (int)((Color32)color2s[0].color).b;
 			}
 		}
 

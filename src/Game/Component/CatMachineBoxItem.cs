@@ -1,5 +1,6 @@
 using Game.Main.Model;
 using UnityEngine;
+using Game.Const;
 
 namespace Game.Component {
 	public class CatMachineBoxItem : BaseItem {
@@ -38,7 +39,7 @@ namespace Game.Component {
 
 		public override void PackData(SimpleJSON.JSONObject obj) {
 			base.PackData(obj);
-			obj["33"] = (int)state;
+			obj[AttributeName.STATE] = (int)state;
 		}
 	}
 }

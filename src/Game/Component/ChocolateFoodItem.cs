@@ -101,7 +101,7 @@ namespace Game.Component {
 
 		public override void PackData(JSONObject obj) {
 			base.PackData(obj);
-			obj["33"] = (int)state;
+			obj[Const.AttributeName.STATE] = (int)state;
 		}
 	}
 }

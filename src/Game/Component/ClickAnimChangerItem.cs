@@ -3,6 +3,7 @@ using Game.Main.Model;
 using SimpleJSON;
 using UnityEngine;
 using Game.XH;
+using Game.Const;
 
 namespace Game.Component {
 	public class ClickAnimChangerItem : BaseItem {
@@ -51,7 +52,7 @@ namespace Game.Component {
 
 		public override void PackData(JSONObject obj) {
 			base.PackData(obj);
-			obj["33"] = (int)state;
+			obj[AttributeName.STATE] = (int)state;
 		}
 	}
 }

@@ -5,6 +5,7 @@ using SimpleJSON;
 using UnityEngine;
 using Game.XH;
 using Game.Main.Model;
+using Game.Const;
 
 namespace Game.Component {
 	public class ClickChangerItem : BaseItem {
@@ -124,7 +125,7 @@ namespace Game.Component {
 		public override void PackData(JSONObject obj) {
 			base.PackData(obj);
 			if (state != State.Close)
-				obj["33"] = (int)state;
+				obj[AttributeName.STATE] = (int)state;
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using Game.Main.Model;
 using SimpleJSON;
 using Game.XH;
+using Game.Const;
 
 namespace Game.Component {
 	public class ClickShowItem : BaseItem {
@@ -40,7 +41,7 @@ namespace Game.Component {
 
 		public override void PackData(JSONObject obj) {
 			base.PackData(obj);
-			obj["33"] = (int)state;
+			obj[AttributeName.STATE] = (int)state;
 		}
 	}
 }

@@ -3,6 +3,7 @@ using Game.Manager;
 using SimpleJSON;
 using UnityEngine;
 using Game.XH;
+using Game.Const;
 
 namespace Game.Component {
 	public class ClosestoolItem : TrashcanItem {
@@ -82,7 +83,7 @@ namespace Game.Component {
 
 		public override void PackData(JSONObject obj) {
 			base.PackData(obj);
-			obj["33"] = (int)state;
+			obj[AttributeName.STATE] = (int)state;
 		}
 	}
 }

@@ -289,7 +289,7 @@ namespace Game.Component {
 
 		public override void PackData(JSONObject obj) {
 			base.PackData(obj);
-			obj["17"] = topsIconId;
+			obj[Const.AttributeName.TOPS_ICON_ID] = topsIconId;
 		}
 	}
 }

@@ -348,11 +348,11 @@ namespace Game.Component {
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
-            obj["9"] = null;
-            obj["10"] = null;
-            obj["11"] = null;
-            obj["12"] = null;
+            obj[AttributeName.STATE] = (int)state;
+            obj[AttributeName.FRONT_NODES] = null;
+            obj[AttributeName.AHEAD_NODES] = null;
+            obj[AttributeName.BEHIND_NODES] = null;
+            obj[AttributeName.BACK_NODES] = null;
         }
     }
 }

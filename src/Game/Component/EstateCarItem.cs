@@ -6,6 +6,7 @@ using Game.Main.View;
 using Game.Manager;
 using SimpleJSON;
 using Game.XH;
+using Game.Const;
 
 namespace Game.Component {
     public class EstateCarItem : BaseItem {
@@ -144,8 +145,8 @@ namespace Game.Component {
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["2"] = originalX.ToString("F5", CultureInfo.InvariantCulture);
-            obj["3"] = originalY.ToString("F5", CultureInfo.InvariantCulture);
+            obj[AttributeName.X] = originalX.ToString("F5", CultureInfo.InvariantCulture);
+            obj[AttributeName.Y] = originalY.ToString("F5", CultureInfo.InvariantCulture);
         }
     }
 }

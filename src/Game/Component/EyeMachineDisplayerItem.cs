@@ -171,8 +171,8 @@ namespace Game.Component {
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["62"] = leftScaleY;
-            obj["63"] = rightScaleY;
+            obj[Const.AttributeName.FLOAT_PARAM_1] = leftScaleY;
+            obj[Const.AttributeName.FLOAT_PARAM_2] = rightScaleY;
         }
     }
 }

@@ -5,6 +5,7 @@ using Game.Main.Model;
 using Game.Manager;
 using Game.Core;
 using Game.Component;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -120,7 +121,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)this.state;
+            obj[AttributeName.STATE] = (int)this.state;
         }
     }
 }

@@ -393,12 +393,12 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["21"] = this.eyeId;
-            obj["20"] = this.browId;
-            obj["23"] = this.mouthId;
-            obj["22"] = this.noseId;
-            obj["55"] = this.featureId;
-            obj["33"] = this.colorIndex;
+            obj[AttributeName.EYE_ID] = this.eyeId;
+            obj[AttributeName.BROW_ID] = this.browId;
+            obj[AttributeName.MOUTH_ID] = this.mouthId;
+            obj[AttributeName.NOSE_ID] = this.noseId;
+            obj[AttributeName.FEATURE_ID] = this.featureId;
+            obj[AttributeName.STATE] = this.colorIndex;
         }
     }
 }

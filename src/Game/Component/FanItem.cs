@@ -5,6 +5,7 @@ using Game.Main.Model;
 using Game.Manager;
 using Game.Core;
 using Game.Component;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -108,9 +109,9 @@ namespace Game.Component
             base.PackData(obj);
             if (this.state != State.Static)
             {
-                obj["33"] = (int)this.state;
+                obj[AttributeName.STATE] = (int)this.state;
             }
-            obj["59"] = (int)this.fan.eulerAngles.z;
+            obj[AttributeName.INT_PARAM_1] = (int)this.fan.eulerAngles.z;
         }
     }
 }

@@ -114,7 +114,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
+            obj[Game.Const.AttributeName.STATE] = (int)state;
         }
     }
 }

@@ -140,7 +140,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["3"] = originalY;
+            obj[Const.AttributeName.Y] = originalY;
         }
     }
 }

@@ -229,9 +229,9 @@ namespace Game.Component
             base.PackData(obj);
             if(bodyColor.r != 255 || bodyColor.g != 255 || bodyColor.b != 255)
             {
-                obj["27"] = bodyColor.r;
-                obj["28"] = bodyColor.g;
-                obj["29"] = bodyColor.b;
+                obj[Const.AttributeName.BODY_COLOR_R] = bodyColor.r;
+                obj[Const.AttributeName.BODY_COLOR_G] = bodyColor.g;
+                obj[Const.AttributeName.BODY_COLOR_B] = bodyColor.b;
             }
         }
 
