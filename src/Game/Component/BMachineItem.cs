@@ -4,6 +4,7 @@ using Game.XH;
 using Game.Main.View;
 using System.Collections.Generic;
 using Game.Main.Model;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -24,7 +25,7 @@ namespace Game.Component
         protected override void OnItemCompTriggerEnter(ColliderData collData)
         {
             base.OnItemCompTriggerEnter(collData);
-            if (collData.trigger != null && collData.trigger.type == ItemComponentTrigger.Type.Body && collData.trigger.owner.itemData.scriptType == 1 && !triggers.Contains(collData.trigger))
+            if (collData.trigger != null && collData.trigger.type == ItemComponentTrigger.Type.Body && collData.trigger.owner.itemData.scriptType == ItemScriptTypeConst.CHARACTER && !triggers.Contains(collData.trigger))
             {
                 triggers.Add(collData.trigger);
 
@@ -91,7 +92,7 @@ namespace Game.Component
         {
             if (displayer == null)
             {
-                displayer = Singleton<Scene>.Instance.GetItemByScriptType(143);
+                displayer = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.B_MACHINE_DISPLAYER);
             }
             return displayer;
         }

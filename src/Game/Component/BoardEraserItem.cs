@@ -1,5 +1,6 @@
 using UnityEngine;
 using Game.Main.Model;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -27,13 +28,13 @@ namespace Game.Component
 
             if (coll != null)
             {
-                var hits = Physics2D.RaycastAll(touchEventData.curPos, Vector2.zero, 15f, 512);
+                var hits = Physics2D.RaycastAll(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM);
                 for (int i = 0; i < hits.Length; i++)
                 {
                     if (hits[i].collider != null)
                     {
                         BaseItem item = hits[i].collider.transform.parent.GetComponent<BaseItem>();
-                        if (item != null && item.itemData.scriptType == 2)
+                        if (item != null && item.itemData.scriptType == ItemScriptTypeConst.PAINT_BOARD)
                         {
                             ((PaintBoardItem)item).Eraser(new Vector2(transform.position.x - width / 2, transform.position.y), new Vector2(transform.position.x + width / 2, transform.position.y + height));
                             return;

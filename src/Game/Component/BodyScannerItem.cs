@@ -30,10 +30,10 @@ namespace Game.Component
             base.Init(data);
 
             btnGame1 = model.Find("BtnGame1");
-            btnGame1.gameObject.layer = 15;
+            btnGame1.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             btnGame1.SetLocalZ(-0.00001f);
             btnGame2 = model.Find("BtnGame2");
-            btnGame2.gameObject.layer = 15;
+            btnGame2.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             btnGame2.SetLocalZ(-0.00001f);
 
             SetState((State)data.state);
@@ -59,7 +59,7 @@ namespace Game.Component
         {
             if (displayer == null)
             {
-                displayer = Singleton<Scene>.Instance.GetItemByScriptType(112);
+                displayer = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.BODY_SCANNER_DISPLAYER);
             }
             if (displayer == null)
                 return;
@@ -85,7 +85,7 @@ namespace Game.Component
         {
             base.TouchDown(touchEventData);
 
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit.collider != null)
             {
                 if (hit.collider.transform == btnGame1)
@@ -114,7 +114,7 @@ namespace Game.Component
                     if (state == State.Game1)
                     {
                         //游戏一，子物体是眼图玩法拼图类型的物体，就播放动画
-                        if (childItem.itemData.type == 110 && displayer != null)
+                        if (childItem.itemData.type == ItemTypeConst.PILL && displayer != null)
                         {
                             SpriteRenderer spriteRender = childItem.model.GetComponent<SpriteRenderer>();
                             ((BodyScannerDisplayerItem)displayer).PlayGame1Anim(spriteRender);

@@ -16,13 +16,13 @@ namespace Game.Component {
 			base.Init(data);
 
 			cameraTrans = model.Find("Camera");
-			cameraTrans.gameObject.layer = 15;
+			cameraTrans.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
 		}
 
 		public override void QuicklyTouch(Main.Model.TouchEventData touchEventData) {
 			base.QuicklyTouch(touchEventData);
 
-			RaycastHit2D[] results = Physics2D.RaycastAll(touchEventData.curPos, Vector2.zero, 15, 1 << 15);
+			RaycastHit2D[] results = Physics2D.RaycastAll(touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
 			for (int i = 0; i < results.Length; i++) {
 				if (results[i].collider != null && results[i].collider.transform == cameraTrans) {
 					if (itemData.createIds != null) {

@@ -103,7 +103,7 @@ namespace Game.Component {
 		}
 
 		private void CheckCarIsClean() {
-			RaycastHit2D[] results = Physics2D.BoxCastAll(transform.position + new Vector3(-0.34f, 2.65f), new Vector2(5.325f, 4.29f), 0, Vector2.zero, 15, 1 << 9);
+			RaycastHit2D[] results = Physics2D.BoxCastAll(transform.position + new Vector3(-0.34f, 2.65f), new Vector2(5.325f, 4.29f), 0, Vector2.zero, 15, 1 << LayerConst.ITEM);
 			for (int i = 0; i < results.Length; i++) {
 				if (results[i].collider != null) {
 					BaseItem item = results[i].collider.transform.parent.GetComponent<BaseItem>();

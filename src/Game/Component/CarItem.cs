@@ -213,7 +213,7 @@ namespace Game.Component {
 		}
 
 		private void InitComponentTrigger(GameObject obj, ItemComponentTrigger.Type type) {
-			obj.layer = 12;
+			obj.layer = LayerConst.ITEM_COMPONENT;
 			ItemComponentTrigger trigger = obj.AddComponent<ItemComponentTrigger>();
 			trigger.Init(this, type, null, null, null);
 		}

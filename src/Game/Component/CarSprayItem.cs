@@ -22,7 +22,7 @@ namespace Game.Component {
 		protected override void LateUpdate() {
 			base.LateUpdate();
 			if (isDrag) {
-				RaycastHit2D[] results = Physics2D.BoxCastAll(transform.position + new Vector3(-1.5f, 1.17f), new Vector2(3, 0.8f), 0, Vector2.zero, 15, 1 << 12);
+				RaycastHit2D[] results = Physics2D.BoxCastAll(transform.position + new Vector3(-1.5f, 1.17f), new Vector2(3, 0.8f), 0, Vector2.zero, 15, 1 << LayerConst.ITEM_COMPONENT);
 				if (results.Length > 1) {
 					for (int i = 0; i < results.Length - 1; i++) {
 						for (int j = results.Length - 1; j > i; j--) {

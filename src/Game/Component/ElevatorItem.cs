@@ -102,7 +102,7 @@ namespace Game.Component {
         
         public void SetBtnState(ElevatorButtonItem.State val){
             if(btnItem == null) {
-                var refElevatorBtnItem = Singleton<Scene>.Instance.GetItemByScriptType(164);
+                var refElevatorBtnItem = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.ELEVATOR_BUTTON);
                 if(refElevatorBtnItem != null) {
                     btnItem = (ElevatorButtonItem)refElevatorBtnItem;
                 }
@@ -155,7 +155,7 @@ namespace Game.Component {
         }
 
         protected override void SetChildItemLayer(BaseItem item, int layer, int mapId) {
-            base.SetChildItemLayer(item, layer, 101);
+            base.SetChildItemLayer(item, layer, GameConst.MAP_ELEVATOR);
         }
 
         protected override void LateUpdate()
@@ -289,7 +289,7 @@ namespace Game.Component {
             if(anim != Anim.Static || state == State.Close) {
                 return;
             }
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btnsTrans) {
@@ -307,7 +307,7 @@ namespace Game.Component {
             if(anim != Anim.Static || state == State.Close) {
                 return;
             }
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btnsTrans) {

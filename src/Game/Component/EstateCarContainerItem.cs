@@ -69,7 +69,7 @@ namespace Game.Component {
 
         private EstateCarItem GetEstateCarItem(){
             if(estateCar == null) {
-                var refEsCarItem = Singleton<Scene>.Instance.GetItemByScriptType(153);
+                var refEsCarItem = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.ESTATE_CAR);
                 if(refEsCarItem != null) {
                     estateCar = (EstateCarItem)refEsCarItem;
                 }
@@ -85,7 +85,7 @@ namespace Game.Component {
         public override void TouchDown(TouchEventData touchEventData)
         {
             base.TouchDown(touchEventData);
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btns) {
@@ -97,7 +97,7 @@ namespace Game.Component {
         public override void QuicklyTouch(TouchEventData touchEventData)
         {
             base.QuicklyTouch(touchEventData);
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btns) {

@@ -77,7 +77,7 @@ namespace Game.Component {
         }
 
         protected override void SetChildItemLayer(BaseItem item, int layer, int mapId) {
-            base.SetChildItemLayer(item, layer, 102);
+            base.SetChildItemLayer(item, layer, GameConst.MAP_ESTATE_CAR);
         }
 
         public void PlayMoveAnim(bool isMoveBack)
@@ -115,7 +115,7 @@ namespace Game.Component {
             var count = childItems.Count;
             for(int i = 0; i < count; i++) {
                 var tItem = childItems[i];
-                if(tItem != null && tItem.itemData.scriptType == 154) {
+                if(tItem != null && tItem.itemData.scriptType == ItemScriptTypeConst.ESTATE_CAR_CONTAINER) {
                     container = (EstateCarContainerItem)tItem;
                     container.SetState(EstateCarContainerItem.State.Close);
                     container.IsMove(true);

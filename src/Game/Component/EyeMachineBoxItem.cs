@@ -1,5 +1,6 @@
 using Game.Main.Model;
 using UnityEngine;
+using Game.Const;
 
 namespace Game.Component {
     public class EyeMachineBoxItem : BaseItem {
@@ -10,8 +11,8 @@ namespace Game.Component {
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {
             var refBool = base.AttachItem(item, depthType, attachType, updatePosition);
-            if(parentItem != null && parentItem.itemData.scriptType == 109) {
-                if(item.itemData.scriptType == 1) {
+            if(parentItem != null && parentItem.itemData.scriptType == ItemScriptTypeConst.EYE_MACHINE) {
+                if(item.itemData.scriptType == ItemScriptTypeConst.CHARACTER) {
                     ((EyeMachineItem)parentItem).SetTargetCharacter(item);
                 } else {
                     ((EyeMachineItem)parentItem).AddEyeTestTool(item);
@@ -22,8 +23,8 @@ namespace Game.Component {
 
         public override void ReleaseAttachItem(BaseItem item) {
             base.ReleaseAttachItem(item);
-            if(parentItem != null && parentItem.itemData.scriptType == 109) {
-                if(item.itemData.scriptType == 1) {
+            if(parentItem != null && parentItem.itemData.scriptType == ItemScriptTypeConst.EYE_MACHINE) {
+                if(item.itemData.scriptType == ItemScriptTypeConst.CHARACTER) {
                     ((EyeMachineItem)parentItem).SetTargetCharacter(null);
                 } else {
                     ((EyeMachineItem)parentItem).RemoveEyeTestTool(item);

@@ -69,7 +69,7 @@ namespace Game.Component {
         {
             base.TouchDown(touchEventData);
             touchType = TouchType.Static;
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << Const.LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform == btnLeft) {

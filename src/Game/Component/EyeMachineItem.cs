@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -43,7 +44,7 @@ namespace Game.Component
         {
             if (this.displayer == null)
             {
-                BaseItem eyeMachineDisplayer = Main.View.Scene.Instance.GetItemByScriptType(108);
+                BaseItem eyeMachineDisplayer = Main.View.Scene.Instance.GetItemByScriptType(ItemScriptTypeConst.EYE_MACHINE_DISPLAYER);
                 if (eyeMachineDisplayer != null)
                 {
                     this.displayer = (EyeMachineDisplayerItem)eyeMachineDisplayer;

@@ -4,6 +4,7 @@ using Game.Core;
 using Game.Main.Model;
 using Game.Main.View;
 using Game.Manager;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -23,7 +24,7 @@ namespace Game.Component
             for (int i = 0; i < this.platformColls.Count; i++)
             {
                 BaseItem collItem = this.platformColls[i].item;
-                if (collItem.itemData.scriptType == 110)
+                if (collItem.itemData.scriptType == ItemScriptTypeConst.EYE_MACHINE_BOX)
                 {
                     if (collItem.itemData.canPlaceTypes != null)
                     {

@@ -29,7 +29,7 @@ namespace Game.Component
             base.LateUpdate();
             if (this.isDrag)
             {
-                RaycastHit2D[] hits = Physics2D.BoxCastAll(this.transform.position + new Vector3(-1.5f, 1.17f), new Vector2(3f, 0.8f), 0f, Vector2.zero, 15, 4096);
+                RaycastHit2D[] hits = Physics2D.BoxCastAll(this.transform.position + new Vector3(-1.5f, 1.17f), new Vector2(3f, 0.8f), 0f, Vector2.zero, 15, 1 << LayerConst.ITEM_COMPONENT);
                 if (hits.Length > 1)
                 {
                     for (int i = 0; i < hits.Length - 1; i++)

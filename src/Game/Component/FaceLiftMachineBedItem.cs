@@ -5,6 +5,7 @@ using Game.Main.Model;
 using Game.Manager;
 using Game.Core;
 using Game.Component;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -21,7 +22,7 @@ namespace Game.Component
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition)
         {
-            if (!updatePosition && this.parentItem != null && this.parentItem.itemData.scriptType == 67 && item.itemData.scriptType == 1)
+            if (!updatePosition && this.parentItem != null && this.parentItem.itemData.scriptType == ItemScriptTypeConst.FACE_LIFT_MACHINE && item.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
             {
                 CharacterItem character = (CharacterItem)item;
                 FaceLiftMachineItem faceLiftMachine = (FaceLiftMachineItem)this.parentItem;

@@ -67,7 +67,7 @@ namespace Game.Component
             for (int i = 0; i < length; i++)
             {
                 Transform trans = btnsTran.GetChild(i);
-                trans.gameObject.layer = 15;
+                trans.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
                 if (i > 2)
                 {
                     trans.SetLocalZ(-0.00001f);
@@ -177,7 +177,7 @@ namespace Game.Component
             {
                 return;
             }
-            RaycastHit2D hit2D = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15, 32768);
+            RaycastHit2D hit2D = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit2D.collider != null && hit2D.collider.transform.parent.parent == this.model)
             {
                 string name = hit2D.collider.transform.name;
@@ -233,7 +233,7 @@ namespace Game.Component
                             for (int i = 0; i < this.childItems[0].childItems.Count; i++)
                             {
                                 BaseItem item = this.childItems[0].childItems[i];
-                                if (item.itemData.scriptType == 1)
+                                if (item.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
                                 {
                                     this.selectCharacter = (CharacterItem)item;
                                     this.selectCharacter.SetColliderEnabled(false);

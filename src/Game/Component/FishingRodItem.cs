@@ -4,6 +4,7 @@ using Game.Main;
 using Game.Main.Model;
 using Game.Main.View;
 using UnityEngine;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -42,7 +43,7 @@ namespace Game.Component
         {
             if(bait == null)
             {
-                BaseItem item = Scene.Instance.GetItemByScriptType(187);    
+                BaseItem item = Scene.Instance.GetItemByScriptType(ItemScriptTypeConst.FISHING_BAIT);    
                 if(item != null)
                 {
                     bait = (FishingBaitItem)item;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -29,7 +30,7 @@ namespace Game.Component
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition)
         {
             bool res = base.AttachItem(item, depthType, attachType, updatePosition);
-            if (res && item.itemData.scriptType == 147)
+            if (res && item.itemData.scriptType == ItemScriptTypeConst.GROW_PLANT)
             {
                 plant = (GrowPlantItem)item;
             }

@@ -25,14 +25,14 @@ namespace Game.Component
 
         protected override bool ScriptCheckCollsEnd()
         {
-            if (itemData.type == 8)
+            if (itemData.type == Const.ItemTypeConst.STACK_FOOD)
             {
                 for (int i = 0; i < itemColls.Count; i++)
                 {
                     BaseItem item = itemColls[i].item;
                     if (!ContainsChild(item))
                     {
-                        if (item.itemData.scriptType == 30 && item.itemData.type == 8 && ((FoodItem)item).CanStackUp())
+                        if (item.itemData.scriptType == Const.ItemScriptTypeConst.FOOD && item.itemData.type == Const.ItemTypeConst.STACK_FOOD && ((FoodItem)item).CanStackUp())
                         {
                             BaseItem stackItem = this;
                             BaseItem targetItem = item;
@@ -55,7 +55,7 @@ namespace Game.Component
                                     BaseItem attachHost = null;
                                     DepthType oldDepthType = DepthType.Ahead;
                                     AttachType oldAttachType = AttachType.None;
-                                    if (item.parentItem != null && item.parentItem.itemData.scriptType == 1)
+                                    if (item.parentItem != null && item.parentItem.itemData.scriptType == Const.ItemScriptTypeConst.CHARACTER)
                                     {
                                         if (item.attachType == AttachType.LeftHandTake || item.attachType == AttachType.RightHandTake)
                                         {
@@ -150,9 +150,9 @@ namespace Game.Component
         {
             if (parentItem == null)
                 return true;
-            if (parentItem.itemData.scriptType == 30)
+            if (parentItem.itemData.scriptType == Const.ItemScriptTypeConst.FOOD)
                 return ((FoodItem)parentItem).InGroundOrHand();
-            if (parentItem.itemData.scriptType == 1)
+            if (parentItem.itemData.scriptType == Const.ItemScriptTypeConst.CHARACTER)
                 return true;
             return false;
         }
