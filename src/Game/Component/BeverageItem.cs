@@ -29,12 +29,12 @@ namespace Game.Component
                 water.SetLocalZ(0.00001f);
                 waterSprite = water.GetComponent<SpriteRenderer>();
 
-                var texturex = waterSprite.sprite.texture;
-                int height = texturex.height;
+                var texture = waterSprite.sprite.texture;
+                int height = texture.height;
                 Rect rect = waterSprite.sprite.textureRect;
-                float startYy = rect.yMin / height;
-                float totalY = rect.yMax / height - startYy;
-                waterSprite.material.SetFloat("_StartY", startYy);
+                float startY = rect.yMin / height;
+                float totalY = rect.yMax / height - startY;
+                waterSprite.material.SetFloat("_StartY", startY);
                 waterSprite.material.SetFloat("_TotalY", totalY);
             }
 

@@ -41,12 +41,12 @@ namespace Game.Component
             game2.SetLocalZ(-0.00001f);
 
             waterSprite = game1.Find("WaterFill").GetComponent<SpriteRenderer>();
-            var texturex = waterSprite.sprite.texture;
-            int height = texturex.height;
+            var texture = waterSprite.sprite.texture;
+            int height = texture.height;
             Rect rect = waterSprite.sprite.textureRect;
-            float startYy = rect.yMin / height;
-            float totalY = rect.yMax / height - startYy;
-            waterSprite.material.SetFloat("_StartY", startYy);
+            float startY = rect.yMin / height;
+            float totalY = rect.yMax / height - startY;
+            waterSprite.material.SetFloat("_StartY", startY);
             waterSprite.material.SetFloat("_TotalY", totalY);
 
             waterLine = game1.Find("WaterLine");

@@ -43,8 +43,8 @@ namespace Game.Component {
 		public override void TouchMove(Main.Model.TouchEventData touchEventData) {
 			base.TouchMove(touchEventData);
 			if (canMove) {
-				float xx = transform.position.x + touchEventData.curPos.x - lastTouchX;
-				SetPositionX(Mathf.Clamp(xx, minX, maxX));
+				float x = transform.position.x + touchEventData.curPos.x - lastTouchX;
+				SetPositionX(Mathf.Clamp(x, minX, maxX));
 				lastTouchX = touchEventData.curPos.x;
 			}
 		}

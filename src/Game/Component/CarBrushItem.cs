@@ -42,9 +42,9 @@ namespace Game.Component {
 		public override void Init(Main.Model.ItemArchiveData data) {
 			base.Init(data);
 
-			int cc = model.childCount;
+			int count = model.childCount;
 			brushes = new List<Transform>();
-			for (int i = 0; i < cc; i++) {
+			for (int i = 0; i < count; i++) {
 				Transform child = model.GetChild(i);
 				if (child.name.Equals("Brush")) {
 					InitBrushZ(child);
@@ -199,13 +199,13 @@ namespace Game.Component {
 		}
 
 		private void InitBrushZ(Transform brush) {
-			int cc = brush.childCount;
-			for (int i = cc - 1; i >= 0; i--) {
+			int count = brush.childCount;
+			for (int i = count - 1; i >= 0; i--) {
 				Transform child = brush.GetChild(i);
 				child.SetLocalZ((i + 1) * -1e-05f);
 				balls.Add(child);
 			}
-			brush.SetLocalZ((cc + 1) * 1e-05f);
+			brush.SetLocalZ((count + 1) * 1e-05f);
 		}
 
 		public override void PackData(SimpleJSON.JSONObject obj) {

@@ -50,8 +50,8 @@ namespace Game.Component {
 			}
 
 			Transform body = frontMask.Find("Body");
-			int cc = body.childCount;
-			for (int i = 0; i < cc; i++) {
+			int count = body.childCount;
+			for (int i = 0; i < count; i++) {
 				Transform child = body.GetChild(i);
 				child.SetLocalZ(1e-05f * child.localPosition.z);
 			}
@@ -69,9 +69,9 @@ namespace Game.Component {
 			if (color == null) {
 				return null;
 			}
-			int cc = color.childCount;
-			SpriteRenderer[] result = new SpriteRenderer[cc];
-			for (int i = 0; i < cc; i++) {
+			int count = color.childCount;
+			SpriteRenderer[] result = new SpriteRenderer[count];
+			for (int i = 0; i < count; i++) {
 				Transform child = color.GetChild(i);
 				child.SetLocalZ(1e-05f * child.localPosition.z);
 				result[i] = child.GetComponent<SpriteRenderer>();
@@ -92,12 +92,10 @@ namespace Game.Component {
 				BaseItem item;
 				Vector3 itemPos;
 				if (isLeft) {
-					Vector3 temp = leftTyre.position;
-					itemPos = new Vector3(temp.x, transform.position.y + 0.01f, transform.position.z);
+					itemPos = new Vector3(leftTyre.position.x, transform.position.y + 0.01f, transform.position.z);
 					item = Scene.Instance.CreateItem(itemData.id, leftTyre.position);
 				} else {
-					Vector3 temp = rightTyre.position;
-					itemPos = new Vector3(temp.x, transform.position.y + 0.01f, transform.position.z);
+					itemPos = new Vector3(rightTyre.position.x, transform.position.y + 0.01f, transform.position.z);
 					item = Scene.Instance.CreateItem(itemData.id, rightTyre.position);
 				}
 				item.DropDown(itemPos + new Vector3(0, 0.01f), false);

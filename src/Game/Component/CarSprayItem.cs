@@ -73,13 +73,13 @@ namespace Game.Component {
 			base.PlayDragEffect(z);
 			if (dragEfc != null) {
 				ParticleSystem[] children = dragEfc.GetComponentsInChildren<ParticleSystem>();
-				ParticleSystem.MinMaxGradient ps = new ParticleSystem.MinMaxGradient();
-				ps.colorMin = itemData.color;
-				ps.colorMax = new Color32(255, 255, 255, 255);
-				ps.mode = ParticleSystemGradientMode.TwoColors;
+				ParticleSystem.MinMaxGradient gradient = new ParticleSystem.MinMaxGradient();
+				gradient.colorMin = itemData.color;
+				gradient.colorMax = new Color32(255, 255, 255, 255);
+				gradient.mode = ParticleSystemGradientMode.TwoColors;
 				for (int i = 0; i < children.Length; i++) {
-					ParticleSystem.MainModule mm = children[i].main;
-					mm.startColor = ps;
+					ParticleSystem.MainModule main = children[i].main;
+					main.startColor = gradient;
 				}
 			}
 		}

@@ -38,14 +38,14 @@ namespace Game.Component {
 		}
 
 		public void SetNumber(int num, Transform numTrans) {
-			string[] r = new string[2];
+			string[] digits = new string[2];
 
 			if (num < 10) {
-				r[0] = "0";
-				r[1] = num.ToString();
+				digits[0] = "0";
+				digits[1] = num.ToString();
 			} else {
-				r[0] = num.ToString().Substring(0, 1);
-				r[1] = num.ToString().Substring(1, 1);
+				digits[0] = num.ToString().Substring(0, 1);
+				digits[1] = num.ToString().Substring(1, 1);
 			}
 
 			SpriteRenderer[] rendererArr = new SpriteRenderer[2];
@@ -60,8 +60,8 @@ namespace Game.Component {
 				numDic.Add(numTrans, rendererArr);
 			}
 
-			for (int i = 0; i < r.Length; i++)
-				rendererArr[i].sprite = spriteAssets.GetSprite(r[i]);
+			for (int i = 0; i < digits.Length; i++)
+				rendererArr[i].sprite = spriteAssets.GetSprite(digits[i]);
 		}
 
 		void UpdateTime(float hourVal, float minuteVal) {

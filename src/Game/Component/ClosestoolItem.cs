@@ -31,9 +31,9 @@ namespace Game.Component {
 				animTimer += Time.deltaTime;
 
 				if (animTimer <= 0.1f)
-					model.SetLocalScaleXY(Mathf.Lerp(1f, 1.1f, (float)animTimer * 10f), Mathf.Lerp(1f, 0.9f, (float)animTimer * 10f));
+					model.SetLocalScaleXY(Mathf.Lerp(1f, 1.1f, animTimer * 10f), Mathf.Lerp(1f, 0.9f, animTimer * 10f));
 				else if (animTimer <= 0.2f)
-					model.SetLocalScaleXY(Mathf.Lerp(1.1f, 1f, ((float)animTimer - 0.1f) * 10f), Mathf.Lerp(0.9f, 1f, ((float)animTimer - 0.1f) * 10f));
+					model.SetLocalScaleXY(Mathf.Lerp(1.1f, 1f, (animTimer - 0.1f) * 10f), Mathf.Lerp(0.9f, 1f, (animTimer - 0.1f) * 10f));
 				else {
 					model.SetLocalScaleXY(1f, 1f);
 					anim = Anim.Static;
@@ -56,23 +56,23 @@ namespace Game.Component {
 
 			state = val;
 
-			Transform tmpTrans1 = null;
-			Transform tmpTrans2 = null;
+			Transform hideTrans = null;
+			Transform showTrans = null;
 
 			if (state == State.Close) {
-				tmpTrans1 = model.Find("Open");
-				tmpTrans2 = model.Find("Close");
+				hideTrans = model.Find("Open");
+				showTrans = model.Find("Close");
 			} else if (state == State.Open) {
-				tmpTrans1 = model.Find("Close");
-				tmpTrans2 = model.Find("Open");
+				hideTrans = model.Find("Close");
+				showTrans = model.Find("Open");
 			}
 
-			if (tmpTrans1 != null && tmpTrans2 != null) {
-				tmpTrans1.SetObjectActive(false);
-				tmpTrans2.SetObjectActive(true);
+			if (hideTrans != null && showTrans != null) {
+				hideTrans.SetObjectActive(false);
+				showTrans.SetObjectActive(true);
 
-				BoxCollider2D c = tmpTrans2.GetComponent<BoxCollider2D>();
-				coll.offset = c.offset + (Vector2)tmpTrans2.localPosition;
+				BoxCollider2D c = showTrans.GetComponent<BoxCollider2D>();
+				coll.offset = c.offset + (Vector2)showTrans.localPosition;
 				coll.size = c.size;
 			}
 		}

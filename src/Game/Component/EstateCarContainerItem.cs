@@ -145,12 +145,12 @@ namespace Game.Component {
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition = true)
         {
-            var re = base.AttachItem(item, depthType, attachType, updatePosition);
-            if(re && state == State.Close)
+            var result = base.AttachItem(item, depthType, attachType, updatePosition);
+            if(result && state == State.Close)
             {
                 item.SetAllCollidersEnabled(false);
             }
-            return re;
+            return result;
         }
         private void SetCollOffsetX(float x)
         {

@@ -114,9 +114,9 @@ namespace Game.Component {
 
             var count = childItems.Count;
             for(int i = 0; i < count; i++) {
-                var tItem = childItems[i];
-                if(tItem != null && tItem.itemData.scriptType == ItemScriptTypeConst.ESTATE_CAR_CONTAINER) {
-                    container = (EstateCarContainerItem)tItem;
+                var childItem = childItems[i];
+                if(childItem != null && childItem.itemData.scriptType == ItemScriptTypeConst.ESTATE_CAR_CONTAINER) {
+                    container = (EstateCarContainerItem)childItem;
                     container.SetState(EstateCarContainerItem.State.Close);
                     container.IsMove(true);
                     break;

@@ -10,7 +10,7 @@ namespace Game.Component {
         }
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {
-            var refBool = base.AttachItem(item, depthType, attachType, updatePosition);
+            var result = base.AttachItem(item, depthType, attachType, updatePosition);
             if(parentItem != null && parentItem.itemData.scriptType == ItemScriptTypeConst.EYE_MACHINE) {
                 if(item.itemData.scriptType == ItemScriptTypeConst.CHARACTER) {
                     ((EyeMachineItem)parentItem).SetTargetCharacter(item);
@@ -18,7 +18,7 @@ namespace Game.Component {
                     ((EyeMachineItem)parentItem).AddEyeTestTool(item);
                 }
             }
-            return refBool;
+            return result;
         }
 
         public override void ReleaseAttachItem(BaseItem item) {
@@ -34,9 +34,9 @@ namespace Game.Component {
 
         public void ReleaseEyeTestTool() {
             for(int i = childItems.Count - 1; i >= 0; i--) {
-                var tItem = childItems[i];
-                ReleaseAttachItem(tItem);
-                tItem.DropDown(new Vector3(tItem.transform.position.x, transform.position.y, tItem.transform.position.z), false);
+                var childItem = childItems[i];
+                ReleaseAttachItem(childItem);
+                childItem.DropDown(new Vector3(childItem.transform.position.x, transform.position.y, childItem.transform.position.z), false);
             }
         }
     }

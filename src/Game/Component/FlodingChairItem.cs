@@ -57,24 +57,24 @@ namespace Game.Component
             if (state == val)
                 return;
             state = val;
-            Transform openTF = null;
-            Transform closeTF = null;
+            Transform hideTF = null;
+            Transform showTF = null;
             if (state == State.Close)
             {
-                openTF = model.Find("Open");
-                closeTF = model.Find("Close");
+                hideTF = model.Find("Open");
+                showTF = model.Find("Close");
             }
             else if (state == State.Open)
             {
-                openTF = model.Find("Close");
-                closeTF = model.Find("Open");
+                hideTF = model.Find("Close");
+                showTF = model.Find("Open");
             }
-            if(openTF != null && closeTF != null)
+            if(hideTF != null && showTF != null)
             {
-                Game.XH.XHTransform.SetObjectActive(openTF, false);
-                Game.XH.XHTransform.SetObjectActive(closeTF, true);
-                BoxCollider2D coll2 = closeTF.GetComponent<BoxCollider2D>();
-                coll.offset = coll2.offset + (Vector2)closeTF.localPosition;
+                Game.XH.XHTransform.SetObjectActive(hideTF, false);
+                Game.XH.XHTransform.SetObjectActive(showTF, true);
+                BoxCollider2D coll2 = showTF.GetComponent<BoxCollider2D>();
+                coll.offset = coll2.offset + (Vector2)showTF.localPosition;
                 coll.size = coll2.size;
             }     
         }
