@@ -48,7 +48,7 @@ namespace Game.Component
                     childItem.DropDown(childItem.transform.position, false);
                     if (!anim.isPlaying)
                     {
-                        Singleton<AudioManager>.Instance.PlaySound("sound_basketball_hoop");
+                        Singleton<AudioManager>.Instance.PlaySound(AudioConst.BASKETBALL_HOOP);
                         anim.Play();
                     }
                 }

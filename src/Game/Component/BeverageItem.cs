@@ -86,7 +86,7 @@ namespace Game.Component
                 ((CharacterItem)targetItem.owner).SetMouthState(Game.Component.Character.Face.MouthState.Open);
                 this.RotateToAngle(30);
 
-                Singleton<AudioManager>.Instance.PlayAudio("sound_drinking", true, GetAudioPlayer(true));
+                Singleton<AudioManager>.Instance.PlayAudio(AudioConst.DRINKING, true, GetAudioPlayer(true));
             }
         }
 

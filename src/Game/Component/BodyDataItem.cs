@@ -147,7 +147,7 @@ namespace Game.Component
                 num2 = Random.Range(MIN_NUM + 10, MAX_NUM - 10);
                 num3 = Random.Range(MIN_NUM + 10, MAX_NUM - 10);
                 ecg.Play();
-                this.PlayAudio("sound_ecg", true);
+                this.PlayAudio(AudioConst.ECG, true);
             }
             else
             {
@@ -176,7 +176,7 @@ namespace Game.Component
             if (anim != Anim.Static)
                 return;
 
-            Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+            Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
 
             if (state == State.Shrink)
             {

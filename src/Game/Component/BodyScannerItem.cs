@@ -91,12 +91,12 @@ namespace Game.Component
                 if (hit.collider.transform == btnGame1)
                 {
                     SetState(State.Game1);
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
                 }
                 else if (hit.collider.transform == btnGame2)
                 {
                     SetState(State.Game2);
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
                 }
             }
         }
@@ -120,8 +120,8 @@ namespace Game.Component
                             ((BodyScannerDisplayerItem)displayer).PlayGame1Anim(spriteRender);
 
                             //眼睛亮了
-                            Singleton<AudioManager>.Instance.PlaySound("sound_blink");
-                            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.7f, -0.003f), 3);
+                            Singleton<AudioManager>.Instance.PlaySound(AudioConst.BLINK);
+                            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0.7f, -0.003f), 3);
                         }
                     }
                     else if (state == State.Game2 && displayer != null)

@@ -72,14 +72,14 @@ namespace Game.Component {
 						}
 
 						item.DropDown(createPoint.position + new Vector3(0, -1.9f), false);
-						Manager.AudioManager.Instance.PlaySound("sound_take_photo");
-						Manager.AudioManager.Instance.PlaySound("sound_explode");
-						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.4f, -0.0004f), 1);
-						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.2f, -0.0004f), 3);
+						Manager.AudioManager.Instance.PlaySound(AudioConst.TAKE_PHOTO);
+						Manager.AudioManager.Instance.PlaySound(AudioConst.EXPLODE);
+						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, item.transform.position + new Vector3(0, 0.4f, -0.0004f), 1);
+						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0.2f, -0.0004f), 3);
 					}
 				}
 			} else {
-				Manager.AudioManager.Instance.PlaySound("sound_error");
+				Manager.AudioManager.Instance.PlaySound(AudioConst.ERROR);
 			}
 		}
 

@@ -31,7 +31,7 @@ namespace Game.Component {
 							if (item != null) {
 								AddCreateItem(item);
 								item.DropDown(transform.position, false);
-								Manager.AudioManager.Instance.PlaySound("sound_take_photo");
+								Manager.AudioManager.Instance.PlaySound(AudioConst.TAKE_PHOTO);
 							}
 						}
 					}

@@ -108,8 +108,8 @@ namespace Game.Component {
 				if (results[i].collider != null) {
 					BaseItem item = results[i].collider.transform.parent.GetComponent<BaseItem>();
 					if (item != null && item.itemData.scriptType == ItemScriptTypeConst.CAR) {
-						Manager.AudioManager.Instance.PlaySound("sound_blink");
-						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 1.5f, -0.0004f), 3);
+						Manager.AudioManager.Instance.PlaySound(AudioConst.BLINK);
+						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, item.transform.position + new Vector3(0, 1.5f, -0.0004f), 3);
 					}
 				}
 			}
@@ -174,11 +174,11 @@ namespace Game.Component {
 					state = State.UpStatic;
 					curY = DOWN_Y;
 					SetModelCollSize(1);
-					Manager.AudioManager.Instance.PlayAudio("sound_car_brush_1", false, GetAudioPlayer());
+					Manager.AudioManager.Instance.PlayAudio(AudioConst.CAR_BRUSH_1, false, GetAudioPlayer());
 				} else if (state == State.UpStatic) {
 					state = State.UpRoll;
 					PlayBubbleEffect();
-					Manager.AudioManager.Instance.PlayAudio("sound_car_brush_2", true, GetAudioPlayer());
+					Manager.AudioManager.Instance.PlayAudio(AudioConst.CAR_BRUSH_2, true, GetAudioPlayer());
 				} else if (state == State.UpRoll) {
 					animState = Anim.Down;
 					state = State.Down;

@@ -88,7 +88,7 @@ namespace Game.Component {
 			}
 
 			if (itemData != null) {
-				AudioManager.Instance.PlaySound("sound_explode");
+				AudioManager.Instance.PlaySound(AudioConst.EXPLODE);
 				BaseItem item;
 				Vector3 itemPos;
 				if (isLeft) {
@@ -99,8 +99,8 @@ namespace Game.Component {
 					item = Scene.Instance.CreateItem(itemData.id, rightTyre.position);
 				}
 				item.DropDown(itemPos + new Vector3(0, 0.01f), false);
-				Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", itemPos + new Vector3(0, 0.5f, -0.0004f), 1);
-				Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", itemPos + new Vector3(0, 0.5f, -0.0004f), 3);
+				Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, itemPos + new Vector3(0, 0.5f, -0.0004f), 1);
+				Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, itemPos + new Vector3(0, 0.5f, -0.0004f), 3);
 			}
 
 			if (isLeft) {
@@ -108,7 +108,7 @@ namespace Game.Component {
 			} else {
 				SetRightTyre(id);
 			}
-			AudioManager.Instance.PlaySound("sound_embed");
+			AudioManager.Instance.PlaySound(AudioConst.EMBED);
 		}
 
 		public override void TouchDown(TouchEventData touchEventData) {
@@ -117,9 +117,9 @@ namespace Game.Component {
 
 		protected override void PlayDragSound() {
 			if(itemData.model.Contains("1")) {
-				AudioManager.Instance.PlayAudio("sound_car_1", true, GetAudioPlayer());
+				AudioManager.Instance.PlayAudio(AudioConst.CAR_1, true, GetAudioPlayer());
 			} else {
-				AudioManager.Instance.PlayAudio("sound_car_2", true, GetAudioPlayer());
+				AudioManager.Instance.PlayAudio(AudioConst.CAR_2, true, GetAudioPlayer());
 			}
 		}
 

@@ -58,7 +58,7 @@ namespace Game.Component
 			{
 				anim = Anim.Open;
 				state = State.Open;
-				Singleton<AudioManager>.Instance.PlaySound("sound_cat_door_move_open", 0);
+				Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.CAT_DOOR_MOVE_OPEN, 0);
 				//打开
 				var box = (CatMachineBoxItem)Singleton<Scene>.Instance.GetItemByScriptType(Const.ItemScriptTypeConst.CAT_MACHINE_BOX);
 				if (box != null)
@@ -68,7 +68,7 @@ namespace Game.Component
 			{
 				anim = Anim.Close;
 				state = State.Close;
-				Singleton<AudioManager>.Instance.PlaySound("sound_cat_door_move_close", 0);
+				Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.CAT_DOOR_MOVE_CLOSE, 0);
 				//关闭
 				var box = (CatMachineBoxItem)Singleton<Scene>.Instance.GetItemByScriptType(Const.ItemScriptTypeConst.CAT_MACHINE_BOX);
 				if (box != null)

@@ -35,9 +35,9 @@ namespace Game.Component {
 				if (makeTimer >= 1f) {
 					isMaking = false;
 					SetState(State.ChocolateFood);
-					AudioManager.Instance.PlaySound("sound_explode", AudioManager.AudioType.SFX);
-					EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", transform.position + new Vector3(0, 0.8f, -0.003f), 1f);
-					EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", transform.position + new Vector3(0, 0.6f, -0.003f), 3f);
+					AudioManager.Instance.PlaySound(Const.AudioConst.EXPLODE, AudioManager.AudioType.SFX);
+					EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.EXPLODE_1, transform.position + new Vector3(0, 0.8f, -0.003f), 1f);
+					EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.BLINK_1, transform.position + new Vector3(0, 0.6f, -0.003f), 3f);
 				}
 			}
 		}

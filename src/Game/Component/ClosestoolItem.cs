@@ -47,7 +47,7 @@ namespace Game.Component {
 			else if (state == State.Open)
 				SetState(State.Close);
 
-			AudioManager.Instance.PlaySound("sound_closestool_open_close", AudioManager.AudioType.SFX);
+			AudioManager.Instance.PlaySound(AudioConst.CLOSESTOOL_OPEN_CLOSE, AudioManager.AudioType.SFX);
 		}
 
 		void SetState(State val) {

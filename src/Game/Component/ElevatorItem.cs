@@ -228,7 +228,7 @@ namespace Game.Component {
                 return;
             }
             if(needAudio) {
-                Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
             }
             if(state == State.Open) {
                 CloseDoor();
@@ -243,11 +243,11 @@ namespace Game.Component {
             }
             if(state == State.Open) {
                 if(doorType == DoorType.Normal) {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR);
                     animTimer = 0;
                 } else {
                     frameAnim.PlayReversed();
-                    Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door_close");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR_CLOSE);
                 }
                 anim = Anim.Close;
                 
@@ -266,11 +266,11 @@ namespace Game.Component {
             }
             if(state == State.Close) {
                 if(doorType == DoorType.Normal) {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR);
                     animTimer = 0f;
                 } else {
                     frameAnim.Play();
-                    Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door_open");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR_OPEN);
                 }
                 anim = Anim.Open;
 
@@ -293,7 +293,7 @@ namespace Game.Component {
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btnsTrans) {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
                     
                     changeSceneId = Int32.Parse(hit.collider.transform.name);
                     SetSelectBtn(changeSceneId);
@@ -326,11 +326,11 @@ namespace Game.Component {
                         animTimer = 0;
                         if(doorType == DoorType.Animation) {
                             if(frameAnim.curFrame != 0) {
-                                Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door_close");
+                                Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR_CLOSE);
                             }
                             frameAnim.PlayReversed();
                         } else {
-                            Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door");
+                            Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR);
                         }
                     }
                 }

@@ -101,7 +101,7 @@ namespace Game.Component {
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btns) {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
                     var refEsCarItem = GetEstateCarItem();
                     if(refEsCarItem != null) {
                         refEsCarItem.StartMove(Int32.Parse(hit.collider.transform.name));

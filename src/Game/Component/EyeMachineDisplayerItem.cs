@@ -75,11 +75,11 @@ namespace Game.Component {
                 if(hit.collider.transform == btnLeft) {
                     touchType = TouchType.LeftTouch;
                     lastTouchY = touchEventData.curPos.y;
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.BTN_1);
                 } else if(hit.collider.transform == btnRight) {
                     touchType = TouchType.RightTouch;
                     lastTouchY = touchEventData.curPos.y;
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.BTN_1);
                 }
             }
             lastTouchY = touchEventData.curPos.y;

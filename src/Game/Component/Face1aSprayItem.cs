@@ -79,9 +79,9 @@ namespace Game.Component
                 {
                     ((CharacterItem)this.targetItem).IsIll(true);
                     ((CharacterItem)this.targetItem).ChangeHeadColor(this.itemData.color);
-                    AudioManager.Instance.PlaySound("sound_explode", 0);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", this.targetItem.transform.position + new Vector3(0f, 2.6f, -0.001f), 2f);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", this.targetItem.transform.position + new Vector3(0f, 2.4f, -0.001f), 3f);
+                    AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, this.targetItem.transform.position + new Vector3(0f, 2.6f, -0.001f), 2f);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, this.targetItem.transform.position + new Vector3(0f, 2.4f, -0.001f), 3f);
                 }
             }
         }

@@ -94,7 +94,7 @@ namespace Game.Component
             }
             this.animTimer = 0;
             this.anim = Anim.Roll;
-            AudioManager.Instance.PlaySound("sound_face_lift_light", 0);
+            AudioManager.Instance.PlaySound(AudioConst.FACE_LIFT_LIGHT, 0);
         }
 
         private void SetState(State val)

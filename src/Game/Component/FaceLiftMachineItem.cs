@@ -137,11 +137,11 @@ namespace Game.Component
                 {
                     this.anim = Anim.StayRight;
                     this.animTimer = 0;
-                    AudioManager.Instance.PlaySound("sound_explode", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
                     Vector3 pos = this.selectCharacter.transform.position;
                     Vector3 efcPos = new Vector3(pos.x - 2.0f, this.selectCharacter.transform.position.y, this.transform.position.z);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", efcPos, 2.0f);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", efcPos, 3.0f);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, efcPos, 2.0f);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, efcPos, 3.0f);
                 }
             }
             else if (this.anim == Anim.StayRight)
@@ -155,7 +155,7 @@ namespace Game.Component
                         this.selectCharacter.InitFace(this.browId, this.eyeId, this.noseId, this.mouthId, this.featureId);
                         this.selectCharacter.SetBodyColor(this.colors[this.colorIndex]);
                         this.selectCharacter.SetColliderEnabled(true);
-                        AudioManager.Instance.PlaySound("sound_face_lift_machine_2", 0);
+                        AudioManager.Instance.PlaySound(AudioConst.FACE_LIFT_MACHINE_2, 0);
                     }
                 }
             }
@@ -186,42 +186,42 @@ namespace Game.Component
                     this.NextEye();
                     this.ResetEye();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn2"))
                 {
                     this.NextNose();
                     this.ResetNose();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn3"))
                 {
                     this.NextBrow();
                     this.ResetBrow();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn4"))
                 {
                     this.NextMouth();
                     this.ResetMouth();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn5"))
                 {
                     this.NextFeature();
                     this.ResetFeature();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn6"))
                 {
                     this.NextColor();
                     this.ResetColor();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("BtnConfirm"))
                 {
@@ -239,14 +239,14 @@ namespace Game.Component
                                     this.selectCharacter.SetColliderEnabled(false);
                                     this.anim = Anim.MoveRight;
                                     this.animTimer = 0;
-                                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
-                                    AudioManager.Instance.PlaySound("sound_face_lift_machine_1", 0);
+                                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
+                                    AudioManager.Instance.PlaySound(AudioConst.FACE_LIFT_MACHINE_1, 0);
                                     return;
                                 }
                             }
                         }
                     }
-                    AudioManager.Instance.PlaySound("sound_error", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.ERROR, 0);
                 }
             }
         }

@@ -99,7 +99,7 @@ namespace Game.Component
             {
                 if (this.itemData.scriptParams.Equals("1"))
                 {
-                    AudioManager.Instance.PlayAudio("sound_fan_1", true, this.GetAudioPlayer(true));
+                    AudioManager.Instance.PlayAudio(AudioConst.FAN, true, this.GetAudioPlayer(true));
                 }
             }
         }

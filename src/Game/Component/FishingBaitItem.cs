@@ -63,8 +63,8 @@ namespace Game.Component
                             if (item != null)
                             {
                                 Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
-                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.4f, -0.0004f), 1f);
-                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.2f, -0.0004f), 3);
+                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.EXPLODE_1, item.transform.position + new Vector3(0, 0.4f, -0.0004f), 1f);
+                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0.2f, -0.0004f), 3);
                                 AttachItem(item, DepthType.Front, AttachType.PlacePoint, true);
                                 AddCreateItem(item);
                                 depthSystem.SortBaseNode();
@@ -97,7 +97,7 @@ namespace Game.Component
         public override void QuicklyTouch(TouchEventData touchEventData)
         {
             base.QuicklyTouch(touchEventData);
-            Manager.AudioManager.Instance.PlaySound("sound_btn_1");
+            Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.BTN_1);
             StartFishing();
         }
 
@@ -131,7 +131,7 @@ namespace Game.Component
         {
             if(ar == null)
             {
-                ar = Manager.GamePoolManager.Instance.Spawn(Const.PathConst.EFFECT + "efc_water_wave");
+                ar = Manager.GamePoolManager.Instance.Spawn(Const.PathConst.EFFECT + Const.EffectConst.WATER_WAVE);
                 ar.position = new Vector3(transform.position.x, waterHeight);
                 ar.localScale = new Vector3(1, 1, 1);
             }

@@ -35,7 +35,7 @@ namespace Game.Component
             if(bait != null)
             {
                 bait.StartFishing();
-                Manager.AudioManager.Instance.PlaySound("sound_btn_1");
+                Manager.AudioManager.Instance.PlaySound(AudioConst.BTN_1);
             }
         }
 

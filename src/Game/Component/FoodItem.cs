@@ -86,8 +86,8 @@ namespace Game.Component
                             if (stackItem != null) 
                             {
                                 Vector3 pos = new Vector3(stackItem.transform.position.x, stackItem.transform.position.y + 0.2f, targetItem.transform.position.z - 0.001f - 0.0004f);
-                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", pos, 1f);
-                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", pos, 3);
+                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.EXPLODE_1, pos, 1f);
+                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.BLINK_1, pos, 3);
                             }
                             return true;
                         }
@@ -131,8 +131,8 @@ namespace Game.Component
                     targetItem.DropDown(targetItem.transform.position, true);
                     Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
                     Vector3 pos = new Vector3(targetItem.transform.position.x, targetItem.transform.position.y + 0.2f, targetItem.transform.position.z - 0.001f - 0.0004f);
-                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", pos, 1f);
-                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", pos, 3);
+                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.EXPLODE_1, pos, 1f);
+                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.BLINK_1, pos, 3);
                 }
             }
         }
