@@ -5,6 +5,7 @@ using Game.XH;
 using SimpleJSON;
 using Game.Main.View;
 using Game.Manager;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -28,12 +29,12 @@ namespace Game.Component
                 water.SetLocalZ(0.00001f);
                 waterSprite = water.GetComponent<SpriteRenderer>();
 
-                var texturex = waterSprite.sprite.texture;
-                int height = texturex.height;
+                var texture = waterSprite.sprite.texture;
+                int height = texture.height;
                 Rect rect = waterSprite.sprite.textureRect;
-                float startYy = rect.yMin / height;
-                float totalY = rect.yMax / height - startYy;
-                waterSprite.material.SetFloat("_StartY", startYy);
+                float startY = rect.yMin / height;
+                float totalY = rect.yMax / height - startY;
+                waterSprite.material.SetFloat("_StartY", startY);
                 waterSprite.material.SetFloat("_TotalY", totalY);
             }
 
@@ -85,7 +86,7 @@ namespace Game.Component
                 ((CharacterItem)targetItem.owner).SetMouthState(Game.Component.Character.Face.MouthState.Open);
                 this.RotateToAngle(30);
 
-                Singleton<AudioManager>.Instance.PlayAudio("sound_drinking", true, GetAudioPlayer(true));
+                Singleton<AudioManager>.Instance.PlayAudio(AudioConst.DRINKING, true, GetAudioPlayer(true));
             }
         }
 
@@ -131,7 +132,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["62"] = fillAmount - 1;
+            obj[AttributeName.FLOAT_PARAM_1] = fillAmount - 1;
         }
     }
 }

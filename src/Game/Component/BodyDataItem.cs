@@ -5,6 +5,7 @@ using Game.Manager;
 using BasicScript.Component;
 using Game.Main.Model;
 using Game.XH;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -146,7 +147,7 @@ namespace Game.Component
                 num2 = Random.Range(MIN_NUM + 10, MAX_NUM - 10);
                 num3 = Random.Range(MIN_NUM + 10, MAX_NUM - 10);
                 ecg.Play();
-                this.PlayAudio("sound_ecg", true);
+                this.PlayAudio(AudioConst.ECG, true);
             }
             else
             {
@@ -175,7 +176,7 @@ namespace Game.Component
             if (anim != Anim.Static)
                 return;
 
-            Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+            Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
 
             if (state == State.Shrink)
             {
@@ -221,7 +222,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
+            obj[AttributeName.STATE] = (int)state;
         }
 
         private enum Anim

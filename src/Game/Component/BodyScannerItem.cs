@@ -30,10 +30,10 @@ namespace Game.Component
             base.Init(data);
 
             btnGame1 = model.Find("BtnGame1");
-            btnGame1.gameObject.layer = 15;
+            btnGame1.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             btnGame1.SetLocalZ(-0.00001f);
             btnGame2 = model.Find("BtnGame2");
-            btnGame2.gameObject.layer = 15;
+            btnGame2.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             btnGame2.SetLocalZ(-0.00001f);
 
             SetState((State)data.state);
@@ -59,7 +59,7 @@ namespace Game.Component
         {
             if (displayer == null)
             {
-                displayer = Singleton<Scene>.Instance.GetItemByScriptType(112);
+                displayer = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.BODY_SCANNER_DISPLAYER);
             }
             if (displayer == null)
                 return;
@@ -85,18 +85,18 @@ namespace Game.Component
         {
             base.TouchDown(touchEventData);
 
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit.collider != null)
             {
                 if (hit.collider.transform == btnGame1)
                 {
                     SetState(State.Game1);
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
                 }
                 else if (hit.collider.transform == btnGame2)
                 {
                     SetState(State.Game2);
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
                 }
             }
         }
@@ -114,14 +114,14 @@ namespace Game.Component
                     if (state == State.Game1)
                     {
                         //游戏一，子物体是眼图玩法拼图类型的物体，就播放动画
-                        if (childItem.itemData.type == 110 && displayer != null)
+                        if (childItem.itemData.type == ItemTypeConst.PILL && displayer != null)
                         {
                             SpriteRenderer spriteRender = childItem.model.GetComponent<SpriteRenderer>();
                             ((BodyScannerDisplayerItem)displayer).PlayGame1Anim(spriteRender);
 
                             //眼睛亮了
-                            Singleton<AudioManager>.Instance.PlaySound("sound_blink");
-                            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.7f, -0.003f), 3);
+                            Singleton<AudioManager>.Instance.PlaySound(AudioConst.BLINK);
+                            Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0.7f, -0.003f), 3);
                         }
                     }
                     else if (state == State.Game2 && displayer != null)
@@ -152,7 +152,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
+            obj[AttributeName.STATE] = (int)state;
         }
     }
 }

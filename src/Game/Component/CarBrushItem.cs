@@ -42,9 +42,9 @@ namespace Game.Component {
 		public override void Init(Main.Model.ItemArchiveData data) {
 			base.Init(data);
 
-			int cc = model.childCount;
+			int count = model.childCount;
 			brushes = new List<Transform>();
-			for (int i = 0; i < cc; i++) {
+			for (int i = 0; i < count; i++) {
 				Transform child = model.GetChild(i);
 				if (child.name.Equals("Brush")) {
 					InitBrushZ(child);
@@ -103,13 +103,13 @@ namespace Game.Component {
 		}
 
 		private void CheckCarIsClean() {
-			RaycastHit2D[] results = Physics2D.BoxCastAll(transform.position + new Vector3(-0.34f, 2.65f), new Vector2(5.325f, 4.29f), 0, Vector2.zero, 15, 1 << 9);
+			RaycastHit2D[] results = Physics2D.BoxCastAll(transform.position + new Vector3(-0.34f, 2.65f), new Vector2(5.325f, 4.29f), 0, Vector2.zero, 15, 1 << LayerConst.ITEM);
 			for (int i = 0; i < results.Length; i++) {
 				if (results[i].collider != null) {
 					BaseItem item = results[i].collider.transform.parent.GetComponent<BaseItem>();
 					if (item != null && item.itemData.scriptType == ItemScriptTypeConst.CAR) {
-						Manager.AudioManager.Instance.PlaySound("sound_blink");
-						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 1.5f, -0.0004f), 3);
+						Manager.AudioManager.Instance.PlaySound(AudioConst.BLINK);
+						Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, item.transform.position + new Vector3(0, 1.5f, -0.0004f), 3);
 					}
 				}
 			}
@@ -174,11 +174,11 @@ namespace Game.Component {
 					state = State.UpStatic;
 					curY = DOWN_Y;
 					SetModelCollSize(1);
-					Manager.AudioManager.Instance.PlayAudio("sound_car_brush_1", false, GetAudioPlayer());
+					Manager.AudioManager.Instance.PlayAudio(AudioConst.CAR_BRUSH_1, false, GetAudioPlayer());
 				} else if (state == State.UpStatic) {
 					state = State.UpRoll;
 					PlayBubbleEffect();
-					Manager.AudioManager.Instance.PlayAudio("sound_car_brush_2", true, GetAudioPlayer());
+					Manager.AudioManager.Instance.PlayAudio(AudioConst.CAR_BRUSH_2, true, GetAudioPlayer());
 				} else if (state == State.UpRoll) {
 					animState = Anim.Down;
 					state = State.Down;
@@ -199,19 +199,19 @@ namespace Game.Component {
 		}
 
 		private void InitBrushZ(Transform brush) {
-			int cc = brush.childCount;
-			for (int i = cc - 1; i >= 0; i--) {
+			int count = brush.childCount;
+			for (int i = count - 1; i >= 0; i--) {
 				Transform child = brush.GetChild(i);
 				child.SetLocalZ((i + 1) * -1e-05f);
 				balls.Add(child);
 			}
-			brush.SetLocalZ((cc + 1) * 1e-05f);
+			brush.SetLocalZ((count + 1) * 1e-05f);
 		}
 
 		public override void PackData(SimpleJSON.JSONObject obj) {
 			base.PackData(obj);
 			if (state != State.Down) {
-				obj["33"] = (int)state;
+				obj[AttributeName.STATE] = (int)state;
 			}
 		}
 	}

@@ -50,8 +50,8 @@ namespace Game.Component {
 			}
 
 			Transform body = frontMask.Find("Body");
-			int cc = body.childCount;
-			for (int i = 0; i < cc; i++) {
+			int count = body.childCount;
+			for (int i = 0; i < count; i++) {
 				Transform child = body.GetChild(i);
 				child.SetLocalZ(1e-05f * child.localPosition.z);
 			}
@@ -69,9 +69,9 @@ namespace Game.Component {
 			if (color == null) {
 				return null;
 			}
-			int cc = color.childCount;
-			SpriteRenderer[] result = new SpriteRenderer[cc];
-			for (int i = 0; i < cc; i++) {
+			int count = color.childCount;
+			SpriteRenderer[] result = new SpriteRenderer[count];
+			for (int i = 0; i < count; i++) {
 				Transform child = color.GetChild(i);
 				child.SetLocalZ(1e-05f * child.localPosition.z);
 				result[i] = child.GetComponent<SpriteRenderer>();
@@ -88,21 +88,19 @@ namespace Game.Component {
 			}
 
 			if (itemData != null) {
-				AudioManager.Instance.PlaySound("sound_explode");
+				AudioManager.Instance.PlaySound(AudioConst.EXPLODE);
 				BaseItem item;
 				Vector3 itemPos;
 				if (isLeft) {
-					Vector3 temp = leftTyre.position;
-					itemPos = new Vector3(temp.x, transform.position.y + 0.01f, transform.position.z);
+					itemPos = new Vector3(leftTyre.position.x, transform.position.y + 0.01f, transform.position.z);
 					item = Scene.Instance.CreateItem(itemData.id, leftTyre.position);
 				} else {
-					Vector3 temp = rightTyre.position;
-					itemPos = new Vector3(temp.x, transform.position.y + 0.01f, transform.position.z);
+					itemPos = new Vector3(rightTyre.position.x, transform.position.y + 0.01f, transform.position.z);
 					item = Scene.Instance.CreateItem(itemData.id, rightTyre.position);
 				}
 				item.DropDown(itemPos + new Vector3(0, 0.01f), false);
-				Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", itemPos + new Vector3(0, 0.5f, -0.0004f), 1);
-				Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", itemPos + new Vector3(0, 0.5f, -0.0004f), 3);
+				Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, itemPos + new Vector3(0, 0.5f, -0.0004f), 1);
+				Manager.EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, itemPos + new Vector3(0, 0.5f, -0.0004f), 3);
 			}
 
 			if (isLeft) {
@@ -110,7 +108,7 @@ namespace Game.Component {
 			} else {
 				SetRightTyre(id);
 			}
-			AudioManager.Instance.PlaySound("sound_embed");
+			AudioManager.Instance.PlaySound(AudioConst.EMBED);
 		}
 
 		public override void TouchDown(TouchEventData touchEventData) {
@@ -119,9 +117,9 @@ namespace Game.Component {
 
 		protected override void PlayDragSound() {
 			if(itemData.model.Contains("1")) {
-				AudioManager.Instance.PlayAudio("sound_car_1", true, GetAudioPlayer());
+				AudioManager.Instance.PlayAudio(AudioConst.CAR_1, true, GetAudioPlayer());
 			} else {
-				AudioManager.Instance.PlayAudio("sound_car_2", true, GetAudioPlayer());
+				AudioManager.Instance.PlayAudio(AudioConst.CAR_2, true, GetAudioPlayer());
 			}
 		}
 
@@ -200,20 +198,20 @@ namespace Game.Component {
 
 		public override void PackData(SimpleJSON.JSONObject obj) {
 			base.PackData(obj);
-			obj["59"] = leftTyreId;
-			obj["60"] = rightTyreId;
-			obj["27"] = (int)((Color32)color1s[0].color).r;
-			obj["28"] = (int)((Color32)color1s[0].color).g;
-			obj["29"] = (int)((Color32)color1s[0].color).b;
+			obj[AttributeName.INT_PARAM_1] = leftTyreId;
+			obj[AttributeName.INT_PARAM_2] = rightTyreId;
+			obj[AttributeName.BODY_COLOR_R] = (int)((Color32)color1s[0].color).r;
+			obj[AttributeName.BODY_COLOR_G] = (int)((Color32)color1s[0].color).g;
+			obj[AttributeName.BODY_COLOR_B] = (int)((Color32)color1s[0].color).b;
 			if (color2s != null) {
-				obj["30"] = (int)((Color32)color2s[0].color).r;
-				obj["31"] = (int)((Color32)color2s[0].color).g;
-				obj["32"] = (int)((Color32)color2s[0].color).b;
+				obj[AttributeName.COLOR_R] = (int)((Color32)color2s[0].color).r;
+				obj[AttributeName.COLOR_G] = (int)((Color32)color2s[0].color).g;
+				obj[AttributeName.COLOR_B] = (int)((Color32)color2s[0].color).b;
 			}
 		}
 
 		private void InitComponentTrigger(GameObject obj, ItemComponentTrigger.Type type) {
-			obj.layer = 12;
+			obj.layer = LayerConst.ITEM_COMPONENT;
 			ItemComponentTrigger trigger = obj.AddComponent<ItemComponentTrigger>();
 			trigger.Init(this, type, null, null, null);
 		}

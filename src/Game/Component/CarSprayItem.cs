@@ -22,7 +22,7 @@ namespace Game.Component {
 		protected override void LateUpdate() {
 			base.LateUpdate();
 			if (isDrag) {
-				RaycastHit2D[] results = Physics2D.BoxCastAll(transform.position + new Vector3(-1.5f, 1.17f), new Vector2(3, 0.8f), 0, Vector2.zero, 15, 1 << 12);
+				RaycastHit2D[] results = Physics2D.BoxCastAll(transform.position + new Vector3(-1.5f, 1.17f), new Vector2(3, 0.8f), 0, Vector2.zero, 15, 1 << LayerConst.ITEM_COMPONENT);
 				if (results.Length > 1) {
 					for (int i = 0; i < results.Length - 1; i++) {
 						for (int j = results.Length - 1; j > i; j--) {
@@ -73,13 +73,13 @@ namespace Game.Component {
 			base.PlayDragEffect(z);
 			if (dragEfc != null) {
 				ParticleSystem[] children = dragEfc.GetComponentsInChildren<ParticleSystem>();
-				ParticleSystem.MinMaxGradient ps = new ParticleSystem.MinMaxGradient();
-				ps.colorMin = itemData.color;
-				ps.colorMax = new Color32(255, 255, 255, 255);
-				ps.mode = ParticleSystemGradientMode.TwoColors;
+				ParticleSystem.MinMaxGradient gradient = new ParticleSystem.MinMaxGradient();
+				gradient.colorMin = itemData.color;
+				gradient.colorMax = new Color32(255, 255, 255, 255);
+				gradient.mode = ParticleSystemGradientMode.TwoColors;
 				for (int i = 0; i < children.Length; i++) {
-					ParticleSystem.MainModule mm = children[i].main;
-					mm.startColor = ps;
+					ParticleSystem.MainModule main = children[i].main;
+					main.startColor = gradient;
 				}
 			}
 		}

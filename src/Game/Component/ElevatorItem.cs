@@ -102,7 +102,7 @@ namespace Game.Component {
         
         public void SetBtnState(ElevatorButtonItem.State val){
             if(btnItem == null) {
-                var refElevatorBtnItem = Singleton<Scene>.Instance.GetItemByScriptType(164);
+                var refElevatorBtnItem = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.ELEVATOR_BUTTON);
                 if(refElevatorBtnItem != null) {
                     btnItem = (ElevatorButtonItem)refElevatorBtnItem;
                 }
@@ -155,7 +155,7 @@ namespace Game.Component {
         }
 
         protected override void SetChildItemLayer(BaseItem item, int layer, int mapId) {
-            base.SetChildItemLayer(item, layer, 101);
+            base.SetChildItemLayer(item, layer, GameConst.MAP_ELEVATOR);
         }
 
         protected override void LateUpdate()
@@ -215,12 +215,12 @@ namespace Game.Component {
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition = true)
         {
-            var re = base.AttachItem(item, depthType, attachType, updatePosition);
-            if(re && state == State.Close)
+            var result = base.AttachItem(item, depthType, attachType, updatePosition);
+            if(result && state == State.Close)
             {
                 item.SetAllCollidersEnabled(false);
             }
-            return re;
+            return result;
         }
 
         public void OCDoor(bool needAudio = false) {
@@ -228,7 +228,7 @@ namespace Game.Component {
                 return;
             }
             if(needAudio) {
-                Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
             }
             if(state == State.Open) {
                 CloseDoor();
@@ -243,11 +243,11 @@ namespace Game.Component {
             }
             if(state == State.Open) {
                 if(doorType == DoorType.Normal) {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR);
                     animTimer = 0;
                 } else {
                     frameAnim.PlayReversed();
-                    Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door_close");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR_CLOSE);
                 }
                 anim = Anim.Close;
                 
@@ -266,11 +266,11 @@ namespace Game.Component {
             }
             if(state == State.Close) {
                 if(doorType == DoorType.Normal) {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR);
                     animTimer = 0f;
                 } else {
                     frameAnim.Play();
-                    Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door_open");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR_OPEN);
                 }
                 anim = Anim.Open;
 
@@ -289,11 +289,11 @@ namespace Game.Component {
             if(anim != Anim.Static || state == State.Close) {
                 return;
             }
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btnsTrans) {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
                     
                     changeSceneId = Int32.Parse(hit.collider.transform.name);
                     SetSelectBtn(changeSceneId);
@@ -307,7 +307,7 @@ namespace Game.Component {
             if(anim != Anim.Static || state == State.Close) {
                 return;
             }
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btnsTrans) {
@@ -326,11 +326,11 @@ namespace Game.Component {
                         animTimer = 0;
                         if(doorType == DoorType.Animation) {
                             if(frameAnim.curFrame != 0) {
-                                Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door_close");
+                                Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR_CLOSE);
                             }
                             frameAnim.PlayReversed();
                         } else {
-                            Singleton<AudioManager>.Instance.PlaySound("sound_elevator_door");
+                            Singleton<AudioManager>.Instance.PlaySound(AudioConst.ELEVATOR_DOOR);
                         }
                     }
                 }
@@ -348,11 +348,11 @@ namespace Game.Component {
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
-            obj["9"] = null;
-            obj["10"] = null;
-            obj["11"] = null;
-            obj["12"] = null;
+            obj[AttributeName.STATE] = (int)state;
+            obj[AttributeName.FRONT_NODES] = null;
+            obj[AttributeName.AHEAD_NODES] = null;
+            obj[AttributeName.BEHIND_NODES] = null;
+            obj[AttributeName.BACK_NODES] = null;
         }
     }
 }

@@ -69,7 +69,7 @@ namespace Game.Component {
 
         private EstateCarItem GetEstateCarItem(){
             if(estateCar == null) {
-                var refEsCarItem = Singleton<Scene>.Instance.GetItemByScriptType(153);
+                var refEsCarItem = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.ESTATE_CAR);
                 if(refEsCarItem != null) {
                     estateCar = (EstateCarItem)refEsCarItem;
                 }
@@ -85,7 +85,7 @@ namespace Game.Component {
         public override void TouchDown(TouchEventData touchEventData)
         {
             base.TouchDown(touchEventData);
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btns) {
@@ -97,11 +97,11 @@ namespace Game.Component {
         public override void QuicklyTouch(TouchEventData touchEventData)
         {
             base.QuicklyTouch(touchEventData);
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform.parent == btns) {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
                     var refEsCarItem = GetEstateCarItem();
                     if(refEsCarItem != null) {
                         refEsCarItem.StartMove(Int32.Parse(hit.collider.transform.name));
@@ -145,12 +145,12 @@ namespace Game.Component {
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition = true)
         {
-            var re = base.AttachItem(item, depthType, attachType, updatePosition);
-            if(re && state == State.Close)
+            var result = base.AttachItem(item, depthType, attachType, updatePosition);
+            if(result && state == State.Close)
             {
                 item.SetAllCollidersEnabled(false);
             }
-            return re;
+            return result;
         }
         private void SetCollOffsetX(float x)
         {

@@ -6,6 +6,7 @@ using Game.Main.View;
 using Game.Manager;
 using SimpleJSON;
 using Game.XH;
+using Game.Const;
 
 namespace Game.Component {
     public class EstateCarItem : BaseItem {
@@ -76,7 +77,7 @@ namespace Game.Component {
         }
 
         protected override void SetChildItemLayer(BaseItem item, int layer, int mapId) {
-            base.SetChildItemLayer(item, layer, 102);
+            base.SetChildItemLayer(item, layer, GameConst.MAP_ESTATE_CAR);
         }
 
         public void PlayMoveAnim(bool isMoveBack)
@@ -113,9 +114,9 @@ namespace Game.Component {
 
             var count = childItems.Count;
             for(int i = 0; i < count; i++) {
-                var tItem = childItems[i];
-                if(tItem != null && tItem.itemData.scriptType == 154) {
-                    container = (EstateCarContainerItem)tItem;
+                var childItem = childItems[i];
+                if(childItem != null && childItem.itemData.scriptType == ItemScriptTypeConst.ESTATE_CAR_CONTAINER) {
+                    container = (EstateCarContainerItem)childItem;
                     container.SetState(EstateCarContainerItem.State.Close);
                     container.IsMove(true);
                     break;
@@ -144,8 +145,8 @@ namespace Game.Component {
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["2"] = originalX.ToString("F5", CultureInfo.InvariantCulture);
-            obj["3"] = originalY.ToString("F5", CultureInfo.InvariantCulture);
+            obj[AttributeName.X] = originalX.ToString("F5", CultureInfo.InvariantCulture);
+            obj[AttributeName.Y] = originalY.ToString("F5", CultureInfo.InvariantCulture);
         }
     }
 }

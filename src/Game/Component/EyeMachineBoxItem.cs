@@ -1,5 +1,6 @@
 using Game.Main.Model;
 using UnityEngine;
+using Game.Const;
 
 namespace Game.Component {
     public class EyeMachineBoxItem : BaseItem {
@@ -9,21 +10,21 @@ namespace Game.Component {
         }
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {
-            var refBool = base.AttachItem(item, depthType, attachType, updatePosition);
-            if(parentItem != null && parentItem.itemData.scriptType == 109) {
-                if(item.itemData.scriptType == 1) {
+            var result = base.AttachItem(item, depthType, attachType, updatePosition);
+            if(parentItem != null && parentItem.itemData.scriptType == ItemScriptTypeConst.EYE_MACHINE) {
+                if(item.itemData.scriptType == ItemScriptTypeConst.CHARACTER) {
                     ((EyeMachineItem)parentItem).SetTargetCharacter(item);
                 } else {
                     ((EyeMachineItem)parentItem).AddEyeTestTool(item);
                 }
             }
-            return refBool;
+            return result;
         }
 
         public override void ReleaseAttachItem(BaseItem item) {
             base.ReleaseAttachItem(item);
-            if(parentItem != null && parentItem.itemData.scriptType == 109) {
-                if(item.itemData.scriptType == 1) {
+            if(parentItem != null && parentItem.itemData.scriptType == ItemScriptTypeConst.EYE_MACHINE) {
+                if(item.itemData.scriptType == ItemScriptTypeConst.CHARACTER) {
                     ((EyeMachineItem)parentItem).SetTargetCharacter(null);
                 } else {
                     ((EyeMachineItem)parentItem).RemoveEyeTestTool(item);
@@ -33,9 +34,9 @@ namespace Game.Component {
 
         public void ReleaseEyeTestTool() {
             for(int i = childItems.Count - 1; i >= 0; i--) {
-                var tItem = childItems[i];
-                ReleaseAttachItem(tItem);
-                tItem.DropDown(new Vector3(tItem.transform.position.x, transform.position.y, tItem.transform.position.z), false);
+                var childItem = childItems[i];
+                ReleaseAttachItem(childItem);
+                childItem.DropDown(new Vector3(childItem.transform.position.x, transform.position.y, childItem.transform.position.z), false);
             }
         }
     }

@@ -69,17 +69,17 @@ namespace Game.Component {
         {
             base.TouchDown(touchEventData);
             touchType = TouchType.Static;
-            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            var hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << Const.LayerConst.ITEM_CHECK_AREA);
             if(hit.collider != null)
             {
                 if(hit.collider.transform == btnLeft) {
                     touchType = TouchType.LeftTouch;
                     lastTouchY = touchEventData.curPos.y;
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.BTN_1);
                 } else if(hit.collider.transform == btnRight) {
                     touchType = TouchType.RightTouch;
                     lastTouchY = touchEventData.curPos.y;
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+                    Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.BTN_1);
                 }
             }
             lastTouchY = touchEventData.curPos.y;
@@ -171,8 +171,8 @@ namespace Game.Component {
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["62"] = leftScaleY;
-            obj["63"] = rightScaleY;
+            obj[Const.AttributeName.FLOAT_PARAM_1] = leftScaleY;
+            obj[Const.AttributeName.FLOAT_PARAM_2] = rightScaleY;
         }
     }
 }

@@ -29,7 +29,7 @@ namespace Game.Component
             base.LateUpdate();
             if (this.isDrag)
             {
-                RaycastHit2D[] hits = Physics2D.BoxCastAll(this.transform.position + new Vector3(-1.5f, 1.17f), new Vector2(3f, 0.8f), 0f, Vector2.zero, 15, 4096);
+                RaycastHit2D[] hits = Physics2D.BoxCastAll(this.transform.position + new Vector3(-1.5f, 1.17f), new Vector2(3f, 0.8f), 0f, Vector2.zero, 15, 1 << LayerConst.ITEM_COMPONENT);
                 if (hits.Length > 1)
                 {
                     for (int i = 0; i < hits.Length - 1; i++)
@@ -79,9 +79,9 @@ namespace Game.Component
                 {
                     ((CharacterItem)this.targetItem).IsIll(true);
                     ((CharacterItem)this.targetItem).ChangeHeadColor(this.itemData.color);
-                    AudioManager.Instance.PlaySound("sound_explode", 0);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", this.targetItem.transform.position + new Vector3(0f, 2.6f, -0.001f), 2f);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", this.targetItem.transform.position + new Vector3(0f, 2.4f, -0.001f), 3f);
+                    AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, this.targetItem.transform.position + new Vector3(0f, 2.6f, -0.001f), 2f);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, this.targetItem.transform.position + new Vector3(0f, 2.4f, -0.001f), 3f);
                 }
             }
         }

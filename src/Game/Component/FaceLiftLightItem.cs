@@ -5,6 +5,7 @@ using Game.Main.Model;
 using Game.Manager;
 using Game.Core;
 using Game.Component;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -93,7 +94,7 @@ namespace Game.Component
             }
             this.animTimer = 0;
             this.anim = Anim.Roll;
-            AudioManager.Instance.PlaySound("sound_face_lift_light", 0);
+            AudioManager.Instance.PlaySound(AudioConst.FACE_LIFT_LIGHT, 0);
         }
 
         private void SetState(State val)
@@ -120,7 +121,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)this.state;
+            obj[AttributeName.STATE] = (int)this.state;
         }
     }
 }

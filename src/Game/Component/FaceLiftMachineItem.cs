@@ -67,7 +67,7 @@ namespace Game.Component
             for (int i = 0; i < length; i++)
             {
                 Transform trans = btnsTran.GetChild(i);
-                trans.gameObject.layer = 15;
+                trans.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
                 if (i > 2)
                 {
                     trans.SetLocalZ(-0.00001f);
@@ -137,11 +137,11 @@ namespace Game.Component
                 {
                     this.anim = Anim.StayRight;
                     this.animTimer = 0;
-                    AudioManager.Instance.PlaySound("sound_explode", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
                     Vector3 pos = this.selectCharacter.transform.position;
                     Vector3 efcPos = new Vector3(pos.x - 2.0f, this.selectCharacter.transform.position.y, this.transform.position.z);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", efcPos, 2.0f);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", efcPos, 3.0f);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, efcPos, 2.0f);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, efcPos, 3.0f);
                 }
             }
             else if (this.anim == Anim.StayRight)
@@ -155,7 +155,7 @@ namespace Game.Component
                         this.selectCharacter.InitFace(this.browId, this.eyeId, this.noseId, this.mouthId, this.featureId);
                         this.selectCharacter.SetBodyColor(this.colors[this.colorIndex]);
                         this.selectCharacter.SetColliderEnabled(true);
-                        AudioManager.Instance.PlaySound("sound_face_lift_machine_2", 0);
+                        AudioManager.Instance.PlaySound(AudioConst.FACE_LIFT_MACHINE_2, 0);
                     }
                 }
             }
@@ -177,7 +177,7 @@ namespace Game.Component
             {
                 return;
             }
-            RaycastHit2D hit2D = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15, 32768);
+            RaycastHit2D hit2D = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit2D.collider != null && hit2D.collider.transform.parent.parent == this.model)
             {
                 string name = hit2D.collider.transform.name;
@@ -186,42 +186,42 @@ namespace Game.Component
                     this.NextEye();
                     this.ResetEye();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn2"))
                 {
                     this.NextNose();
                     this.ResetNose();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn3"))
                 {
                     this.NextBrow();
                     this.ResetBrow();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn4"))
                 {
                     this.NextMouth();
                     this.ResetMouth();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn5"))
                 {
                     this.NextFeature();
                     this.ResetFeature();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("Btn6"))
                 {
                     this.NextColor();
                     this.ResetColor();
                     this.SetBtnState(hit2D.collider.transform, true);
-                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
                 else if (name.Equals("BtnConfirm"))
                 {
@@ -233,20 +233,20 @@ namespace Game.Component
                             for (int i = 0; i < this.childItems[0].childItems.Count; i++)
                             {
                                 BaseItem item = this.childItems[0].childItems[i];
-                                if (item.itemData.scriptType == 1)
+                                if (item.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
                                 {
                                     this.selectCharacter = (CharacterItem)item;
                                     this.selectCharacter.SetColliderEnabled(false);
                                     this.anim = Anim.MoveRight;
                                     this.animTimer = 0;
-                                    AudioManager.Instance.PlaySound("sound_btn_1", 0);
-                                    AudioManager.Instance.PlaySound("sound_face_lift_machine_1", 0);
+                                    AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
+                                    AudioManager.Instance.PlaySound(AudioConst.FACE_LIFT_MACHINE_1, 0);
                                     return;
                                 }
                             }
                         }
                     }
-                    AudioManager.Instance.PlaySound("sound_error", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.ERROR, 0);
                 }
             }
         }
@@ -393,12 +393,12 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["21"] = this.eyeId;
-            obj["20"] = this.browId;
-            obj["23"] = this.mouthId;
-            obj["22"] = this.noseId;
-            obj["55"] = this.featureId;
-            obj["33"] = this.colorIndex;
+            obj[AttributeName.EYE_ID] = this.eyeId;
+            obj[AttributeName.BROW_ID] = this.browId;
+            obj[AttributeName.MOUTH_ID] = this.mouthId;
+            obj[AttributeName.NOSE_ID] = this.noseId;
+            obj[AttributeName.FEATURE_ID] = this.featureId;
+            obj[AttributeName.STATE] = this.colorIndex;
         }
     }
 }

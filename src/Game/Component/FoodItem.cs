@@ -25,14 +25,14 @@ namespace Game.Component
 
         protected override bool ScriptCheckCollsEnd()
         {
-            if (itemData.type == 8)
+            if (itemData.type == Const.ItemTypeConst.STACK_FOOD)
             {
                 for (int i = 0; i < itemColls.Count; i++)
                 {
                     BaseItem item = itemColls[i].item;
                     if (!ContainsChild(item))
                     {
-                        if (item.itemData.scriptType == 30 && item.itemData.type == 8 && ((FoodItem)item).CanStackUp())
+                        if (item.itemData.scriptType == Const.ItemScriptTypeConst.FOOD && item.itemData.type == Const.ItemTypeConst.STACK_FOOD && ((FoodItem)item).CanStackUp())
                         {
                             BaseItem stackItem = this;
                             BaseItem targetItem = item;
@@ -55,7 +55,7 @@ namespace Game.Component
                                     BaseItem attachHost = null;
                                     DepthType oldDepthType = DepthType.Ahead;
                                     AttachType oldAttachType = AttachType.None;
-                                    if (item.parentItem != null && item.parentItem.itemData.scriptType == 1)
+                                    if (item.parentItem != null && item.parentItem.itemData.scriptType == Const.ItemScriptTypeConst.CHARACTER)
                                     {
                                         if (item.attachType == AttachType.LeftHandTake || item.attachType == AttachType.RightHandTake)
                                         {
@@ -86,8 +86,8 @@ namespace Game.Component
                             if (stackItem != null) 
                             {
                                 Vector3 pos = new Vector3(stackItem.transform.position.x, stackItem.transform.position.y + 0.2f, targetItem.transform.position.z - 0.001f - 0.0004f);
-                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", pos, 1f);
-                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", pos, 3);
+                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.EXPLODE_1, pos, 1f);
+                                Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.BLINK_1, pos, 3);
                             }
                             return true;
                         }
@@ -131,8 +131,8 @@ namespace Game.Component
                     targetItem.DropDown(targetItem.transform.position, true);
                     Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
                     Vector3 pos = new Vector3(targetItem.transform.position.x, targetItem.transform.position.y + 0.2f, targetItem.transform.position.z - 0.001f - 0.0004f);
-                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", pos, 1f);
-                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", pos, 3);
+                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.EXPLODE_1, pos, 1f);
+                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.BLINK_1, pos, 3);
                 }
             }
         }
@@ -150,9 +150,9 @@ namespace Game.Component
         {
             if (parentItem == null)
                 return true;
-            if (parentItem.itemData.scriptType == 30)
+            if (parentItem.itemData.scriptType == Const.ItemScriptTypeConst.FOOD)
                 return ((FoodItem)parentItem).InGroundOrHand();
-            if (parentItem.itemData.scriptType == 1)
+            if (parentItem.itemData.scriptType == Const.ItemScriptTypeConst.CHARACTER)
                 return true;
             return false;
         }
@@ -229,9 +229,9 @@ namespace Game.Component
             base.PackData(obj);
             if(bodyColor.r != 255 || bodyColor.g != 255 || bodyColor.b != 255)
             {
-                obj["27"] = bodyColor.r;
-                obj["28"] = bodyColor.g;
-                obj["29"] = bodyColor.b;
+                obj[Const.AttributeName.BODY_COLOR_R] = bodyColor.r;
+                obj[Const.AttributeName.BODY_COLOR_G] = bodyColor.g;
+                obj[Const.AttributeName.BODY_COLOR_B] = bodyColor.b;
             }
         }
 
