@@ -42,14 +42,14 @@ namespace Game.Component
             base.Init(data);
 
             headCover = model.Find("HeadCover");
-            headCover.Find("ConfirmBtn").gameObject.layer = 15;
+            headCover.Find("ConfirmBtn").gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             XH.XHTransform.SetLocalZ(headCover.Find("ConfirmBtn"), -0.00001f);
             headCover.localPosition = new Vector3(headCover.localPosition.x, headCover.localPosition.y, 0.00002f);
 
             display = model.Find("Display");
-            display.Find("LeftBtn").gameObject.layer = 15;
+            display.Find("LeftBtn").gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             XH.XHTransform.SetLocalZ(display.Find("LeftBtn"), -0.00001f);
-            display.Find("RightBtn").gameObject.layer = 15;
+            display.Find("RightBtn").gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             XH.XHTransform.SetLocalZ(display.Find("RightBtn"), -0.00001f);
 
             XH.XHTransform.SetLocalZ(display.Find("Head"), -0.00001f);
@@ -196,7 +196,7 @@ namespace Game.Component
                 return;
             }
 
-            RaycastHit2D hit2D = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 32768);
+            RaycastHit2D hit2D = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit2D.collider != null && hit2D.collider.transform.parent.parent == model)
             {
                 if (hit2D.collider.transform.name.Equals("ConfirmBtn"))
@@ -209,7 +209,7 @@ namespace Game.Component
                             for (int j = 0; j < item.childItems.Count; j++)
                             {
                                 BaseItem childItem = item.childItems[j];
-                                if (childItem.itemData.scriptType == 1)
+                                if (childItem.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
                                 {
                                     selectCharacter = (CharacterItem)childItem;
                                     selectCharacter.SetColliderEnabled(false);
@@ -276,7 +276,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = hairId;
+            obj[AttributeName.STATE] = hairId;
         }
     }
 }

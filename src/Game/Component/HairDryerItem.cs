@@ -19,7 +19,7 @@ namespace Game.Component
             base.LateUpdate();
             if (isDrag)
             {
-                RaycastHit2D[] hit2Ds = Physics2D.BoxCastAll(transform.position + new Vector3(-1.6f, 0.96f, 0), new Vector2(3f, 0.5f), 0, Vector2.zero, 15f, 4096);//去找最近的物品
+                RaycastHit2D[] hit2Ds = Physics2D.BoxCastAll(transform.position + new Vector3(-1.6f, 0.96f, 0), new Vector2(3f, 0.5f), 0, Vector2.zero, 15f, 1 << LayerConst.ITEM_COMPONENT);//去找最近的物品
                 if (hit2Ds.Length > 1)
                 {
                     for (int i = 0; i < hit2Ds.Length - 1; i++)
@@ -43,7 +43,7 @@ namespace Game.Component
                     if (hit2D.collider != null && hit2D.collider.transform.name.Equals("Head"))
                     {
                         ItemComponentTrigger trigger2D = hit2D.collider.GetComponent<ItemComponentTrigger>();
-                        if (trigger2D.type == ItemComponentTrigger.Type.Head && trigger2D.owner.itemData.scriptType == 1)
+                        if (trigger2D.type == ItemComponentTrigger.Type.Head && trigger2D.owner.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
                         {
                             if (targetObject == null || targetObject != hit2D.collider)
                             {

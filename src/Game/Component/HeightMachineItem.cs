@@ -133,7 +133,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["39"] = ploeY.ToString("F3", CultureInfo.InvariantCulture);
+            obj[AttributeName.MODEL_Y] = ploeY.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

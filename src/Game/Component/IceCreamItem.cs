@@ -32,7 +32,7 @@ namespace Game.Component
         protected override void OnItemTriggerEnter(ColliderData collData)
         {
             base.OnItemTriggerEnter(collData);
-            if (state == State.Empty && collData.item.itemData.type == 6 && childItems.Count < 1)
+            if (state == State.Empty && collData.item.itemData.type == ItemTypeConst.ICE_CREAM_MACHINE && childItems.Count < 1)
             {
                 this.SetState(State.Full);
             }
@@ -60,7 +60,7 @@ namespace Game.Component
             base.PackData(obj);
             if (state != State.Empty)
             {
-                obj["33"] = (int)state;
+                obj[AttributeName.STATE] = (int)state;
             }
         }
 

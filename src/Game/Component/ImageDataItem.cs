@@ -75,9 +75,9 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["61"] = Compressor.CompressToString(this.pixels);
-            obj["59"] = this.texWidth;
-            obj["60"] = this.texHeight;
+            obj[AttributeName.PIXELS] = Compressor.CompressToString(this.pixels);
+            obj[AttributeName.INT_PARAM_1] = this.texWidth;
+            obj[AttributeName.INT_PARAM_2] = this.texHeight;
         }
     }
 

@@ -40,7 +40,7 @@ namespace Game.Component
                 if (type == ItemComponentTrigger.Type.InfusionBagBox)
                 {
                     BaseItem item = this.itemCompColls[i].trigger.owner;
-                    if (item.itemData.scriptType == 159)
+                    if (item.itemData.scriptType == ItemScriptTypeConst.INFUSION_SUPPORT)
                     {
                         bool ret = ((InfusionSupportItem)item).ChangeInfusionBag(this);
                         if (ret)
@@ -75,7 +75,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["62"] = this.fillAmount-1;
+            obj[AttributeName.FLOAT_PARAM_1] = this.fillAmount-1;
         }
     }
 }

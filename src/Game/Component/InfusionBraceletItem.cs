@@ -3,6 +3,7 @@ using Game.Main.Model;
 using Game.Main.View;
 using Game.Core;
 using Game.Manager;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -63,7 +64,7 @@ namespace Game.Component
             if (this.parentItem!=null && typeof(CharacterItem).IsAssignableFrom(this.parentItem.GetType()))
             {
                 this.attachToCharacter = true;
-                if (placeItem != null && placeItem.parentItem != null && placeItem.parentItem.itemData.scriptType == 159)
+                if (placeItem != null && placeItem.parentItem != null && placeItem.parentItem.itemData.scriptType == ItemScriptTypeConst.INFUSION_SUPPORT)
                 {
                     ((CharacterItem)this.parentItem).Cure();
                     this.support = (InfusionSupportItem)placeItem.parentItem;

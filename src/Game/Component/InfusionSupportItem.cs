@@ -27,7 +27,7 @@ namespace Game.Component
 
         protected void InitComponentTrigger(GameObject obj, ItemComponentTrigger.Type type)
         {
-            obj.layer = 12;
+            obj.layer = LayerConst.ITEM_COMPONENT;
             ItemComponentTrigger trigger = obj.AddComponent<ItemComponentTrigger>();
             trigger.Init(this, type, null, null, null);
         }
@@ -35,7 +35,7 @@ namespace Game.Component
         public override bool AttachItem(BaseItem item, DepthType depthType, BaseItem.AttachType attachType, bool updatePosition)
         {
             bool ret = base.AttachItem(item, depthType, attachType, updatePosition);
-            if (ret && item.itemData.scriptType ==160)
+            if (ret && item.itemData.scriptType == ItemScriptTypeConst.INFUSION_BAG)
             {
                 item.SetAllCollidersEnabled(false);
                 this.bagItem = (InfusionBagItem)item;
@@ -46,7 +46,7 @@ namespace Game.Component
         public override void ReleaseAttachItem(BaseItem item)
         {
             base.ReleaseAttachItem(item);
-            if (item != null && item.itemData.scriptType == 160)
+            if (item != null && item.itemData.scriptType == ItemScriptTypeConst.INFUSION_BAG)
             {
                 item.SetAllCollidersEnabled(true);
                 if (this.bagItem == item)
@@ -79,7 +79,7 @@ namespace Game.Component
             for (int i = 0; i < this.childItems.Count; i++)
             {
                 BaseItem item = this.childItems[i];
-                if (item.itemData.scriptType == 160)
+                if (item.itemData.scriptType == ItemScriptTypeConst.INFUSION_BAG)
                 {
                     return item;
                 }
@@ -108,7 +108,7 @@ namespace Game.Component
             }
             if (this.braceletItem != null)
             {
-                if (layer == 9)
+                if (layer == GameConst.LAYER_STORAGE_BOX)
                 {
                     this.braceletItem.SetCanAttach(false);
                 }    
@@ -124,7 +124,7 @@ namespace Game.Component
             for (int i = 0; i < this.childItems.Count; i++)
             {
                 BaseItem item = this.childItems[i];
-                if (item != null && item.itemData.scriptType != 160)
+                if (item != null && item.itemData.scriptType != ItemScriptTypeConst.INFUSION_BAG)
                 {
                     item.SetAllCollidersEnabled(val);
                 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Game.Core;
+using Game.Const;
 using Game.XH;
 using Game.Main.Model;
 using Game.Main.View;
@@ -32,7 +33,7 @@ namespace Game.Component
         {
             base.Init(data);
             this.topDoor = this.model.Find("TopDoor");
-            this.topDoor.gameObject.layer = 15;
+            this.topDoor.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             this.bottomDoor = this.model.Find("BottomDoor");
         }
 
@@ -46,7 +47,7 @@ namespace Game.Component
         public override void QuicklyTouch(TouchEventData touchEventData)
         {
             base.QuicklyTouch(touchEventData);
-            RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << 15);
+            RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit.collider != null && hit.collider.transform == this.topDoor)
             {
                 if (this.fireState == FireState.Open)
@@ -112,7 +113,7 @@ namespace Game.Component
             this.state = val;
             if (island == null)
             {
-                BaseItem item = Singleton<Scene>.Instance.GetItemByScriptType(190);
+                BaseItem item = Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.ISLAND);
                 this.island = (IslandItem)item;
             }
             if (this.island != null)
@@ -140,8 +141,8 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
-            obj["59"] = (int)this.fireState;
+            obj[AttributeName.STATE] = (int)state;
+            obj[AttributeName.INT_PARAM_1] = (int)this.fireState;
         }
 
         public enum State

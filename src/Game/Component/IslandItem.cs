@@ -1,5 +1,6 @@
 using UnityEngine;
 using Game.Main.Model;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -53,7 +54,7 @@ namespace Game.Component
             for (int i = 0; i < this.childItems.Count; i++)
             {
                 BaseItem item = this.childItems[i];
-                if (item != null && item.itemData.type == 9)
+                if (item != null && item.itemData.type == ItemTypeConst.ISLAND_PLATFORM)
                 {
                     item.SetAllCollidersEnabled(val);
                 }

@@ -1,6 +1,7 @@
 using System;
 using BasicScript.Component;
 using Game.Core;
+using Game.Const;
 using Game.Main.Model;
 using Game.Main.View;
 using UnityEngine;
@@ -34,7 +35,7 @@ namespace Game.Component
 
 		private void InitComponentTrigger(GameObject obj, ItemComponentTrigger.Type type, ItemComponentTrigger.EnterCollision onEnter, ItemComponentTrigger.ExitCollision onExit, ItemComponentTrigger.AttachItem onAttachItem)
 		{
-			obj.layer = 12;
+			obj.layer = LayerConst.ITEM_COMPONENT;
 			ItemComponentTrigger trigger = obj.AddComponent<ItemComponentTrigger>();
 			trigger.Init(this, type, onEnter, onExit, onAttachItem);
 		}

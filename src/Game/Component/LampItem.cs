@@ -120,7 +120,7 @@ namespace Game.Component
 		public override void PackData(JSONObject obj)
 		{
 			base.PackData(obj);
-			obj["33"] = (int) state;
+			obj[Game.Const.AttributeName.STATE] = (int) state;
 		}
 
 		public enum State

@@ -1,4 +1,5 @@
 using Game.Core;
+using Game.Const;
 using Game.XH;
 using Game.Manager;
 using SimpleJSON;
@@ -147,7 +148,7 @@ namespace Game.Component
 			base.PackData(obj);
 			if(state != State.Height0)
 			{
-				obj["33"] = (int)state;
+				obj[AttributeName.STATE] = (int)state;
 			}
 		}
 

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BasicScript.Component;
 using Game.Core;
+using Game.Const;
 using Game.Main.Model;
 using Game.Main.View;
 using SimpleJSON;
@@ -45,7 +46,7 @@ namespace Game.Component
 			lampAnim = model.Find("Lamp").GetComponent<FrameAnimation>();
 
 			btnConfirm = model.Find("BtnConfirm");
-			btnConfirm.gameObject.layer = 15;
+			btnConfirm.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
 
 			btns = model.Find("Btns");
 			int num = btns.childCount;
@@ -53,7 +54,7 @@ namespace Game.Component
 			for(int i = 0; i < num; i++)
 			{
 				child = btns.GetChild(i);
-				child.gameObject.layer = 15;
+				child.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
 				optionAssets.Add(child.GetComponent<SpriteAssets>());
 				optionSprites.Add(child.Find("Icon").GetComponent<SpriteRenderer>());
 			}
@@ -177,7 +178,7 @@ namespace Game.Component
 			{
 				return;
 			}
-			RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << 15);
+			RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
 			if(hit.collider != null)
 			{
 				if(hit.collider.transform == btnConfirm)
@@ -231,7 +232,7 @@ namespace Game.Component
 				AddCreateItem(item);
 				AttachItem(item, (DepthType) itemData.placeSortType, (AttachType) (itemData.placeAttachType + 1), false);
 				item.depthSystem.SortBaseNode();
-				if(item.itemData.scriptType == 201)
+				if(item.itemData.scriptType == ItemScriptTypeConst.COMPONENT_MASK)
 				{
 					((ComponentMaskItem) item).InitMask(optionIndexs[0], optionIndexs[1], optionIndexs[2], optionIndexs[3]);
 				}
@@ -247,7 +248,7 @@ namespace Game.Component
 		public override void PackData(JSONObject obj)
 		{
 			base.PackData(obj);
-			obj["48"] = PackIntList(optionIndexs);
+			obj[AttributeName.INT_LIST] = PackIntList(optionIndexs);
 		}
 
 		private enum Anim

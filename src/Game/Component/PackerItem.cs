@@ -48,7 +48,7 @@ namespace Game.Component {
         }
 
         public override bool AttachItem (BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {
-            if (item.itemData.scriptType != 32 && !IsContainsItem (item)) {
+            if (item.itemData.scriptType != ItemScriptTypeConst.PACKING_BOX && !IsContainsItem (item)) {
                 waitPackItems.Add (new WaitPackItem (item, 0));
             }
 

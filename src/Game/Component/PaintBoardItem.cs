@@ -1,5 +1,6 @@
 using Game.Component;
 using Game.Core;
+using Game.Const;
 using Game.Main.View;
 using Game.Main.Model;
 using Game.Utils;
@@ -267,10 +268,10 @@ namespace Game.Component {
         public override void PackData (SimpleJSON.JSONObject obj) {
             base.PackData (obj);
 
-            obj["61"] = Compressor.CompressToString (pixels);
-            obj["30"] = (int) paintColor.r;
-            obj["31"] = (int) paintColor.g;
-            obj["32"] = (int) paintColor.b;
+            obj[AttributeName.PIXELS] = Compressor.CompressToString (pixels);
+            obj[AttributeName.COLOR_R] = (int) paintColor.r;
+            obj[AttributeName.COLOR_G] = (int) paintColor.g;
+            obj[AttributeName.COLOR_B] = (int) paintColor.b;
         }
 
     }

@@ -1,5 +1,6 @@
 using Game.Component;
 using Game.Core;
+using Game.Const;
 using Game.Main.View;
 using Game.Main.Model;
 using UnityEngine;
@@ -39,10 +40,10 @@ namespace Game.Component {
 
         private void CheckPaintBoard (TouchEventData touchEventData) {
             if (targetBoard == null) {
-                var hit2 = Physics2D.Raycast (transform.position, Vector2.zero, 0, 1 << 9);
+                var hit2 = Physics2D.Raycast (transform.position, Vector2.zero, 0, 1 << LayerConst.ITEM);
                 if (hit2.collider != null && hit2.collider.transform != null && hit2.collider.transform.parent != null) {
                     var _item = hit2.collider.transform.parent.GetComponent<BaseItem> ();
-                    if (_item != null && _item.itemData.scriptType == 2) {
+                    if (_item != null && _item.itemData.scriptType == ItemScriptTypeConst.PAINT_BOARD) {
                         targetBoard = (PaintBoardItem) _item;
                         targetBoard.PaintDown (touchEventData, itemData.color);
                     }

@@ -1,5 +1,6 @@
 using Game.Component;
 using Game.Core;
+using Game.Const;
 using Game.Main.View;
 using Game.Main.Model;
 using BasicScript.Component;
@@ -43,7 +44,7 @@ namespace Game.Component {
 
         public override void PackData (SimpleJSON.JSONObject obj) {
             base.PackData (obj);
-            obj["33"] = photoId;
+            obj[AttributeName.STATE] = photoId;
         }
 
     }

@@ -1,5 +1,6 @@
 using Game.Component;
 using Game.Core;
+using Game.Const;
 using Game.Main.View;
 using Game.Main.Model;
 using System;
@@ -33,7 +34,7 @@ namespace Game.Component {
 
         protected override void OnItemTriggerEnter (ColliderData collData) {
             base.OnItemTriggerEnter (collData);
-            if (state == State.Empty && collData.item.itemData.type == 109 && childItems.Count < 1) {
+            if (state == State.Empty && collData.item.itemData.type == ItemTypeConst.POPCORN && childItems.Count < 1) {
                 GlobalEventSystem.Fire (new BaseEvent ("game.remove_item", collData.item.archiveData.index));
                 SetState (State.Full);
             }
@@ -55,7 +56,7 @@ namespace Game.Component {
             base.PackData (obj);
 
             if(state != State.Empty){
-                obj["33"] = (int)state;
+                obj[AttributeName.STATE] = (int)state;
             }
         }
 

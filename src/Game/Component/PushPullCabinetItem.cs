@@ -51,9 +51,9 @@ namespace Game.Component {
             closeCollSize = coll.size;
 
             leftDoor = model.Find ("Front/LeftDoor");
-            leftDoor.gameObject.layer = 15;
+            leftDoor.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             rightDoor = model.Find ("Front/RightDoor");
-            rightDoor.gameObject.layer = 15;
+            rightDoor.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             rightDoor.SetLocalZ (-0.00001f);
             leftX = leftDoor.localPosition.x;
             rightX = rightDoor.localPosition.x;
@@ -159,7 +159,7 @@ namespace Game.Component {
                 return;
             }
 
-            var hit2 = Physics2D.Raycast (touchEventData.curPos, Vector2.zero, 15, 1 << 15);
+            var hit2 = Physics2D.Raycast (touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit2.collider != null) {
                 if (hit2.collider.transform == leftDoor) {
                     if (leftDoorState == State.Left) {
@@ -195,8 +195,8 @@ namespace Game.Component {
 
         public override void PackData (SimpleJSON.JSONObject obj) {
             base.PackData (obj);
-            obj["59"] = (int) leftDoorState;
-            obj["60"] = (int) rightDoorState;
+            obj[AttributeName.INT_PARAM_1] = (int) leftDoorState;
+            obj[AttributeName.INT_PARAM_2] = (int) rightDoorState;
         }
 
     }
