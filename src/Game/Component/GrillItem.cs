@@ -46,13 +46,13 @@ namespace Game.Component
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition)
         {
-            bool b = base.AttachItem(item, depthType, attachType, updatePosition);
+            bool attached = base.AttachItem(item, depthType, attachType, updatePosition);
             if (item.itemData.canBurn)
             {
                 item.StartBurn();
             }
             CheckState();
-            return b;
+            return attached;
         }
 
         public override void ReleaseAttachItem(BaseItem item)

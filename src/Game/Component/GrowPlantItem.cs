@@ -25,13 +25,13 @@ namespace Game.Component
                 return null;
             }
 
-            BaseItem p = parentItem;
-            DepthType d = depthSystem.depthType;
-            BaseItem.AttachType t = attachType;
+            BaseItem plantParent = parentItem;
+            DepthType plantDepthType = depthSystem.depthType;
+            BaseItem.AttachType plantAttachType = attachType;
             BaseItem item = Scene.Instance.ChangeItem(this, itemData.changeIds[0]);
-            if (p != null)
+            if (plantParent != null)
             {
-                p.AttachItem(item, d, t, true);
+                plantParent.AttachItem(item, plantDepthType, plantAttachType, true);
             }
             else
             {

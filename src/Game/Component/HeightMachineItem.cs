@@ -100,17 +100,17 @@ namespace Game.Component
                 vals[1] = num.ToString().Substring(1, 1);
                 vals[2] = num.ToString().Substring(2, 1);
             }
-            SpriteAssets sa = model.GetComponent<SpriteAssets>();
+            SpriteAssets spriteAssets = model.GetComponent<SpriteAssets>();
             for (int j = 0; j < vals.Length; j++)
             {
                 string spriteName = vals[j];
-                if (sa != null && sa.data != null && sa.data.sprites != null)
+                if (spriteAssets != null && spriteAssets.data != null && spriteAssets.data.sprites != null)
                 {
-                    for (int i = 0; i < sa.data.sprites.Count; i++)
+                    for (int i = 0; i < spriteAssets.data.sprites.Count; i++)
                     {
-                        if (sa.data.sprites[i] != null && sa.data.sprites[i].name.Equals(spriteName))
+                        if (spriteAssets.data.sprites[i] != null && spriteAssets.data.sprites[i].name.Equals(spriteName))
                         {
-                            nums[j].sprite = sa.data.sprites[i];
+                            nums[j].sprite = spriteAssets.data.sprites[i];
                             break;
                         }
                     }

@@ -22,10 +22,10 @@ namespace Game.Component
         {
             base.Init(data);
             this.waterSprite = model.Find("WaterFill").GetComponent<SpriteRenderer>(); 
-            float tW = waterSprite.sprite.texture.height;
+            float textureHeight = waterSprite.sprite.texture.height;
             Rect rect = this.waterSprite.sprite.textureRect;
-            float startY = rect.yMin / tW;
-            float totalY = rect.yMax / tW - startY;
+            float startY = rect.yMin / textureHeight;
+            float totalY = rect.yMax / textureHeight - startY;
             this.waterSprite.material.SetFloat("_StartY", startY);
             this.waterSprite.material.SetFloat("_TotalY", totalY);
             this.waterSprite.color = itemData.bodyColor;

@@ -21,8 +21,8 @@ namespace Game.Component
         public override void Init(ItemArchiveData data)
         {
             base.Init(data);
-            Transform pile = model.Find("Pipe");
-            this.InitComponentTrigger(pile.gameObject, ItemComponentTrigger.Type.InfusionBagBox);
+            Transform pipe = model.Find("Pipe");
+            this.InitComponentTrigger(pipe.gameObject, ItemComponentTrigger.Type.InfusionBagBox);
         }
 
         protected void InitComponentTrigger(GameObject obj, ItemComponentTrigger.Type type)

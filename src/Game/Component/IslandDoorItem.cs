@@ -118,7 +118,7 @@ namespace Game.Component
             }
             if (this.island != null)
             {
-                this.island.IsIslandOpen(state == State.Open);
+                this.island.SetIslandOpen(state == State.Open);
             }
 
             if (update)

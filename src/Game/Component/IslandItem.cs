@@ -27,7 +27,7 @@ namespace Game.Component
         }
 
 
-        public void IsIslandOpen(bool val)
+        public void SetIslandOpen(bool val)
         {
             this.isOpen = val;
 

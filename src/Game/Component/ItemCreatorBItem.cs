@@ -35,14 +35,14 @@ namespace Game.Component
 
         private void UpdateState()
         {
-            int num = itemData.createAmount - this.archiveData.createIndexs.Count;
+            int leftAmount = itemData.createAmount - this.archiveData.createIndexs.Count;
             bool find = false;
             for (int i = 0; i < stateNum; i++)
             {
                 Transform trans = this.stateTrans.GetChild(i);
-                int item = i * step;
-                trans.name = item.ToString();
-                if (!find && num<=item)
+                int stateAmount = i * step;
+                trans.name = stateAmount.ToString();
+                if (!find && leftAmount<=stateAmount)
                 {
                     find = true;
                     XHTransform.SetObjectActive(trans,true);
@@ -59,7 +59,7 @@ namespace Game.Component
             base.TouchDown(touchEventData);
             if (this.itemData.createIds != null && this.archiveData.createIndexs.Count < this.itemData.createAmount)
             {
-                BaseItem item = Singleton<Scene>.Instance.CreateItem(this.itemData.createIds[Random.Range(0, this.itemData.createIds.Length)], (Vector2)touchEventData.curPos,0);
+                BaseItem item = Singleton<Scene>.Instance.CreateItem(this.itemData.createIds[Random.Range(0, this.itemData.createIds.Length)], touchEventData.curPos,0);
                 if (item != null)
                 {
                     this.AttachItem(item,  (DepthType)this.itemData.placeSortType, (AttachType)(this.itemData.placeAttachType+1), true);

@@ -225,8 +225,7 @@ namespace Game.Component
 			{
 				return;
 			}
-			string archiveIndex = itemData.createIds[0];
-			BaseItem item = Singleton<Scene>.Instance.CreateItem(archiveIndex, model.Find("CreatePoint").position);
+			BaseItem item = Singleton<Scene>.Instance.CreateItem(itemData.createIds[0], model.Find("CreatePoint").position);
 			if(item != null)
 			{
 				AddCreateItem(item);

@@ -101,8 +101,7 @@ namespace Game.Component {
             }
 
             for (int i = 0; i < nums.Length; i++) {
-                var _num = nums[i];
-                numRenders[i].sprite = spriteAssets.GetSprite (_num);
+                numRenders[i].sprite = spriteAssets.GetSprite (nums[i]);
             }
         }
 

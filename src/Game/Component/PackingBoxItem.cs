@@ -34,13 +34,13 @@ namespace Game.Component {
         }
 
         public override bool AttachItem (BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {
-            bool b = base.AttachItem (item, depthType, attachType, updatePosition);
+            bool attached = base.AttachItem (item, depthType, attachType, updatePosition);
 
-            if (b && attachType == BaseItem.AttachType.Pack) {
+            if (attached && attachType == BaseItem.AttachType.Pack) {
                 item.SetVisible (false);
             }
 
-            return b;
+            return attached;
         }
 
         public override void ReleaseAttachItem (BaseItem item) {

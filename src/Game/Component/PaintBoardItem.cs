@@ -221,21 +221,21 @@ namespace Game.Component {
             }
         }
 
-        private int r2;
+        private int radiusSquared;
         private int area;
-        private int rr;
+        private int diameter;
         private int tx;
         private int ty;
         private int pixel;
         public void DrawCircle (int x, int y, Color32 color) {
             pixel = 0;
-            r2 = brushSize * brushSize;
-            area = r2 << 2;
-            rr = brushSize << 1;
+            radiusSquared = brushSize * brushSize;
+            area = radiusSquared << 2;
+            diameter = brushSize << 1;
             for (int i = 0; i < area; i++) {
-                tx = (i % rr) - brushSize;
-                ty = (i / rr) - brushSize;
-                if (tx * tx + ty * ty < r2) {
+                tx = (i % diameter) - brushSize;
+                ty = (i / diameter) - brushSize;
+                if (tx * tx + ty * ty < radiusSquared) {
                     if (x + tx < 0 || y + ty < 0 || x + tx >= texWidth || y + ty >= texHeight) {
                         continue;
                     }

@@ -40,11 +40,11 @@ namespace Game.Component {
 
         private void CheckPaintBoard (TouchEventData touchEventData) {
             if (targetBoard == null) {
-                var hit2 = Physics2D.Raycast (transform.position, Vector2.zero, 0, 1 << LayerConst.ITEM);
-                if (hit2.collider != null && hit2.collider.transform != null && hit2.collider.transform.parent != null) {
-                    var _item = hit2.collider.transform.parent.GetComponent<BaseItem> ();
-                    if (_item != null && _item.itemData.scriptType == ItemScriptTypeConst.PAINT_BOARD) {
-                        targetBoard = (PaintBoardItem) _item;
+                var hit = Physics2D.Raycast (transform.position, Vector2.zero, 0, 1 << LayerConst.ITEM);
+                if (hit.collider != null && hit.collider.transform != null && hit.collider.transform.parent != null) {
+                    var item = hit.collider.transform.parent.GetComponent<BaseItem> ();
+                    if (item != null && item.itemData.scriptType == ItemScriptTypeConst.PAINT_BOARD) {
+                        targetBoard = (PaintBoardItem) item;
                         targetBoard.PaintDown (touchEventData, itemData.color);
                     }
                 }

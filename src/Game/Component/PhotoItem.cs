@@ -31,12 +31,12 @@ namespace Game.Component {
         }
 
         private void InitPhoto () {
-            var _sa = model.GetComponent<SpriteAssets> ();
-            var _name = "photo_" + photoId;
-            if (_sa != null && _sa.data != null && _sa.data.sprites != null) {
-                for (int i = 0; i < _sa.data.sprites.Count; i++) {
-                    if (_sa.data.sprites[i] != null && _sa.data.sprites[i].name.Equals (_name)) {
-                        model.GetComponent<SpriteRenderer> ().sprite = _sa.data.sprites[i];
+            var spriteAssets = model.GetComponent<SpriteAssets> ();
+            var spriteName = "photo_" + photoId;
+            if (spriteAssets != null && spriteAssets.data != null && spriteAssets.data.sprites != null) {
+                for (int i = 0; i < spriteAssets.data.sprites.Count; i++) {
+                    if (spriteAssets.data.sprites[i] != null && spriteAssets.data.sprites[i].name.Equals (spriteName)) {
+                        model.GetComponent<SpriteRenderer> ().sprite = spriteAssets.data.sprites[i];
                     }
                 }
             }

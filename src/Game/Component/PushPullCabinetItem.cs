@@ -159,9 +159,9 @@ namespace Game.Component {
                 return;
             }
 
-            var hit2 = Physics2D.Raycast (touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
-            if (hit2.collider != null) {
-                if (hit2.collider.transform == leftDoor) {
+            var hit = Physics2D.Raycast (touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
+            if (hit.collider != null) {
+                if (hit.collider.transform == leftDoor) {
                     if (leftDoorState == State.Left) {
                         anim = Anim.LeftDoorMoveRight;
                         SetLeftDoorState (State.Right);
@@ -172,7 +172,7 @@ namespace Game.Component {
                         curX = rightX;
                     }
                     UpdatePlatformState ();
-                } else if (hit2.collider.transform == rightDoor) {
+                } else if (hit.collider.transform == rightDoor) {
                     if (rightDoorState == State.Left) {
                         anim = Anim.RightDoorMoveRight;
                         SetRightDoorState (State.Right);
