@@ -28,8 +28,8 @@ namespace Game.Component
                 {
                     item.DropDown(transform.position, true);
                     Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
-                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0, -0.0004f), 1f);
-                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0, -0.0004f), 3);
+                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.EXPLODE_1, item.transform.position + new Vector3(0, 0, -0.0004f), 1f);
+                    Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0, -0.0004f), 3);
                 }
             }
             else

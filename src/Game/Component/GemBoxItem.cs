@@ -34,15 +34,15 @@ namespace Game.Component
                     Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.EXPLODE);
                     if(item != null)
                     {
-                        Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.2f, -0.0004f), 1f);
-                        Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0, -0.0004f), 3);
+                        Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.EXPLODE_1, item.transform.position + new Vector3(0, 0.2f, -0.0004f), 1f);
+                        Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + Const.EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0, -0.0004f), 3);
                     }
                 }
                 else
                 {
                     clickNum++;
                     Manager.EffectManager.Instance.ShowEffect(Const.PathConst.EFFECT + itemData.effect, model.transform.position + new Vector3(0, 0.3f, -0.0004f), 1f);
-                    Manager.AudioManager.Instance.PlaySound("sound_gem_box_1");
+                    Manager.AudioManager.Instance.PlaySound(Game.Const.AudioConst.GEM_BOX_1);
                 }
             }
             else

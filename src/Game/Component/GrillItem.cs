@@ -80,7 +80,7 @@ namespace Game.Component
 
             if (state == State.Burn)
             {
-                AudioManager.Instance.PlayAudio("sound_grilling", true, GetAudioPlayer(true));
+                AudioManager.Instance.PlayAudio(AudioConst.GRILLING, true, GetAudioPlayer(true));
                 ShowSmokeEffect();
             }
             else

@@ -38,9 +38,9 @@ namespace Game.Component
                 item.DropDown(base.transform.position, true);
             }
             item.depthSystem.SortBaseNode();
-            AudioManager.Instance.PlaySound("sound_explode", 0);
-            EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", base.transform.position + new Vector3(0, 0.6f, -1), 1);
-            EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", base.transform.position + new Vector3(0, 0.4f, -1), 3);
+            AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
+            EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, base.transform.position + new Vector3(0, 0.6f, -1), 1);
+            EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, base.transform.position + new Vector3(0, 0.4f, -1), 3);
             return item;
         }
     }

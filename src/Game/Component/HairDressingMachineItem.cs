@@ -93,7 +93,7 @@ namespace Game.Component
                         state = State.StayDown1;
                         if (selectCharacter != null)
                         {
-                            AudioManager.Instance.PlaySound("sound_hair_change");
+                            AudioManager.Instance.PlaySound(AudioConst.HAIR_CHANGE);
                         }
                     }
                 }
@@ -107,8 +107,8 @@ namespace Game.Component
                         {
                             selectCharacter.SetHair(hairId);
                             selectCharacter.SetColliderEnabled(true);
-                            EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", selectCharacter.transform.position + new Vector3(0, 2.8f, -0.001f), 2);
-                            EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", selectCharacter.transform.position + new Vector3(0, 2.8f, -0.001f), 3);
+                            EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, selectCharacter.transform.position + new Vector3(0, 2.8f, -0.001f), 2);
+                            EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, selectCharacter.transform.position + new Vector3(0, 2.8f, -0.001f), 3);
                         }
                     }
                 }
@@ -215,7 +215,7 @@ namespace Game.Component
                                     selectCharacter.SetColliderEnabled(false);
                                     state = State.MoveDown;
                                     stateTime = 0;
-                                    AudioManager.Instance.PlaySound("sound_btn_1");
+                                    AudioManager.Instance.PlaySound(AudioConst.BTN_1);
                                     break;
                                 }
                             }
@@ -225,24 +225,24 @@ namespace Game.Component
                     {
                         state = State.Error;
                         stateTime = 0;
-                        AudioManager.Instance.PlaySound("sound_error");
+                        AudioManager.Instance.PlaySound(AudioConst.ERROR);
                     }
                     SetBtnConfirmState(true);
-                    AudioManager.Instance.PlaySound("sound_btn_1");
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1);
                 }
                 else if (hit2D.collider.transform.name.Equals("LeftBtn"))
                 {
                     hairId--;
                     SetHair(hairId);
                     SetBtnLeftState(true);
-                    AudioManager.Instance.PlaySound("sound_btn_1");
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1);
                 }
                 else if (hit2D.collider.transform.name.Equals("RightBtn"))
                 {
                     hairId++;
                     SetHair(hairId);
                     SetBtnRightState(true);
-                    AudioManager.Instance.PlaySound("sound_btn_1");
+                    AudioManager.Instance.PlaySound(AudioConst.BTN_1);
                 }
             }
         }

@@ -68,7 +68,7 @@ namespace Game.Component
                 {
                     ((CharacterItem)this.parentItem).Cure();
                     this.support = (InfusionSupportItem)placeItem.parentItem;
-                    Singleton<AudioManager>.Instance.PlaySound("sound_embed", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.EMBED, 0);
                 }
             }
         }

@@ -66,9 +66,9 @@ namespace Game.Component
             }
             if (this.AttachItem(item, DepthType.Front, BaseItem.AttachType.PlacePoint, true))
             {
-                Singleton<AudioManager>.Instance.PlaySound("sound_explode", 0);
-                Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.4f,-0.0004f), 2f);
-                Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.4f, -0.0004f), 3f);
+                Singleton<AudioManager>.Instance.PlaySound(AudioConst.EXPLODE, 0);
+                Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, item.transform.position + new Vector3(0, 0.4f,-0.0004f), 2f);
+                Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0.4f, -0.0004f), 3f);
                 return true;
             }
             return false;

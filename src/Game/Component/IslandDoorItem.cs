@@ -53,12 +53,12 @@ namespace Game.Component
                 if (this.fireState == FireState.Open)
                 {
                     this.SetFireState(FireState.Close);
-                    Singleton<AudioManager>.Instance.PlaySound("sound_candle_close", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.CANDLE_CLOSE, 0);
                 }
                 else
                 {
                     this.SetFireState(FireState.Open);
-                    Singleton<AudioManager>.Instance.PlaySound("sound_btn_1", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1, 0);
                 }
             }
         }

@@ -35,14 +35,14 @@ namespace Game.Component
 
                 if (!string.IsNullOrEmpty(this.itemData.effect) && item != null)
                 {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_explode", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.EXPLODE, 0);
                     Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + this.itemData.effect, item.transform.position + new Vector3(0, 0.4f, -0.0004f), 1f);
-                    Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.4f, -0.0004f), 3f);
+                    Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0.4f, -0.0004f), 3f);
                 }        
             }
             else
             {
-                Singleton<AudioManager>.Instance.PlaySound("sound_atm_error", 0);
+                Singleton<AudioManager>.Instance.PlaySound(AudioConst.ATM_ERROR, 0);
             }
         }
     }

@@ -1,6 +1,7 @@
 using Game.Core;
 using Game.Main.Model;
 using Game.Manager;
+using Game.Const;
 using Game.XH;
 using UnityEngine;
 
@@ -93,7 +94,7 @@ namespace Game.Component
 				state = State.Shake;
 				isClickShake = true;
 				clickShakeNum = 0;
-				Singleton<AudioManager>.Instance.PlayAudio("sound_kiddie_ride", true, GetAudioPlayer(true));
+				Singleton<AudioManager>.Instance.PlayAudio(AudioConst.KIDDIE_RIDE, true, GetAudioPlayer(true));
 			}
 		}
 
@@ -136,7 +137,7 @@ namespace Game.Component
 			if(state == State.Shake)
 			{
 				isClickShake = false;
-				Singleton<AudioManager>.Instance.PlayAudio("sound_kiddie_ride", true, GetAudioPlayer(true));
+				Singleton<AudioManager>.Instance.PlayAudio(AudioConst.KIDDIE_RIDE, true, GetAudioPlayer(true));
 				curY = 0;
 				isUp = true;
 				SetSpringScaleY(1f);

@@ -46,7 +46,7 @@ namespace Game.Component
 				}
 				else
 				{
-					Singleton<AudioManager>.Instance.PlaySound("sound_lamp_open_close");
+					Singleton<AudioManager>.Instance.PlaySound(Game.Const.AudioConst.LAMP_OPEN_CLOSE);
 				}
 				SetState(State.Open);
 			}
@@ -58,7 +58,7 @@ namespace Game.Component
 				}
 				else
 				{
-					Singleton<AudioManager>.Instance.PlaySound("sound_lamp_open_close");
+					Singleton<AudioManager>.Instance.PlaySound(Game.Const.AudioConst.LAMP_OPEN_CLOSE);
 				}
 				if(!string.IsNullOrEmpty(itemData.effect) && lightTrans != null)
 				{

@@ -125,21 +125,21 @@ namespace Game.Component
 				anim = Anim.MoveToHeight1;
 				curY = HEIGHT_0;
 				curScale = SCALE_0;
-				Singleton<AudioManager>.Instance.PlaySound("sound_car_lift");
+				Singleton<AudioManager>.Instance.PlaySound(AudioConst.CAR_LIFT);
 			}
 			else if(state == State.Height1)
 			{
 				anim = Anim.MoveToHeight2;
 				curY = HEIGHT_1;
 				curScale = SCALE_1;
-				Singleton<AudioManager>.Instance.PlaySound("sound_car_lift");
+				Singleton<AudioManager>.Instance.PlaySound(AudioConst.CAR_LIFT);
 			}
 			else
 			{
 				anim = Anim.MoveToHeight0;
 				curY = HEIGHT_2;
 				curScale = SCALE_2;
-				Singleton<AudioManager>.Instance.PlaySound("sound_car_lift");
+				Singleton<AudioManager>.Instance.PlaySound(AudioConst.CAR_LIFT);
 			}
 		}
 

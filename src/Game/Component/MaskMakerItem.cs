@@ -191,11 +191,11 @@ namespace Game.Component
 						animStage = AnimStage.Stage1;
 						animTimer = 0;
 						lastX = 0;
-						Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+						Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
 					}
 					else
 					{
-						Singleton<AudioManager>.Instance.PlaySound("sound_error");
+						Singleton<AudioManager>.Instance.PlaySound(AudioConst.ERROR);
 					}
 				}
 				else if(hit.collider.transform.parent != null && hit.collider.transform.parent == btns)
@@ -205,7 +205,7 @@ namespace Game.Component
 						if(optionAssets[i].transform == hit.collider.transform)
 						{
 							SetIcon(i, optionIndexs[i] + 1);
-							Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+							Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
 							break;
 						}
 					}

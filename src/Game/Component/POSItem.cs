@@ -59,7 +59,7 @@ namespace Game.Component {
         public override void QuicklyTouch (TouchEventData touchEventData) {
             base.QuicklyTouch (touchEventData);
 
-            Singleton<AudioManager>.Instance.PlaySound ("sound_btn_1", 0);
+            Singleton<AudioManager>.Instance.PlaySound (AudioConst.BTN_1, 0);
             SetNumber (UnityEngine.Random.Range (MIN_NUM, MAX_NUM), numTrans);
         }
 
@@ -73,7 +73,7 @@ namespace Game.Component {
             animTimer = 0;
             originalNum = num;
 
-            Singleton<AudioManager>.Instance.PlaySound ("sound_pos", 0);
+            Singleton<AudioManager>.Instance.PlaySound (AudioConst.POS, 0);
         }
 
         public void SetNumber (int val, Transform numTrans) {

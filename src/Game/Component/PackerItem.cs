@@ -36,9 +36,9 @@ namespace Game.Component {
                             ReleaseAttachItem (item.item);
                             newItem.AttachItem (item.item, DepthType.Back, BaseItem.AttachType.Pack, false);
                             newItem.DropDown (item.item.transform.position, true);
-                            Singleton<AudioManager>.Instance.PlaySound ("sound_explode", 0);
-                            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + "efc_explode_1", newItem.transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 1);
-                            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + "efc_blink_1", newItem.transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 3);
+                            Singleton<AudioManager>.Instance.PlaySound (AudioConst.EXPLODE, 0);
+                            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + EffectConst.EXPLODE_1, newItem.transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 1);
+                            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + EffectConst.BLINK_1, newItem.transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 3);
                             continue;
                         }
                     }

@@ -28,9 +28,9 @@ namespace Game.Component {
 
             GlobalEventSystem.Fire (new BaseEvent ("game.remove_item", archiveData.index));
 
-            Singleton<AudioManager>.Instance.PlaySound ("sound_explode", 0);
+            Singleton<AudioManager>.Instance.PlaySound (AudioConst.EXPLODE, 0);
             Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + itemData.effect, transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 1);
-            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + "efc_blink_1", transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 3);
+            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + EffectConst.BLINK_1, transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 3);
         }
 
         public override bool AttachItem (BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {

@@ -186,9 +186,9 @@ namespace Game.Component {
                 }
 
                 if (itemData.scriptParams.Equals ("1")) {
-                    Singleton<AudioManager>.Instance.PlaySound ("sound_push_pull_door_2", 0);
+                    Singleton<AudioManager>.Instance.PlaySound (AudioConst.PUSH_PULL_DOOR_2, 0);
                 } else {
-                    Singleton<AudioManager>.Instance.PlaySound ("sound_push_pull_door_1", 0);
+                    Singleton<AudioManager>.Instance.PlaySound (AudioConst.PUSH_PULL_DOOR_1, 0);
                 }
             }
         }
