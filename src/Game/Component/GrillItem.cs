@@ -46,13 +46,13 @@ namespace Game.Component
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition)
         {
-            bool b = base.AttachItem(item, depthType, attachType, updatePosition);
+            bool attached = base.AttachItem(item, depthType, attachType, updatePosition);
             if (item.itemData.canBurn)
             {
                 item.StartBurn();
             }
             CheckState();
-            return b;
+            return attached;
         }
 
         public override void ReleaseAttachItem(BaseItem item)
@@ -80,7 +80,7 @@ namespace Game.Component
 
             if (state == State.Burn)
             {
-                AudioManager.Instance.PlayAudio("sound_grilling", true, GetAudioPlayer(true));
+                AudioManager.Instance.PlayAudio(AudioConst.GRILLING, true, GetAudioPlayer(true));
                 ShowSmokeEffect();
             }
             else

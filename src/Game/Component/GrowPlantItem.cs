@@ -25,22 +25,22 @@ namespace Game.Component
                 return null;
             }
 
-            BaseItem p = parentItem;
-            DepthType d = depthSystem.depthType;
-            BaseItem.AttachType t = attachType;
+            BaseItem plantParent = parentItem;
+            DepthType plantDepthType = depthSystem.depthType;
+            BaseItem.AttachType plantAttachType = attachType;
             BaseItem item = Scene.Instance.ChangeItem(this, itemData.changeIds[0]);
-            if (p != null)
+            if (plantParent != null)
             {
-                p.AttachItem(item, d, t, true);
+                plantParent.AttachItem(item, plantDepthType, plantAttachType, true);
             }
             else
             {
                 item.DropDown(base.transform.position, true);
             }
             item.depthSystem.SortBaseNode();
-            AudioManager.Instance.PlaySound("sound_explode", 0);
-            EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", base.transform.position + new Vector3(0, 0.6f, -1), 1);
-            EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", base.transform.position + new Vector3(0, 0.4f, -1), 3);
+            AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
+            EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, base.transform.position + new Vector3(0, 0.6f, -1), 1);
+            EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, base.transform.position + new Vector3(0, 0.4f, -1), 3);
             return item;
         }
     }

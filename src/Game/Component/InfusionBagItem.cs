@@ -22,10 +22,10 @@ namespace Game.Component
         {
             base.Init(data);
             this.waterSprite = model.Find("WaterFill").GetComponent<SpriteRenderer>(); 
-            float tW = waterSprite.sprite.texture.height;
+            float textureHeight = waterSprite.sprite.texture.height;
             Rect rect = this.waterSprite.sprite.textureRect;
-            float startY = rect.yMin / tW;
-            float totalY = rect.yMax / tW - startY;
+            float startY = rect.yMin / textureHeight;
+            float totalY = rect.yMax / textureHeight - startY;
             this.waterSprite.material.SetFloat("_StartY", startY);
             this.waterSprite.material.SetFloat("_TotalY", totalY);
             this.waterSprite.color = itemData.bodyColor;
@@ -40,7 +40,7 @@ namespace Game.Component
                 if (type == ItemComponentTrigger.Type.InfusionBagBox)
                 {
                     BaseItem item = this.itemCompColls[i].trigger.owner;
-                    if (item.itemData.scriptType == 159)
+                    if (item.itemData.scriptType == ItemScriptTypeConst.INFUSION_SUPPORT)
                     {
                         bool ret = ((InfusionSupportItem)item).ChangeInfusionBag(this);
                         if (ret)
@@ -75,7 +75,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["62"] = this.fillAmount-1;
+            obj[AttributeName.FLOAT_PARAM_1] = this.fillAmount-1;
         }
     }
 }

@@ -3,6 +3,7 @@ using Game.Main.Model;
 using Game.Main.View;
 using Game.Core;
 using Game.Manager;
+using Game.Const;
 
 namespace Game.Component
 {
@@ -63,11 +64,11 @@ namespace Game.Component
             if (this.parentItem!=null && typeof(CharacterItem).IsAssignableFrom(this.parentItem.GetType()))
             {
                 this.attachToCharacter = true;
-                if (placeItem != null && placeItem.parentItem != null && placeItem.parentItem.itemData.scriptType == 159)
+                if (placeItem != null && placeItem.parentItem != null && placeItem.parentItem.itemData.scriptType == ItemScriptTypeConst.INFUSION_SUPPORT)
                 {
                     ((CharacterItem)this.parentItem).Cure();
                     this.support = (InfusionSupportItem)placeItem.parentItem;
-                    Singleton<AudioManager>.Instance.PlaySound("sound_embed", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.EMBED, 0);
                 }
             }
         }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using BasicScript.Component;
 using Game.Core;
+using Game.Const;
 using Game.Main.Model;
 using Game.Main.View;
 using SimpleJSON;
@@ -45,7 +46,7 @@ namespace Game.Component
 			lampAnim = model.Find("Lamp").GetComponent<FrameAnimation>();
 
 			btnConfirm = model.Find("BtnConfirm");
-			btnConfirm.gameObject.layer = 15;
+			btnConfirm.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
 
 			btns = model.Find("Btns");
 			int num = btns.childCount;
@@ -53,7 +54,7 @@ namespace Game.Component
 			for(int i = 0; i < num; i++)
 			{
 				child = btns.GetChild(i);
-				child.gameObject.layer = 15;
+				child.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
 				optionAssets.Add(child.GetComponent<SpriteAssets>());
 				optionSprites.Add(child.Find("Icon").GetComponent<SpriteRenderer>());
 			}
@@ -177,7 +178,7 @@ namespace Game.Component
 			{
 				return;
 			}
-			RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << 15);
+			RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15f, 1 << LayerConst.ITEM_CHECK_AREA);
 			if(hit.collider != null)
 			{
 				if(hit.collider.transform == btnConfirm)
@@ -190,11 +191,11 @@ namespace Game.Component
 						animStage = AnimStage.Stage1;
 						animTimer = 0;
 						lastX = 0;
-						Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+						Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
 					}
 					else
 					{
-						Singleton<AudioManager>.Instance.PlaySound("sound_error");
+						Singleton<AudioManager>.Instance.PlaySound(AudioConst.ERROR);
 					}
 				}
 				else if(hit.collider.transform.parent != null && hit.collider.transform.parent == btns)
@@ -204,7 +205,7 @@ namespace Game.Component
 						if(optionAssets[i].transform == hit.collider.transform)
 						{
 							SetIcon(i, optionIndexs[i] + 1);
-							Singleton<AudioManager>.Instance.PlaySound("sound_btn_1");
+							Singleton<AudioManager>.Instance.PlaySound(AudioConst.BTN_1);
 							break;
 						}
 					}
@@ -224,14 +225,13 @@ namespace Game.Component
 			{
 				return;
 			}
-			string archiveIndex = itemData.createIds[0];
-			BaseItem item = Singleton<Scene>.Instance.CreateItem(archiveIndex, model.Find("CreatePoint").position);
+			BaseItem item = Singleton<Scene>.Instance.CreateItem(itemData.createIds[0], model.Find("CreatePoint").position);
 			if(item != null)
 			{
 				AddCreateItem(item);
 				AttachItem(item, (DepthType) itemData.placeSortType, (AttachType) (itemData.placeAttachType + 1), false);
 				item.depthSystem.SortBaseNode();
-				if(item.itemData.scriptType == 201)
+				if(item.itemData.scriptType == ItemScriptTypeConst.COMPONENT_MASK)
 				{
 					((ComponentMaskItem) item).InitMask(optionIndexs[0], optionIndexs[1], optionIndexs[2], optionIndexs[3]);
 				}
@@ -247,7 +247,7 @@ namespace Game.Component
 		public override void PackData(JSONObject obj)
 		{
 			base.PackData(obj);
-			obj["48"] = PackIntList(optionIndexs);
+			obj[AttributeName.INT_LIST] = PackIntList(optionIndexs);
 		}
 
 		private enum Anim

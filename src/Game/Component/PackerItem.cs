@@ -36,9 +36,9 @@ namespace Game.Component {
                             ReleaseAttachItem (item.item);
                             newItem.AttachItem (item.item, DepthType.Back, BaseItem.AttachType.Pack, false);
                             newItem.DropDown (item.item.transform.position, true);
-                            Singleton<AudioManager>.Instance.PlaySound ("sound_explode", 0);
-                            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + "efc_explode_1", newItem.transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 1);
-                            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + "efc_blink_1", newItem.transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 3);
+                            Singleton<AudioManager>.Instance.PlaySound (AudioConst.EXPLODE, 0);
+                            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + EffectConst.EXPLODE_1, newItem.transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 1);
+                            Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + EffectConst.BLINK_1, newItem.transform.position + Vector3.up * 0.4f + Vector3.back * 0.0004f, 3);
                             continue;
                         }
                     }
@@ -48,7 +48,7 @@ namespace Game.Component {
         }
 
         public override bool AttachItem (BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {
-            if (item.itemData.scriptType != 32 && !IsContainsItem (item)) {
+            if (item.itemData.scriptType != ItemScriptTypeConst.PACKING_BOX && !IsContainsItem (item)) {
                 waitPackItems.Add (new WaitPackItem (item, 0));
             }
 

@@ -1,5 +1,6 @@
 using Game.Component;
 using Game.Core;
+using Game.Const;
 using Game.Main.View;
 using Game.Main.Model;
 using Game.Utils;
@@ -220,21 +221,21 @@ namespace Game.Component {
             }
         }
 
-        private int r2;
+        private int radiusSquared;
         private int area;
-        private int rr;
+        private int diameter;
         private int tx;
         private int ty;
         private int pixel;
         public void DrawCircle (int x, int y, Color32 color) {
             pixel = 0;
-            r2 = brushSize * brushSize;
-            area = r2 << 2;
-            rr = brushSize << 1;
+            radiusSquared = brushSize * brushSize;
+            area = radiusSquared << 2;
+            diameter = brushSize << 1;
             for (int i = 0; i < area; i++) {
-                tx = (i % rr) - brushSize;
-                ty = (i / rr) - brushSize;
-                if (tx * tx + ty * ty < r2) {
+                tx = (i % diameter) - brushSize;
+                ty = (i / diameter) - brushSize;
+                if (tx * tx + ty * ty < radiusSquared) {
                     if (x + tx < 0 || y + ty < 0 || x + tx >= texWidth || y + ty >= texHeight) {
                         continue;
                     }
@@ -267,10 +268,10 @@ namespace Game.Component {
         public override void PackData (SimpleJSON.JSONObject obj) {
             base.PackData (obj);
 
-            obj["61"] = Compressor.CompressToString (pixels);
-            obj["30"] = (int) paintColor.r;
-            obj["31"] = (int) paintColor.g;
-            obj["32"] = (int) paintColor.b;
+            obj[AttributeName.PIXELS] = Compressor.CompressToString (pixels);
+            obj[AttributeName.COLOR_R] = (int) paintColor.r;
+            obj[AttributeName.COLOR_G] = (int) paintColor.g;
+            obj[AttributeName.COLOR_B] = (int) paintColor.b;
         }
 
     }

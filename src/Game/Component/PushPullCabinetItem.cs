@@ -51,9 +51,9 @@ namespace Game.Component {
             closeCollSize = coll.size;
 
             leftDoor = model.Find ("Front/LeftDoor");
-            leftDoor.gameObject.layer = 15;
+            leftDoor.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             rightDoor = model.Find ("Front/RightDoor");
-            rightDoor.gameObject.layer = 15;
+            rightDoor.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             rightDoor.SetLocalZ (-0.00001f);
             leftX = leftDoor.localPosition.x;
             rightX = rightDoor.localPosition.x;
@@ -159,9 +159,9 @@ namespace Game.Component {
                 return;
             }
 
-            var hit2 = Physics2D.Raycast (touchEventData.curPos, Vector2.zero, 15, 1 << 15);
-            if (hit2.collider != null) {
-                if (hit2.collider.transform == leftDoor) {
+            var hit = Physics2D.Raycast (touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
+            if (hit.collider != null) {
+                if (hit.collider.transform == leftDoor) {
                     if (leftDoorState == State.Left) {
                         anim = Anim.LeftDoorMoveRight;
                         SetLeftDoorState (State.Right);
@@ -172,7 +172,7 @@ namespace Game.Component {
                         curX = rightX;
                     }
                     UpdatePlatformState ();
-                } else if (hit2.collider.transform == rightDoor) {
+                } else if (hit.collider.transform == rightDoor) {
                     if (rightDoorState == State.Left) {
                         anim = Anim.RightDoorMoveRight;
                         SetRightDoorState (State.Right);
@@ -186,17 +186,17 @@ namespace Game.Component {
                 }
 
                 if (itemData.scriptParams.Equals ("1")) {
-                    Singleton<AudioManager>.Instance.PlaySound ("sound_push_pull_door_2", 0);
+                    Singleton<AudioManager>.Instance.PlaySound (AudioConst.PUSH_PULL_DOOR_2, 0);
                 } else {
-                    Singleton<AudioManager>.Instance.PlaySound ("sound_push_pull_door_1", 0);
+                    Singleton<AudioManager>.Instance.PlaySound (AudioConst.PUSH_PULL_DOOR_1, 0);
                 }
             }
         }
 
         public override void PackData (SimpleJSON.JSONObject obj) {
             base.PackData (obj);
-            obj["59"] = (int) leftDoorState;
-            obj["60"] = (int) rightDoorState;
+            obj[AttributeName.INT_PARAM_1] = (int) leftDoorState;
+            obj[AttributeName.INT_PARAM_2] = (int) rightDoorState;
         }
 
     }
