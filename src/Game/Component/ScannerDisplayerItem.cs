@@ -56,8 +56,8 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["34"] = curX.ToString("F3", CultureInfo.InvariantCulture);
-            obj["39"] = curY.ToString("F3", CultureInfo.InvariantCulture);
+            obj[AttributeName.MODEL_X] = curX.ToString("F3", CultureInfo.InvariantCulture);
+            obj[AttributeName.MODEL_Y] = curY.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -115,7 +115,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = selectIndex;
+            obj[AttributeName.STATE] = selectIndex;
         }
     }
 }

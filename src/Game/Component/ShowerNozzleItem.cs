@@ -85,7 +85,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int) state;
+            obj[AttributeName.STATE] = (int) state;
         }
     }
 }

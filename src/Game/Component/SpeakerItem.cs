@@ -56,7 +56,7 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = musicIndex;
+            obj[Const.AttributeName.STATE] = musicIndex;
         }
     }
 }

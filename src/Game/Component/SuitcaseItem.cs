@@ -72,7 +72,7 @@ namespace Game.Component {
 
 		public override void PackData (JSONObject obj) {
 			base.PackData (obj);
-			obj ["33"] = (int)this.state;
+			obj [AttributeName.STATE] = (int)this.state;
 		}
 	}
 }

@@ -127,7 +127,7 @@ namespace Game.Component {
 			base.PackData (obj);
 
 			if (this.state != State.Sun) {
-				obj ["33"] = (int)this.state;
+				obj [Const.AttributeName.STATE] = (int)this.state;
 			}
 		}
 	}

@@ -79,7 +79,7 @@ namespace Game.Component {
 
 		public override void PackData (JSONObject obj) {
 			base.PackData (obj);
-			obj ["33"] = (int)this.state;
+			obj [Const.AttributeName.STATE] = (int)this.state;
 		}
 	}
 
@@ -157,8 +157,8 @@ namespace Game.Component {
 
 		public override void PackData (JSONObject obj) {
 			base.PackData (obj);
-			obj ["59"] = this.turnDown ? 1 : 0;
-			obj ["33"] = this.state;
+			obj [Const.AttributeName.INT_PARAM_1] = this.turnDown ? 1 : 0;
+			obj [Const.AttributeName.STATE] = this.state;
 		}
 	}
 }

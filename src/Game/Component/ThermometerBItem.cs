@@ -77,7 +77,7 @@ namespace Game.Component {
 
 		public override void PackData (JSONObject obj) {
 			base.PackData (obj);
-			obj ["62"] = this.fillAmount - 0.5f;
+			obj [Const.AttributeName.FLOAT_PARAM_1] = this.fillAmount - 0.5f;
 		}
 
 		public override void QuicklyTouch(TouchEventData touchEventData) {

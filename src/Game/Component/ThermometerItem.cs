@@ -104,7 +104,7 @@ namespace Game.Component {
 
 		public override void PackData (JSONObject obj) {
 			base.PackData (obj);
-			obj ["33"] = this.temprature;
+			obj [AttributeName.STATE] = this.temprature;
 		}
 	}
 }

@@ -67,7 +67,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["39"] = modelY.ToString("F3", CultureInfo.InvariantCulture);
+            obj[Const.AttributeName.MODEL_Y] = modelY.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

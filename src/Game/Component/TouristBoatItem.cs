@@ -152,9 +152,9 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["67"] = originalPlaceX.ToString("F5", CultureInfo.InvariantCulture);
-            obj["68"] = originalPlaceY.ToString("F5", CultureInfo.InvariantCulture);
-            obj["33"] = (int)point;
+            obj[Const.AttributeName.PLACE_X] = originalPlaceX.ToString("F5", CultureInfo.InvariantCulture);
+            obj[Const.AttributeName.PLACE_Y] = originalPlaceY.ToString("F5", CultureInfo.InvariantCulture);
+            obj[Const.AttributeName.STATE] = (int)point;
         }
 
         private enum Point

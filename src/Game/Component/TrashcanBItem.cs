@@ -91,7 +91,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
+            obj[Const.AttributeName.STATE] = (int)state;
         }
 
         public enum State

@@ -87,8 +87,8 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
-            obj["59"] = curIndex;
+            obj[Const.AttributeName.STATE] = (int)state;
+            obj[Const.AttributeName.INT_PARAM_1] = curIndex;
         }
 
         private enum State
