@@ -47,7 +47,7 @@ namespace Game.Component
         public override void TouchDown(TouchEventData touchEventData)
         {
             lastTouchPoint = touchEventData.curPos;
-            displayer = (ScannerDisplayerItem)Game.Main.View.Scene.Instance.GetItemByScriptType(72);
+            displayer = (ScannerDisplayerItem)Game.Main.View.Scene.Instance.GetItemByScriptType(ItemScriptTypeConst.SCANNER_DISPLAYER);
             
         }
         

@@ -21,9 +21,9 @@ namespace Game.Component
             base.Init(data);
 
             displayer = model.Find("Displayer");
-            displayer.gameObject.layer = 15;
+            displayer.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             btnConfirm = model.Find("BtnConfirm");
-            btnConfirm.gameObject.layer = 15;
+            btnConfirm.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
 
             SetDisplayerImage(data.state);
         }
@@ -31,7 +31,7 @@ namespace Game.Component
         public override void TouchDown(TouchEventData touchEventData)
         {
             base.TouchDown(touchEventData);
-            RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15, 1 << 15);
+            RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit.collider!=null && hit.collider.transform == btnConfirm)
             {
                 SetBtnState(btnConfirm, true);
@@ -77,7 +77,7 @@ namespace Game.Component
         public override void QuicklyTouch(TouchEventData touchEventData)
         {
             base.QuicklyTouch(touchEventData);
-            RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero,15,1<<15 );
+            RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero,15,1<<LayerConst.ITEM_CHECK_AREA );
             if (hit.collider != null && hit.collider.transform == displayer)
             {
                 SetDisplayerImage(selectIndex + 1);

@@ -46,7 +46,7 @@ namespace Game.Component
                 ItemComponentTrigger.Type compType = itemCompColls[i].trigger.type;
                 if (compType == ItemComponentTrigger.Type.LeftLeg || compType == ItemComponentTrigger.Type.RightLeg)
                 {
-                    if (itemCompColls[i].trigger.owner.itemData.scriptType == 1)
+                    if (itemCompColls[i].trigger.owner.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
                     {
                         Vector3 pos = itemCompColls[i].trigger.owner.transform.position;
                         //通过shoe和character的y轴距离来判断

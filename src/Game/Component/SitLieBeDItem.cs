@@ -39,7 +39,7 @@ namespace Game.Component
         {
             base.Init(data);
             btnConfirm = model.Find("BtnConfirm");
-            btnConfirm.gameObject.layer = 15;
+            btnConfirm.gameObject.layer = LayerConst.ITEM_CHECK_AREA;
             frontAnim = model.Find("Front").GetComponent<FrameAnimation>();
             backAnim = model.Find("Back").GetComponent<FrameAnimation>();
 
@@ -111,12 +111,12 @@ namespace Game.Component
         {
             base.TouchDown(touchEventData);
             if (isChanging) return;
-            RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15, 1 << 15);
+            RaycastHit2D hit = Physics2D.Raycast(touchEventData.curPos, Vector2.zero, 15, 1 << LayerConst.ITEM_CHECK_AREA);
             if (hit.collider != null && hit.collider.transform == btnConfirm)
             {
                 isChanging = true;
                 character = null;
-                if (childItems.Count>0 && childItems[0].itemData.scriptType == 1)
+                if (childItems.Count>0 && childItems[0].itemData.scriptType == ItemScriptTypeConst.CHARACTER)
                 {
                     character = childItems[0];
                     ((CharacterItem)character).SetColliderEnabled(false);

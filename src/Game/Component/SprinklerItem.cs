@@ -90,7 +90,7 @@ namespace Game.Component
                     mounds = new List<MoundItem>();
                     var checkPos = transform.position + new Vector3(0, 1);
                     var size = new Vector2(7.22f, 1.86f);
-                    var raycasts = Physics2D.BoxCastAll(checkPos, size, 0, Vector2.zero, 15, 512);
+                    var raycasts = Physics2D.BoxCastAll(checkPos, size, 0, Vector2.zero, 15, 1 << LayerConst.ITEM);
                     if (raycasts.Length > 0)
                     {
                         for (int i = 0; i < raycasts.Length; ++i)

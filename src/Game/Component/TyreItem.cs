@@ -38,7 +38,7 @@ namespace Game.Component
                         || type == ItemComponentTrigger.Type.RightTyre)
                 {
                     BaseItem item = itemCompColls[i].trigger.owner;
-                    if (item.itemData.scriptType == 24)
+                    if (item.itemData.scriptType == Const.ItemScriptTypeConst.CAR)
                     {
                         // 改变轮胎造型
                         CarItem carItem = (CarItem)item;

@@ -26,7 +26,7 @@ namespace Game.Component
             // 检查数量
             if (archiveData.createIndexs.Count < itemData.createAmount
                 && itemData.createIds != null
-                && parentItem != null && parentItem.itemData.scriptType == 65)
+                && parentItem != null && parentItem.itemData.scriptType == Const.ItemScriptTypeConst.VENDING_MACHINE)
             {
                 Vector3 pos = ((VendingMachineItem)parentItem).GetCreatePosition();
                 BaseItem haveCreateItem = Singleton<Scene>.Instance.CreateItem(itemData.createIds[0], pos, 0);

@@ -53,10 +53,10 @@ namespace Game.Component
 
         public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition)
         {
-            if (item.itemData.scriptType == 1)
+            if (item.itemData.scriptType == ItemScriptTypeConst.CHARACTER)
             {
                 character = (CharacterItem)item;
-                ScannerDisplayerItem displayerItem = (ScannerDisplayerItem)Singleton<Scene>.Instance.GetItemByScriptType(72);
+                ScannerDisplayerItem displayerItem = (ScannerDisplayerItem)Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.SCANNER_DISPLAYER);
                 if (displayerItem != null)
                 {
                     displayerItem.IsShowDisplayer(true);
@@ -71,7 +71,7 @@ namespace Game.Component
             if (item == character)
             {
                 character = null;
-                ScannerDisplayerItem displayerItem = (ScannerDisplayerItem)Singleton<Scene>.Instance.GetItemByScriptType(72);
+                ScannerDisplayerItem displayerItem = (ScannerDisplayerItem)Singleton<Scene>.Instance.GetItemByScriptType(ItemScriptTypeConst.SCANNER_DISPLAYER);
                 if (displayerItem != null)
                 {
                     displayerItem.IsShowDisplayer(false);

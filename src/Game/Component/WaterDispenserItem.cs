@@ -31,7 +31,7 @@ namespace Game.Component
         protected void InitComponentTrigger(GameObject obj, ItemComponentTrigger.Type type,
             ItemComponentTrigger.EnterCollision onEnter, ItemComponentTrigger.ExitCollision onExit)
         {
-            obj.layer = 12;
+            obj.layer = Const.LayerConst.ITEM_COMPONENT;
             ItemComponentTrigger trigger = obj.AddComponent<ItemComponentTrigger>();
             trigger.Init(this, type, null, null, null);
         }

@@ -64,11 +64,11 @@ namespace Game.Component
             bool result = base.AttachItem(item, depthType, attachType, updatePosition);
             if (result)
             {
-                if (item.itemData.floatType == 0)
+                if (item.itemData.floatType == GameConst.FLOAT_IN_WATER)
                 {
                     item.InWater(true, item.waterHeight);
                 }
-                else if (item.itemData.floatType == 2)
+                else if (item.itemData.floatType == GameConst.FLOAT_STATIC_IN_WATER)
                 {
                     item.InWater(true, item.waterHeight);  // 衣服等物品
                 }

@@ -33,7 +33,7 @@ namespace Game.Component
             {
                 // 射线检测
                 RaycastHit2D[] raycastHit2Ds = Physics2D.BoxCastAll(transform.position + new Vector3(-0.666f, -0.331f, 0), new Vector2(0.644f, 1.387f),
-                    0, Vector2.zero, 15, 512);
+                    0, Vector2.zero, 15, 1 << Const.LayerConst.ITEM);
                 if (raycastHit2Ds.Length > 0)
                 {
                     for (int i = 0; i < raycastHit2Ds.Length - 1; i++)
@@ -60,13 +60,13 @@ namespace Game.Component
                         {
                             BaseItem _item = rayCast.collider.transform.parent.GetComponent<BaseItem>();
 
-                            if (_item.itemData.scriptType == 104 || _item.itemData.scriptType == 146)
+                            if (_item.itemData.scriptType == Const.ItemScriptTypeConst.FLOWERPOT || _item.itemData.scriptType == Const.ItemScriptTypeConst.MOUND)
                             {
-                                if (_item.itemData.scriptType == 104 && !((FlowerpotItem)_item).CanGrowUp())
+                                if (_item.itemData.scriptType == Const.ItemScriptTypeConst.FLOWERPOT && !((FlowerpotItem)_item).CanGrowUp())
                                 {
                                     continue;
                                 }
-                                if (_item.itemData.scriptType == 146 && !((MoundItem)_item).CanGrowUp())
+                                if (_item.itemData.scriptType == Const.ItemScriptTypeConst.MOUND && !((MoundItem)_item).CanGrowUp())
                                 {
                                     continue;
                                 }
@@ -94,11 +94,11 @@ namespace Game.Component
                     stayTimer += Time.deltaTime;
                     if (stayTimer >= TIME_SUM)
                     {
-                        if (targetItem.itemData.scriptType == 104)
+                        if (targetItem.itemData.scriptType == Const.ItemScriptTypeConst.FLOWERPOT)
                         {
                             ((FlowerpotItem)targetItem).GrowUp();
                         }
-                        else if (targetItem.itemData.scriptType == 146)
+                        else if (targetItem.itemData.scriptType == Const.ItemScriptTypeConst.MOUND)
                         {
                             ((MoundItem)targetItem).GrowUp();
                         }
