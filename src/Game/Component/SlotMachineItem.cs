@@ -294,16 +294,16 @@ namespace Game.Component
                 var list = new List<SpriteRenderer>();
                 for (int i = 0; i < itemIcons.Length; ++i)
                 {
-                    bool ret = false;
+                    bool onLine = false;
                     for (int j = 0; j < sprites.Length; ++j)
                     {
                         if (itemIcons[i].sprite.name.Equals(sprites[j].sprite.name))
                         {
-                            ret = true;
+                            onLine = true;
                             break;
                         }
                     }
-                    if (!ret)
+                    if (!onLine)
                     {
                         list.Add(itemIcons[i]);
                     }
@@ -381,13 +381,13 @@ namespace Game.Component
             }
             topLights[0].Play();
 
-            bool random = false;
+            bool success = false;
             if (Random.Range(0, 100) < 38)
             {
-                random = true;
+                success = true;
             }
             createItemId = string.Empty;
-            if (random)
+            if (success)
             {
                 line1NewIcon = Random.Range(0, itemIcons.Length);
                 line2NewIcon = line1NewIcon;

@@ -92,8 +92,8 @@ namespace Game.Component
             float start = -EACH_WIDTH;
             float end = start + EACH_WIDTH;
 
-            int start1 = 0;
-            int start2 = 0;
+            int star1Count = 0;
+            int star2Count = 0;
             while (end < width)
             {
                 start += EACH_WIDTH;
@@ -112,10 +112,10 @@ namespace Game.Component
                     x = Random.Range(start, start + EACH_WIDTH);
                     if (x <= end)
                     {
-                        if (start1 < star1s.Count)
+                        if (star1Count < star1s.Count)
                         {
-                            star = star1s[start1].transform;
-                            star1s[start1].Init();
+                            star = star1s[star1Count].transform;
+                            star1s[star1Count].Init();
                         }
                         else
                         {
@@ -123,7 +123,7 @@ namespace Game.Component
                             star1s.Add(new StarData(star));
                         }
                         star.transform.localPosition = new Vector3(x, Random.Range(START_Y, END_Y), 0);
-                        start1++;
+                        star1Count++;
                     }
                 }
 
@@ -133,10 +133,10 @@ namespace Game.Component
                     x = Random.Range(start, start + EACH_WIDTH);
                     if (x <= end)
                     {
-                        if (start2 < star2s.Count)
+                        if (star2Count < star2s.Count)
                         {
-                            star = star2s[start2].transform;
-                            star2s[start2].Init();
+                            star = star2s[star2Count].transform;
+                            star2s[star2Count].Init();
                         }
                         else
                         {
@@ -144,22 +144,22 @@ namespace Game.Component
                             star2s.Add(new StarData(star));
                         }
                         star.transform.localPosition = new Vector3(x, Random.Range(START_Y, END_Y), 0);
-                        start2++;
+                        star2Count++;
                     }
                 }
             }
 
-            if (start1 < star1s.Count)
+            if (star1Count < star1s.Count)
             {
-                for (int i = start1; i < star1s.Count; i++)
+                for (int i = star1Count; i < star1s.Count; i++)
                 {
                     star1s[i].transform.gameObject.SetActive(false);
                 }
             }
 
-            if (start2 < star2s.Count)
+            if (star2Count < star2s.Count)
             {
-                for (int i = start2; i < star2s.Count; i++)
+                for (int i = star2Count; i < star2s.Count; i++)
                 {
                     star2s[i].transform.gameObject.SetActive(false);
                 }

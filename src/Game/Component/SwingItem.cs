@@ -74,8 +74,8 @@ namespace Game.Component {
 		}
 
 		public override bool AttachItem(BaseItem item, DepthType depthType, AttachType attachType, bool updatePosition) {
-			bool flag = base.AttachItem (item, depthType, attachType, updatePosition);
-			if (flag) {
+			bool attached = base.AttachItem (item, depthType, attachType, updatePosition);
+			if (attached) {
 				this.isShake = true;
 				this.stopAnimStage = 0;
 				if (this.shakeAngle == 0) {
@@ -87,7 +87,7 @@ namespace Game.Component {
 					this.isContinueShake = true;
 				}
 			}
-			return flag;
+			return attached;
 		}
 
 		public override void ReleaseAttachItem(BaseItem item) {

@@ -51,8 +51,8 @@ namespace Game.Component
             game3 = display.Find("Game3");
             game3.SetLocalZ(-0.00001f);
 
-            var coun = game1.childCount;
-            for (var i = 0; i < coun; i++)
+            var count = game1.childCount;
+            for (var i = 0; i < count; i++)
             {
                 var item = game1.GetChild(i);
                 if (item.name.Contains("Hole"))
@@ -61,8 +61,8 @@ namespace Game.Component
                 }
             }
 
-            coun = game2.childCount;
-            for (var i = 0; i < coun; i++)
+            count = game2.childCount;
+            for (var i = 0; i < count; i++)
             {
                 var item = game2.GetChild(i);
                 if (item.name.Contains("Tile"))
@@ -74,8 +74,8 @@ namespace Game.Component
             game2Sprite = game2.Find("Sprite");
             game2CompleteSprite = game2.Find("CompleteSprite");
 
-            coun = game3.childCount;
-            for (var i = 0; i < coun; i++)
+            count = game3.childCount;
+            for (var i = 0; i < count; i++)
             {
                 var item = game3.GetChild(i);
                 if (item.name.Contains("Mask"))
