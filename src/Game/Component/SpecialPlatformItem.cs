@@ -21,8 +21,7 @@ namespace Game.Component
                 return false;
             }
 
-            var itemPos = item.transform.position;
-            if (itemPos.y < transform.position.y)
+            if (item.transform.position.y < transform.position.y)
             {
                 return false;
             }

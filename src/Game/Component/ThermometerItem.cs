@@ -97,8 +97,7 @@ namespace Game.Component {
 			}
 
 			for (int i = 0; i < strs.Length; i++) {
-				string key = strs [i];
-				numRenders [i].sprite = this.spriteAssets.GetSprite (key);
+				numRenders [i].sprite = this.spriteAssets.GetSprite (strs [i]);
 			}
 		}
 

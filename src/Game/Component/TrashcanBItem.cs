@@ -70,8 +70,7 @@ namespace Game.Component
                 return false;
             }
 
-            var pos = item.transform.position;
-            if (pos.y >= destoryPoint.position.y)
+            if (item.transform.position.y >= destoryPoint.position.y)
             {
                 return true;
             }

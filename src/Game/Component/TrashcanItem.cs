@@ -57,8 +57,7 @@ namespace Game.Component
 
         public override bool CanDestroyItem(BaseItem item)
         {
-            var pos = item.transform.position;
-            if (pos.y >= destoryPoint.position.y - 0.5f)
+            if (item.transform.position.y >= destoryPoint.position.y - 0.5f)
             {
                 return true;
             }

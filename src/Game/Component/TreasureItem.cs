@@ -51,8 +51,7 @@ namespace Game.Component
 
             SetState(State.Open);
 
-            var door = this.door.GetComponent<FrameAnimation>();
-            door.Play();
+            this.door.GetComponent<FrameAnimation>().Play();
         }
 
         public override void PackData(SimpleJSON.JSONObject obj)
