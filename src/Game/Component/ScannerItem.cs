@@ -47,7 +47,7 @@ namespace Game.Component
         public override void TouchDown(TouchEventData touchEventData)
         {
             lastTouchPoint = touchEventData.curPos;
-            displayer = (ScannerDisplayerItem)Game.Main.View.Scene.Instance.GetItemByScriptType(72);
+            displayer = (ScannerDisplayerItem)Game.Main.View.Scene.Instance.GetItemByScriptType(ItemScriptTypeConst.SCANNER_DISPLAYER);
             
         }
         
@@ -96,8 +96,8 @@ namespace Game.Component
         public override void PackData(JSONObject obj)
         {
             base.PackData(obj);
-            obj["34"] = curX.ToString("F3", CultureInfo.InvariantCulture); 
-            obj["39"] = curY.ToString("F3", CultureInfo.InvariantCulture);
+            obj[AttributeName.MODEL_X] = curX.ToString("F3", CultureInfo.InvariantCulture); 
+            obj[AttributeName.MODEL_Y] = curY.ToString("F3", CultureInfo.InvariantCulture);
         }
     }
 }

@@ -97,14 +97,13 @@ namespace Game.Component {
 			}
 
 			for (int i = 0; i < strs.Length; i++) {
-				string key = strs [i];
-				numRenders [i].sprite = this.spriteAssets.GetSprite (key);
+				numRenders [i].sprite = this.spriteAssets.GetSprite (strs [i]);
 			}
 		}
 
 		public override void PackData (JSONObject obj) {
 			base.PackData (obj);
-			obj ["33"] = this.temprature;
+			obj [AttributeName.STATE] = this.temprature;
 		}
 	}
 }

@@ -70,8 +70,7 @@ namespace Game.Component
                 return false;
             }
 
-            var pos = item.transform.position;
-            if (pos.y >= destoryPoint.position.y)
+            if (item.transform.position.y >= destoryPoint.position.y)
             {
                 return true;
             }
@@ -91,7 +90,7 @@ namespace Game.Component
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
+            obj[Const.AttributeName.STATE] = (int)state;
         }
 
         public enum State

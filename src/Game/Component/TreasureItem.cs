@@ -51,14 +51,13 @@ namespace Game.Component
 
             SetState(State.Open);
 
-            var door = this.door.GetComponent<FrameAnimation>();
-            door.Play();
+            this.door.GetComponent<FrameAnimation>().Play();
         }
 
         public override void PackData(SimpleJSON.JSONObject obj)
         {
             base.PackData(obj);
-            obj["33"] = (int)state;
+            obj[Const.AttributeName.STATE] = (int)state;
         }
 
         public enum State
