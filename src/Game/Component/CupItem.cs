@@ -14,7 +14,7 @@ namespace Game.Component
     {
         public float fillAmount;                //水量，0-1
         protected SpriteRenderer waterSprite;
-        protected float ap;                     //当前角度，aq是目标角度
+        protected float tiltAngle;              //当前角度，targetTiltAngle是目标角度
         private Transform water;
         private float startFill;                //新物件的水量（scriptParams）
         private float lastAdd;                  //上次倒进来的水量

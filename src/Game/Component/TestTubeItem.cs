@@ -20,15 +20,15 @@ namespace Game.Component {
 		}
 
 		protected override void LatedUpdateFill() {
-			if (this.rotateAnimType == RotateAnimType.Static && this.ap != this.targetTiltAngle) {
-				this.angleDif = Mathf.Abs (this.ap - this.targetTiltAngle);
+			if (this.rotateAnimType == RotateAnimType.Static && this.tiltAngle != this.targetTiltAngle) {
+				this.angleDif = Mathf.Abs (this.tiltAngle - this.targetTiltAngle);
 				if ((angleDif > 180 ? Mathf.Abs (angleDif - 360) : angleDif) < 0.4f) {
-					this.ap = this.targetTiltAngle;
+					this.tiltAngle = this.targetTiltAngle;
 					this.rotateAnimType = RotateAnimType.Static;
 				} else {
-					this.ap = Mathf.LerpAngle (this.ap, this.targetTiltAngle, Time.deltaTime * 10f);
+					this.tiltAngle = Mathf.LerpAngle (this.tiltAngle, this.targetTiltAngle, Time.deltaTime * 10f);
 				}
-				this.SetLocalRotation (new Vector3 (0, 0, this.ap));
+				this.SetLocalRotation (new Vector3 (0, 0, this.tiltAngle));
 			}
 
 			if (this.fillAmount > 0) {
