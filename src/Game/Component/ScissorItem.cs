@@ -42,9 +42,9 @@ namespace Game.Component
                 {
                     int hairId = ((CharacterItem) targetItem).GetHairId();
                     ((CharacterItem) targetItem).SetHair(GetRandomId(hairId));
-                    AudioManager.Instance.PlaySound("sound_explode", 0);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", targetItem.transform.position + new Vector3(0, 2.8f, -0.0004f), 1);
-                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", targetItem.transform.position + new Vector3(0, 2.8f, -0.0004f), 3);
+                    AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, targetItem.transform.position + new Vector3(0, 2.8f, -0.0004f), 1);
+                    EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, targetItem.transform.position + new Vector3(0, 2.8f, -0.0004f), 3);
                     targetObject = null;
                     targetItem = null;
                 }

@@ -38,7 +38,7 @@ namespace Game.Component
 
                 if (archiveData.createIndexs.Count >= itemData.createAmount)
                 {
-                    AudioManager.Instance.PlaySound("sound_error", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.ERROR, 0);
                     return;
                 }
 
@@ -54,9 +54,9 @@ namespace Game.Component
                     {
                         AddCreateItem(newItem);
                         newItem.DropDown(newItem.transform.position, false);
-                        AudioManager.Instance.PlaySound("sound_explode", 0);
-                        EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", newItem.transform.position + new Vector3(0, 0.4f, -0.0004f), 2);
-                        EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", transform.position + new Vector3(0, 0.4f, -0.0004f), 3);
+                        AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
+                        EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, newItem.transform.position + new Vector3(0, 0.4f, -0.0004f), 2);
+                        EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, transform.position + new Vector3(0, 0.4f, -0.0004f), 3);
                     }
                 }
             }
@@ -81,7 +81,7 @@ namespace Game.Component
             if (hit.collider != null && hit.collider.transform == displayer)
             {
                 SetDisplayerImage(selectIndex + 1);
-                AudioManager.Instance.PlaySound("sound_btn_1", 0);
+                AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
             }
         }
         

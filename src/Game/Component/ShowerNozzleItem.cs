@@ -50,7 +50,7 @@ namespace Game.Component
             else
             {
                 PlayBubbleEffect();
-                AudioManager.Instance.PlayAudio("sound_water_2",true,GetAudioPlayer(true));
+                AudioManager.Instance.PlayAudio(AudioConst.WATER_2,true,GetAudioPlayer(true));
             }
         }
 

@@ -76,7 +76,7 @@ namespace Game.Component
                 anim = Anim.MoveLeft;
                 state = State.Left;
             }
-            AudioManager.Instance.PlaySound("sound_sliding_door");
+            AudioManager.Instance.PlaySound(AudioConst.SLIDING_DOOR);
             animTimer = 0;
         }
 

@@ -155,7 +155,7 @@ namespace Game.Component
                             if (string.IsNullOrEmpty(createItemId))
                             {
                                 StopAnim();
-                                AudioManager.Instance.PlaySound("sound_slot_machine_failure", 0);
+                                AudioManager.Instance.PlaySound(AudioConst.SLOT_MACHINE_FAILURE, 0);
                             }
                             else
                             {
@@ -171,7 +171,7 @@ namespace Game.Component
                 line1Timer += Time.deltaTime;
                 if (line1Timer > 0.5f && !string.IsNullOrEmpty(createItemId))
                 {
-                    AudioManager.Instance.PlaySound("sound_slot_machine_success", 0);
+                    AudioManager.Instance.PlaySound(AudioConst.SLOT_MACHINE_SUCCESS, 0);
 
                     CreateGashapon();
 
@@ -324,9 +324,9 @@ namespace Game.Component
                 item.depthSystem.SortBaseNode();
                 AddCreateItem(item);
 
-                AudioManager.Instance.PlaySound("sound_explode", 0);
-                EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3(0, 0.8f, -0.0004f), 1);
-                EffectManager.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", item.transform.position + new Vector3(0, 0.6f, -0.0004f), 3);
+                AudioManager.Instance.PlaySound(AudioConst.EXPLODE, 0);
+                EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.EXPLODE_1, item.transform.position + new Vector3(0, 0.8f, -0.0004f), 1);
+                EffectManager.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, item.transform.position + new Vector3(0, 0.6f, -0.0004f), 3);
             }
         }
 
@@ -341,8 +341,8 @@ namespace Game.Component
             SetAllCollidersEnabled(false);
 
             model.Find("Rocker").GetComponent<FrameAnimation>().Play();
-            AudioManager.Instance.PlaySound("sound_slot_machine_1", 0);
-            AudioManager.Instance.PlayAudio("sound_slot_machine_2", true, GetAudioPlayer(true));
+            AudioManager.Instance.PlaySound(AudioConst.SLOT_MACHINE_1, 0);
+            AudioManager.Instance.PlayAudio(AudioConst.SLOT_MACHINE_2, true, GetAudioPlayer(true));
             InitParams();
             anim = Anim.Roll;
 

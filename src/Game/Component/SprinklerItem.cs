@@ -77,7 +77,7 @@ namespace Game.Component
         public override void QuicklyTouch(TouchEventData touchEventData)
         {
             base.QuicklyTouch(touchEventData);
-            AudioManager.Instance.PlaySound("sound_btn_1", 0);
+            AudioManager.Instance.PlaySound(AudioConst.BTN_1, 0);
 
             if (state == State.Close)
             {

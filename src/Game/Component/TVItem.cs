@@ -21,7 +21,7 @@ namespace Game.Component
             base.QuicklyTouch(touchEventData);
             SetDisplay(index + 1);
 
-            Singleton<AudioManager>.Instance.PlaySound("sound_tv_change", 0);
+            Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.TV_CHANGE, 0);
         }
 
         private void SetDisplay(int val)

@@ -83,7 +83,7 @@ namespace Game.Component {
 		public override void QuicklyTouch(TouchEventData touchEventData) {
 			base.QuicklyTouch(touchEventData);
 
-			Singleton<AudioManager>.Instance.PlaySound ("sound_btn_1");
+			Singleton<AudioManager>.Instance.PlaySound (Const.AudioConst.BTN_1);
 
 			if (this.anim != Anim.Static) {
 				return;

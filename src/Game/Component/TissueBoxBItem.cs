@@ -35,9 +35,9 @@ namespace Game.Component {
 
 					this.CheckState ();
 
-					Singleton<AudioManager>.Instance.PlaySound ("sound_explode");
+					Singleton<AudioManager>.Instance.PlaySound (AudioConst.EXPLODE);
 
-					Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + "efc_explode_1", item.transform.position + new Vector3 (0, 0.4f, -0.001f), 2f);
+					Singleton<EffectManager>.Instance.ShowEffect (PathConst.EFFECT + EffectConst.EXPLODE_1, item.transform.position + new Vector3 (0, 0.4f, -0.001f), 2f);
 				}
 			}
 		}

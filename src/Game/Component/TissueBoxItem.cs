@@ -15,7 +15,7 @@ namespace Game.Component {
 		public override void ReleaseAttachItem(BaseItem item) {
 			base.ReleaseAttachItem(item);
 
-			Singleton<AudioManager>.Instance.PlaySound ("sound_paper");
+			Singleton<AudioManager>.Instance.PlaySound (Const.AudioConst.PAPER);
 		}
 	}
 }

@@ -228,11 +228,11 @@ namespace Game.Component
                 game1Progress = 0;
                 if (game1Index >= game1Sprites.Count)
                 {
-                    Singleton<AudioManager>.Instance.PlaySound("sound_blink", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BLINK, 0);
                     RemoveAudioPlayer();
                     ResetEfc();
                     efc = Singleton<EffectManager>.Instance.ShowEffect(
-                        PathConst.EFFECT + "efc_blink_1",
+                        PathConst.EFFECT + EffectConst.BLINK_1,
                         game1.position + new Vector3(0, 0, -0.00001f), 3);
                 }
             }
@@ -276,10 +276,10 @@ namespace Game.Component
                     game2Sprite.gameObject.SetActive(false);
                     game2CompleteSprite.gameObject.SetActive(true);
                     RemoveAudioPlayer();
-                    Singleton<AudioManager>.Instance.PlaySound("sound_blink", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BLINK, 0);
                     ResetEfc();
                     efc = Singleton<EffectManager>.Instance.ShowEffect(
-                        PathConst.EFFECT + "efc_blink_1",
+                        PathConst.EFFECT + EffectConst.BLINK_1,
                         game1.position + new Vector3(0, 0, -0.00001f), 3);
                 }
             }
@@ -321,10 +321,10 @@ namespace Game.Component
 
                     game3CompleteSprite.gameObject.SetActive(true);
                     RemoveAudioPlayer();
-                    Singleton<AudioManager>.Instance.PlaySound("sound_blink", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BLINK, 0);
                     ResetEfc();
                     efc = Singleton<EffectManager>.Instance.ShowEffect(
-                        PathConst.EFFECT + "efc_blink_1",
+                        PathConst.EFFECT + EffectConst.BLINK_1,
                         game1.position + new Vector3(0, 0, -0.00001f), 3);
                 }
             }

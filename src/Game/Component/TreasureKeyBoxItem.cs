@@ -40,7 +40,7 @@ namespace Game.Component
                 return;
             }
 
-            Singleton<AudioManager>.Instance.PlaySound("sound_btn_1", 0);
+            Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.BTN_1, 0);
 
             SetIndex(curIndex + 1);
             if (treasureKey == null)

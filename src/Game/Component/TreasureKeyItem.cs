@@ -43,13 +43,13 @@ namespace Game.Component
                 if (islandDoor != null)
                 {
                     ((IslandDoorItem)islandDoor).OpenDoor();
-                    Singleton<AudioManager>.Instance.PlaySound("sound_blink", 0);
+                    Singleton<AudioManager>.Instance.PlaySound(AudioConst.BLINK, 0);
 
                     int i;
                     for (i = 0; i < keyBoxs.Count; i++)
                     {
                         Singleton<EffectManager>.Instance.ShowEffect(
-                            PathConst.EFFECT + "efc_blink_1", keyBoxs[i].transform.position, 3);
+                            PathConst.EFFECT + EffectConst.BLINK_1, keyBoxs[i].transform.position, 3);
                     }
 
                     //Block Click

@@ -40,7 +40,7 @@ namespace Game.Component
                 frameAnim.Continue();
                 state = 0;
             }
-            Singleton<AudioManager>.Instance.PlaySound("sound_btn_1", 0);
+            Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.BTN_1, 0);
         }
 
         public void SetState(int val)

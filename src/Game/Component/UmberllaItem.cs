@@ -30,7 +30,7 @@ namespace Game.Component
             // 只有从无到有时有音效，到出界重置后不播放音效
             if (state == UmberllaItem.State.Open && updatePosition == false)
             {
-                Singleton<AudioManager>.Instance.PlaySound("sound_umberlla", 0);
+                Singleton<AudioManager>.Instance.PlaySound(Const.AudioConst.UMBERLLA, 0);
             }
         }
 

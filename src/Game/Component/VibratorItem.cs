@@ -60,7 +60,7 @@ namespace Game.Component
                 if (displayerItem != null)
                 {
                     displayerItem.IsShowDisplayer(true);
-                    Singleton<AudioManager>.Instance.PlayAudio("sound_vibrator", true, GetAudioPlayer(true));
+                    Singleton<AudioManager>.Instance.PlayAudio(AudioConst.VIBRATOR, true, GetAudioPlayer(true));
                 }
             }
             return base.AttachItem(item, depthType, attachType, updatePosition);

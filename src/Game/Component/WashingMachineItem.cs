@@ -38,8 +38,8 @@ namespace Game.Component
                 {
                     if (state == State.Open)
                     {
-                        Singleton<AudioManager>.Instance.PlaySound("sound_blink", 0);
-                        Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + "efc_blink_1", transform.position + new Vector3(0, -2.4f, -0.0004f), 3);
+                        Singleton<AudioManager>.Instance.PlaySound(AudioConst.BLINK, 0);
+                        Singleton<EffectManager>.Instance.ShowEffect(PathConst.EFFECT + EffectConst.BLINK_1, transform.position + new Vector3(0, -2.4f, -0.0004f), 3);
                         StopDragEffect();
                         RemoveAudioPlayer();
                     }
@@ -56,7 +56,7 @@ namespace Game.Component
             if (childItems.Count > 0 && state == State.Close)
             {
                 PlayDragEffect(0f);
-                Singleton<AudioManager>.Instance.PlayAudio("sound_washing_machine", true, GetAudioPlayer(true));
+                Singleton<AudioManager>.Instance.PlayAudio(AudioConst.WASHING_MACHINE, true, GetAudioPlayer(true));
             }
             else
             {

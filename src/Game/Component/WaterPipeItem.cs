@@ -35,7 +35,7 @@ namespace Game.Component
             lastTouchPoint = touchEventData.curPos;
 
             // 出水音效
-            Singleton<AudioManager>.Instance.PlayAudio("sound_car_water", true, GetAudioPlayer(true));
+            Singleton<AudioManager>.Instance.PlayAudio(Const.AudioConst.CAR_WATER, true, GetAudioPlayer(true));
 
             // 出水效果
             PlayDragEffect(-0.0004f);

@@ -32,7 +32,7 @@ namespace Game.Component
                 }
                 else
                 {
-                    Singleton<AudioManager>.Instance.PlayAudio("sound_wind_bell", false, GetAudioPlayer(true));
+                    Singleton<AudioManager>.Instance.PlayAudio(Const.AudioConst.WIND_BELL, false, GetAudioPlayer(true));
                 }
                 frameAnim.Play();
             }
